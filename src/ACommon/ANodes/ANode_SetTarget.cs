@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ANode_SetTarget : ANode_Base
+{
+	public string TargetID = "Player";
+		 
+	public static string GetName ()
+	{
+		return "Depricated";
+	}
+}

@@ -1,0 +1,10 @@
+using DynamicContent;
+using Zenmetor.DebugUtils;
+
+public class AssetBundlePacksProviderLogger : LoggerSingleton<AssetBundlePacksProviderLogger>
+{
+	public AssetBundlePacksProviderLogger()
+	{
+		SetLoggerName("App.DLC.AssetBundlePacksProvider");
+	}
+}

@@ -1,0 +1,11 @@
+namespace DynamicContent
+{
+	public interface IRegularCheck
+	{
+		ICheckResult lastCheckResult { get; }
+
+		bool paused { get; set; }
+
+		void Stop();
+	}
+}

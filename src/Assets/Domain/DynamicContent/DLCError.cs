@@ -1,0 +1,14 @@
+namespace DynamicContent
+{
+	public enum DLCError
+	{
+		None,
+		NetworkIsNotReachable,
+		NetworkError,
+		NoContentOnServer,
+		NoFreeSpaceOnDisk,
+		UnityError,
+		UnknownError,
+		ResultIsNull
+	}
+}

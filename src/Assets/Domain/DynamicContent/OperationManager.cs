@@ -1,0 +1,7 @@
+namespace DynamicContent
+{
+	public interface IOperationManager
+	{
+		void CancelAllRunningOperations();
+	}
+}

@@ -1,0 +1,10 @@
+using Zenmetor.AssetBundles;
+
+
+namespace DynamicContent
+{
+	public interface IPackFactory
+	{
+		IPack Produce();
+	}
+}

@@ -1,0 +1,6 @@
+public enum OfferType
+{
+	REGULAR = 0,
+	LIMITED = 1,
+	ONETIME = 2
+}

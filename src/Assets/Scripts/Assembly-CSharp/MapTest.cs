@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MapTest : MonoBehaviour {
+	
+	void Start () {
+        MainSingleton.NUI.OpenMissionsScreen();
+    }
+	
+}

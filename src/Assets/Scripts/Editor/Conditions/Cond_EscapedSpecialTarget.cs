@@ -1,0 +1,40 @@
+public class Cond_EscapedSpecialTarget : Cond_Base <IActionNode>
+{
+	public UnityEngine.MonoBehaviour _nodeSpawner;
+	
+	public static string GetName()
+	{
+		return "Escaped Special Target";
+	}
+	
+	public override void Init(IActionNode node)
+	{
+		_nodeSpawner = node as UnityEngine.MonoBehaviour;
+	}
+	
+	public override IActionNode GetNode()
+	{
+		return _nodeSpawner as IActionNode;
+	}
+	
+	public override bool Check ()
+	{
+		if(!base.Check())
+			return false;
+		
+		// spawner might be destroyed
+		if(_nodeSpawner == null)
+		    return false;
+		
+		// compatible type?
+		ANode_BaseSpawner spawner = _nodeSpawner as ANode_BaseSpawner;
+		if(spawner == null)
+		    return false;
+
+		foreach (AISpawnObject so in spawner.GetSpawnObjects())
+			if(so.EscapedSpecialTarget || so.UnspecifiedDeadSpecialTarget)
+		        return true;
+		
+		return false;
+	}
+}

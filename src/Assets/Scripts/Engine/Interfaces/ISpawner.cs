@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface ISpawner
+{
+	Transform StartTransform { get; set; }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IWeaponParameters
+{
+	Transform FireDummy { get; }
+	string BulletTrailName { get; }
+}

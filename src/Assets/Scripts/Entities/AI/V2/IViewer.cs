@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Normandy.AITank
+{
+    public class IViewer : ScriptableObject
+    {
+    }
+}

@@ -1,0 +1,7 @@
+internal class UtilLog : LoggerSingleton<UtilLog>
+{
+    public UtilLog()
+    {
+        SetLoggerName("Other.Util");
+    }
+}

@@ -1,0 +1,23 @@
+namespace DynamicContent.PackListHandlerImpl
+{
+	using System.Collections.Generic;
+	using Zenmetor.AssetBundles;
+
+	public sealed class PackListDownloadResult : IPackListDownloadResult
+	{
+		public PackListDownloadResult()
+		{
+			this.state = SharedPackState.Unknown;
+			this.size = null;
+			this.details = new Dictionary<string, ISharedPackCheckResultTuple>();
+		}
+
+
+
+		public SharedPackState state {get; set;}
+
+		public long? size {get; set;}
+
+		public IDictionary<string, ISharedPackCheckResultTuple> details {get; set;}
+	}
+}

@@ -1,0 +1,31 @@
+namespace zenmetor.Gluon {
+    using UnityEngine;
+
+    using Zenmetor.Plugins.AStar;
+    using Zenmetor.Plugins.AStar.Grids;
+    using Zenmetor.Plugins.AStar.Grids.ManhattanGrid;
+
+    public class Currency {
+
+        public Currency(int type, long value) {
+            this.type = type;
+            this.value = value;
+        }
+        public Currency() {}
+
+        public int type {
+            get; set;
+        }
+        public long value {
+            get; set;
+        }
+
+        public override string ToString() {
+            string toReturn =
+                "    type: " + type + "\n" +
+                "    value: " + value;
+            return toReturn;
+        }
+    }
+
+}

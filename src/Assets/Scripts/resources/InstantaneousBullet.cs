@@ -1,0 +1,129 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+
+public class InstantaneousBullet : BulletBase
+{
+    private const float DEFAULT_FLY_LENGTH = 50f;
+    public bool TraceFromCamera;
+
+    public void Fire(ProjectileLaunchParameters launchParameters)
+    {
+        _timeLife = TimeLife;
+        TraceFromCamera = (launchParameters.StartPosition != launchParameters.FirePosition);
+        bool flag = false; 
+        float length = DEFAULT_FLY_LENGTH;
+        bool isFly = false;
+        Vector3 vector = Vector3.zero;
+        Ray ray = new Ray(launchParameters.StartPosition, launchParameters.EndPosition - launchParameters.StartPosition);
+        int num2 = launchParameters.LayerMask;
+        if (launchParameters.Owner == WeaponOwner.Player || launchParameters.Owner == WeaponOwner.Ally)
+        {
+            num2 ^= (1 << (Const.PlayerLayer & 0x1F));
+            num2 ^= (1 << (Const.AllyLayer & 0x1F));
+           
+        }
+        else
+        {
+            num2 ^= (1 << (Const.EnemyLayer & 0x1F));
+        }
+       
+        RaycastHit[] array = Physics.RaycastAll(ray, float.PositiveInfinity, num2);
+        HitDescriptor hitDescriptor = new HitDescriptor();
+        RaycastHit hit;
+        if (array.Length > 0 && Utils.ClosestRayCastHit(ray.origin, array, false, out hit))
+        {
+            length = (hit.point - ray.origin).magnitude;
+            hitDescriptor.colliders = new Collider[]
+            {
+                hit.collider
+            };
+            hitDescriptor.headShotKoef = launchParameters.GetHeadShotCoef();
+            hitDescriptor.position = hit.point;
+            hitDescriptor.normal = hit.normal;
+            hitDescriptor.sourcePosition = base.transform.position;
+            hitDescriptor.projectileOwner = launchParameters.Owner;
+            hitDescriptor.weaponType = launchParameters.WeaponType;
+            hitDescriptor.hitType = ((launchParameters.WeaponType == WeaponType.ANTI_TANK) ? WeaponHitType.ANTITANK : WeaponHitType.Bullet);
+            hitDescriptor.tag = launchParameters.Tag;
+            hitDescriptor.weaponId = launchParameters.WeaponId;
+            hitDescriptor.killedMessageId = launchParameters.KillMessageId;
+            hitDescriptor.needShowKilledMessage = true;
+            hitDescriptor.modifier = launchParameters.GetDamageModifier();
+            bool flag2 = false;
+            bool isLastBlocking = SingletonMonoBehaviour<LevelRoot>.Instance.IsLastBlocking;
+            IBlocking currentBlocking = LevelRoot.CurrentBlocking;
+            AIBehaviour aIBehaviour = hit.collider.gameObject.GetComponentInParent<AIBehaviour>();
+            PlayerModel playerModel = (aIBehaviour != null) ? null : hit.collider.gameObject.GetComponentInParent<PlayerModel>();
+            hitDescriptor.damage = ((aIBehaviour is AITankBehaviour_Wrapper || playerModel is PlayerTankModel) ? launchParameters.GetDamage2() : launchParameters.GetDamage1()) * launchParameters.GetDamageMultiplier();
+            if (aIBehaviour != null && aIBehaviour is AIHumanBehaviour_Wrapper && (isLastBlocking || SingletonMonoBehaviour<LevelRoot>.Instance.LoadedMissionData.Class == MissionClass.STORY || (!TutorialRoot.IsMainCompleted() && GameStatistic.GetValueInt("tutorial_mission_1_complete") == 0)))
+            {
+                bool flag3 = aIBehaviour.WillDead(hitDescriptor);
+                if (flag3)
+                {
+                    flag2 = currentBlocking.WillWinBlocking(aIBehaviour);
+                }
+            }
+            if (DebugRoot.AlwaysEnableBulletCamera)
+            {
+                flag2 = true;
+            }
+            flag = (flag2 && launchParameters.Owner == WeaponOwner.Player && (launchParameters.WeaponType == WeaponType.RIFLE || launchParameters.WeaponType == WeaponType.MACHINE_GUN));
+            hitDescriptor.bulletCamera = flag;
+            if (flag)
+            {
+                BulletCamera.Create(hitDescriptor, aIBehaviour, delegate
+                {
+                    BulletHitManager.SendHitDescriptor(launchParameters.GetDamageMultiplier(), launchParameters.GetFireRate(), hitDescriptor);
+                });
+            }
+            else
+            {
+                GameMessenger.Send(GameMessenger.Messages.BulletCameraDidntStart);
+                BulletHitManager.SendHitDescriptor(launchParameters.GetDamageMultiplier(), launchParameters.GetFireRate(), hitDescriptor);
+            }
+            isFly = true;
+            vector = hit.point;
+            if (launchParameters.Owner == WeaponOwner.EnemyTank || launchParameters.Owner == WeaponOwner.EnemyHuman)
+            {
+                PlayMissingPlayerSound(false, ray, hit);
+            }
+        }
+        else
+        {
+            hitDescriptor.position = ray.origin + ray.direction * length;
+        }
+        if (!flag)
+        {
+            GameMessenger.Send(GameMessenger.Messages.BulletCameraDidntStart);
+            if (!TraceFromCamera)
+            {
+                CreateBulletTrail(ray.origin, ray.origin + ray.direction, length, launchParameters, ref _timeLife);
+            }
+            else if (isFly)
+            {
+                CreateBulletTrail(launchParameters.FirePosition, vector, length, launchParameters, ref _timeLife);
+            }
+            else
+            {
+                Vector3 end = launchParameters.FirePosition + ray.direction * DEFAULT_FLY_LENGTH;
+                length = (end - launchParameters.FirePosition).magnitude;
+                CreateBulletTrail(launchParameters.FirePosition, end, length, launchParameters, ref _timeLife);
+            }
+        }
+        StartCoroutine(WaitAndKill(_timeLife));
+    }
+
+    private IEnumerator WaitAndKill(float time)
+    {
+        yield return new WaitForSeconds(time);
+        Kill();
+        yield break;
+    }
+
+    private void OnDestroy()
+    {
+        Kill();
+    }
+}

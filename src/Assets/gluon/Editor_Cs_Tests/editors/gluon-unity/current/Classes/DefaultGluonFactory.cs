@@ -1,0 +1,15 @@
+namespace zenmetor.Gluon
+{
+	/** \brief A factory class with a default builder.
+	 * 
+	 * \ingroup GluonPublic
+	 */	
+	public class DefaultGluonFactory : GluonFactory
+	{
+		public DefaultGluonFactory()
+		{
+		}
+
+		public Gluon Gluon { get { return GluonImpl.Instance; } }
+	}
+}

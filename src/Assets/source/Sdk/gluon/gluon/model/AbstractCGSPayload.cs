@@ -1,0 +1,5 @@
+namespace zenmetor.Gluon
+{
+	public abstract class AbstractCGSPayload : IJsonSerializable {
+	}
+}

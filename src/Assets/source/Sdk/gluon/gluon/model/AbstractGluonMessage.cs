@@ -1,0 +1,7 @@
+namespace zenmetor.Gluon
+{
+    public abstract class AbstractGluonMessage
+    {
+        public string passthrough { get; set; }
+    }
+}

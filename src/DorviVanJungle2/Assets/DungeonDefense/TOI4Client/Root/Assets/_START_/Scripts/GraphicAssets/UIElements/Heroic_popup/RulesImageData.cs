@@ -1,0 +1,8 @@
+public class RulesImageData
+{
+	public int IndexPicture;
+
+	public string PicturePath;
+
+	public string[] Suits;
+}

@@ -1,0 +1,4 @@
+public class RulesImagePreload
+{
+	public RulesImageData[] PrefabRulesImage;
+}

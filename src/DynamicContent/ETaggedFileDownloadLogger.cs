@@ -1,0 +1,10 @@
+namespace DynamicContent
+{
+    public class ETaggedFileDownloadLogger : LoggerSingleton<ETaggedFileDownloadLogger>
+    {
+        public ETaggedFileDownloadLogger()
+        {
+            SetLoggerName("App.DownloadContentManager.ETaggedFileDownload");
+        }
+    }
+}

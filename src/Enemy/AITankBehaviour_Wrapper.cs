@@ -1,0 +1,3 @@
+using Normandy.AITank;
+
+public class AITankBehaviour_Wrapper : AITankBehaviour {}

@@ -1,0 +1,115 @@
+using System;
+using UnityEngine;
+using VantagePoint;
+
+public class HUD_LiteTutorial
+{
+	private HUD_TutorialArrow _hudArrow;
+	private HUD_TutorialArrow _hudArrowGrenade;
+
+	public void UpdateTutorial(WarningMarker[] warningMarkers, HUD_Controller.ECoverState _cover)
+	{
+		bool flag = SingletonSpawningMonoBehaviour<MainSingleton>.Exists && (MainSingleton.PlayerData.TutorialArrowShowNumber < PlayerHelper.Config.MaxTutorialArrowShowsNumber || MainSingleton.PlayerData.TutorialArrowGrenadeShowNumber < PlayerHelper.Config.MaxTutorialArrowShowsNumber);
+		if (flag)
+		{
+			bool flag2 = Array.FindIndex<WarningMarker>(warningMarkers, (WarningMarker w) => w._type == WarningMarkerType.GRENADE) >= 0;
+			HUD_Element hudelement = HUD_Controller.Instance.GetHUDElement<HUD_Element>(EHUDElementType.COVER_BUTTON);
+			if (this._hudArrow == null)
+			{
+				this._hudArrow = this.CreateArrow(HUD_Controller.Instance.HUDTutorialArrowPrefab);
+			}
+			if (flag2)
+			{
+				HUD_Element hudelement2 = HUD_Controller.Instance.GetHUDElement<HUD_Element>(EHUDElementType.MOVE_LEFT_BUTTON);
+				HUD_Element hudelement3 = HUD_Controller.Instance.GetHUDElement<HUD_Element>(EHUDElementType.MOVE_RIGHT_BUTTON);
+				if (this._hudArrowGrenade == null)
+				{
+					this._hudArrowGrenade = this.CreateArrow(HUD_Controller.Instance.HUDTutorialArrowGrenadePrefab);
+				}
+				if (hudelement2 != null && hudelement2.Visibility == EHUDElementState.Active)
+				{
+					this.ShowGrenadeArrow(this._hudArrowGrenade, hudelement2, -90f, 0.3f);
+				}
+				else if (hudelement3 != null && hudelement3.Visibility == EHUDElementState.Active)
+				{
+					this.ShowGrenadeArrow(this._hudArrowGrenade, hudelement3, 90f, 0.3f);
+				}
+				else if (hudelement != null && hudelement.Visibility == EHUDElementState.Active && _cover == HUD_Controller.ECoverState.CoverButtonUp)
+				{
+					this.ShowDefaultArrow(this._hudArrow, hudelement, 0f, 0.4f);
+				}
+			}
+			else if (hudelement != null && hudelement.Visibility == EHUDElementState.Active && _cover == HUD_Controller.ECoverState.CoverButtonUp)
+			{
+				this.ShowDefaultArrow(this._hudArrow, hudelement, 0f, 0.4f);
+			}
+		}
+	}
+
+	private void ShowGrenadeArrow(HUD_TutorialArrow arrow, HUD_Element arrowTarget, float angle, float offset)
+	{
+		if (arrow != null && arrowTarget != null && MainSingleton.PlayerData.TutorialArrowGrenadeShowNumber < PlayerHelper.Config.MaxTutorialArrowShowsNumber)
+		{
+			if (arrowTarget.transform != arrow.GetTargetTransform() || !arrow.gameObject.activeSelf)
+			{
+				MainSingleton.PlayerData.TutorialArrowGrenadeShowNumber++;
+			}
+			this.ShowArrow(arrow, arrowTarget, angle, offset);
+		}
+	}
+
+	private void ShowDefaultArrow(HUD_TutorialArrow arrow, HUD_Element arrowTarget, float angle, float offset)
+	{
+		if (arrow != null && arrowTarget != null && MainSingleton.PlayerData.TutorialArrowShowNumber < PlayerHelper.Config.MaxTutorialArrowShowsNumber)
+		{
+			if (arrowTarget.transform != arrow.GetTargetTransform() || !arrow.gameObject.activeSelf)
+			{
+				MainSingleton.PlayerData.TutorialArrowShowNumber++;
+			}
+			this.ShowArrow(arrow, arrowTarget, angle, offset);
+		}
+	}
+
+	private void ShowArrow(HUD_TutorialArrow arrow, HUD_Element arrowTarget, float angle, float offset)
+	{
+		arrow.gameObject.SetActive(true);
+		arrow.Visibility = EHUDElementState.Active;
+		arrow.SetParams(arrowTarget.transform, angle, offset, false);
+	}
+
+	private void HideArrow(HUD_TutorialArrow arrow)
+	{
+		if (arrow != null && arrow.gameObject.activeSelf)
+		{
+			arrow.gameObject.SetActive(false);
+			arrow.Visibility = EHUDElementState.Hidden;
+			arrow.SetParams(null, 0f, 0f, false);
+		}
+	}
+
+	public void HideArrow()
+	{
+		this.HideArrow(this._hudArrow);
+	}
+
+	public void HideAllArrows()
+	{
+		this.HideArrow(this._hudArrow);
+		this.HideArrow(this._hudArrowGrenade);
+	}
+
+	private HUD_TutorialArrow CreateArrow(HUD_TutorialArrow arrowPrefab)
+	{
+		HUD_TutorialArrow hud_TutorialArrow = null;
+		if (arrowPrefab != null)
+		{
+			hud_TutorialArrow = (UnityEngine.Object.Instantiate(arrowPrefab) as HUD_TutorialArrow);
+			hud_TutorialArrow.transform.parent = HUD_Controller.Instance.ScreenCenterTransform;
+			hud_TutorialArrow.transform.localPosition = arrowPrefab.transform.localPosition;
+			hud_TutorialArrow.transform.localScale = arrowPrefab.transform.localScale;
+			hud_TutorialArrow.transform.localRotation = arrowPrefab.transform.localRotation;
+			HUD_Controller.Instance.AddHudElement(hud_TutorialArrow);
+		}
+		return hud_TutorialArrow;
+	}
+}

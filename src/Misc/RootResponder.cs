@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RootResponder : MonoBehaviour {
+
+	public GameObject RootObject;
+}

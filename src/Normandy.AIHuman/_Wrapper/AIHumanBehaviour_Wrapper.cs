@@ -1,0 +1,1 @@
+public class AIHumanBehaviour_Wrapper : Normandy.AIHuman.AIHumanBehaviour { }

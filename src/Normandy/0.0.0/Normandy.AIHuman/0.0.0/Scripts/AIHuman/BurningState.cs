@@ -1,0 +1,8 @@
+namespace Normandy.AIHuman
+{
+	internal enum BurningState
+	{
+		Work,
+		Finishing
+	}
+}

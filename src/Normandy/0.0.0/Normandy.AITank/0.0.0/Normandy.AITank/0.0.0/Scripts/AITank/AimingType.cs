@@ -1,0 +1,10 @@
+namespace Normandy.AITank
+{
+    enum AimingType
+	{
+		NotAmming,
+		PreAmming,
+		LeftAmming,
+		RightAmming
+	}
+}

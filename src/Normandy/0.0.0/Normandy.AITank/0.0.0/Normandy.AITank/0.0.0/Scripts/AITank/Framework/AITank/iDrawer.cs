@@ -1,0 +1,7 @@
+namespace Normandy.AITank
+{
+	public interface IDrawer
+	{
+		void Draw ();
+	}
+}

@@ -1,0 +1,9 @@
+namespace Normandy.AITank
+{
+	public enum RotationType
+	{
+		ROTATION_FORWARD,
+		ROTATION_BACK,
+		ROTATION_FAST
+	}
+}

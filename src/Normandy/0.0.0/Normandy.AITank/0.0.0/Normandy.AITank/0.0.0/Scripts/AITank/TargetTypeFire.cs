@@ -1,0 +1,9 @@
+namespace Normandy.AITank
+{
+	public enum TargetTypeFire
+	{
+		PLAYER,
+		FAKE_TARGET,
+		ALLY
+	}
+}

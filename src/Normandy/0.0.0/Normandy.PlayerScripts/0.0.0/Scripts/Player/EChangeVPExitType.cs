@@ -1,0 +1,8 @@
+namespace Normandy.Player
+{	
+	public enum EChangeVPExitType
+	{
+		IDLE,
+		BAZOOKA_IDLE
+	}
+}

@@ -1,0 +1,9 @@
+namespace Normandy.Player
+{
+	public enum EPose
+	{
+		NORMAL,
+		COVER,
+		SCOPE
+	}
+}

@@ -1,0 +1,9 @@
+using System.Collections;
+
+namespace Zenmetor.AsyncOperations.Coroutines
+{
+	public interface ICoroutineStarter
+	{
+		object StartCoroutine(IEnumerator enumerator);
+	}
+}

@@ -1,0 +1,7 @@
+namespace Zenmetor.CrashReporter
+{
+	public interface ICrashReporter
+	{
+		void SendReports();
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace HTTP
+{
+	public enum RequestState {
+		Waiting,
+		Reading,
+		Done,
+	}
+}

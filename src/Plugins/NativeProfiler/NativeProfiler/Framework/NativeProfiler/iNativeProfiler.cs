@@ -1,0 +1,11 @@
+namespace Zenmetor.NativeProfiler
+{
+	public interface INativeProfiler
+	{
+		ProfilerData GetProfilerDataLastSecond ();
+		void UpdateProfilerDataLastSecond (ref ProfilerData pd);
+		ProfilerData GetProfilerDataSinceLastReset ();
+		void UpdateProfilerDataSinceLastReset (ref ProfilerData pd);
+		void ResetValues ();
+	}
+}

@@ -1,0 +1,12 @@
+namespace PlayHaven
+{
+	public enum PurchaseResolution
+	{
+		Bought,
+		Cancelled,
+		Error,
+		Invalid,
+		Owned,
+		Unset
+	}
+}

@@ -1,0 +1,11 @@
+namespace PlayHaven
+{
+	public enum RequestType
+	{
+		Open,
+		Metadata,
+		Content,
+		Preload,
+		CrossPromotionWidget
+	}
+}

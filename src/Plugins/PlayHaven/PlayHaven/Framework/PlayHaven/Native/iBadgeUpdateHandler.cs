@@ -1,0 +1,4 @@
+namespace PlayHaven
+{
+	public delegate void BadgeUpdateHandler (int requestId, string badge);
+}

@@ -1,0 +1,4 @@
+namespace PlayHaven
+{
+	public delegate void SuccessHandler (int requestId);
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Billboard : MonoBehaviour
+{
+    void LateUpdate()
+    {
+        transform.LookAt(PlayerRoot.Position);
+    }
+}

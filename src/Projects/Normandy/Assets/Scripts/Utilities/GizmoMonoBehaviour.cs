@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class GizmoMonoBehaviour : MonoBehaviour
+{
+	public bool Visible = true; 
+	
+	public virtual void SetVisible(bool visible)
+	{
+		Visible = visible;
+	}
+}

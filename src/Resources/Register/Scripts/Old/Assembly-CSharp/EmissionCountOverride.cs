@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EmissionCountOverride : MonoBehaviour {
+    public int EmitCount;
+
+    private void Start() {}
+
+    private void Update() {}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Normandy.AITank
+{
+	[Serializable]
+    public class AIState_IdleInfo
+    {
+        public float TimeOut;
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace DynamicContent
+{
+    public class LoadAllReadyPacksLogger : LoggerSingleton<LoadAllReadyPacksLogger>
+    {
+        public LoadAllReadyPacksLogger()
+        {
+            SetLoggerName("App.DLC.LoadAllReadyPacks");
+        }
+    }
+}

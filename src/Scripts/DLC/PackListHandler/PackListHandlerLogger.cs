@@ -1,0 +1,12 @@
+namespace DynamicContent
+{
+
+    public class PackListHandlerLogger : LoggerSingleton<PackListHandlerLogger>
+    {
+        public PackListHandlerLogger()
+        {
+            SetLoggerName("App.DynamicConent.PackListHandler");
+        }
+    }
+
+}

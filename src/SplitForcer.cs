@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SplitForcer : MonoBehaviour
+{
+    public ForceSaveType SaveType;
+
+}

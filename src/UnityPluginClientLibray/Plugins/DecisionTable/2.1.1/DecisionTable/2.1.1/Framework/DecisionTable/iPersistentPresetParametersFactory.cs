@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Zenmetor.DecisionTable
+{
+	public interface IPersistentPresetParametersFactory
+	{
+		Dictionary<string, object> Create ();
+	}
+}

@@ -1,0 +1,12 @@
+// ReSharper disable once CheckNamespace
+namespace Zenmetor.Localization.Config
+{
+	public enum ResourceSource
+	{
+		None,
+		Resources,
+		AssetBundle,
+		StreamingAssets,
+		AssetBundles
+	}
+}

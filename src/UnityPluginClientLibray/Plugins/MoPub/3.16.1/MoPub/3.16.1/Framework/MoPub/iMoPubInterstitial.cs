@@ -1,0 +1,9 @@
+using System;
+
+namespace Zenmetor.MoPub
+{
+	public interface IMoPubInterstitial
+	{
+		IMoPubInterstitialShow Show (Action<IMoPubInterstitialShow> onFinish);
+	}
+}

@@ -1,0 +1,8 @@
+using UnityTest;
+public enum LightCubemapBakeQuality : int
+{
+	LightBakeQualityLow,
+	LightBakeQualityMeidum,
+	LightBakeQualityHigh,
+	LightBakeQualityUltraHigh,
+};

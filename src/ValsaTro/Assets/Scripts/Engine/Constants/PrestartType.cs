@@ -1,0 +1,1 @@
+public enum PrestartType { ON_PRESTART, OFF_PRESTART };

@@ -1,0 +1,6 @@
+public enum RequirementType
+{
+	NeedUpgrade,
+	NeedSwap,
+	NeedBuy
+}

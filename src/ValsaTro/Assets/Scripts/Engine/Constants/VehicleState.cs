@@ -1,0 +1,6 @@
+public enum VehicleState
+{
+	Work_State = 0, Park_State, Dead_State, Escaped_State, 
+
+	NeedReload_State, 
+}

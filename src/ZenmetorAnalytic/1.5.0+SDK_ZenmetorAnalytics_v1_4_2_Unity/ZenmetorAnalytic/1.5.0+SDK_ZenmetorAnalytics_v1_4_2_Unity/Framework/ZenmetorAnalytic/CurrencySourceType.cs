@@ -1,0 +1,9 @@
+namespace Zenmetor.ZenmetorAnalytic
+{
+	public enum CurrencySourceType
+	{
+		HC_SOURCE,
+		SC_SOURCE,
+		TC_SOURCE
+	}
+}

@@ -1,0 +1,9 @@
+namespace Zenmetor.ZenmetorAnalytic
+{
+	public enum MissionResolution
+	{
+		MISSION_STARTED,
+		MISSION_COMPLETED,
+		MISSION_FAILED
+	}
+}

@@ -1,0 +1,7 @@
+namespace Zenmetor.AsyncOperations
+{
+	public interface IAsyncAction<OperationProgress> : IAsyncOperation
+	{
+		OperationProgress progress { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Zenmetor.AsyncOperations
+{
+	public interface IAsyncFunc<OperationResult> : IAsyncOperation
+	{
+		OperationResult result { get; }
+	}
+}

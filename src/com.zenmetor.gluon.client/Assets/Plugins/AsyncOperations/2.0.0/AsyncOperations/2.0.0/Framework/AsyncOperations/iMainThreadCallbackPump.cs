@@ -1,0 +1,7 @@
+namespace Zenmetor.AsyncOperations
+{
+	public interface IMainThreadCallbackPump
+	{
+		void CallOnMainThread(System.Action callback);
+	}
+}

@@ -1,0 +1,9 @@
+namespace Zenmetor.DownloadableFiles
+{
+	public enum FileStatus
+	{
+		NoConnection,
+		NotAvailable,
+		Available
+	};
+}

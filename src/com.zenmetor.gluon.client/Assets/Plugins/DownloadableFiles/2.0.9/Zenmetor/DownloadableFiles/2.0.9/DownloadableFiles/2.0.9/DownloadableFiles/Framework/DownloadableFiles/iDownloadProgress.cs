@@ -1,0 +1,8 @@
+namespace Zenmetor.DownloadableFiles
+{
+	public interface IDownloadProgress
+	{
+		long bytesDownloaded { get; }
+		long? bytesToDownload { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Zenmetor.DownloadableFiles
+{
+	public interface IDownloadToFileResult : IDownloadResult
+	{
+		string filePath { get; }
+	}
+}

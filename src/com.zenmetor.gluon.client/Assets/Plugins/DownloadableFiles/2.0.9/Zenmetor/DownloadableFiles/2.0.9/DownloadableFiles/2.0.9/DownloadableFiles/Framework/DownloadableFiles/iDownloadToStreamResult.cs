@@ -1,0 +1,9 @@
+using System.IO;
+
+namespace Zenmetor.DownloadableFiles
+{
+	public interface IDownloadToStreamResult : IDownloadResult
+	{
+		Stream downloadedData { get; }
+	}
+}

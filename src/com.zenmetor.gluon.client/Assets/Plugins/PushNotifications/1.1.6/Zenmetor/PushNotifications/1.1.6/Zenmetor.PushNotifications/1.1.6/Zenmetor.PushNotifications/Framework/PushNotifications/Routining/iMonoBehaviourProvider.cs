@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Zenmetor.PushNotifications.Routining
+{
+	public interface IMonoBehaviourProvider
+	{
+		MonoBehaviour monoBehaviour { get; }
+		void Release();
+	}
+}

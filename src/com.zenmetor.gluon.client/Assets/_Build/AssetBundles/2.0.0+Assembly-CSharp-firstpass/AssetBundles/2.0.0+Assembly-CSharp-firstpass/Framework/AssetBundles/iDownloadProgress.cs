@@ -1,0 +1,9 @@
+namespace Zenmetor.AssetBundles
+{
+	public interface IDownloadProgress
+	{
+		float? progress { get; }
+		long? bytesDownloaded { get; }
+		long? bytesToDownload { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Zenmetor.AssetBundles
+{
+	public interface IProgress
+	{
+		float? progress { get; }
+	}
+}

@@ -1,0 +1,15 @@
+namespace Zenmetor.AssetBundles
+{
+	public enum RemoteBundleState
+	{
+		NoConnection,
+		NotAvailable,
+		Available
+	}
+
+	public interface IRemoteCheckResult
+	{
+		RemoteBundleState remoteBundleState { get; }
+		long? remoteBundleSize { get; }
+	}
+}

@@ -1,0 +1,39 @@
+using System;
+
+namespace zenmetor.Gluon {
+	/// <summary>
+	/// The result of the <code>DeleteMyGroupMemberAttributesRequest</code>
+	/// indicating success of failure.
+	/// </summary>
+	public class DeleteMyGroupMemberAttributesResponse : AbstractGluonResponseMessage {
+		public DeleteMyGroupMemberAttributesResponse() {}
+		
+		/// <summary>
+		/// Group name.
+		/// </summary>
+		/// <value>Group Name</value>
+		public string groupName { get; set; }
+		
+		/// <summary>
+		/// Group type.
+		/// </summary>
+		/// <value>Group Type</value>
+		public string groupType { get; set; }
+		
+		/// <summary>
+		/// List of player's info.
+		/// </summary>
+		/// <value>List of player's info.</value>
+		public PlayerInfo memberInfo  { get; set; }
+
+		public override string ToString() {
+			
+			string result = "DeleteMyGroupMemberAttributesResponse: \n" +
+				"  groupName: " + this.groupName + "\n" +
+				"  groupType: " + this.groupType + "\n" +
+				"  memberInfo: \n" + this.memberInfo + "\n" +
+				"  " + StatusToString();
+			return result;
+		}
+	}
+}

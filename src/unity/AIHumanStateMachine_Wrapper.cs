@@ -1,0 +1,5 @@
+using Normandy.AIHuman;
+
+public class AIHumanStateMachine_Wrapper : AIHumanStateMachine
+{
+}
