@@ -1,0 +1,109 @@
+// The host: does Unity's part for the game's scripts. It loads a scene by creating that scene's start components,
+// runs frames with a fixed time step, and acts as the phone, reading typed commands:
+//   frames N      run N frames            tap PATH     tap the object at PATH (e.g. UIRoot/Camera/Button)
+//   screen        print the open windows and the text of their labels
+//   load SCENE    load a scene            pause|resume the application goes to the background and back
+//   quit
+// usage: dotnet run --project host [SCENE] [--frames N]   (commands from standard input; at its end, quit)
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+static class Program
+{
+    // Scene name → the start components that the scene holds, each on a GameObject of its own name.
+    static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
+    {
+        { "boot", new[] { "Boot" } },
+    };
+
+    static readonly Assembly Game = Assembly.Load("Assembly-CSharp");
+
+    static int Main(string[] args)
+    {
+        string scene = "boot";
+        int frames = 0;
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--frames") frames = int.Parse(args[++i]);
+            else scene = args[i];
+        }
+        Engine.SceneLoader = LoadScene;
+        Console.WriteLine("host: run folder " + Application.runFolder);
+        Engine.LoadScene(scene);
+        Engine.Frames(frames);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, 2);
+            string arg = words.Length > 1 ? words[1].Trim() : "";
+            switch (words[0])
+            {
+                case "": break;
+                case "frames": Engine.Frames(arg == "" ? 1 : int.Parse(arg)); break;
+                case "tap": Tap(arg); break;
+                case "screen": PrintScreen(); break;
+                case "load": Application.LoadLevel(arg); Engine.Frame(); break;
+                case "pause": Engine.ApplicationPause(true); break;
+                case "resume": Engine.ApplicationPause(false); break;
+                case "quit": Engine.ApplicationQuit(); return 0;
+                default: Console.WriteLine("host: unknown command " + words[0]); break;
+            }
+        }
+        Engine.ApplicationQuit();
+        return 0;
+    }
+
+    static bool LoadScene(string name)
+    {
+        string[] starts;
+        if (!Scenes.TryGetValue(name, out starts)) return false;
+        foreach (string typeName in starts)
+        {
+            Type type = Game.GetType(typeName);
+            if (type == null)
+            {
+                Console.WriteLine("host: scene '" + name + "' starts with " + typeName + ", which is not in the build");
+                continue;
+            }
+            new GameObject(typeName).AddComponent(type);
+        }
+        return true;
+    }
+
+    static void Tap(string path)
+    {
+        GameObject go = GameObject.Find(path);
+        if (go == null)
+        {
+            Console.WriteLine("host: nothing to tap at " + path);
+            return;
+        }
+        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        Engine.Frame();
+    }
+
+    static void PrintScreen()
+    {
+        Console.WriteLine("--- screen (scene " + Application.loadedLevelName + ")");
+        foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
+            if (go.transform.parent == null) Print(go.transform, "");
+        Console.WriteLine("---");
+    }
+
+    static void Print(Transform t, string indent)
+    {
+        if (!t.gameObject.activeInHierarchy) return;
+        string text = "";
+        foreach (Component c in t.GetComponents<Component>())
+        {
+            PropertyInfo p = c.GetType().GetProperty("text");
+            if (p != null && p.PropertyType == typeof(string)) text += " \"" + p.GetValue(c, null) + "\"";
+        }
+        Console.WriteLine(indent + t.name + text);
+        foreach (Transform child in t) Print(child, indent + "  ");
+    }
+}
