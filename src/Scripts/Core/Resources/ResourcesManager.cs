@@ -1,0 +1,46 @@
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Loads the game's assets by path: a full asset path ("Assets/Resources/3D/X.prefab") or a Resources path ("3D/X").
+/// </summary>
+public static class ResourcesManager
+{
+	private const string RESOURCES_FOLDER = "Assets/Resources/";
+
+	public static Object Load(string path)
+	{
+		return Load<Object>(path);
+	}
+
+	public static T Load<T>(string path) where T : Object
+	{
+		T asset = Resources.Load<T>(ToResourcesPath(path));
+		if (asset == null)
+		{
+			Debug.LogWarning("ResourcesManager: no asset " + path);
+		}
+		return asset;
+	}
+
+	public static T LoadAndInstantiateAsset<T>(string path) where T : Object
+	{
+		T asset = Load<T>(path);
+		return asset != null ? Object.Instantiate(asset) : null;
+	}
+
+	public static void Unload(Object asset)
+	{
+		Resources.UnloadAsset(asset);
+	}
+
+	private static string ToResourcesPath(string path)
+	{
+		if (path.StartsWith(RESOURCES_FOLDER))
+		{
+			path = path.Substring(RESOURCES_FOLDER.Length);
+			path = Path.ChangeExtension(path, null);
+		}
+		return path;
+	}
+}
