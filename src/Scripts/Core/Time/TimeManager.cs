@@ -1,10 +1,14 @@
+using System;
 using UnityEngine;
 
 /// <summary>
 /// The game's time scale: slow motion effects and the pause, and the deltas that gameplay and UI animations use.
+/// Its instance ticks OnUpdate every frame for the actions that update themselves.
 /// </summary>
-public static class TimeManager
+public class TimeManager : SingletonSpawningMonoBehaviour<TimeManager>
 {
+	public event Action OnUpdate;
+
 	private static bool _paused;
 
 	private static float _timeScaleBeforePause = 1f;
@@ -80,5 +84,13 @@ public static class TimeManager
 		_paused = false;
 		_timeScaleBeforePause = 1f;
 		Time.timeScale = 1f;
+	}
+
+	private void Update()
+	{
+		if (OnUpdate != null)
+		{
+			OnUpdate();
+		}
 	}
 }
