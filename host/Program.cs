@@ -80,9 +80,7 @@ static class Program
             Console.WriteLine("host: nothing to tap at " + path);
             return;
         }
-        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        UICamera.Tap(go);
         Engine.Frame();
     }
 
