@@ -46,6 +46,7 @@ namespace UnityEngine
             ForEachBehaviour("Update");
             RunInvocations();
             Scheduler.Resume(Scheduler.Phase.Update);
+            NavMeshAgent.TickAll(Time.deltaTime);
             ForEachBehaviour("LateUpdate");
             Scheduler.Resume(Scheduler.Phase.EndOfFrame);
             ProcessDestroyQueue();

@@ -45,7 +45,5 @@ namespace UnityEngine
 
     public class GUITexture : Behaviour { }
 
-    public class ParticleSystem : Component { }
-
     public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, RGB565 = 4, ARGB4444, ARGB1555, Default, DefaultHDR = 9, R8 = 16 }
 }
