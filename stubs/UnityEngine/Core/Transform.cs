@@ -62,6 +62,8 @@ namespace UnityEngine
 
         public Transform GetChild(int index) { return m_children[index]; }
 
+        [Obsolete] public int GetChildCount() { return m_children.Count; }
+
         public IEnumerator GetEnumerator() { return new List<Transform>(m_children).GetEnumerator(); }
 
         public int GetSiblingIndex() { return m_parent != null ? m_parent.m_children.IndexOf(this) : 0; }
@@ -194,6 +196,11 @@ namespace UnityEngine
         {
             if (relativeTo == Space.Self) localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+        }
+
+        [Obsolete] public void RotateAroundLocal(Vector3 axis, float angle)
+        {
+            localRotation = m_localRotation * Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis);
         }
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
