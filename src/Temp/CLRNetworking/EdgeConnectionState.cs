@@ -1,6 +1,5 @@
 using System.Net;
 using System.Net.Sockets;
-using WebSocket4Net;
 using CoreLib.Serialization;
 
 #if !NET_3_5

@@ -65,22 +65,22 @@ namespace CoreLib.Serialization
             {
                 var customType = (string)obj["@customType"];
                 
-                GluonClient.Instance.LogMessage("[BsonDeserializer] @customType included in response (for deserialization from Dictionary): " + customType, LogLevel.LOG_LEVEL_DEBUG);
+                Gluon.Instance.LogMessage("[BsonDeserializer] @customType included in response (for deserialization from Dictionary): " + customType, LogLevel.LOG_LEVEL_DEBUG);
 
-                GluonClient.Instance.LogMessage("[BsonDeserializer] Checking type to assembly mapping for (CGS) registered types", LogLevel.LOG_LEVEL_DEBUG);
+                Gluon.Instance.LogMessage("[BsonDeserializer] Checking type to assembly mapping for (CGS) registered types", LogLevel.LOG_LEVEL_DEBUG);
 
                 // support deserializing from CGS?
-                if (GluonClient.Instance.typeAssemblies.ContainsKey(customType))
+                if (Gluon.Instance.typeAssemblies.ContainsKey(customType))
                 {
-                    type = Type.GetType(GluonClient.Instance.typeAssemblies[customType]);
-                    GluonClient.Instance.LogMessage("[BsonDeserializer] found the type in assembly mapping: " + type.AssemblyQualifiedName, LogLevel.LOG_LEVEL_DEBUG);
+                    type = Type.GetType(Gluon.Instance.typeAssemblies[customType]);
+                    Gluon.Instance.LogMessage("[BsonDeserializer] found the type in assembly mapping: " + type.AssemblyQualifiedName, LogLevel.LOG_LEVEL_DEBUG);
                 } else {
                     type = Type.GetType(customType);
                     if (type != null)
                     {
-                        GluonClient.Instance.LogMessage("[BsonDeserializer] found the type directly from @customType string.", LogLevel.LOG_LEVEL_DEBUG);
+                        Gluon.Instance.LogMessage("[BsonDeserializer] found the type directly from @customType string.", LogLevel.LOG_LEVEL_DEBUG);
                     } else {
-                        GluonClient.Instance.LogMessage("[BsonDeserializer] type not found in assembly mapping or directly from @customType, checking all assemblies..", LogLevel.LOG_LEVEL_WARN);
+                        Gluon.Instance.LogMessage("[BsonDeserializer] type not found in assembly mapping or directly from @customType, checking all assemblies..", LogLevel.LOG_LEVEL_WARN);
 
                         int nchecked = 0;
 
@@ -90,12 +90,12 @@ namespace CoreLib.Serialization
                             type = assembly.GetType(customType);
                             if (type != null)
                             {
-                                GluonClient.Instance.LogMessage("[BsonDeserializer] found the type in assembly: " + assembly, LogLevel.LOG_LEVEL_DEBUG);
+                                Gluon.Instance.LogMessage("[BsonDeserializer] found the type in assembly: " + assembly, LogLevel.LOG_LEVEL_DEBUG);
                                 break;
                             }
                         }
 
-                        GluonClient.Instance.LogMessage("[BsonDeserializer] Checked for @customType in " + nchecked + " assemblies", LogLevel.LOG_LEVEL_DEBUG);
+                        Gluon.Instance.LogMessage("[BsonDeserializer] Checked for @customType in " + nchecked + " assemblies", LogLevel.LOG_LEVEL_DEBUG);
                     }
                 }
 
@@ -400,7 +400,7 @@ namespace CoreLib.Serialization
             // adding a @customType attribute so that CGS can deserialize into registered types (i.e. because it has no access to our assemblies)
             if (obj is IJsonSerializable)
             {
-                GluonClient.Instance.LogMessage("[BsonSerializer] @customType appended to request (for CGS use): " + obj.GetType().Name, LogLevel.LOG_LEVEL_DEBUG);
+                Gluon.Instance.LogMessage("[BsonSerializer] @customType appended to request (for CGS use): " + obj.GetType().Name, LogLevel.LOG_LEVEL_DEBUG);
                 SerializeProperty("@customType", obj.GetType().Name, writer);
             }
 

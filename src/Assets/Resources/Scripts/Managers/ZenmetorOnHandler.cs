@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using zenmetor.Gluon;
-using GluonHelpers;
-using Tiny;
 #if (UNITY_ANDROID && !UNITY_EDITOR)
 using GoogleWrapper;
 #elif (UNITY_IOS && !UNITY_EDITOR)
@@ -95,7 +93,7 @@ public class ZenmetorOnHandler : SingletonSpawningMonoBehaviour<ZenmetorOnHandle
 			}
 			return _queue;
 		}
-		private set { }
+		private set { _queue = value; }
 	}
 	
 	private void InitZenmetorOn() {
@@ -281,6 +279,6 @@ public class ZenmetorOnHandler : SingletonSpawningMonoBehaviour<ZenmetorOnHandle
 			}
 			return sIsValidationEnabled;
 		}
-		private set { }
+		private set { Configs.GetEnvironmentState().validateIAPs = value ? "true" : "false"; }
 	}
 }

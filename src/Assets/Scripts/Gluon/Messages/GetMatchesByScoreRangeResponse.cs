@@ -1,6 +1,5 @@
 namespace zenmetor.Gluon {
     using System.Collections.Generic;
-    using Gluon;
 
     public class GetMatchesByScoreRangeResponse : AbstractGluonResponseMessage {
 

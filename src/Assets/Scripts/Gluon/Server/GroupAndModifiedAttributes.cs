@@ -3,9 +3,6 @@ namespace zenmetor.Gluon {
 
     using UnityEngine;
 
-    using Zenmetor.Plugins.AStar;
-    using Zenmetor.Plugins.AStar.Grids;
-    using Zenmetor.Plugins.AStar.Grids.ManhattanGrid;
 
     /// <summary>
     /// For use with both creation and callbacks.

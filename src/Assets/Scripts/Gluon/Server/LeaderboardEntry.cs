@@ -1,9 +1,6 @@
 namespace zenmetor.Gluon {
     using UnityEngine;
 
-    using Zenmetor.Plugins.AStar;
-    using Zenmetor.Plugins.AStar.Grids;
-    using Zenmetor.Plugins.AStar.Grids.ManhattanGrid;
 
     /// <summary>
     /// Adds "entryValueRank" to a leaderboard entry.

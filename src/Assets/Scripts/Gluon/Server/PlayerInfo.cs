@@ -4,9 +4,6 @@ namespace zenmetor.Gluon {
 
     using UnityEngine;
 
-    using Zenmetor.Plugins.AStar;
-    using Zenmetor.Plugins.AStar.Grids;
-    using Zenmetor.Plugins.AStar.Grids.ManhattanGrid;
 
     public class DetailedPlayerInfo : PlayerInfo {
         public DetailedPlayerInfo() : base() {}

@@ -6,9 +6,6 @@ namespace zenmetor.Gluon {
 
     using UnityEngine;
 
-    using Zenmetor.Plugins.AStar;
-    using Zenmetor.Plugins.AStar.Grids;
-    using Zenmetor.Plugins.AStar.Grids.ManhattanGrid;
 
     public static class Common {
 

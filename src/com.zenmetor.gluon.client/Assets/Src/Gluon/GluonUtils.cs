@@ -68,6 +68,7 @@ namespace zenmetor.Gluon
 	}
 	
 	public enum DisconnectReason {
+		NONE,
 		ClientInitiated,
 		ServerDisconnected,
 		NetworkError

@@ -10,6 +10,6 @@ namespace zenmetor.Gluon
 		{
 		}
 
-		public Gluon Gluon { get { return GluonImpl.Instance; } }
+		public Gluon Gluon { get { return Gluon.Instance; } }
 	}
 }

@@ -66,19 +66,19 @@ public class LoginFacebookFlow
   
   public string GetFacebookName()
   {
-    zenmetor.Gluon.GluonClient.Instance.LogMessage("[FacebookFlow] Getting Facebook Name: " + facebook.name, zenmetor.Gluon.LogLevel.LOG_LEVEL_DEBUG, 0);
+    zenmetor.Gluon.Gluon.Instance.LogMessage("[FacebookFlow] Getting Facebook Name: " + facebook.name, zenmetor.Gluon.LogLevel.LOG_LEVEL_DEBUG, 0);
     return facebook.name;
   }
   
 	public bool FacebookLogout()
 	{
-		if(facebook.status == FacebookStatus.COMPLETE || facebook.status == FacebookStatus.LOGIN_IN_PROGRESS)
+		if(facebook.status == FacebookStatus.COMPLETE || facebook.status == FacebookStatus.LOGGING_IN)
 		{
-			GluonClient.Instance.LogMessage ("[FacebookFlow] Logging out of Facebook",LogLevel.LOG_LEVEL_DEBUG);
+			Gluon.Instance.LogMessage ("[FacebookFlow] Logging out of Facebook",LogLevel.LOG_LEVEL_DEBUG);
 			facebook.Logout ();
 			return true;
 		}
-		GluonClient.Instance.LogMessage ("[FacebookFlow] FacebookLogout failed! facebook.status NOT complete or an error occurred.", LogLevel.LOG_LEVEL_DEBUG);
+		Gluon.Instance.LogMessage ("[FacebookFlow] FacebookLogout failed! facebook.status NOT complete or an error occurred.", LogLevel.LOG_LEVEL_DEBUG);
 		return false;
 	}
 	
@@ -96,21 +96,21 @@ public class LoginFacebookFlow
         StackTrace otherTrace = new StackTrace(e,true);
         List<StackFrame> stackTraceAndOriginalTrace = otherTrace.GetFrames().ToList();
         stackTraceAndOriginalTrace.AddRange(stackTrace.GetFrames().ToList());
-        GluonClient.Instance.OnException(e, stackTraceAndOriginalTrace);
+        Gluon.Instance.OnException(e, stackTraceAndOriginalTrace);
       }
     }
   }
   
 	public void OnFacebookLoggedIn (bool success)
 	{
-		GluonClient.Instance.LogMessage("[FacebookFlow] OnFacebookLoggedIn callback called! Success = " + success, LogLevel.LOG_LEVEL_DEBUG);
+		Gluon.Instance.LogMessage("[FacebookFlow] OnFacebookLoggedIn callback called! Success = " + success, LogLevel.LOG_LEVEL_DEBUG);
     
 		if (success)
 		{
 			Gluon.Instance.facebookId = facebook.id;
 			Gluon.Instance.facebookName = facebook.name;
 			
-			GluonClient.Instance.LogMessage ("[FacebookFlow] Connecting to Edge with FB"+
+			Gluon.Instance.LogMessage ("[FacebookFlow] Connecting to Edge with FB"+
                                        "\n[FacebookFlow] player name: " + Gluon.Instance.playerInfo.playerId +
                                        "\n[FacebookFlow] auth: " + (String.IsNullOrEmpty(facebook.auth) ? "(empty)" : "(set)") +
                                        "\n[FacebookFlow] id: " + Gluon.Instance.facebookId +
@@ -139,28 +139,28 @@ public class LoginFacebookFlow
 			
 			if(registering)
 			{
-				GluonClient.Instance.LogMessage("[FacebookFlow] Registering Facebook credentials.", LogLevel.LOG_LEVEL_DEBUG, 2);
-				GluonImpl.Instance.Connect(OnConnectRegisterFacebook);
+				Gluon.Instance.LogMessage("[FacebookFlow] Registering Facebook credentials.", LogLevel.LOG_LEVEL_DEBUG, 2);
+				Gluon.Instance.Connect(OnConnectRegisterFacebook);
 			}
 			else
 			{
-				GluonClient.Instance.LogMessage("[FacebookFlow] Authenticating Facebook credentials.", LogLevel.LOG_LEVEL_DEBUG, 2);
-				GluonImpl.Instance.Connect(OnConnectAuthenticateFacebook);
+				Gluon.Instance.LogMessage("[FacebookFlow] Authenticating Facebook credentials.", LogLevel.LOG_LEVEL_DEBUG, 2);
+				Gluon.Instance.Connect(OnConnectAuthenticateFacebook);
 			}
 		}
 		else
 		{
-			GluonClient.Instance.LogMessage ("[FacebookFlow] OnFacebookLoggedIn Failed!", LogLevel.LOG_LEVEL_DEBUG);
+			Gluon.Instance.LogMessage ("[FacebookFlow] OnFacebookLoggedIn Failed!", LogLevel.LOG_LEVEL_DEBUG);
 			this.TriggerCallersFBLoginDelegate(false);
 		}
 	}
 	  
   private void OnAuthenticated(AuthenticateFacebookPlayerMessage afpm)
   {
-    GluonClient.Instance.LogMessage ("[FacebookFlow] OnAuthenticated called!", LogLevel.LOG_LEVEL_INFO, 2);
+    Gluon.Instance.LogMessage ("[FacebookFlow] OnAuthenticated called!", LogLevel.LOG_LEVEL_INFO, 2);
     if (afpm.succeeded)
     {
-      GluonClient.Instance.LogMessage ("[FacebookFlow] Authenticate Facebook Successful!", LogLevel.LOG_LEVEL_INFO, 2);
+      Gluon.Instance.LogMessage ("[FacebookFlow] Authenticate Facebook Successful!", LogLevel.LOG_LEVEL_INFO, 2);
       
       Gluon.Instance.loginId = afpm.response.loginId;
       Gluon.Instance.session = afpm.response.session;
@@ -188,8 +188,8 @@ public class LoginFacebookFlow
     }
     else
     {
-      GluonClient.Instance.LogMessage("[FacebookFlow] OnAuthenticated Failed!", LogLevel.LOG_LEVEL_INFO, 2);
-      GluonClient.Instance.LogMessage("[FacebookFlow] Error Type: " + afpm.response.errorType + "\nDescription: " + afpm.response.description , LogLevel.LOG_LEVEL_INFO, 2);
+      Gluon.Instance.LogMessage("[FacebookFlow] OnAuthenticated Failed!", LogLevel.LOG_LEVEL_INFO, 2);
+      Gluon.Instance.LogMessage("[FacebookFlow] Error Type: " + afpm.response.errorType + "\nDescription: " + afpm.response.description , LogLevel.LOG_LEVEL_INFO, 2);
       
       Gluon.Instance.loginError = afpm.response.errorType;
       Gluon.Instance.loginErrorDescription = "AuthenticateFacebookPlayer error: " + afpm.response.description;
@@ -202,12 +202,12 @@ public class LoginFacebookFlow
   {
     if (success)
     {
-      GluonClient.Instance.LogMessage("[FacebookFlow] Connect success, now Authenticate FB player...", LogLevel.LOG_LEVEL_DEBUG);
-      GluonInternal.AuthenticateFacebookPlayer(Gluon.Instance.loginId, facebook.auth, facebook.id, "CLIENT_SECRET_PLACEHOLDER", Gluon.Instance.gameId, OnAuthenticated, null);
+      Gluon.Instance.LogMessage("[FacebookFlow] Connect success, now Authenticate FB player...", LogLevel.LOG_LEVEL_DEBUG);
+      Gluon.AuthenticateFacebookPlayer(Gluon.Instance.loginId, facebook.auth, facebook.id, "CLIENT_SECRET_PLACEHOLDER", Gluon.Instance.gameId, OnAuthenticated, null);
     }
     else
     {
-      GluonClient.Instance.LogMessage ("[FacebookFlow] Connect failed!", LogLevel.LOG_LEVEL_DEBUG);
+      Gluon.Instance.LogMessage ("[FacebookFlow] Connect failed!", LogLevel.LOG_LEVEL_DEBUG);
       
       if (Gluon.Instance.loginError == ErrorType.NO_ERROR)
       {
@@ -225,7 +225,7 @@ public class LoginFacebookFlow
     onFacebookLoginComplete = oFA;
     
     //Look for Gluon stored Guid
-    GluonClient.Instance.LogMessage("[FacebookFlow] Callbacks set, now attempting to login to Facebook...", LogLevel.LOG_LEVEL_DEBUG);
+    Gluon.Instance.LogMessage("[FacebookFlow] Callbacks set, now attempting to login to Facebook...", LogLevel.LOG_LEVEL_DEBUG);
     
     if(String.IsNullOrEmpty(Gluon.Instance.loginId))
     {
@@ -237,16 +237,16 @@ public class LoginFacebookFlow
     }
     if(String.IsNullOrEmpty(Gluon.Instance.loginId))
     {
-      GluonClient.Instance.LogMessage("[FacebookFlow] Somehow we were unable to set the device id", LogLevel.LOG_LEVEL_WARN);
+      Gluon.Instance.LogMessage("[FacebookFlow] Somehow we were unable to set the device id", LogLevel.LOG_LEVEL_WARN);
     }
   
 		if(facebook.status == FacebookStatus.COMPLETE)
 		{
-	    GluonClient.Instance.LogMessage("[FacebookFlow] Already Logged In! Moving on to authenticating...", LogLevel.LOG_LEVEL_DEBUG);
+	    Gluon.Instance.LogMessage("[FacebookFlow] Already Logged In! Moving on to authenticating...", LogLevel.LOG_LEVEL_DEBUG);
       Gluon.Instance.facebookId = facebook.id;
       Gluon.Instance.facebookName = facebook.name;
       
-      GluonClient.Instance.LogMessage ("[FacebookFlow] Connecting to Edge with FB"+
+      Gluon.Instance.LogMessage ("[FacebookFlow] Connecting to Edge with FB"+
                                        "\n[FacebookFlow] player name: " + Gluon.Instance.playerInfo.playerId +
                                        "\n[FacebookFlow] auth: " + (String.IsNullOrEmpty(facebook.auth) ? "(empty)" : "(set)") +
                                        "\n[FacebookFlow] id: " + Gluon.Instance.facebookId +
@@ -273,14 +273,14 @@ public class LoginFacebookFlow
 			
 			PlayerPrefs.Save();
 			
-			GluonClient.Instance.LogMessage("[FacebookFlow] Authenticating with Facebook credentials.", LogLevel.LOG_LEVEL_DEBUG, 2);
-	    GluonImpl.Instance.Connect(OnConnectAuthenticateFacebook);
+			Gluon.Instance.LogMessage("[FacebookFlow] Authenticating with Facebook credentials.", LogLevel.LOG_LEVEL_DEBUG, 2);
+	    Gluon.Instance.Connect(OnConnectAuthenticateFacebook);
 	  }
 		else
 		{
 			if(facebook != null)
 			{
-				GluonClient.Instance.LogMessage("[FacebookFlow] Calling facebook.Login() using OnFacebookLoggedIn callback.", LogLevel.LOG_LEVEL_DEBUG);
+				Gluon.Instance.LogMessage("[FacebookFlow] Calling facebook.Login() using OnFacebookLoggedIn callback.", LogLevel.LOG_LEVEL_DEBUG);
 				facebook.Login(OnFacebookLoggedIn);
 			}
 		}
@@ -288,10 +288,10 @@ public class LoginFacebookFlow
   
   private void OnRegistered(RegisterFacebookPlayerMessage rfpm)
   {
-    GluonClient.Instance.LogMessage ("[FacebookFlow] OnRegistered called!", LogLevel.LOG_LEVEL_DEBUG, 2);
+    Gluon.Instance.LogMessage ("[FacebookFlow] OnRegistered called!", LogLevel.LOG_LEVEL_DEBUG, 2);
     if (rfpm.succeeded)
     {
-      GluonClient.Instance.LogMessage ("[FacebookFlow] Register Facebook Successful!", LogLevel.LOG_LEVEL_DEBUG, 2);
+      Gluon.Instance.LogMessage ("[FacebookFlow] Register Facebook Successful!", LogLevel.LOG_LEVEL_DEBUG, 2);
       
       Gluon.Instance.loginId = rfpm.response.loginId;
       Gluon.Instance.session = rfpm.response.session;
@@ -319,8 +319,8 @@ public class LoginFacebookFlow
     }
     else
     {
-      GluonClient.Instance.LogMessage("[FacebookFlow] OnRegistered Failed!", LogLevel.LOG_LEVEL_DEBUG);
-      GluonClient.Instance.LogMessage("[FacebookFlow] Error Type: " + rfpm.response.errorType + "\nDescription: " + rfpm.response.description , LogLevel.LOG_LEVEL_DEBUG);
+      Gluon.Instance.LogMessage("[FacebookFlow] OnRegistered Failed!", LogLevel.LOG_LEVEL_DEBUG);
+      Gluon.Instance.LogMessage("[FacebookFlow] Error Type: " + rfpm.response.errorType + "\nDescription: " + rfpm.response.description , LogLevel.LOG_LEVEL_DEBUG);
       
       Gluon.Instance.loginError = rfpm.response.errorType;
       Gluon.Instance.loginErrorDescription = "RegisterFacebookPlayer error: " + rfpm.response.description;
@@ -333,12 +333,12 @@ public class LoginFacebookFlow
   {
     if (success)
     {
-      GluonClient.Instance.LogMessage("[FacebookFlow] Connect success, now Register FB player...", LogLevel.LOG_LEVEL_DEBUG);
-      GluonInternal.RegisterFacebookPlayer(Gluon.Instance.loginId, facebook.auth, facebook.id, "CLIENT_SECRET_PLACEHOLDER", Gluon.Instance.gameId, OnRegistered, null);
+      Gluon.Instance.LogMessage("[FacebookFlow] Connect success, now Register FB player...", LogLevel.LOG_LEVEL_DEBUG);
+      Gluon.RegisterFacebookPlayer(Gluon.Instance.loginId, facebook.auth, facebook.id, "CLIENT_SECRET_PLACEHOLDER", Gluon.Instance.gameId, OnRegistered, null);
     }
     else
     {
-      GluonClient.Instance.LogMessage ("[FacebookFlow] Connect failed!", LogLevel.LOG_LEVEL_DEBUG);
+      Gluon.Instance.LogMessage ("[FacebookFlow] Connect failed!", LogLevel.LOG_LEVEL_DEBUG);
       
       if (Gluon.Instance.loginError == ErrorType.NO_ERROR)
       {
@@ -355,13 +355,13 @@ public class LoginFacebookFlow
     registering = true;
     onFacebookLoginComplete = oFA;
     
-    GluonClient.Instance.LogMessage("[FacebookFlow] Callbacks set, now attempting to login to Facebook...", LogLevel.LOG_LEVEL_DEBUG);
+    Gluon.Instance.LogMessage("[FacebookFlow] Callbacks set, now attempting to login to Facebook...", LogLevel.LOG_LEVEL_DEBUG);
     
 		if(facebook.status == FacebookStatus.COMPLETE)
 		{
       Gluon.Instance.facebookId = facebook.id;
       Gluon.Instance.facebookName = facebook.name;
-      GluonClient.Instance.LogMessage("[FacebookFlow] Already signed in to Facebook, ready to auth with:"+
+      Gluon.Instance.LogMessage("[FacebookFlow] Already signed in to Facebook, ready to auth with:"+
                                        "\n[FacebookFlow] player name: " + Gluon.Instance.playerInfo.playerId +
                                        "\n[FacebookFlow] auth: " + (String.IsNullOrEmpty(facebook.auth) ? "(empty)" : "(set)") +
                                        "\n[FacebookFlow] id: " + Gluon.Instance.facebookId +
@@ -388,14 +388,14 @@ public class LoginFacebookFlow
 			
 			PlayerPrefs.Save();
 			
-			GluonClient.Instance.LogMessage("[FacebookFlow] Registering with Facebook credentials.", LogLevel.LOG_LEVEL_DEBUG, 2);
-			GluonImpl.Instance.Connect(OnConnectRegisterFacebook);
+			Gluon.Instance.LogMessage("[FacebookFlow] Registering with Facebook credentials.", LogLevel.LOG_LEVEL_DEBUG, 2);
+			Gluon.Instance.Connect(OnConnectRegisterFacebook);
 		}
 		else
 		{
 			if(facebook != null)
 			{
-				GluonClient.Instance.LogMessage("[FacebookFlow] Calling facebook.Login() using OnFacebookLoggedIn callback.", LogLevel.LOG_LEVEL_DEBUG);
+				Gluon.Instance.LogMessage("[FacebookFlow] Calling facebook.Login() using OnFacebookLoggedIn callback.", LogLevel.LOG_LEVEL_DEBUG);
 				facebook.Login(OnFacebookLoggedIn);
 			}
 		}

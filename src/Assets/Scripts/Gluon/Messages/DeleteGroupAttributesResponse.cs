@@ -1,0 +1,10 @@
+namespace zenmetor.Gluon {
+
+    public class DeleteGroupAttributesResponse : AbstractGluonResponseMessage {
+
+        public DeleteGroupAttributesResponse() { }
+
+        public string groupName { get; set; }
+        public string groupType { get; set; }
+    }
+}

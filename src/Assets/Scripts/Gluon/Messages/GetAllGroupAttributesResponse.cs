@@ -1,0 +1,9 @@
+namespace zenmetor.Gluon {
+
+    public class GetAllGroupAttributesResponse : AbstractGluonResponseMessage {
+
+        public GetAllGroupAttributesResponse() { }
+
+        public GroupAttributes groupAttributes { get; set; }
+    }
+}

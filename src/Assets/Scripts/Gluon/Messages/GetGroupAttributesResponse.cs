@@ -1,0 +1,9 @@
+namespace zenmetor.Gluon {
+
+    public class GetGroupAttributesResponse : AbstractGluonResponseMessage {
+
+        public GetGroupAttributesResponse() { }
+
+        public GroupAttributes groupAttributes { get; set; }
+    }
+}

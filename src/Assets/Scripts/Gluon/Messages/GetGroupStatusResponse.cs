@@ -1,0 +1,11 @@
+namespace zenmetor.Gluon {
+
+    public class GetGroupStatusResponse : AbstractGluonResponseMessage {
+
+        public GetGroupStatusResponse() { }
+
+        public string groupName { get; set; }
+        public string groupType { get; set; }
+        public string status { get; set; }
+    }
+}

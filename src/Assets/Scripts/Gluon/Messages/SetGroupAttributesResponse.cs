@@ -1,0 +1,10 @@
+namespace zenmetor.Gluon {
+
+    public class SetGroupAttributesResponse : AbstractGluonResponseMessage {
+
+        public SetGroupAttributesResponse() { }
+
+        public string groupName { get; set; }
+        public string groupType { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace zenmetor.Gluon {
+
+    public class SetGroupStatusResponse : AbstractGluonResponseMessage {
+
+        public SetGroupStatusResponse() { }
+
+        public string groupName { get; set; }
+        public string groupType { get; set; }
+        public string status { get; set; }
+    }
+}

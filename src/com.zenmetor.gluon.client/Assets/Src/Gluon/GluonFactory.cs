@@ -1,0 +1,7 @@
+namespace zenmetor.Gluon
+{
+	public interface GluonFactory
+	{
+		Gluon Gluon { get; }
+	}
+}

@@ -1,0 +1,8 @@
+namespace zenmetor.Gluon
+{
+	public enum GluonResponseStatus
+	{
+		SUCCESS,
+		FAILURE
+	}
+}

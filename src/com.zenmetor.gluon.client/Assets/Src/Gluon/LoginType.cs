@@ -1,0 +1,10 @@
+namespace zenmetor.Gluon
+{
+	public enum LoginType
+	{
+		NONE,
+		DEVICE,
+		EMAIL,
+		FACEBOOK
+	}
+}

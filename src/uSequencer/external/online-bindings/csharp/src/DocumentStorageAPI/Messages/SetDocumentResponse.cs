@@ -1,0 +1,9 @@
+namespace zenmetor.Gluon {
+
+    public class SetDocumentResponse : AbstractGluonResponseMessage {
+
+        public SetDocumentResponse() { }
+
+        public string documentId { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace zenmetor.Gluon {
+
+    public class ClaimQueuedItemsRollbackResponse : AbstractGluonResponseMessage {
+
+        public ClaimQueuedItemsRollbackResponse() { }
+
+        public string claimId { get; set; }
+    }
+}
