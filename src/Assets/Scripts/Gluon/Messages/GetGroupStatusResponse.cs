@@ -6,6 +6,6 @@ namespace zenmetor.Gluon {
 
         public string groupName { get; set; }
         public string groupType { get; set; }
-        public string status { get; set; }
+        public string groupStatus { get; set; }
     }
 }
