@@ -14,7 +14,6 @@ namespace DynamicContent
 	using Object = UnityEngine.Object;
 	using TextAsset = UnityEngine.TextAsset;
 	using UnityEngine;
-    using SimpleJSON;
 	using Networking = Zenmetor.Platform.Networking;
 
 	public static class DynamicContentManager

@@ -101,12 +101,17 @@ namespace DynamicContent
                         yield return coroutineStarter.StartCoroutine(WaitRealTimeSeconds(interval));
                         continue;
                     }
+                    bool readFailed = false;
                     try
                     {
                         checkABTesting = GetABTestingFromFile(tempABPath);
                         result.newABTesting = checkABTesting;
                     }
                     catch
+                    {
+                        readFailed = true;
+                    }
+                    if (readFailed)
                     {
                         yield return coroutineStarter.StartCoroutine(WaitRealTimeSeconds(interval));
                         continue;

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Zenmetor.AsyncOperations;
-using Zenmetor.Web;
-using Zenmetor.Web.Transactions;
 using Zenmetor.AsyncOperations.Coroutines;
 
 namespace Zenmetor.AssetBundles.Internal

@@ -3,7 +3,6 @@ using Zenmetor.AsyncOperations;
 using Zenmetor.AsyncOperations.Coroutines;
 using System.Collections;
 using System.Collections.Generic;
-using Zenmetor.Web;
 
 namespace Zenmetor.AssetBundles.Internal
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Zenmetor.AssetBundles.Internal;
 using Zenmetor.AsyncOperations;
 using Zenmetor.AsyncOperations.Coroutines;
-using Zenmetor.Web;
 
 namespace Zenmetor.AssetBundles
 {

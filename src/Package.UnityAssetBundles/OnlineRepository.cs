@@ -4,7 +4,6 @@ using Zenmetor.AssetBundles.Internal;
 using Zenmetor.AsyncOperations;
 using Zenmetor.AsyncOperations.Coroutines;
 using Zenmetor.DownloadableFiles;
-using Zenmetor.Web;
 
 namespace Zenmetor.AssetBundles
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Zenmetor.AssetBundles.Internal {
 	public sealed class PresetDownloadProgress : IDownloadProgress {
-        public PresetDownloadProgress(float? progress, long? bytesDownloaded, long? bytesToDownload) {
+        public PresetDownloadProgress(float? progress, long? bytesDownloaded = null, long? bytesToDownload = null) {
             _progress = progress;
             if (_progress == null && bytesDownloaded != null && bytesToDownload != null) {
                 if (bytesToDownload != null && bytesToDownload.Value > 0) {

@@ -9,7 +9,7 @@ namespace DynamicContent
 			Exception exception = loadFromCacheOrDownload.exception;
 			if (exception == null)
 			{
-				return loadFromCacheOrDownload.result == null ? DLCError.PackListLoadUnknownError : DLCError.Ok;
+				return loadFromCacheOrDownload.result == null ? DLCError.ResultIsNull : DLCError.None;
 			}
 
 			while (exception.InnerException != null)

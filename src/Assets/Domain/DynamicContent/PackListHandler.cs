@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Zenmetor.AsyncOperations;
 using Zenmetor.AssetBundles;
-using Zenmetor.Platform.Networking;
+using static Zenmetor.Platform.Networking;
 
 
 namespace DynamicContent
@@ -14,7 +14,7 @@ namespace DynamicContent
 		IAsyncFunc<IDownloadProgress, IPackListDownloadResult> Download(long? presetTotalSize, Action<IAsyncFunc<IDownloadProgress, IPackListDownloadResult>> onFinish);
 		IAsyncAction<IProgress> Decompress(Action<IAsyncAction<IProgress>> onFinish);
 		IAsyncFunc<IProgress, IList<IPack>> Load(Action<IAsyncFunc<IProgress, IList<IPack>>> onFinish);
-		IPackListHandlerLoadFromCacheOrDownload LoadFromCacheOrDownload(Action<IPackListHandlerLoadFromCacheOrDownload> onFinish);
+		IPackListHandlerLoadFromCacheOrDownload LoadFromCacheOrDownload(Action<IPackListHandlerLoadFromCacheOrDownload> onFinish = null);
 	}
 
 	public interface IPackListHandlerProgressWrapper

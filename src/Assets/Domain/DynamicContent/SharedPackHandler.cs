@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Soldaza.Config;
 using Zenmetor.AsyncOperations;
 using Zenmetor.AssetBundles;
 using Zenmetor.DownloadableFiles;
-using Zenmetor.Networking;
 
 
 namespace DynamicContent
@@ -26,10 +24,10 @@ namespace DynamicContent
 	public interface ISharedPackHandler
 	{
 		IUnsafeSharedPackLocalCheck UnsafeSharedPackLocalCheck(Action<IUnsafeSharedPackLocalCheck> onFinish);
-		ISharedPackCheck Check(Action<ISharedPackCheck> onFinish);
+		ISharedPackCheck Check(Action<ISharedPackCheck> onFinish = null);
 		ISharedPackDownload Download(Action<ISharedPackDownload> onFinish);
 		ISharedPackDecompress Decompress(Action<ISharedPackDecompress> onFinish);
-		ISharedPackLoad Load(Action<ISharedPackLoad> onFinish);
+		ISharedPackLoad Load(Action<ISharedPackLoad> onFinish = null);
 
 		SharedPackState currentState { get; }
 	}

@@ -1,16 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Soldaza.API;
-using Soldaza.API.EventTracking.KontagentSchema.Dto;
-using Soldaza.Config;
-using Soldaza.Config.Kontagent;
-using Soldaza.Configuration;
-using Soldaza.Service;
 using Zenmetor.AssetBundles;
 using Zenmetor.DownloadableFiles;
-using Zenmetor.Networking;
-using Zenmetor.Platform.Networking;
-using UnityEngine.Analytics;
+using static Zenmetor.Platform.Networking;
 
 
 namespace DynamicContent

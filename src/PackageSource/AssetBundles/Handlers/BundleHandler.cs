@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Zenmetor.AssetBundles.Internal;
 using Zenmetor.AsyncOperations;
-using Zenmetor.Plugins.ALogger;
 
 namespace Zenmetor.AssetBundles
 {

@@ -7,7 +7,7 @@ namespace Zenmetor.AssetBundles.Internal
         private BundleState _bundleState;
         private long? _bundleSize;
 
-        public BundleCheckResult(BundleState bundleState, long? bundleSize)
+        public BundleCheckResult(BundleState bundleState, long? bundleSize = null)
         {
             _bundleState = bundleState;
             _bundleSize = bundleSize;

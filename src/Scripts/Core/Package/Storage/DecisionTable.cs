@@ -19,7 +19,7 @@ namespace Zenmetor.DecisionTable
       [XmlAttribute("Id")]
       public string id;
       [XmlArray("Data"), XmlArrayItem("Entry")]
-      public List<KeyValuePair<string,string>> data;
+      public List<DataEntry> data;
     }
     [XmlType("Condition")]
     public class Condition

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using DynamicContent;
 using Zenmetor.AssetBundles;
+using Index = Zenmetor.AssetBundles.Index;
 using Zenmetor.UnityBuildSystem;
 using UnityEngine;
 

@@ -7,6 +7,7 @@ using Zenmetor.AsyncOperations;
 using Zenmetor.AsyncOperations.Coroutines;
 using UnityEngine;
 using Zenmetor.AssetBundles;
+using Index = Zenmetor.AssetBundles.Index;
 using Zenmetor.AssetBundles.Internal;
 
 namespace DynamicContent

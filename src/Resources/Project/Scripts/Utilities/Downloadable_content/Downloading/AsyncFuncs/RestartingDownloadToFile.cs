@@ -1,6 +1,5 @@
 using System;
 using Zenmetor.AsyncOperations;
-using Zenmetor.Debugging;
 using Zenmetor.DownloadableFiles;
 
 namespace DownloadableContent

@@ -91,7 +91,7 @@ namespace DynamicContent {
 			};
 			
 			var manager = new LocalBundlesRepositoryCacheManager(cacheDirectory, cleanableLocalRepositoryFactory, cleanableUnityCacheFactory, cleanUpOperationFactory);
-			repositoryFactory = cacheManager = manager;
+			repositoryFactory = manager; cacheManager = manager;
 
 			// --- end of local asset bundle cache ---
 

@@ -1,0 +1,8 @@
+using Zenmetor.AsyncOperations;
+
+namespace DynamicContent
+{
+	public interface IABTesting : IAsyncFunc<IABTestingResult>
+	{
+	}
+}

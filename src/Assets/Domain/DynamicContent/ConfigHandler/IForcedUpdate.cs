@@ -1,0 +1,8 @@
+using Zenmetor.AsyncOperations;
+
+namespace DynamicContent
+{
+	public interface IForcedUpdate : IAsyncFunc<IForcedUpdateResult>
+	{
+	}
+}

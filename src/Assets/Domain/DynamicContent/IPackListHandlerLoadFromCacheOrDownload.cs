@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using Zenmetor.AsyncOperations;
+using Zenmetor.AssetBundles;
+
+namespace DynamicContent
+{
+	public interface IPackListHandlerLoadFromCacheOrDownload : IAsyncFunc<ILoadFromCacheOrDownloadProgress, IList<IPack>>
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using Zenmetor.AsyncOperations;
+using Zenmetor.AssetBundles;
+
+namespace DynamicContent
+{
+	public interface ISharedPackDownload : IAsyncFunc<IDownloadProgress, ISharedPackCheckResult>
+	{
+	}
+}

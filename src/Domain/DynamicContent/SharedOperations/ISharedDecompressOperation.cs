@@ -1,0 +1,6 @@
+namespace DynamicContent.SharedOperations
+{
+	public interface ISharedDecompressOperation : ISharedOperation<ISharedPackDecompress>
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace DynamicContent.SharedOperations
+{
+	public interface ISharedPackCheckWrapper : ISharedPackCheck, ISharedOperationWrapper
+	{
+	}
+}

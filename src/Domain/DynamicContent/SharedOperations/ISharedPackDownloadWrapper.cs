@@ -1,0 +1,6 @@
+namespace DynamicContent.SharedOperations
+{
+	public interface ISharedPackDownloadWrapper : ISharedPackDownload, ISharedOperationWrapper
+	{
+	}
+}

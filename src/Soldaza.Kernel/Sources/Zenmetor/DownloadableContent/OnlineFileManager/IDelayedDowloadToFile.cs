@@ -1,0 +1,8 @@
+using Zenmetor.DownloadableFiles;
+
+namespace DownloadableContent.OnlineFileManager
+{
+	public interface IDelayedDowloadToFile : IDownloadToFile, IDelayedOperation
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using Zenmetor.AsyncOperations;
+
+namespace Zenmetor.DownloadableFiles
+{
+	public interface IDownloadToFile : IAsyncFunc<IDownloadProgress, IDownloadToFileResult>
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using Zenmetor.AsyncOperations;
+
+namespace Zenmetor.DownloadableFiles
+{
+	public interface IFileCheck : IAsyncFunc<IFileCheckResult>
+	{
+	}
+}
