@@ -3,6 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Loads the game's assets by path: a full asset path ("Assets/Resources/3D/X.prefab") or a Resources path ("3D/X").
+/// An asset that a loaded pack (asset bundle) holds under its full asset path comes from the pack.
 /// </summary>
 public static class ResourcesManager
 {
@@ -15,6 +16,10 @@ public static class ResourcesManager
 
 	public static T Load<T>(string path) where T : Object
 	{
+		if (Zenmetor.AssetBundles.AssetBundles.Contains(path))
+		{
+			return Zenmetor.AssetBundles.AssetBundles.Load<T>(path);
+		}
 		T asset = Resources.Load<T>(ToResourcesPath(path));
 		if (asset == null)
 		{

@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using DynamicContent;
+using UnityEngine;
+using Xunit;
+using Zenmetor.AssetBundles;
+using Zenmetor.DownloadableFiles;
+using Zenmetor.DynamicContentPipeline;
+using Zenmetor.UnityBuildSystem;
+
+// Boot's content update (DynamicContentManager.Update, as DCPUpdateAction starts it) and the pack jobs, against the
+// content server serving a copy of Assets/Content, run by the engine's frame loop.
+public class DynamicContentTests : IDisposable
+{
+    const string BaseUrl = "http://content.example/live";
+    const string Packs = "http://content.example/live/android/packs/v1/";
+    static readonly string[] Configs = { "VIPEventTiers.xml" };
+    static readonly string RunFolder = Path.Combine(Path.GetTempPath(), "normandy-dlc-run-" + Guid.NewGuid().ToString("N"));
+
+    readonly ContentServer _server;
+    ForcedUpdateStatus? _forcedUpdateStatus;
+    string _forcedUpdateUrl;
+
+    static DynamicContentTests()
+    {
+        Application.runFolder = RunFolder;
+    }
+
+    public DynamicContentTests()
+    {
+        _server = new ContentServer();
+        ContentLayout.host = _server.Url;
+        if (DynamicContentManager.currentCheck != null)
+        {
+            DynamicContentManager.currentCheck.Stop();
+            DynamicContentManager.currentCheck = null;
+        }
+        AssetBundles.UnloadAll(true);
+        DependencyRegistration.ClearPackCache();
+        foreach (string folder in new[] { Application.persistentDataPath, Application.temporaryCachePath })
+        {
+            Directory.Delete(folder, true);
+            Directory.CreateDirectory(folder);
+        }
+    }
+
+    public void Dispose()
+    {
+        _server.Dispose();
+    }
+
+    [Fact]
+    public void ObsoleteVersionAsksForTheUpdateAndStops()
+    {
+        _server.Write("live/android/ForcedUpdate.xml", "<forced_update><obsolete_version version=\"" + BuildInfo.buildTag + "\" /><update_url url=\"market://details?id=x\" /></forced_update>");
+
+        KeyValuePair<SharedPackState?, Exception> finish = Update();
+
+        Assert.Equal(ForcedUpdateStatus.Obsolete, _forcedUpdateStatus);
+        Assert.Equal("market://details?id=x", _forcedUpdateUrl);
+        Assert.Null(finish.Key);
+        Assert.Equal("ForcedUpdate Stop", finish.Value.Message);
+    }
+
+    [Fact]
+    public void FirstRunDownloadsTheTableConfigsAndIndexPackSecondRunDownloadsNothing()
+    {
+        KeyValuePair<SharedPackState?, Exception> first = Update();
+
+        Assert.Null(first.Value);
+        Assert.Equal(SharedPackState.Loaded, first.Key);
+        Assert.Equal(ForcedUpdateStatus.UptoDate, _forcedUpdateStatus);
+        Assert.True(DynamicContentManager.hasDownloadBeenStarted);
+        string variant = DynamicContentManager.abTestingResult[Zenmetor.DecisionTable.Solver.TRANSITION_HISTORY_KEY];
+        Assert.Contains(variant, new[] { "A", "A>B" });
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "ABTesting-" + BuildInfo.buildTag + ".xml.tag")));
+        string config = Path.Combine(Application.temporaryCachePath, BuildInfo.buildTag + "_VIPEventTiers.xml");
+        Assert.Equal(_server.Read("live/android/1.0.0/configs/" + (variant == "A" ? "A" : "B") + "/VIPEventTiers.xml"), File.ReadAllText(config));
+        Assert.True(AssetBundles.Contains("Assets/Configs/XML/DLCEntities.xml"));
+        Assert.Equal("index pack 1", ResourcesManager.Load<TextAsset>("Assets/Configs/XML/PackInfo.txt").text);
+        Assert.True(_server.Requests.Contains("GET /live/android/packs/v1/index_1_data.unity3d"), string.Join("\n", _server.Requests));
+
+        _server.ClearRequests();
+        AssetBundles.UnloadAll(true);
+        DependencyRegistration.ClearPackCache();
+        KeyValuePair<SharedPackState?, Exception> second = Update();
+
+        Assert.Equal(SharedPackState.Loaded, second.Key);
+        Assert.False(DynamicContentManager.hasDownloadBeenStarted);
+        Assert.Equal(new[] { "GET /live/android/ForcedUpdate.xml" }, _server.Requests.FindAll(r => r.StartsWith("GET ")));
+        Assert.True(AssetBundles.Contains("Assets/Configs/XML/DLCEntities.xml"));
+    }
+
+    [Fact]
+    public void ServerDownFallsBackToTheBuiltInTableAndPack()
+    {
+        _server.Dispose();
+        ContentLayout.host = "http://127.0.0.1:" + _server.Port;
+
+        KeyValuePair<SharedPackState?, Exception> finish = Update();
+
+        Assert.Null(finish.Value);
+        Assert.Equal(SharedPackState.Loaded, finish.Key);
+        Assert.Equal("Builtin", DynamicContentManager.abTestingResult[Zenmetor.DecisionTable.Solver.TRANSITION_HISTORY_KEY]);
+        Assert.Equal("index pack 0, built in", ResourcesManager.Load<TextAsset>("Assets/Configs/XML/PackInfo.txt").text);
+    }
+
+    [Fact]
+    public void EntityGivesItsPacksAndTheirUrls()
+    {
+        Update();
+
+        Assert.Equal(new[] { Packs + "region2", Packs + "region1" }, AssetBundlePacksProvider.GetAllUrlsForEntity("mission_2_1"));
+        Assert.Equal(3, AssetBundlePacksProvider.GetAllPackUrls().Count);
+    }
+
+    [Fact]
+    public void PackListIsCheckedDownloadedDecompressedAndLoaded()
+    {
+        Update();
+        IList<string> urls = new[] { Packs + "region1" };
+        ISharedPackHandler handler = DependencyRegistration.sharedPackHandlerFactory(urls[0]);
+        ISharedPackCheck check = handler.Check();
+        RunUntil(() => check.isFinished);
+        Assert.Equal(SharedPackState.AvailableOnline, check.result.state);
+
+        IPackListHandlerLoadFromCacheOrDownload load = DependencyRegistration.packListHandlerFactory(urls).LoadFromCacheOrDownload();
+        RunUntil(() => load.isFinished);
+
+        Assert.Null(load.exception);
+        Assert.Equal(DLCError.None, DLCErrorDetector.Detect(load));
+        Assert.Equal(SharedPackState.Loaded, handler.currentState);
+        Assert.Equal("region 1", ResourcesManager.Load<TextAsset>("Assets/Configs/XML/Regions/Region1.txt").text);
+        Assert.True(Caching.IsVersionCached("file://" + Path.Combine(Application.temporaryCachePath, "AssetBundles", "region1_data.unity3d"), 0));
+    }
+
+    [Fact]
+    public void ReadyPacksAreLoadedAtBoot()
+    {
+        Update();
+        IPackListHandlerLoadFromCacheOrDownload load = DependencyRegistration.packListHandlerFactory(new[] { Packs + "region1" }).LoadFromCacheOrDownload();
+        RunUntil(() => load.isFinished);
+        AssetBundles.UnloadAll(true);
+        DependencyRegistration.ClearPackCache();
+        Update();
+        Assert.False(AssetBundles.Contains("Assets/Configs/XML/Regions/Region1.txt"));
+
+        bool loaded = false;
+        new LoadAllReadyPacks(AssetBundlePacksProvider.GetAllPackUrls(), DependencyRegistration.sharedPackHandlerFactory, DependencyRegistration.packListHandlerFactory, operation => loaded = operation.exception == null);
+        RunUntil(() => loaded);
+
+        Assert.True(AssetBundles.Contains("Assets/Configs/XML/Regions/Region1.txt"));
+        Assert.False(AssetBundles.Contains("Assets/Configs/XML/Regions/Region2.txt"));
+    }
+
+    [Fact]
+    public void PacksNoLongerListedAreDeletedAtTheNextStart()
+    {
+        Update();
+        IPackListHandlerLoadFromCacheOrDownload load = DependencyRegistration.packListHandlerFactory(new[] { Packs + "region2" }).LoadFromCacheOrDownload();
+        RunUntil(() => load.isFinished);
+        string bundles = Path.Combine(Application.temporaryCachePath, "AssetBundles");
+        Assert.True(File.Exists(Path.Combine(bundles, "region2_data.unity3d")));
+
+        _server.Write("live/android/1.0.0/ABTesting.xml", _server.Read("live/android/1.0.0/ABTesting.xml").Replace("<Entry Key=\"region2Urls\" Value=\"v1/region2\" />", ""));
+        AssetBundles.UnloadAll(true);
+        DependencyRegistration.ClearPackCache();
+        Update();
+        new CleanableLocalRepository(bundles, path => new LocalRepository(path, DependencyRegistration.coroutineStarter));
+
+        Assert.False(File.Exists(Path.Combine(bundles, "region2.unity3d")));
+        Assert.False(File.Exists(Path.Combine(bundles, "region2_data.unity3d")));
+        Assert.True(File.Exists(Path.Combine(bundles, "index_1_data.unity3d")));
+    }
+
+    [Fact]
+    public void BackgroundCheckEveryThirtySecondsSeesAnObsoleteVersion()
+    {
+        Update();
+        RunUntil(() => DynamicContentManager.currentCheck.lastCheckResult != null && DynamicContentManager.currentCheck.lastCheckResult.indexPackCheckResult != null);
+        Assert.False(DynamicContentManager.NeedRebootAfterGameplay());
+
+        _server.Write("live/android/ForcedUpdate.xml", "<forced_update><obsolete_version version=\"" + BuildInfo.buildTag + "\" /></forced_update>");
+        float start = Time.realtimeSinceStartup;
+        RunUntil(() => DynamicContentManager.NeedRebootAfterGameplay());
+
+        Assert.True(Time.realtimeSinceStartup - start >= 29f);
+        Assert.False(DynamicContentManager.ArePacksChanged());
+    }
+
+    // Starts the update as DCPUpdateAction does, its forced-update handler answering as the player would (go on unless
+    // obsolete), and runs frames until it finishes.
+    KeyValuePair<SharedPackState?, Exception> Update()
+    {
+        bool done = false;
+        KeyValuePair<SharedPackState?, Exception> finish = default(KeyValuePair<SharedPackState?, Exception>);
+        DynamicContentManager.Update(BaseUrl, BuildInfo.buildTag, Configs,
+            (url, status, fileStatus, callback) => new ForcedUpdateHandler(url, status, fileStatus, HandleForcedUpdate, callback),
+            (state, exception) =>
+            {
+                finish = new KeyValuePair<SharedPackState?, Exception>(state, exception);
+                done = true;
+            });
+        RunUntil(() => done);
+        return finish;
+    }
+
+    void HandleForcedUpdate(string url, ForcedUpdateStatus? status, FileStatus? fileStatus, Action<bool> callback)
+    {
+        _forcedUpdateStatus = status;
+        _forcedUpdateUrl = url;
+        callback(status != ForcedUpdateStatus.Obsolete);
+    }
+
+    static void RunUntil(Func<bool> condition)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!condition())
+        {
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(60), "timed out");
+            Engine.Frame();
+            Thread.Sleep(1);
+        }
+    }
+}
