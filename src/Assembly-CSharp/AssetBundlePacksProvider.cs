@@ -1,5 +1,4 @@
 using DynamicContent;
-using Zenmetor.DebugUtils;
 
 public class AssetBundlePacksProviderLogger : LoggerSingleton<AssetBundlePacksProviderLogger>
 {

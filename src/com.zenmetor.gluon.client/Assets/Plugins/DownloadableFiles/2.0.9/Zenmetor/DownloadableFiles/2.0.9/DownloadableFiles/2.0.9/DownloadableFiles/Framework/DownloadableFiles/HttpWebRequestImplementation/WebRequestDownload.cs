@@ -10,7 +10,8 @@ using Zenmetor.DynamicContentPipeline;
 namespace Zenmetor.DownloadableFiles.HttpWebRequestImplementation
 {
 	// Downloads a file (HTTP GET) into a stream on a worker thread; onFinish is called on that thread, with the stream
-	// rewound. A server that cannot be reached gives NoConnection, a missing file NotAvailable (nothing written).
+	// rewound; each download is logged. A server that cannot be reached gives NoConnection, a missing file NotAvailable
+	// (nothing written).
 	public class WebRequestDownload : IWebRequestDownload
 	{
 		private static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
@@ -106,6 +107,7 @@ namespace Zenmetor.DownloadableFiles.HttpWebRequestImplementation
 					exception = e;
 				}
 			}
+			UnityEngine.Debug.Log("Download " + url + ": " + (exception != null ? exception.Message : status + ", " + bytesRead + " bytes"));
 			_isFinished = true;
 			if (_onFinish != null)
 			{
