@@ -5,8 +5,15 @@
 //   load SCENE    load a scene            pause|resume the application goes to the background and back
 //   quit
 // usage: dotnet run --project host [SCENE] [--frames N]   (commands from standard input; at its end, quit)
+// It also starts the stand-ins of the game's servers on 127.0.0.1, unless a setting names running ones:
+// the content server (python3 -m http.server over Assets/Content; NORMANDY_CONTENT_URL) and the game server
+// (stubs/GameServer; NORMANDY_GAME_SERVER).
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 
@@ -30,6 +37,9 @@ static class Program
             else scene = args[i];
         }
         Engine.SceneLoader = LoadScene;
+        Process contentServer = StartContentServer();
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => { if (contentServer != null && !contentServer.HasExited) contentServer.Kill(); };
+        StartGameServer();
         Console.WriteLine("host: run folder " + Application.runFolder);
         Engine.LoadScene(scene);
         Engine.Frames(frames);
@@ -53,6 +63,40 @@ static class Program
         }
         Engine.ApplicationQuit();
         return 0;
+    }
+
+    static Process StartContentServer()
+    {
+        if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("NORMANDY_CONTENT_URL"))) return null;
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        string root = Path.Combine(Application.dataPath, "Content");
+        ProcessStartInfo start = new ProcessStartInfo("python3", "-m http.server " + port + " --bind 127.0.0.1 --directory \"" + root + "\"")
+            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+        Process server = Process.Start(start);
+        server.OutputDataReceived += (sender, e) => { };
+        server.ErrorDataReceived += (sender, e) => { };
+        server.BeginOutputReadLine();
+        server.BeginErrorReadLine();
+        for (int i = 0; i < 200; i++)
+        {
+            try { new TcpClient("127.0.0.1", port).Dispose(); break; }
+            catch (SocketException) { System.Threading.Thread.Sleep(50); }
+        }
+        Environment.SetEnvironmentVariable("NORMANDY_CONTENT_URL", "http://127.0.0.1:" + port);
+        Console.WriteLine("host: content server http://127.0.0.1:" + port + " serves Assets/Content");
+        return server;
+    }
+
+    static void StartGameServer()
+    {
+        if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("NORMANDY_GAME_SERVER"))) return;
+        GameServer.EdgeServer server = new GameServer.EdgeServer { NewPlayerGift = 25 };
+        server.Start();
+        Environment.SetEnvironmentVariable("NORMANDY_GAME_SERVER", server.Address);
+        Console.WriteLine("host: game server stand-in on " + server.Address);
     }
 
     static bool LoadScene(string name)

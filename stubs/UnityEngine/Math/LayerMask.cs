@@ -1,10 +1,11 @@
 // Part of the engine stand-in for Unity, written from the game's callers.
 using System;
+using System.IO;
 
 namespace UnityEngine
 {
-    // The layer names come from a fixed table of 32; Unity's own layers are filled in,
-    // the game's are set with SetLayerName/SetLayerNames (the project settings' part).
+    // The layer names come from the project settings' table of 32, ProjectSettings/Layers.txt beside Assets/
+    // (one "number<TAB>name" a line); without it, Unity's own layers.
     [Serializable]
     public struct LayerMask
     {
@@ -20,6 +21,14 @@ namespace UnityEngine
             names[2] = "Ignore Raycast";
             names[4] = "Water";
             names[5] = "UI";
+            string file = Path.Combine(Path.GetDirectoryName(Application.dataPath), "ProjectSettings", "Layers.txt");
+            if (!File.Exists(file)) return names;
+            foreach (string line in File.ReadAllLines(file))
+            {
+                string[] parts = line.Split('\t');
+                int layer;
+                if (parts.Length == 2 && int.TryParse(parts[0], out layer)) names[layer] = parts[1];
+            }
             return names;
         }
 
@@ -32,19 +41,6 @@ namespace UnityEngine
             LayerMask mask;
             mask.m_Mask = intVal;
             return mask;
-        }
-
-        public static void SetLayerName(int layer, string name)
-        {
-            if (layer < 0 || layer >= 32) throw new ArgumentOutOfRangeException("layer");
-            s_Names[layer] = string.IsNullOrEmpty(name) ? null : name;
-        }
-
-        // Fills the table from index 0; a null or empty entry leaves that layer unnamed.
-        public static void SetLayerNames(string[] names)
-        {
-            for (int i = 0; i < 32; i++)
-                s_Names[i] = names != null && i < names.Length && !string.IsNullOrEmpty(names[i]) ? names[i] : null;
         }
 
         public static int NameToLayer(string layerName)

@@ -1,25 +1,25 @@
 using UnityEngine;
 
 /// <summary>
-/// The game's constants: its layers (the project settings' layer table: Unity's own below 8, the game's from 8,
-/// those that bullets, shells and explosions test with a 0xFFFF mask below 16), the currencies' colours, and poses.
+/// The game's constants: its layers (from the project settings' layer table, where those that bullets, shells and
+/// explosions test with a 0xFFFF mask are below 16), the currencies' colours, and poses.
 /// </summary>
 public static class Const
 {
-	public static readonly int DefaultLayer = 0;
-	public static readonly int WaterLayer = 4;
+	public static readonly int DefaultLayer = LayerMask.NameToLayer("Default");
+	public static readonly int WaterLayer = LayerMask.NameToLayer("Water");
 
-	public static readonly int PlayerLayer = Layer(8, "Player");
-	public static readonly int EnemyLayer = Layer(9, "Enemy");
-	public static readonly int AllyLayer = Layer(10, "Ally");
-	public static readonly int EnemyTankLayer = Layer(11, "EnemyTank");
-	public static readonly int TaggingLayer = Layer(12, "Tagging");
-	public static readonly int DestructibleObjectLayer = Layer(13, "DestructibleObject");
-	public static readonly int GroundLayer = Layer(14, "Ground");
-	public static readonly int TerrainLayer = Layer(15, "Terrain");
-	public static readonly int NoEnemyCollision = Layer(16, "NoEnemyCollision");
-	public static readonly int GUILayer = Layer(17, "GUI");
-	public static readonly int HUDLayer = Layer(18, "HUD");
+	public static readonly int PlayerLayer = LayerMask.NameToLayer("Player");
+	public static readonly int EnemyLayer = LayerMask.NameToLayer("Enemy");
+	public static readonly int AllyLayer = LayerMask.NameToLayer("Ally");
+	public static readonly int EnemyTankLayer = LayerMask.NameToLayer("EnemyTank");
+	public static readonly int TaggingLayer = LayerMask.NameToLayer("Tagging");
+	public static readonly int DestructibleObjectLayer = LayerMask.NameToLayer("DestructibleObject");
+	public static readonly int GroundLayer = LayerMask.NameToLayer("Ground");
+	public static readonly int TerrainLayer = LayerMask.NameToLayer("Terrain");
+	public static readonly int NoEnemyCollision = LayerMask.NameToLayer("NoEnemyCollision");
+	public static readonly int GUILayer = LayerMask.NameToLayer("GUI");
+	public static readonly int HUDLayer = LayerMask.NameToLayer("HUD");
 
 	/// <summary>Soft currency (war cash).</summary>
 	public static readonly Color CURRENCY_1_COLOR = new Color(0.55f, 0.85f, 0.25f, 1f);
@@ -35,24 +35,4 @@ public static class Const
 
 	/// <summary>Where, from a stationary gun's fire point, its gunner stands to shoot.</summary>
 	public static readonly Vector3 FIREPOINT_SHOOTINGPOSE_STAND_POS = Vector3.zero;
-
-	// The layers that the game only names (LayerMask.NameToLayer) join the table too.
-	static Const()
-	{
-		Layer(19, "StaticGeometry");
-		Layer(20, "DynamicEnvironment");
-		Layer(21, "Shadow");
-		Layer(22, "ProceduralSkybox");
-		Layer(23, "WaterReflectionGhost");
-		Layer(24, "WaterRefractionGhost");
-		Layer(25, "medium_decoration");
-		Layer(26, "medium_decoration_water_reflection");
-		Layer(27, "small_decoration_water_reflection");
-	}
-
-	private static int Layer(int layer, string name)
-	{
-		LayerMask.SetLayerName(layer, name);
-		return layer;
-	}
 }
