@@ -217,16 +217,16 @@ public static class UIUtil
 		return FormatRpCurrencyString(count, colorTag);
 	}
 	
-	public static string FormatRpCurrencyString(int count, bool colorTag)
+	public static string FormatRpCurrencyString(int count, bool colorTag = false)
 	{
 		return FormatCurrencyStringImpl(count, RpSymbol, colorTag ? (Color?)Const.CURRENCY_3_COLOR : null);
 	}
-	public static string FormatHcCurrencyString(int count, bool colorTag)
+	public static string FormatHcCurrencyString(int count, bool colorTag = false)
 	{
 		return FormatCurrencyStringImpl(count, HcSymbol, colorTag ? (Color?)Const.CURRENCY_2_COLOR : null);
 	}
 
-	public static string FormatScCurrencyString(int count, bool colorTag)
+	public static string FormatScCurrencyString(int count, bool colorTag = false)
 	{
 		return FormatCurrencyStringImpl(count, ScSymbol, colorTag ? (Color?)Const.CURRENCY_1_COLOR : null);
 	}

@@ -1,8 +1,6 @@
 using System.Collections;
 using DynamicContent;
 using UnityEngine;
-using NUI;
-using MeltdownResources;
 
 
 public class MainSingleton : SingletonSpawningMonoBehaviour<MainSingleton>
@@ -61,7 +59,7 @@ public class MainSingleton : SingletonSpawningMonoBehaviour<MainSingleton>
     public static ServerTimersManager ServerTimers { get { return GetInstance(ref Instance._serverTimersManager); } }
     public static SeasonalContentManager SeasonalContentManager { get { return GetInstance(ref Instance._seasonalContentManager); } }
     public static ProjectileFactory ProjectileFactory { get { return GetChildComponent(ref Instance._projectileFactory); } }
-    public static NUI.NUI NUI { get { return NUIRoot.NUI; } }
+    public static NUI NUI { get { return NUIRoot.NUI; } }
 
     public static SoundManager SoundManager { get { return SoundManager.Instance; } }
 

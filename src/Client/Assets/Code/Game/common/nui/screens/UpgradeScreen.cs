@@ -175,7 +175,7 @@ public sealed class UpgradeScreen : BaseHomeScreen {
          }
          else if(_outFinalUpgradsAnim.IsPlaying() == false)
          {
-             _outFinalUpgradsAnim.ForEach((UIAnimation a) => { a.DelayBeforeStart = 0; });
+             _outFinalUpgradsAnim.ForEach((UIAnimation a) => { a.delayBeforeStart = 0; });
          }
          else
          {

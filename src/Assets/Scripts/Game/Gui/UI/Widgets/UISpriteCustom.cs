@@ -1,0 +1,4 @@
+// The game's sprite widget (an NGUI sprite the game's prefabs use in its place).
+public class UISpriteCustom : UISprite
+{
+}

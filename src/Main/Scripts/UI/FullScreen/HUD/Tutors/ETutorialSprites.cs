@@ -1,0 +1,6 @@
+public enum ETutorialSprites
+{
+	NONE,
+	FINGER,
+	DEVICE
+}

@@ -1,0 +1,6 @@
+public enum EHUDElementState
+{
+	Active,
+	Disabled,
+	Hidden
+}
