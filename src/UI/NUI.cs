@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // The hub of the UI, on the "UIRoot" prefab (UIRoot/Camera holds the UICamera under which the windows live): its window
-// and element managers, colours, effects, the current screen and the fader. The Open*/Show* calls for the screens and
-// popups are in the partial files NUI.*.cs, grouped by the windows they need.
+// and element managers, colours, effects and the current screen. The fader and the Open*/Show* calls for the screens
+// and popups are in the partial files NUI.*.cs, grouped by the windows they need.
 public partial class NUI : MonoBehaviour
 {
 	public UICamera uiCamera;
@@ -51,16 +51,6 @@ public partial class NUI : MonoBehaviour
 			if (_effectsManager == null)
 				_effectsManager = GetComponent<NUIEffectsManager>() ?? gameObject.AddComponent<NUIEffectsManager>();
 			return _effectsManager;
-		}
-	}
-
-	// The fader window, opened when none is.
-	public FaderWindow fader
-	{
-		get
-		{
-			FaderWindow window = windowManager.FindActiveWindowOfType<FaderWindow>();
-			return window != null ? window : FaderWindow.Open();
 		}
 	}
 
@@ -149,12 +139,5 @@ public partial class NUI : MonoBehaviour
 			if (e.Type == type && !result.Contains(e))
 				result.Add(e);
 		}
-	}
-
-	public void UnloadUIAtlases()
-	{
-		UIMaterialsUnloader unloader = GetComponent<UIMaterialsUnloader>();
-		if (unloader != null)
-			unloader.UnloadUIAtlases();
 	}
 }

@@ -2,7 +2,6 @@ using System;
 
 
 using UnityEngine;
-using Anim;
 
 /// <summary>
 /// Automatically adds a full-screen faded background to NUIPopup objects.

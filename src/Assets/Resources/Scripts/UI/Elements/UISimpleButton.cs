@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using Anim;
 
 public class UISimpleButton : UIBaseButton {
 	public UILabel textLabel;
