@@ -1,5 +1,3 @@
-using Zenmetor.Plugins.ALogger;
-
 namespace Zenmetor.AdX
 {
     public class AdXLogger : LoggerSingleton<AdXLogger>
@@ -16,14 +14,17 @@ namespace Zenmetor.AdX
 
         private static void ADX_initialize(string urlScheme, string clientId, string appleId, bool isUpgrade)
         {
+            AdXNative.Initialize(urlScheme, clientId, appleId, isUpgrade);
         }
 
         private static void ADX_trackAction(string eventName)
         {
+            AdXNative.TrackAction(eventName);
         }
 
         private static void ADX_trackSuccessfulPurchase(float itemPrice, string currencyCode)
         {
+            AdXNative.TrackSuccessfulPurchase(itemPrice, currencyCode);
         }
 
         public static void Init(string urlScheme, string clientId, string appleId)

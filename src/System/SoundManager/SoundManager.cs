@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
-using Dorvero.Assets;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

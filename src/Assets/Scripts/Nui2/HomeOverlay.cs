@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using FyberPlugin;
 using Zenmetor.Localization;
-using Zenmetor.Plugins.ALovelyAndroidApp;
 using UnityEngine;
 
 public class HomeOverlay : NUIWindow, IEnergyHolder

@@ -14,7 +14,7 @@ namespace Zenmetor.CrashReporter
 	{
 		public CrashReporterRuntime(ICoroutineStarter coroutineStarter, string siteAddress = "http://crashlog.example/", string uploadPath = "uploadCrashlog", string showPath = "#log_", string formParameterName = "crashlog")
 		{
-			Uri uri = new Uri(siteAddress);
+			Uri uri = new Uri(CrashLogServer.Resolve(siteAddress));
 			_coroutineStarter = coroutineStarter;
 			_uploadURL = new Uri(uri, uploadPath).ToString();
 			_showURL = new Uri(uri, showPath).ToString();

@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// What the phone's back key goes back from: the popup on top (it closes as a tap outside it would), else, in the
+/// menus, the home screen's back button. In a mission (its UI camera set and active) only popups are closed.
+/// Back() tells whether the key did something; AndroidUtils asks to quit when it did not on the main menu.
+/// </summary>
+public class BackKeyManager
+{
+	private static BackKeyManager _instance;
+
+	private readonly List<GameObject> _popups = new List<GameObject>();
+
+	private HomeScreen _homeScreen;
+
+	private UISimpleButton _mainMenuBackButton;
+
+	private GameObject _uiReferenceCamera;
+
+	public static BackKeyManager Instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				_instance = new BackKeyManager();
+			}
+			return _instance;
+		}
+	}
+
+	public void AddToStack(GameObject popup)
+	{
+		_popups.Remove(popup);
+		_popups.Add(popup);
+	}
+
+	public void SetHomeScreen(HomeScreen homeScreen)
+	{
+		_homeScreen = homeScreen;
+	}
+
+	public void SetMainMenuBackButton(UISimpleButton backButton)
+	{
+		_mainMenuBackButton = backButton;
+	}
+
+	public void SetUIReferenceCamera(GameObject uiCamera)
+	{
+		_uiReferenceCamera = uiCamera;
+	}
+
+	public bool Back()
+	{
+		NUIPopup popup = TopPopup();
+		if (popup != null)
+		{
+			popup.BackKeyPress();
+			return true;
+		}
+		if (_uiReferenceCamera != null && _uiReferenceCamera.activeInHierarchy)
+		{
+			return false;
+		}
+		if (_mainMenuBackButton != null && _mainMenuBackButton.gameObject.activeInHierarchy && _mainMenuBackButton.onClick != null)
+		{
+			_mainMenuBackButton.onClick();
+			return true;
+		}
+		if (_homeScreen != null && _homeScreen.gameObject.activeInHierarchy)
+		{
+			System.Action backAction = _homeScreen.GetBackButtonAction();
+			if (backAction != null)
+			{
+				backAction();
+				return true;
+			}
+		}
+		return false;
+	}
+
+	// The last opened popup that is still open; closed ones leave the stack.
+	private NUIPopup TopPopup()
+	{
+		for (int i = _popups.Count - 1; i >= 0; i--)
+		{
+			GameObject popupObject = _popups[i];
+			if (popupObject != null && popupObject.activeInHierarchy)
+			{
+				NUIPopup popup = popupObject.GetComponent<NUIPopup>();
+				if (popup != null)
+				{
+					return popup;
+				}
+			}
+			_popups.RemoveAt(i);
+		}
+		return null;
+	}
+}
