@@ -61,7 +61,7 @@ public class EffectsRoot : SingletonMonoBehaviour<EffectsRoot>
         transform.position = Vector3.zero;
 
         if (ExplosionsEffect != null
-		&& (NormandyQualityRenderSettings.UseAdditionalParticleEffects != NormandyQualityRenderSettings.AdditionalParticleEffects.NONE)) 
+		&& (NormandyQualityRenderSettings.UseAdditionalParticleEffects != NormandyQualityRenderSettings.ADDITIONAL_PARTICLES_EFFECTS_USAGE.ADDITIONAL_PARTICLES_EFFECTS_DISABLED)) 
 		{
             _zenitkiEffectInstance = Instantiate(ExplosionsEffect) as GameObject;
             _zenitkiEffectInstance.transform.position = Vector3.zero;
@@ -103,7 +103,7 @@ public class EffectsRoot : SingletonMonoBehaviour<EffectsRoot>
             SetupEffect(_paraBombExplosionParticleGameObject);
         }
 
-        if (NormandyQualityRenderSettings.UseAdditionalParticleEffects != NormandyQualityRenderSettings.AdditionalParticleEffects.NONE)
+        if (NormandyQualityRenderSettings.UseAdditionalParticleEffects != NormandyQualityRenderSettings.ADDITIONAL_PARTICLES_EFFECTS_USAGE.ADDITIONAL_PARTICLES_EFFECTS_DISABLED)
         {
             _hitEffects = new Dictionary<string, HitEffectCache>();
             InitiallyLoadHitEffect("Blood");
@@ -284,7 +284,7 @@ public class EffectsRoot : SingletonMonoBehaviour<EffectsRoot>
             _zenitkiEffectInstance.GetComponentInChildren<ParticleSystem>().Play();
         }
 
-        if (NormandyQualityRenderSettings.UseAdditionalParticleEffects != NormandyQualityRenderSettings.AdditionalParticleEffects.NONE)
+        if (NormandyQualityRenderSettings.UseAdditionalParticleEffects != NormandyQualityRenderSettings.ADDITIONAL_PARTICLES_EFFECTS_USAGE.ADDITIONAL_PARTICLES_EFFECTS_DISABLED)
         {
             _groundExplosionDelay -= Time.deltaTime;
             if (_groundExplosionDelay <= 0)
@@ -320,7 +320,7 @@ public class EffectsRoot : SingletonMonoBehaviour<EffectsRoot>
             }
         }
 
-        if (NormandyQualityRenderSettings.UseAdditionalParticleEffects != NormandyQualityRenderSettings.AdditionalParticleEffects.NONE && SingletonMonoBehaviour<CameraRoot>.Exists)
+        if (NormandyQualityRenderSettings.UseAdditionalParticleEffects != NormandyQualityRenderSettings.ADDITIONAL_PARTICLES_EFFECTS_USAGE.ADDITIONAL_PARTICLES_EFFECTS_DISABLED && SingletonMonoBehaviour<CameraRoot>.Exists)
         {
             _flashlightExplosionDelay -= Time.deltaTime;
             if (_flashlightExplosionDelay <= 0)
@@ -381,7 +381,7 @@ public class EffectsRoot : SingletonMonoBehaviour<EffectsRoot>
 
     private void SpawnHitEffectInternal(string materialName, HitDescriptor hitDescriptor)
     {
-        if (NormandyQualityRenderSettings.UseAdditionalParticleEffects == NormandyQualityRenderSettings.AdditionalParticleEffects.NONE)
+        if (NormandyQualityRenderSettings.UseAdditionalParticleEffects == NormandyQualityRenderSettings.ADDITIONAL_PARTICLES_EFFECTS_USAGE.ADDITIONAL_PARTICLES_EFFECTS_DISABLED)
         {
             return;
         }

@@ -11,8 +11,8 @@ namespace Normandy.Player
 			_deathFinished = false;
 			MainSingleton.SoundManager.PauseMusic(2);
 			_deathType = (Pose == EPose.COVER && Beh.CurrentVP.CoverType == VantagePoint.CoverTypeEnum.CoverSitting)
-				? PlayerAnimatedModel.EDeathType.DeathSit
-				: PlayerAnimatedModel.EDeathType.DeathStand;
+				? PlayerAnimatedModel.EDeathType.SitDeath
+				: PlayerAnimatedModel.EDeathType.SimpleDeath;
             if (PlayerRoot.DeathReason != null && PlayerRoot.DeathReason.explosion)
                 _deathType = PlayerAnimatedModel.EDeathType.RagdollDeath;
             Beh._theModel.DoDeath(PlayerWeaponRoot.CurrentWeaponBehaviour.BaseWeaponData.Type, 

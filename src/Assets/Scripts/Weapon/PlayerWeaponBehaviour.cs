@@ -92,7 +92,7 @@ public class PlayerWeaponBehaviour : BaseWeaponBehaviour
 
 		LoadShootingEffect();
 
-		if (NormandyQualityRenderSettings.UseAdditionalParticleEffects != NormandyQualityRenderSettings.ParticleEffectUseType.NONE)
+		if (NormandyQualityRenderSettings.UseAdditionalParticleEffects != NormandyQualityRenderSettings.ADDITIONAL_PARTICLES_EFFECTS_USAGE.ADDITIONAL_PARTICLES_EFFECTS_DISABLED)
 		{
 			var exhaustGo = ResourcesManager.LoadAndInstantiateAsset<GameObject>(WeaponData.ExhaustEffectModelPath);
 			if (exhaustGo != null)

@@ -99,7 +99,7 @@ namespace Normandy.Player
             }
         }
 
-        public void ResetCamera()
+        public void OnResetCamera()
         {
             CameraBinding track = _lastCameraBinding;
             ClearLastCameraBinding();

@@ -73,7 +73,7 @@ public class PostProcessProgram
 			PostEffectSettings effectSettings = config.GetSettings(effect.GetType());
 
 			//call every-frame effect configuration update
-			if (effect.Tick(effectSettings) == PostEffect.UpdateRequest.PassesRebuildRequired)
+			if (effect.Tick(effectSettings) == PostEffect.PipelineResetStatus.Reset)
 			{
 				configurationChanged = true; // caller requests passes rebuilt
 			}

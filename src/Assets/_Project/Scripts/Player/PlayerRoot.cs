@@ -801,7 +801,7 @@ public class PlayerRoot : SingletonMonoBehaviour<PlayerRoot>
 
 	public static void CameraReset()
 	{
-		SingletonMonoBehaviour<PlayerRoot>.Instance._behaviour.ResetCamera();
+		SingletonMonoBehaviour<PlayerRoot>.Instance._behaviour.OnResetCamera();
 	}
 	
 	public static void ShowAfterTransition()

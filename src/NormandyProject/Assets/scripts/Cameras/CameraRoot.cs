@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using NormandyMath;
 
 // Camera root
 [RequireComponent(typeof(Camera))]
@@ -520,7 +519,7 @@ public class CameraRoot : SingletonMonoBehaviour<CameraRoot>
 			_timeInterpolateCameraLeft += Time.deltaTime;
 			if (_timeInterpolateCameraLeft <= _currentCameraParameters.TimeInterpolate)
 			{
-				if (_currentCameraParameters.interpolateType == InterpolateType.LerpAndSlerpLight_Old)
+				if (_currentCameraParameters.interpolateType == InterpolateType.InterpolateTime)
 				{
 					// This is here so for any reason it wont NaN.
 					float sample = 0;

@@ -23,7 +23,7 @@ namespace Normandy.Player
                 Beh.transform.rotation = vp.transform.rotation;
                 Beh.TeleportCamera();
                 _moveOnTick = false;
-                if (Beh.CurrentVP.CoverType != CoverType.NORMAL && PlayerWeaponRoot.CurrentWeaponBehaviour.WeaponType != WeaponType.TANK)
+                if (Beh.CurrentVP.CoverType != VantagePoint.CoverTypeEnum.CoverNone && PlayerWeaponRoot.CurrentWeaponBehaviour.WeaponType != WeaponType.TANK)
                     Beh.ChangeState<State_IDLE>(EPose.COVER);
                 else
                     Beh.ChangeState<State_IDLE>(EPose.NORMAL);

@@ -47,7 +47,7 @@ public class BloomSunShaftPostEffect : PostEffect
         Debug.Log("BloomSunShaft::Init");
         int screenWidth, screenHeight;
         PostProcessManager.GetScreenSize(out screenWidth, out screenHeight);
-        if (NormandyQualityRenderSettings.PostEffectsSet == PostEffectsSetEnum.LOW_90_FPS)
+        if (NormandyQualityRenderSettings.PostEffectsSet == NormandyQualityRenderSettings.EPostEffectsSet.Simplified)
         {
             _brightnessTexture=renderTextureManager.RegisterRenderTextureDemand(
                 new PostEffectTextureRequirement(screenWidth / 2, screenHeight / 2, 0, false, RenderTextureFormat.ARGB32));
@@ -91,31 +91,31 @@ public class BloomSunShaftPostEffect : PostEffect
     {
         if (null != _bloomBlurMaterial)
         {
-            DestroyImmediate(_bloomBlurMaterial);
+            UnityEngine.Object.DestroyImmediate(_bloomBlurMaterial);
             _bloomBlurMaterial = null;
         }
 
         if (null != _brightnessMaterial)
         {
-            DestroyImmediate(_brightnessMaterial);
+            UnityEngine.Object.DestroyImmediate(_brightnessMaterial);
             _brightnessMaterial = null;
         }
 
         if (null != _radialBlurMaterial)
         {
-            DestroyImmediate(_radialBlurMaterial);
+            UnityEngine.Object.DestroyImmediate(_radialBlurMaterial);
             _radialBlurMaterial = null;
         }
 
         if (null != _proceduralSkyboxDiff)
         {
-            DestroyImmediate(_proceduralSkyboxDiff);
+            UnityEngine.Object.DestroyImmediate(_proceduralSkyboxDiff);
             _proceduralSkyboxDiff = null;
         }
 
         if (null != _borderFillMaterial)
         {
-            DestroyImmediate(_borderFillMaterial);
+            UnityEngine.Object.DestroyImmediate(_borderFillMaterial);
             _borderFillMaterial = null;
         }
     }
@@ -207,7 +207,7 @@ public class BloomSunShaftPostEffect : PostEffect
     {
         if (!_proceduralSkybox)
         {
-            foreach (ProceduralSkybox skybox in FindObjectsOfType(typeof(ProceduralSkybox)))
+            foreach (ProceduralSkybox skybox in UnityEngine.Object.FindObjectsOfType(typeof(ProceduralSkybox)))
             {
                 MeshRenderer mr = skybox.renderer as MeshRenderer;
                 if (mr && mr.sharedMaterial && mr.sharedMaterial.shader.name.Contains("DD2/SkyClouds_Optimize"))
