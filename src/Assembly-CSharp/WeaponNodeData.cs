@@ -16,7 +16,7 @@ public class WeaponNodeData : UpgradeTreeData.NodeData
 	{
 		get
 		{
-			if(this.upType != UpgradeTreeData.UpgradeType.NONE)
+			if(this.upType != UpgradeTreeData.UpgradeType.None)
 			{
 				return this.upType;
 			}

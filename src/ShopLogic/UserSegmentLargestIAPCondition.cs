@@ -30,6 +30,7 @@ public class UserSegmentLargestIAPCondition :
         if (item.realUSCentPrice > _largestIAPPrice)
         {
             _largestIAPPrice = item.realUSCentPrice;
+            _largestIAPId = item.productId;
             StorageManagerCached.WriteCached(_largestIAPPath, item.productId);
         }
     }

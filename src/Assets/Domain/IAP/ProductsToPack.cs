@@ -1,5 +1,6 @@
 public enum OfferType
 {
+	NONE = -1,
 	REGULAR = 0,
 	LIMITED = 1,
 	ONETIME = 2

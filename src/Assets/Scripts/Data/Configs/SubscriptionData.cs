@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using ModestTree;
-using Zenject;
 using UnityEngine;
 
 [Serializable]

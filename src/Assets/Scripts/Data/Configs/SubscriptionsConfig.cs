@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using ModestTree;
-using Zenject;
 
 [Serializable]
 public class SubscriptionsConfig : ISerializable

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using ModestTree;
-using Zenject;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Xml.Serialization;
-using Zenmetor.ProtocolData;
-using FluffyUnderware.DevTools.Extensions;
 
 [XmlTypeAttribute("packPartItem")]
 public class PackPartShopItem : CommonShopItem, IReward

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Xml.Serialization;
 using Zenmetor.Localization;
-using Zenmetor.ProtocolData;
-using Zenmetor.Plugins.ATing;
 
 [XmlTypeAttribute("packItem")]
 public class PackShopItem : CommonShopItem

@@ -1,0 +1,105 @@
+using System;
+using UnityEngine;
+
+public abstract class BaseShopItem : ShopConfigItem
+{
+	private DateTime _overrideEndUtc = DateTime.MinValue;
+
+	public string NameID
+	{
+		get { return nameId; }
+	}
+
+	public virtual string prefab
+	{
+		get { return string.Empty; }
+	}
+
+	public TimeSpan overrideTimeLeft
+	{
+		get
+		{
+			if (_overrideEndUtc == DateTime.MinValue)
+			{
+				return TimeSpan.Zero;
+			}
+			TimeSpan left = _overrideEndUtc - ServerTimeHelper.GetUtcTimeSafely();
+			return left > TimeSpan.Zero ? left : TimeSpan.Zero;
+		}
+	}
+
+	public void SetOverrideEnd(DateTime utcEnd)
+	{
+		_overrideEndUtc = utcEnd;
+	}
+
+	public virtual string GetShopPrefabPath()
+	{
+		return "CommonShopItemPlate";
+	}
+
+	public override void Purchase()
+	{
+	}
+
+	public virtual void ForceGive()
+	{
+	}
+
+	public virtual void RefreshState()
+	{
+	}
+
+	public virtual void Check()
+	{
+	}
+
+	public virtual void SetupShopPlate(BaseShopItemPlate plate)
+	{
+	}
+
+	public virtual string IdForAnalytics
+	{
+		get { return id; }
+	}
+
+	public virtual string NameForAnalytics
+	{
+		get { return nameId; }
+	}
+
+	public virtual string ItemCategoryForAnalytics
+	{
+		get { return string.Empty; }
+	}
+
+	public virtual string ItemSourceForAnalytics
+	{
+		get { return string.Empty; }
+	}
+
+	public virtual string ItemSourceTypeForAnalytics
+	{
+		get { return string.Empty; }
+	}
+
+	public virtual int RegionNumberForAnalytics
+	{
+		get { return MainSingleton.Exists ? MainSingleton.PlayerData.CurrentRegion + 1 : 0; }
+	}
+
+	public virtual int CurrencyAmountForAnalytics
+	{
+		get { return 0; }
+	}
+
+	public virtual string CurrencyTypeForAnalytics
+	{
+		get { return string.Empty; }
+	}
+
+	protected void LogError(string format, params object[] args)
+	{
+		Debug.LogError(GetType().Name + ": " + string.Format(format, args));
+	}
+}
