@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
+        public static bool isDebugBuild { get { return false; } }
 
         public static void Log(object message) { Write(message, LogType.Log); }
         public static void Log(object message, Object context) { Write(message, LogType.Log); }
