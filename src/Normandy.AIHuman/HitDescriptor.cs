@@ -16,8 +16,8 @@ public class HitDescriptor {
     public string tag = string.Empty;
     public WeaponOwner projectileOwner;
     public VantagePoint PlayerVP;
-    public WeaponType weaponType = WeaponType.Rifle;
-    public WeaponHitType hitType = WeaponHitType.Enemy;
+    public WeaponType weaponType = WeaponType.RIFLE;
+    public WeaponHitType hitType = WeaponHitType.COMMON;
     public string weaponId;
     public bool criticalStrike = false;
     public bool bulletCamera = false;

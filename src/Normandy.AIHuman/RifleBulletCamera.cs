@@ -306,7 +306,7 @@ public class RifleBulletCamera : BulletCamera {
         _endPositionWithOffset = _endPosition + finalVelocity;
         _endRotation = Quaternion.LookRotation((_hitPosition - _endPositionWithOffset).normalized);
 
-        if (NormandyQualityRenderSettings.UseAdditionalParticleEffects == QualityState.Off || Shader.globalMaximumLOD < 400) {
+        if (NormandyQualityRenderSettings.UseAdditionalParticleEffects == NormandyQualityRenderSettings.ADDITIONAL_PARTICLES_EFFECTS_USAGE.ADDITIONAL_PARTICLES_EFFECTS_DISABLED || Shader.globalMaximumLOD < 400) {
             _isVisibleTargetFromBulletCamera = false;
         }
         else {

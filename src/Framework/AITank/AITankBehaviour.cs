@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Normandy.AIHuman;
 using System;
-using VehicleParameters;
+using static VehicleParameters;
 using Normandy.AITank;
 using System.Xml;
 using System.IO;

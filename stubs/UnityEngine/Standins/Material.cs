@@ -46,6 +46,13 @@ namespace UnityEngine
 
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
+        // Kept as Unity keeps it, in the texture's scale-and-offset vector "_MainTex_ST" (x, y scale; z, w offset).
+        public Vector2 mainTextureOffset
+        {
+            get { Vector4 st = HasProperty("_MainTex_ST") ? GetVector("_MainTex_ST") : new Vector4(1f, 1f, 0f, 0f); return new Vector2(st.z, st.w); }
+            set { Vector4 st = HasProperty("_MainTex_ST") ? GetVector("_MainTex_ST") : new Vector4(1f, 1f, 0f, 0f); SetVector("_MainTex_ST", new Vector4(st.x, st.y, value.x, value.y)); }
+        }
+
         public int renderQueue
         {
             get { return m_renderQueue >= 0 ? m_renderQueue : shader != null ? shader.renderQueue : 2000; }

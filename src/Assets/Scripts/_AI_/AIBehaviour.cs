@@ -209,7 +209,7 @@ public abstract class AIBehaviour : MonoBehaviour
 		}
 
 		// suit bonus
-		SuitAttributeType suitAttr	= this is AITankBehaviour_Wrapper ? SuitAttributeType.DAMAGE_TANK : SuitAttributeType.DAMAGE_PEDESTRIAN;
+		SuitAttributeType suitAttr	= this is AITankBehaviour_Wrapper ? SuitAttributeType.DAMAGE_BONUS_2 : SuitAttributeType.DAMAGE_BONUS_1;
 		int				  bonusDmg	= MainSingleton.PlayerData.GetSuitBonus( suitAttr );
 		bonusDmg					+= MainSingleton.PlayerData.GetSuitBonus( SuitAttributeType.DAMAGE_BONUS );
 		if ( bonusDmg > 0 ) 

@@ -45,7 +45,7 @@ public class InstantaneousBullet : BulletBase
             hitDescriptor.sourcePosition = base.transform.position;
             hitDescriptor.projectileOwner = launchParameters.Owner;
             hitDescriptor.weaponType = launchParameters.WeaponType;
-            hitDescriptor.hitType = ((launchParameters.WeaponType == WeaponType.ANTI_TANK) ? WeaponHitType.ANTITANK : WeaponHitType.Bullet);
+            hitDescriptor.hitType = ((launchParameters.WeaponType == WeaponType.ANTI_TANK) ? WeaponHitType.ANTI_TANK : WeaponHitType.COMMON);
             hitDescriptor.tag = launchParameters.Tag;
             hitDescriptor.weaponId = launchParameters.WeaponId;
             hitDescriptor.killedMessageId = launchParameters.KillMessageId;

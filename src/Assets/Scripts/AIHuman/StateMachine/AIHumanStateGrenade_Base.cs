@@ -34,7 +34,7 @@ namespace Normandy.AIHuman
 			launchParameters.Range1 = _grenade.Range;
 			launchParameters.Range2 = _grenade.Range;
 			launchParameters.EndPosition = targetPos + (0.4f * velocity);
-			launchParameters.Owner = Beh.Ally || !throwGrenade? WeaponOwner.OWNER_FRIEND: WeaponOwner.OWNER_PLAYER;
+			launchParameters.Owner = Beh.Ally || !throwGrenade? WeaponOwner.Ally: WeaponOwner.EnemyHuman;
 			launchParameters.PowerExplosion = 30000f;
 			launchParameters.PlayerVP = throwGrenade? PlayerRoot.CurrentVP : null;			
 			launchParameters.WeaponType = WeaponType.GRENADE;

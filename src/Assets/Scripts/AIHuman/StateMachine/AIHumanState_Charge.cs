@@ -197,7 +197,7 @@ namespace Normandy.AIHuman
 			
                 case EPhase.Init:
                     {
-                        _currentImpactPose = AIHuman_ImpactPoseType.PoseNone;
+                        _currentImpactPose = AIHuman_ImpactPoseType.None;
                         float timeWait;
                         Beh.Model.DoCoverSitToShootingPose (AIHuman_ShootPoseType.PoseStanding, () => RunPhase (EPhase.Walk),out timeWait);
                     }
@@ -205,7 +205,7 @@ namespace Normandy.AIHuman
 
 				case EPhase.Walk:
 					{
-                        _currentImpactPose = AIHuman_ImpactPoseType.PoseStanding;
+                        _currentImpactPose = AIHuman_ImpactPoseType.Front;
 						_idlePeriodLength = Random.Range (Beh.Params.chargeSequenceParameters.MinIdlePeriodWalk, Beh.Params.chargeSequenceParameters.MaxIdlePeriodWalk);
                        
                         _phaseLengthDesired = Random.Range (Beh.Params.chargeSequenceParameters.WalkIntervalMin, Beh.Params.chargeSequenceParameters.WalkIntervalMax);
@@ -221,7 +221,7 @@ namespace Normandy.AIHuman
 					break;
                     case EPhase.FinalBlow:
 					{
-                        _currentImpactPose = AIHuman_ImpactPoseType.PoseStanding;
+                        _currentImpactPose = AIHuman_ImpactPoseType.Front;
 						_idlePeriodLength = 0.0f;
 
                         Beh.NavAgent.enabled = true;
@@ -234,7 +234,7 @@ namespace Normandy.AIHuman
                 case EPhase.FinalBlowGrenade:
                     {
 
-                        _currentImpactPose = AIHuman_ImpactPoseType.PoseNone;
+                        _currentImpactPose = AIHuman_ImpactPoseType.None;
 
                         Beh.NavAgent.enabled = false;
 						
@@ -257,7 +257,7 @@ namespace Normandy.AIHuman
 
 				case EPhase.Stand:
 					{
-                        _currentImpactPose = AIHuman_ImpactPoseType.PoseStanding;
+                        _currentImpactPose = AIHuman_ImpactPoseType.Front;
 						_idlePeriodLength = Random.Range (Beh.Params.chargeSequenceParameters.MinIdlePeriodStand, Beh.Params.chargeSequenceParameters.MaxIdlePeriodStand);
 						_phaseLengthDesired = Random.Range (Beh.Params.chargeSequenceParameters.StandIntervalMin, Beh.Params.chargeSequenceParameters.StandIntervalMax);
                         

@@ -61,7 +61,7 @@ public class AIHumanDamagingParameters
 	    get
 		{
 			// if KilledToPartOfBody isn't specified - we assume that player will hit the body part
-			return _needKillToPart == PartOfBodyWoundedType.NonKillerBullet ||
+			return _needKillToPart == PartOfBodyWoundedType.NONE ||
 			       _needKillToPart == _lastWoundedPart ||
 			       DebugHitAllParts                     ; // <--- this line  exists only for testing purposes
 		}

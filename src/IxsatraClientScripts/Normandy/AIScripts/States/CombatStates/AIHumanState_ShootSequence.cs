@@ -53,8 +53,8 @@ namespace Normandy.AIHuman
             this.Beh.ShootingParameters.ShootingSequencesCounter++;
 
 
-			this._currentDeathPose = AIHuman_DeathPoseType.PoseCoverSit;
-			this._currentImpactPose = AIHuman_ImpactPoseType.PoseCover;
+			this._currentDeathPose = AIHuman_DeathPoseType.PoseSitShoot;
+			this._currentImpactPose = AIHuman_ImpactPoseType.Back;
         	
 			List<AIHuman_ShootPoseType> supportedPoses;
             if ((Object)this.Beh.CurrentFP != null)
@@ -118,16 +118,16 @@ namespace Normandy.AIHuman
             switch (this._pose)
             {
                 case AIHuman_ShootPoseType.PoseSit:
-                    this._currentImpactPose = AIHuman_ImpactPoseType.PoseSit;
+                    this._currentImpactPose = AIHuman_ImpactPoseType.Chest;
                     break;
                 case AIHuman_ShootPoseType.PoseSitLeft:
-                    this._currentImpactPose = AIHuman_ImpactPoseType.PoseSitLeft;
+                    this._currentImpactPose = AIHuman_ImpactPoseType.Chest;
                     break;
                 case AIHuman_ShootPoseType.PoseSitRight:
-                    this._currentImpactPose = AIHuman_ImpactPoseType.PoseSitRight;
+                    this._currentImpactPose = AIHuman_ImpactPoseType.Chest;
                     break;
                 case AIHuman_ShootPoseType.PoseStanding:
-                    this._currentImpactPose = AIHuman_ImpactPoseType.PoseStanding;
+                    this._currentImpactPose = AIHuman_ImpactPoseType.Front;
                     break;
             }
 
@@ -255,20 +255,20 @@ namespace Normandy.AIHuman
                 switch (this._pose)
                 {
                     case AIHuman_ShootPoseType.PoseSit:
-                        this._currentImpactPose = AIHuman_ImpactPoseType.PoseSit;
+                        this._currentImpactPose = AIHuman_ImpactPoseType.Chest;
                         break;
                     case AIHuman_ShootPoseType.PoseSitLeft:
-                        this._currentImpactPose = AIHuman_ImpactPoseType.PoseSitLeft;
+                        this._currentImpactPose = AIHuman_ImpactPoseType.Chest;
                         break;
                     case AIHuman_ShootPoseType.PoseSitRight:
-                        this._currentImpactPose = AIHuman_ImpactPoseType.PoseSitRight;
+                        this._currentImpactPose = AIHuman_ImpactPoseType.Chest;
                         break;
                 }
             }
             else
             {
                 this._currentDeathPose = AIHuman_DeathPoseType.PoseStanding;
-                this._currentImpactPose = AIHuman_ImpactPoseType.PoseStanding;
+                this._currentImpactPose = AIHuman_ImpactPoseType.Front;
             }
 
             Vector3 localOffset = Vector3.forward * 0.08f + Vector3.up * 0.7f;
@@ -367,8 +367,8 @@ namespace Normandy.AIHuman
                 this._lookAtPoint = this.Beh.CurrentFP.transform.position + this.Beh.CurrentFP.transform.forward;
             }
 			
-			this._currentDeathPose = AIHuman_DeathPoseType.PoseCoverSit;
-			this._currentImpactPose = AIHuman_ImpactPoseType.PoseCover;
+			this._currentDeathPose = AIHuman_DeathPoseType.PoseSitShoot;
+			this._currentImpactPose = AIHuman_ImpactPoseType.Back;
 			
 			this._transitionEndPosition = this._initialPosition;
 			this._transitionStartPosition = this.Beh._transform.position;

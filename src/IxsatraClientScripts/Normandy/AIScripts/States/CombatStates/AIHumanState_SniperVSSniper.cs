@@ -107,12 +107,12 @@ namespace Normandy.AIHuman
 
 		public override AIHuman_DeathPoseType CurrentDeathPose
 		{
-			get { return AIHuman_DeathPoseType.PoseCoverSit; }
+			get { return AIHuman_DeathPoseType.PoseSitShoot; }
 		}
 
 		public override AIHuman_ImpactPoseType CurrentImpactPose
 		{
-			get { return AIHuman_ImpactPoseType.PoseCover; }
+			get { return AIHuman_ImpactPoseType.Back; }
 		}
 
 		private void Hide(FinishMovingDelegate del, float hideSpeedMultiplier)

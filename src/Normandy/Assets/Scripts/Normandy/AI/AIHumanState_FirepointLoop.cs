@@ -120,7 +120,7 @@ namespace Normandy.AIHuman
         /// </summary>
         public override AIHuman_DeathPoseType CurrentDeathPose
         {
-            get { return AIHuman_DeathPoseType.PoseCoverSit; }
+            get { return AIHuman_DeathPoseType.PoseSitShoot; }
         }
 
         /// <summary>
@@ -128,7 +128,7 @@ namespace Normandy.AIHuman
         /// </summary>
         public override AIHuman_ImpactPoseType CurrentImpactPose
         {
-            get { return AIHuman_ImpactPoseType.PoseCover; }
+            get { return AIHuman_ImpactPoseType.Back; }
         }
 
         /// <summary>

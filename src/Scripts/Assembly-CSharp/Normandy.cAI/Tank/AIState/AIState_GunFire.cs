@@ -80,7 +80,7 @@ namespace Normandy.AITank
 					_shooting = true;
 					_amming = true;
 					_playerVP = null;
-					if (_info.targetType == TargetTypeFire.TargetFireSubmarine) {
+					if (_info.targetType == TargetTypeFire.PLAYER) {
 						_playerVP = PlayerRoot.CurrentVP;
 					}
 					Beh.Model.DoTowerLookAtTarget (_targetPos, delegate() {
@@ -143,7 +143,7 @@ namespace Normandy.AITank
             {
                 return s.SlotType == EVehicleSlotType.Gun_Artillery && s.Used;
             });
-            if (findingSlot != null && findingSlot.VehicleState == VehicleState.Idle_State)
+            if (findingSlot != null && findingSlot.VehicleState == VehicleState.Work_State)
             {
                 findingSlot.VehicleState = VehicleState.NeedReload_State;
             }

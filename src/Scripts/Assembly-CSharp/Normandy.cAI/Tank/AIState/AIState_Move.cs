@@ -183,7 +183,7 @@ namespace Normandy.AITank
 								_readyToFire = true;
 							});
 							
-							if (PlayerRoot.CurrentVP != null && _info.targetTypeFire == TargetTypeFire.TargetFireSubmarine) {
+							if (PlayerRoot.CurrentVP != null && _info.targetTypeFire == TargetTypeFire.PLAYER) {
 								_playerVP = PlayerRoot.CurrentVP;
 								_shotBlockTimer = PlayerHelper.Config.WarningMovingTankTime;
 								_warningMarker = new VantagePoint.WarningMarker(

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using System.Reflection;
-using VoxelBusters.DebugPRO.Internal;
 
 public class DummyVisuals
 {
@@ -33,15 +32,15 @@ public class DummyVisuals
     {
         dummyVisuals = new List<DummyVisualization>();
         dummyVisuals.Add(new DummyVisualization { type = "DefaultVisual", color = Color.magenta, text = "?", zOffset = -1, left = true });
-        dummyVisuals.Add(new DummyVisualization { type = "AIHumanFirePoint", nameContains = "Ally", color = Color.blue, text = "A" });
-        dummyVisuals.Add(new DummyVisualization { type = "AIHumanFirePoint", color = Color.red, text = "FP", zOffset = 1 });
+        dummyVisuals.Add(new DummyVisualization { type = "AIHumanFirePoint_Base", nameContains = "Ally", color = Color.blue, text = "A" });
+        dummyVisuals.Add(new DummyVisualization { type = "AIHumanFirePoint_Base", color = Color.red, text = "FP", zOffset = 1 });
         dummyVisuals.Add(new DummyVisualization { type = "AIDestructionSpawner", color = (Color.red + 2 * Color.yellow) / 3, text = "DS", zOffset = 1, left = true });
         dummyVisuals.Add(new DummyVisualization { type = "AITankSpawner", color = (Color.green + 2 * Color.yellow) / 3, text = "TS", zOffset = 1, left = true });
         dummyVisuals.Add(new DummyVisualization { type = "AIHumanSpawner", color = Color.yellow, text = "S", zOffset = 1, left = true });
         dummyVisuals.Add(new DummyVisualization { type = "AIGroupAirPlaneSpawner", color = (Color.blue + Color.white) / 2, text = "AS", zOffset = 1, left = true });
         dummyVisuals.Add(new DummyVisualization { type = "AIHumanEscapePoint", color = Color.cyan, text = "E", zOffset = 1, left = true });
         dummyVisuals.Add(new DummyVisualization { type = "VantagePoint", color = Color.green, text = "V", left = true });
-        dummyVisuals.Add(new DummyVisualization { type = "PatrolPoint", color = Color.cyan, text = "P", zOffset = (int)(NEW_NODE_OFFSET * 2 / DISTANCE_BETWEEN_POINTS), left = true });
+        dummyVisuals.Add(new DummyVisualization { type = "AIHumanPatrolPoint", color = Color.cyan, text = "P", zOffset = (int)(NEW_NODE_OFFSET * 2 / DISTANCE_BETWEEN_POINTS), left = true });
         dummyVisuals.Add(new DummyVisualization { type = "External", color = Color.white, text = "E", zOffset = (int)(NEW_NODE_OFFSET * 2 / DISTANCE_BETWEEN_POINTS) - 1, left = true });
         dummyVisuals.Add(new DummyVisualization { type = "CoverPoint", color = Color.gray, text = "CP", left = true });
     }

@@ -239,7 +239,7 @@ namespace Normandy.AIHuman
         /// </summary>
         public override AIHuman_ImpactPoseType CurrentImpactPose
         {
-            get { return AIHuman_ImpactPoseType.PoseNone; }
+            get { return AIHuman_ImpactPoseType.None; }
         }
 
         /// <summary>

@@ -282,7 +282,7 @@ namespace Normandy.AIHuman
         {
           _armor.EnablePhysics(false);
         }
-        if (DamagingParameters.LastWoundedPart != PartOfBodyWoundedType.UNKNOWN && hitDescriptor.projectileOwner == WeaponOwner.Player)
+        if (DamagingParameters.LastWoundedPart != PartOfBodyWoundedType.NONE && hitDescriptor.projectileOwner == WeaponOwner.Player)
         {
           if (hitDescriptor.weaponType == WeaponType.RIFLE || hitDescriptor.weaponType == WeaponType.MACHINE_GUN)
           {

@@ -1,0 +1,8 @@
+public enum AIHuman_ShootPoseType
+{
+    PoseStanding,
+    PoseSit,
+    PoseSitLeft,
+    PoseSitRight,
+    PoseWalk
+}

@@ -1,0 +1,5 @@
+public enum EFirePointType
+{
+    CommonFirePoint,
+    VehicleFirePoint
+}

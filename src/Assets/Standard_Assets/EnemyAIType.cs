@@ -1,0 +1,6 @@
+public enum EnemyAIType
+{
+    COMMON,
+    SNIPER,
+    VEHICLE_USER
+}

@@ -1,0 +1,6 @@
+public enum EnemyTargetType
+{
+    COMMON_TARGET,
+    RUNNING_TARGET,
+    SPECIAL_TARGET
+}

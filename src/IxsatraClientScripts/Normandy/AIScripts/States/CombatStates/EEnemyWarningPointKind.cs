@@ -1,0 +1,5 @@
+public enum EEnemyWarningPointKind
+{
+    SNIPER,
+    SNIPER_LATE
+}

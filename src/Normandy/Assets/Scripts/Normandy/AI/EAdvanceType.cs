@@ -1,0 +1,6 @@
+public enum EAdvanceType
+{
+    AdvanceAny,
+    AdvanceForward,
+    AdvanceRetreat
+}

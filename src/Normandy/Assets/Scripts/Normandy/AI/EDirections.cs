@@ -1,0 +1,6 @@
+public enum EDirections
+{
+    None,
+    Left,
+    Right
+}

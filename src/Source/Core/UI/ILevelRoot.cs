@@ -1,0 +1,6 @@
+public interface ILevelRoot
+{
+    IBlocking[] Blockings { get; }
+
+    MissionData LoadedMissionData { get; }
+}

@@ -1,0 +1,6 @@
+public enum GroupShape
+{
+    Line,
+    LineAngle,
+    Wedge
+}
