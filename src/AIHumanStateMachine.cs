@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Normandy.Serialization;
 using Random = UnityEngine.Random;
 
 namespace Normandy.AIHuman

@@ -1,6 +1,5 @@
 using Random = UnityEngine.Random;
 using UnityEngine;
-using Normandy.Serialization;
 
 namespace Normandy.AIHuman
 {

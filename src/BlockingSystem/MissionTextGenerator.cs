@@ -118,7 +118,7 @@ public class MissionTextGenerator
     static string GetTimer()
     {
         List<SampleANode_Timer> timers = GetTreeElements<SampleANode_Timer>();
-        timers.RemoveAll(t => t.ShowType == TimerShowType.NONE || t.ShowType == TimerShowType.HUD_PeaceTime);
+        timers.RemoveAll(t => t.ShowType == TimerShowType.None || t.ShowType == TimerShowType.HUD_PeaceTime);
 
         if (timers.Count > 0)
         {

@@ -57,7 +57,7 @@ public class AIDestructionBehaviour : AIBehaviour
 
     void Awake()
     {
-        LevelBuilderUtility.ReplaceBoxMeshesWithColliders(transform);
+        LevelBuilderUtility.ReplaceBoxMeshesWithColliders(transform, null);
 
         if (transform.parent == null)
         {
@@ -353,7 +353,7 @@ public class AIDestructionBehaviour : AIBehaviour
                     newGO.transform.position = transform.position;
                     newGO.transform.rotation = transform.rotation * newGO.transform.localRotation;
                     
-                    LevelBuilderUtility.ReplaceBoxMeshesWithColliders(newGO.transform);
+                    LevelBuilderUtility.ReplaceBoxMeshesWithColliders(newGO.transform, null);
                     
                     isChanged = true;
 

@@ -203,6 +203,12 @@ namespace UnityEngine
             localRotation = m_localRotation * Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis);
         }
 
+        // Unity 4's older form: about the axis (world space) through the transform's own position, angle in radians.
+        [Obsolete] public void RotateAround(Vector3 axis, float angle)
+        {
+            rotation = Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * rotation;
+        }
+
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Text;
 using UnityEngine;
-using Loader = ResourcesHelpers.ResourceLoader;
 
 public static class AIPrefetcher
 {

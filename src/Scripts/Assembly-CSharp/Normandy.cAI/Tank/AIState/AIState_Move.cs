@@ -131,7 +131,7 @@ namespace Normandy.AITank
 				|| slot.BlockingType == EmptySlotBlokingType.Blocking_Move_GunFire 
 				|| slot.BlockingType == EmptySlotBlokingType.Blocking_Move_GunFire_MachineGunFire) 
 					&& !slot.Used;
-			})) != null) {
+			}) != null)) {
 				_phaseMove = PhaseMove.EndMove;
 			}
 			

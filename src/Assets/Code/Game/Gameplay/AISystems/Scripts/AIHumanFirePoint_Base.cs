@@ -61,7 +61,7 @@ public class AIHumanFirePoint_Base : DesignDummy
 
     public void AddReachableFirePoint(AIHumanFirePoint_Base fp)
     {
-        var fpPath = BlockingPointsController.CalculateReachableDummy(transform.position, fp);
+        var fpPath = BlockingPointsController.CalculateReachableDummy(transform.position, fp, null, 0f);
         if (fpPath == null) return;
 
         if (_reachableFirepoints == null) _reachableFirepoints = new List<AIHumanDummyPath>();

@@ -199,6 +199,11 @@ public class AIAnimatedModel_Human : AIModel
     // Plays the clip (looped or once) and returns its length in seconds.
     private float Play(string clip, bool loop)
     {
+        return Play(clip, loop, 1f);
+    }
+
+    private float Play(string clip, bool loop, float speedMultiplier)
+    {
         _currentClip = clip;
         if (_animation == null)
         {
@@ -210,7 +215,7 @@ public class AIAnimatedModel_Human : AIModel
             return 0f;
         }
         state.wrapMode = loop ? WrapMode.Loop : WrapMode.Once;
-        state.speed = AnimationsSpeed;
+        state.speed = AnimationsSpeed * (speedMultiplier > 0f ? speedMultiplier : 1f);
         _animation.CrossFade(clip, 0.2f);
         return ClipLength(clip);
     }
@@ -218,7 +223,12 @@ public class AIAnimatedModel_Human : AIModel
     // Plays the clip once; the state's delegate is called when it ends (next frame at the earliest).
     private float PlayOnce(string clip, AIAnimationEndedDelegate onEnd)
     {
-        float length = Play(clip, false);
+        return PlayOnce(clip, onEnd, 1f);
+    }
+
+    private float PlayOnce(string clip, AIAnimationEndedDelegate onEnd, float speedMultiplier)
+    {
+        float length = Play(clip, false, speedMultiplier);
         _onEnd = onEnd;
         _onEndTime = Time.time + length;
         return length;
@@ -415,14 +425,15 @@ public class AIAnimatedModel_Human : AIModel
         PlayOnce("burning_stay", onEnd);
     }
 
-    public void DoSniperLayDown(AIAnimationEndedDelegate onEnd)
+    // speedMultiplier: how much faster than its clip the sniper hides or shows again.
+    public void DoSniperLayDown(AIAnimationEndedDelegate onEnd, float speedMultiplier)
     {
-        PlayOnce("sniper_lay_down", onEnd);
+        PlayOnce("sniper_lay_down", onEnd, speedMultiplier);
     }
 
-    public void DoSniperStandUp(AIAnimationEndedDelegate onEnd)
+    public void DoSniperStandUp(AIAnimationEndedDelegate onEnd, float speedMultiplier)
     {
-        PlayOnce("sniper_stand_up", onEnd);
+        PlayOnce("sniper_stand_up", onEnd, speedMultiplier);
     }
 
     // ----- vehicle slots -----

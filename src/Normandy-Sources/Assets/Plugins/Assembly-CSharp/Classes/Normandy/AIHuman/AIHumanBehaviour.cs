@@ -1,5 +1,3 @@
-using Assets.Classes.Normandy;
-using Normandy.Configs;
 using System;
 using System.Text;
 using UnityEngine;

@@ -1,0 +1,70 @@
+using UnityEngine;
+
+/// <summary>
+/// Watches the level's AI and writes its life to the log: who spawns where, who dies, escapes or is parked, and
+/// how many enemies were killed and escaped so far.
+/// </summary>
+public class AIWatcher : MonoBehaviour
+{
+    private int _killed;
+    private int _escaped;
+
+    public int KilledCount
+    {
+        get { return _killed; }
+    }
+
+    public int EscapedCount
+    {
+        get { return _escaped; }
+    }
+
+    private void Awake()
+    {
+        GameMessenger.Subscribe(GameMessenger.Messages.AISpawned, this);
+        GameMessenger.Subscribe(GameMessenger.Messages.AIDied, this);
+        GameMessenger.Subscribe(GameMessenger.Messages.AIEscape, this);
+        GameMessenger.Subscribe(GameMessenger.Messages.AIParked, this);
+    }
+
+    private void OnDestroy()
+    {
+        GameMessenger.Unsubscribe(GameMessenger.Messages.AISpawned, this);
+        GameMessenger.Unsubscribe(GameMessenger.Messages.AIDied, this);
+        GameMessenger.Unsubscribe(GameMessenger.Messages.AIEscape, this);
+        GameMessenger.Unsubscribe(GameMessenger.Messages.AIParked, this);
+    }
+
+    private static string Describe(AIBehaviour beh)
+    {
+        return (beh.Ally ? "ally " : "enemy ") + beh.GetId() + " at " + beh.transform.position;
+    }
+
+    private void OnAISpawned(AIBehaviour beh)
+    {
+        Debug.Log("AI spawned: " + Describe(beh));
+    }
+
+    private void OnAIDied(AIBehaviour beh)
+    {
+        if (!beh.Ally)
+        {
+            _killed++;
+        }
+        Debug.Log("AI died: " + Describe(beh) + " (enemies killed: " + _killed + ")");
+    }
+
+    private void OnAIEscape(AIBehaviour beh)
+    {
+        if (!beh.Ally)
+        {
+            _escaped++;
+        }
+        Debug.Log("AI escaped: " + Describe(beh) + " (enemies escaped: " + _escaped + ")");
+    }
+
+    private void OnAIParked(AIBehaviour beh)
+    {
+        Debug.Log("AI parked: " + Describe(beh));
+    }
+}
