@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Classes.Normandy.Configs;
 
 public class RewardObject : IReward
 {

@@ -1,0 +1,4 @@
+public interface IRefTarget
+{
+	void ExternalRefMoved(ExternalVariable externalVar);
+}

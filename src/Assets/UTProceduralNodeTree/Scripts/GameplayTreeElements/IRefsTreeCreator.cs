@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public interface IRefsTreeCreator
+{
+	List<IDummiesStorage> GetStorages();
+}

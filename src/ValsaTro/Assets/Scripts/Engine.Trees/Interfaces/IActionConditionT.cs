@@ -1,0 +1,5 @@
+public interface IActionCondition<T> where T : IActionNode
+{
+	void Init(T node);
+	T GetNode();
+}
