@@ -3,7 +3,6 @@ using Zenmetor.Localization;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using com.zenmetor.streaming;
 using FastSerializer;
 
 [Serializable]

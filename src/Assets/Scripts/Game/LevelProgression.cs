@@ -453,7 +453,7 @@ public class LevelProgression
 
             if(eData != null)
             {
-                if(eData.HeroicMissionTypeID == MissionClass.HEROIC_DAILY)
+                if(eData.HeroicMissionTypeID == HeroicMissionType.DAILY)
                     dailyData = mData;
                 else
                     eliteData = mData;

@@ -241,7 +241,7 @@ public class MissionsHelper : Singleton<MissionsHelper>
         for (int regionIndex = 0; regionIndex < RegionsHelper.GetRegionsCount(); regionIndex++)
         {
             Dictionary<MissionClass, List<MissionData>> inRegion = new Dictionary<MissionClass,List<MissionData>>();
-            for (int missionClass = (int)MissionClass.GRIND; missionClass < (int)MissionClass.MINE; missionClass++)
+            for (int missionClass = (int)MissionClass.GRIND; missionClass < (int)MissionClass.CUSTOM; missionClass++)
             {
                 List<MissionData> missionDatas = Singleton<MissionsHelper>.Instance.GetMissionsData(regionIndex, (MissionClass)missionClass, WeaponType.NONE);
                 inRegion.Add((MissionClass)missionClass, missionDatas);
@@ -259,7 +259,7 @@ public class MissionsHelper : Singleton<MissionsHelper>
             if (MainSingleton.LevelProgression.WasRegionMarkAsUnlocked(currentRegion) || currentRegion == 0)
             {
                 MissionData missionData = null;
-                for (int currentClass = 0; currentClass < (int)MissionClass.MINE; ++currentClass)
+                for (int currentClass = 0; currentClass < (int)MissionClass.CUSTOM; ++currentClass)
                 {
                     if (currentClass == (int)MissionClass.LADDER)
                     {
@@ -362,7 +362,7 @@ public class MissionsHelper : Singleton<MissionsHelper>
         LevelProgression.GrindProgress progress = 
             MainSingleton.LevelProgression.GrindProgressForRegion(region);
         List<MissionData> grindMissions = GetMissionsData(
-            region, MissionClass.GRIND);
+            region, MissionClass.GRIND, WeaponType.NONE);
         MissionData grindMissionData = grindMissions[progress.WinAmount % grindMissions.Count];
 
         return OverrideGrindMissionData(grindMissionData);

@@ -624,13 +624,13 @@ public sealed class MissionsScreen : BaseHomeScreen, IEnergyHolder
                 }
 
                 if(info.missionClass == MissionClass.HEROIC_DAILY && (MainSingleton.LevelProgression.GetCurrentHeroicEvent() == null ||
-                    MainSingleton.LevelProgression.GetCurrentHeroicEvent().HeroicMissionTypeID != HeroicMissionType.Daily)) {
+                    MainSingleton.LevelProgression.GetCurrentHeroicEvent().HeroicMissionTypeID != HeroicMissionType.DAILY)) {
 
                     continue;
                 }
 
                 if(info.missionClass == MissionClass.HEROIC_ELITE && (MainSingleton.LevelProgression.GetCurrentHeroicEvent() == null ||
-                    MainSingleton.LevelProgression.GetCurrentHeroicEvent().HeroicMissionTypeID != HeroicMissionType.Special)) {
+                    MainSingleton.LevelProgression.GetCurrentHeroicEvent().HeroicMissionTypeID != HeroicMissionType.ELITE)) {
 
                     continue;
                 }
