@@ -7,10 +7,10 @@ public partial class NUI
 		return home != null ? home : HomeScreen.Open();
 	}
 
+	// The home screen with the VIP event's full view.
 	public void OpenVIPEvent()
 	{
-		HomeScreen home = OpenHomeScreen();
-		if (home.vipEventScreen != null)
-			home.vipEventScreen.Activate();
+		OpenHomeScreen();
+		MainSingleton.VIPEventsService.ShowEvent();
 	}
 }

@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 // A piece of the UI made from a prefab of Resources (or, without one, from code). The NUI's element manager makes it and,
-// when it is removed, keeps it for the next Create of the same prefab unless it is not cached.
+// when it is removed, keeps it for the next Create of the same prefab unless it is not cached. What it attaches while
+// active (prefabs, elements, labels, components) is removed when it deactivates.
 public class NUIElement : MonoBehaviour
 {
 	[SerializeField]
@@ -9,6 +11,8 @@ public class NUIElement : MonoBehaviour
 	private string _prefabPath;
 	private Transform _cachedTransform;
 	private bool _activated;
+	private List<GameObject> _attached = new List<GameObject>();
+	private List<Component> _tempComponents = new List<Component>();
 
 	public string prefabPath
 	{
@@ -31,6 +35,12 @@ public class NUIElement : MonoBehaviour
 				_cachedTransform = transform;
 			return _cachedTransform;
 		}
+	}
+
+	// Whether the element is active (between OnActivate and OnDeactivate).
+	public bool isActivated
+	{
+		get { return _activated; }
 	}
 
 	public virtual bool IsCached()
@@ -82,6 +92,115 @@ public class NUIElement : MonoBehaviour
 			return;
 		_activated = false;
 		OnDeactivate();
+		DetachAll();
+	}
+
+	// A copy of the prefab under parent, removed when the element deactivates.
+	public T AttachPrefab<T>(string prefab, Transform parent) where T : Component
+	{
+		if (typeof(NUIElement).IsAssignableFrom(typeof(T)))
+			return AttachElementOfType(prefab, typeof(T), parent) as T;
+		GameObject go = Util.CreateGameObject(prefab);
+		if (go == null)
+		{
+			Debug.LogError(name + ": no prefab " + prefab);
+			return null;
+		}
+		Attach(go, parent);
+		T c = go.GetComponent<T>();
+		if (c == null)
+			c = go.GetComponentInChildren<T>();
+		return c;
+	}
+
+	public T AttachPrefab<T>(string prefab, Component parent) where T : Component
+	{
+		return AttachPrefab<T>(prefab, parent.transform);
+	}
+
+	// An element (from its prefab, or a plain one for a null prefab) under parent, removed when the element deactivates.
+	public T AttachElement<T>(string prefab, Transform parent) where T : NUIElement
+	{
+		return AttachElementOfType(prefab, typeof(T), parent) as T;
+	}
+
+	public T AttachElement<T>(string prefab, Component parent) where T : NUIElement
+	{
+		return AttachElement<T>(prefab, parent.transform);
+	}
+
+	private NUIElement AttachElementOfType(string prefab, System.Type type, Transform parent)
+	{
+		NUIElement element = NUIRoot.NUI.elementManager.CreateElement(prefab, type);
+		if (element == null)
+		{
+			Debug.LogError(name + ": no prefab " + prefab + " for " + type.Name);
+			return null;
+		}
+		element.prefabPath = prefab;
+		Attach(element.gameObject, parent);
+		element.Activate();
+		return element;
+	}
+
+	private void Attach(GameObject go, Transform parent)
+	{
+		go.transform.SetParent(parent != null ? parent : cachedTransform, false);
+		Util.SetLayer(go, gameObject.layer);
+		_attached.Add(go);
+	}
+
+	public UILabel AttachLabel()
+	{
+		return AttachLabel(40f, 0);
+	}
+
+	// A plain label (font size as its scale, wrapped at lineWidth) under the element.
+	public UILabel AttachLabel(float fontSize, int lineWidth)
+	{
+		GameObject go = new GameObject("Label");
+		UILabel label = go.AddComponent<UILabel>();
+		go.AddComponent<NUIElement>();
+		Attach(go, cachedTransform);
+		label.lineWidth = lineWidth;
+		label.SetFontSize(fontSize);
+		return label;
+	}
+
+	// Stops tracking an attached element; the caller disposes of it.
+	public void DetachElement(NUIElement element)
+	{
+		if (element != null)
+			_attached.Remove(element.gameObject);
+	}
+
+	// A component added to a child for the time the element is active.
+	public void RegisterTempComponent(Component component)
+	{
+		if (component != null)
+			_tempComponents.Add(component);
+	}
+
+	private void DetachAll()
+	{
+		foreach (Component c in _tempComponents)
+		{
+			if (c != null)
+				Destroy(c);
+		}
+		_tempComponents.Clear();
+		List<GameObject> attached = new List<GameObject>(_attached);
+		_attached.Clear();
+		foreach (GameObject go in attached)
+		{
+			if (go == null)
+				continue;
+			NUIElement element = go.GetComponent<NUIElement>();
+			if (element != null && !string.IsNullOrEmpty(element.prefabPath))
+				element.Remove();
+			else
+				Destroy(go);
+		}
 	}
 
 	protected virtual void OnActivate()

@@ -1,9 +1,8 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 // A window of the NUI: a screen, a popup or an overlay. Open<T> makes it from its prefab (the type's name, or code for a
 // null prefab), the window manager orders it by depth and OpenWindow activates it; Close hands it back to the element
-// manager after removing what it attached while open.
+// manager (what the window attached while open is removed on its deactivation).
 public class NUIWindow : NUIElement
 {
 	public enum DepthOrderPriority
@@ -20,8 +19,6 @@ public class NUIWindow : NUIElement
 	public int depthOrder;
 
 	private bool _opened;
-	private List<GameObject> _attached = new List<GameObject>();
-	private List<Component> _tempComponents = new List<Component>();
 
 	public static T Open<T>() where T : NUIWindow
 	{
@@ -72,7 +69,6 @@ public class NUIWindow : NUIElement
 		{
 			_opened = false;
 			Deactivate();
-			DetachAll();
 			NUIRoot.NUI.windowManager.CloseWindow(this);
 		}
 		NUIRoot.NUI.elementManager.RemoveElement(this, forceDestroy);
@@ -110,114 +106,6 @@ public class NUIWindow : NUIElement
 	public virtual bool IsSpecialOverlapedScreen()
 	{
 		return false;
-	}
-
-	// A copy of the prefab under parent, removed when the window closes.
-	public T AttachPrefab<T>(string prefab, Transform parent) where T : Component
-	{
-		if (typeof(NUIElement).IsAssignableFrom(typeof(T)))
-			return AttachElementOfType(prefab, typeof(T), parent) as T;
-		GameObject go = Util.CreateGameObject(prefab);
-		if (go == null)
-		{
-			Debug.LogError(name + ": no prefab " + prefab);
-			return null;
-		}
-		Attach(go, parent);
-		T c = go.GetComponent<T>();
-		if (c == null)
-			c = go.GetComponentInChildren<T>();
-		return c;
-	}
-
-	public T AttachPrefab<T>(string prefab, Component parent) where T : Component
-	{
-		return AttachPrefab<T>(prefab, parent.transform);
-	}
-
-	// An element (from its prefab, or a plain one for a null prefab) under parent, removed when the window closes.
-	public T AttachElement<T>(string prefab, Transform parent) where T : NUIElement
-	{
-		return AttachElementOfType(prefab, typeof(T), parent) as T;
-	}
-
-	public T AttachElement<T>(string prefab, Component parent) where T : NUIElement
-	{
-		return AttachElement<T>(prefab, parent.transform);
-	}
-
-	private NUIElement AttachElementOfType(string prefab, System.Type type, Transform parent)
-	{
-		NUIElement element = NUIRoot.NUI.elementManager.CreateElement(prefab, type);
-		if (element == null)
-		{
-			Debug.LogError(name + ": no prefab " + prefab + " for " + type.Name);
-			return null;
-		}
-		element.prefabPath = prefab;
-		Attach(element.gameObject, parent);
-		element.Activate();
-		return element;
-	}
-
-	private void Attach(GameObject go, Transform parent)
-	{
-		go.transform.SetParent(parent != null ? parent : cachedTransform, false);
-		Util.SetLayer(go, gameObject.layer);
-		_attached.Add(go);
-	}
-
-	public UILabel AttachLabel()
-	{
-		return AttachLabel(40f, 0);
-	}
-
-	// A plain label (font size as its scale, wrapped at lineWidth) under the window.
-	public UILabel AttachLabel(float fontSize, int lineWidth)
-	{
-		GameObject go = new GameObject("Label");
-		UILabel label = go.AddComponent<UILabel>();
-		go.AddComponent<NUIElement>();
-		Attach(go, cachedTransform);
-		label.lineWidth = lineWidth;
-		label.SetFontSize(fontSize);
-		return label;
-	}
-
-	// Stops tracking an attached element; the caller disposes of it.
-	public void DetachElement(NUIElement element)
-	{
-		if (element != null)
-			_attached.Remove(element.gameObject);
-	}
-
-	// A component added to a child for the time the window is open.
-	public void RegisterTempComponent(Component component)
-	{
-		if (component != null)
-			_tempComponents.Add(component);
-	}
-
-	private void DetachAll()
-	{
-		foreach (Component c in _tempComponents)
-		{
-			if (c != null)
-				Destroy(c);
-		}
-		_tempComponents.Clear();
-		List<GameObject> attached = new List<GameObject>(_attached);
-		_attached.Clear();
-		foreach (GameObject go in attached)
-		{
-			if (go == null)
-				continue;
-			NUIElement element = go.GetComponent<NUIElement>();
-			if (element != null && !string.IsNullOrEmpty(element.prefabPath))
-				element.Remove();
-			else
-				Destroy(go);
-		}
 	}
 
 	public static void SetZOrder(Component c, float z)

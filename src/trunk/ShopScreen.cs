@@ -7,6 +7,7 @@ using UnityEngine;
 
 public sealed partial class ShopScreen : BaseHomeScreen
 {
+	public enum State { Idle, Spinning, Stopped }
 	private const float MysteryBoxItemOffset = 350f;
 
 	private const float _baseButton2XPos = -292f;

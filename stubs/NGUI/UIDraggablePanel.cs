@@ -13,6 +13,7 @@ public class UIDraggablePanel : MonoBehaviour
     public DragEffect dragEffect = DragEffect.MomentumAndSpring;
     public float momentumAmount = 35f;
     public Vector3 scale = Vector3.one;
+    public bool disableDragIfFits;
     public OnDragFinished onDragFinished;
 
     Vector3 mMomentum = Vector3.zero;

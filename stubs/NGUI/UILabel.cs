@@ -40,6 +40,8 @@ public class UILabel : UIWidget
     public bool shrinkToFit { get { return mShrinkToFit; } set { mShrinkToFit = value; mChanged = true; } }
     public Effect effectStyle { get { return mEffectStyle; } set { mEffectStyle = value; mChanged = true; } }
     public Color effectColor { get { return mEffectColor; } set { mEffectColor = value; mChanged = true; } }
+    // The font size: the label's scale.
+    public float BaseScale { get { return cachedTransform.localScale.y; } set { cachedTransform.localScale = new Vector3(value, value, 1f); mChanged = true; } }
     public Vector2 effectDistance { get { return mEffectDistance; } set { mEffectDistance = value; mChanged = true; } }
 
     public LocalizedText localizedText

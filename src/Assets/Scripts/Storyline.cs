@@ -63,7 +63,7 @@ public class Storyline
 	public static bool WillBeObjective(MissionData missionData)
 	{
 		var conf = Mission3DObjectivesConfig.LoadInstance();
-		string missionname = (missionData.Class == MissionClass.DEFAULT) ? Singleton<MissionsHelper>.Instance.GetMissionNameInPool(missionData) : missionData.MissionName;
+		string missionname = (missionData.Class == MissionClass.GRIND) ? Singleton<MissionsHelper>.Instance.GetMissionNameInPool(missionData) : missionData.MissionName;
 
 		Mission3DObjectiveData data = conf.items.Find(o => o.missionId == missionname);
 		if(data != null && (!string.IsNullOrEmpty(data.rootName)))
@@ -78,7 +78,7 @@ public class Storyline
 	{
 		var regionData = Singleton<RegionsHelper>.Instance.GetRegionDataBySceneName(missionData.GetSceneName());
 
-		string missionName = (missionData.Class != MissionClass.HEROIC_DAILY && missionData.Class != MissionClass.HEROIC_ELITE) ? ((missionData.Class == MissionClass.DEFAULT) ? Singleton<MissionsHelper>.Instance.GetMissionNameInPool(missionData) : missionData.MissionName) : null;
+		string missionName = (missionData.Class != MissionClass.HEROIC_DAILY && missionData.Class != MissionClass.HEROIC_ELITE) ? ((missionData.Class == MissionClass.GRIND) ? Singleton<MissionsHelper>.Instance.GetMissionNameInPool(missionData) : missionData.MissionName) : null;
 		ShowDialog(missionName, regionData, actionOnClose);
 	}
 
@@ -111,7 +111,7 @@ public class Storyline
 	public static void Show3DObjective(MissionData missionData, Action actionOnClose)
 	{
 		var conf = Mission3DObjectivesConfig.LoadInstance();
-		string missionname = (missionData.Class == MissionClass.DEFAULT) ? Singleton<MissionsHelper>.Instance.GetMissionNameInPool(missionData) : missionData.MissionName;
+		string missionname = (missionData.Class == MissionClass.GRIND) ? Singleton<MissionsHelper>.Instance.GetMissionNameInPool(missionData) : missionData.MissionName;
 
 		Mission3DObjectiveData data = conf.items.Find(o => o.missionId == missionname);
 		if(data == null || string.IsNullOrEmpty(data.rootName))

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Zenmetor.Localization;
-using AbilitiesData;
-using Loader;
 
 public class PurchaseRestrictionPopup : NUIPopup
 {

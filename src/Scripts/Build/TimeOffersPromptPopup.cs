@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using AbilitiesData;
-using Loader;
 
 public class TimeOffersPromptPopup : NUIPopup
 {

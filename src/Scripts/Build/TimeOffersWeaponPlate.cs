@@ -1,6 +1,4 @@
 using UnityEngine;
-using AbilitiesData;
-using Loader;
 
 public class TimeOffersWeaponPlate : NUIElement
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AbilitiesData;
 
 public class IAPShopItemPlate : BaseShopItemPlate
 {

@@ -373,7 +373,7 @@ public class MissionFinalPopup : NUIPopup
 	
 	public void Init(ResultConditionType missionResult, System.Action positiveAction, System.Action negativeAction)
 	{
-		bool isWinner = (missionResult == ResultConditionType.MissionCompleted ||
+		bool isWinner = (missionResult == ResultConditionType.MissionWin ||
 						missionResult == ResultConditionType.MissionEndlessFinishedWaveGroup);
 		
 		if (isWinner)
@@ -388,7 +388,7 @@ public class MissionFinalPopup : NUIPopup
         
         MainSingleton.PlayerData.TryActivateOffer(
 				LevelRoot.Instance.LoadedMissionData.MissionName, 
-				(isWinner ? MissionCondition.WIN : MissionCondition.FAIL));
+				(isWinner ? MissionCondition.WIN : MissionCondition.LOSE));
 		
 		if (MainSingleton.PlayerData.LastOfferData != null)
 		{
@@ -404,7 +404,7 @@ public class MissionFinalPopup : NUIPopup
 				
 				//special offer for xp pack
 				MainSingleton.PlayerData.TryActivateOffer(LevelRoot.Instance.LoadedMissionData.MissionName, 
-					(isWinner ? MissionCondition.WIN : MissionCondition.FAIL));
+					(isWinner ? MissionCondition.WIN : MissionCondition.LOSE));
 			
 				//special offer for xp pack
 				if (MainSingleton.PlayerData.LastOfferData != null && MainSingleton.ShopData.ShopConfig.FindItemById(MainSingleton.PlayerData.LastOfferData.itemId) is PackShopItem)
@@ -587,21 +587,21 @@ public class MissionFinalPopup : NUIPopup
 		if (totalRewardSC > totalObjectiveRewardSC)
 		{
 			MainSingleton.PlayerData.AddSoftCurrency(totalRewardSC - totalObjectiveRewardSC, 
-						isWinner ? PlayerData.SCSource.OTHER_DROP : PlayerData.SCSource.DEFEAT_DROP,
+						isWinner ? PlayerData.SCSource.WinMission : PlayerData.SCSource.LoseMission,
 						reason, action);
 		}
 		
 		if (totalRewardHC > totalObjectiveRewardHC)
 		{
 			MainSingleton.PlayerData.AddHardCurrency(totalRewardHC - totalObjectiveRewardHC, 
-						isWinner ? PlayerData.HCSource.TASK_DROP : PlayerData.HCSource.DEFEAT_DROP,
+						isWinner ? PlayerData.HCSource.WinMission : PlayerData.HCSource.LoseMission,
 						reason, action);
 		}
 		
 		if (totalRewardTC > totalObjectiveRewardTC)
 		{
 			MainSingleton.PlayerData.AddGemsCurrency(totalRewardTC - totalObjectiveRewardTC, 
-				isWinner ? PlayerData.GCSource.OTHER_DROP : PlayerData.GCSource.DEFEAT_DROP,
+				isWinner ? PlayerData.GCSource.WinMission : PlayerData.GCSource.LoseMission,
 				reason, action);
 		}
 		

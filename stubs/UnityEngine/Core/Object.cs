@@ -54,6 +54,8 @@ namespace UnityEngine
             if (obj) Engine.ScheduleDestroy(obj, t);
         }
 
+        public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
         public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
 
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }

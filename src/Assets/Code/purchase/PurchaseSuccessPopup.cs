@@ -136,7 +136,7 @@ public class PurchaseSuccessPopup : NUIPopup
     PurchaseSuccessPopup Init(int amount, string currency)
     {
         _rewardAmount = amount;
-        _rewardType = (Utils.IsSoftCurrency(currency) ? RewardType.SC : (Utils.IsHardCurrency(currency) ? RewardType.HC : (Utils.IsGemsCurrency(currency) ? RewardType.GC : RewardType.NONE)));
+        _rewardType = (Utils.IsSoftCurrency(currency) ? RewardType.SC : (Utils.IsHardCurrency(currency) ? RewardType.HC : (Utils.IsGemsCurrency(currency) ? RewardType.GC : RewardType.UNDEF)));
 		
         MysteryBoxItem mysteryBoxItem = GetComponentInChildren<MysteryBoxItem>();
 

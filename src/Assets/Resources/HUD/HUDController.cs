@@ -977,7 +977,7 @@ public class HUD_Controller : MonoBehaviour
         _reloadButton.SetText(_ammoCount, _ammoTotalCount);
     }
 
-    public bool SetStateButton(HUD_Element hudElement, bool hide, bool disable)
+    public bool SetStateButton(HUD_Element hudElement, bool hide, bool disable = false)
     {
         if (hide)
         {
@@ -1149,9 +1149,9 @@ public class HUD_Controller : MonoBehaviour
     {
         _enemiesHealthBars.ClearAllEnemyHealthBar(this);
         _enemiesTagging.ClearAllEnemyTags(this);
-        for (int i = 0; i < (int)HUD_Message.MessagePriority.COUNT; ++i)
+        for (int i = 0; i < (int)HUD_Message.MessagePriority.NUMBER; ++i)
         {
-            if (i != (int)HUD_Message.MessagePriority.ACHIEVEMENT)
+            if (i != (int)HUD_Message.MessagePriority.NUMBER)
             {
                 HideMessage((HUD_Message.MessagePriority)i);
             }
@@ -1328,7 +1328,7 @@ public class HUD_Controller : MonoBehaviour
         TryStopUsePowerup<PowerupEnergyDrink>(powerup, _timerEnergyDrink, ref _energyDrinkEnable);
     }
 
-    void OnFinishedPeaceTime()
+    void OnFinishPeaceTime()
     {
         _enemiesTagging.ShowEnemiesTagging(this);
     }

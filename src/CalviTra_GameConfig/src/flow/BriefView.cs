@@ -255,7 +255,7 @@ public class BriefView : BaseView
                 bool cwInited = false;
                 for(int i = 0; i < _missionData.BlockingsList.Length; ++i)
                 {
-                    if (_missionData.GetDifficultTypeForBlocking(i) != MissionData.DifficultType.NONE)
+                    if (_missionData.GetDifficultTypeForBlocking(i) != MissionData.DifficultType.EASY)
                     {
                         AddRequirementWeaponPowerInfo(i);
                         if (false == cwInited)

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using VantagePoint;
+using static VantagePoint;
 
 public class HUD_LiteTutorial
 {
@@ -34,12 +34,12 @@ public class HUD_LiteTutorial
 				{
 					this.ShowGrenadeArrow(this._hudArrowGrenade, hudelement3, 90f, 0.3f);
 				}
-				else if (hudelement != null && hudelement.Visibility == EHUDElementState.Active && _cover == HUD_Controller.ECoverState.CoverButtonUp)
+				else if (hudelement != null && hudelement.Visibility == EHUDElementState.Active && _cover == HUD_Controller.ECoverState.NOT_COVER)
 				{
 					this.ShowDefaultArrow(this._hudArrow, hudelement, 0f, 0.4f);
 				}
 			}
-			else if (hudelement != null && hudelement.Visibility == EHUDElementState.Active && _cover == HUD_Controller.ECoverState.CoverButtonUp)
+			else if (hudelement != null && hudelement.Visibility == EHUDElementState.Active && _cover == HUD_Controller.ECoverState.NOT_COVER)
 			{
 				this.ShowDefaultArrow(this._hudArrow, hudelement, 0f, 0.4f);
 			}

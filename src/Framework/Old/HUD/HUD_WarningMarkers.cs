@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using VantagePoint;
+using static VantagePoint;
 
 public class HUD_WarningMarkers
 {

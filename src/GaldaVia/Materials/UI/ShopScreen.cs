@@ -5,6 +5,7 @@ using Zenmetor.Localization;
 
 public sealed partial class ShopScreen : BaseHomeScreen
 {
+	enum RewardMode { None, ShowDetails, ReceiveImmediately }
 	private System.Collections.IEnumerator Spin10X()
 	{
 		var endOfFrame = new WaitForEndOfFrame();

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using mset;
 using UnityEngine;
 
 
@@ -282,7 +281,7 @@ public sealed partial class ShopScreen : BaseHomeScreen
 					cur,
 					item.GetUpgradeGUIParam(info.type),
 					theMaxMax, 
-					cmpMode, info.iconName
+					cmpMode, info.iconName, Color.white
 					);
 			}
 				

@@ -29,6 +29,22 @@ public class UIBuyButton : UIMainButton
 			label2.gameObject.SetActive(false);
 	}
 
+	// With a price text: on label3 (priceOnLabel3) or as the second line.
+	public void Setup(Style style, CurrencyIcon icon, bool priceOnLabel3, string price)
+	{
+		Setup(style, icon);
+		if (priceOnLabel3 && label3 != null)
+		{
+			label3.gameObject.SetActive(true);
+			label3.text = price;
+		}
+		else if (label2 != null)
+		{
+			label2.gameObject.SetActive(true);
+			label2.text = price;
+		}
+	}
+
 	public static CurrencyIcon GetCurrencyIcon(string currency)
 	{
 		if (Utils.IsSoftCurrency(currency)) return CurrencyIcon.Soft;

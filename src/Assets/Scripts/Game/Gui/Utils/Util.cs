@@ -331,7 +331,13 @@ public static class Util
 
 	#region Transforms
 
-	public static void Reset(Transform t)
+	// True for null and for a destroyed object.
+	public static bool IsNullOrDestroyed(this UnityEngine.Object o)
+	{
+		return o == null;
+	}
+
+	public static void Reset(this Transform t)
 	{
 		t.localPosition = Vector3.zero;
 		t.localRotation = Quaternion.identity;

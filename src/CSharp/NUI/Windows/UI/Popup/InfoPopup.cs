@@ -159,14 +159,14 @@ public class InfoPopup : BasePopup
         return AddButton(text, style, action, true);
     }
 
-    public UIMainButton AddButton(string text, UIMainButton.Style style, System.Action action, bool close)
+    public UIMainButton AddButton(string text, UIMainButton.Style style, System.Action action, bool isCloseButton)
     {
         UIMainButton mainButton = AttachPrefab<UIMainButton>("MainButton", base.transform);
         mainButton.SetText(text);
         mainButton.onClick = null;
         mainButton.SetStyle(style);
         mainButton.FitSizeToText();
-        if (close)
+        if (isCloseButton)
         {
             mainButton.onClick += Close;
         }

@@ -295,7 +295,7 @@ public class TutorialHUD : NUIWindow, IVisibleHUDElementTypeManager
         }
         if (sprite == ETutorialSprites.DEVICE)
         {
-            if (NormandyQualityRenderSettings.CurrentScreenSizeType() == UIScreenSizeType.Small)
+            if (NormandyQualityRenderSettings.CurrentScreenSizeType() == NormandyQualityRenderSettings.EScreenType.PhoneScreen)
             {
                 _iphone.gameObject.SetActive(true);
             }

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-using UpgradeTreeData = ShopData.UpgradeTreeData;
-using Interpolators = InterpolatorsData.Interpolators;
 
 public sealed class UpgradeScreen : BaseHomeScreen {
     public static UpgradeScreen Open() {
@@ -78,7 +76,7 @@ public sealed class UpgradeScreen : BaseHomeScreen {
     private UIAnimationList _finalUpgradsAnim = new UIAnimationList(16);
     private UIAnimationList _outFinalUpgradsAnim = new UIAnimationList(16);
     private Dictionary<UpgradeTreeData.NodeData,UpgradeTreeNodePlate> _nodePlates 
-        = new Dictionary<ShopData.UpgradeTreeData.NodeData, UpgradeTreeNodePlate>(32);
+        = new Dictionary<UpgradeTreeData.NodeData, UpgradeTreeNodePlate>(32);
     private List<UpgradeTreeBranch> _branches = new List<UpgradeTreeBranch>(64);
     private bool				_scrollToSelectedPlate = false;
     private UpgradeTreeNodePlate	_selectedPlate;
@@ -407,7 +405,7 @@ public sealed class UpgradeScreen : BaseHomeScreen {
 	}
 
     private void AddStats(UpgradeTreeData.NodeData node) {
-        WeaponNodeData wnode = node as ShopData.WeaponNodeData;
+        WeaponNodeData wnode = node as WeaponNodeData;
         bool isCompleted = node.IsCompleted(_weaponItem.id.ToString());
         StatsInfoElement.Mode mode = StatsInfoElement.Mode.Compare;
         WeaponType weaponType = _weaponItem.GetWeaponData().Type;
@@ -444,7 +442,7 @@ public sealed class UpgradeScreen : BaseHomeScreen {
                         isCompleted ? _weaponItem.GetUpgradeGUIParam(p.type) : _weaponItem.GetUpgradeGUIParamWithUpgrade(p.type, wnode),
                         _weaponItem.GUIParamMax[p.type],
                         mode,
-                        p.iconName
+                        p.iconName, UnityEngine.Color.white
                     );
         }
     }

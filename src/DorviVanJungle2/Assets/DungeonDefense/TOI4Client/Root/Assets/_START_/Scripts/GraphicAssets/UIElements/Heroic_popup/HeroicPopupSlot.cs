@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Zenmetor.AssetBundles;
 using Zenmetor.Localization;
-using Logic.Awards;
 using UnityEngine;
 
 public class HeroicPopupSlot : NUIElement

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Logic.Awards;
 using UnityEngine;
 
 public class HeroicRecommendationsPopup : NUIPopup

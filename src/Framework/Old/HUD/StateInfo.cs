@@ -1,0 +1,5 @@
+// One state icon of a HUD switch button.
+public class StateInfo
+{
+	public UISprite stateTr;
+}
