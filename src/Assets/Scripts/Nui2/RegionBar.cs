@@ -1,33 +1,28 @@
 using UnityEngine;
-using Zenmetor.Localization;
 
-/// <summary>
-/// The bar that names a region (its number and name) above the map and the story dialogs.
-/// </summary>
+// The region's plate: its number ("NumberLabel") and name ("NameLabel").
 public class RegionBar : MonoBehaviour
 {
-	private UILabel _nameLabel;
 	private UILabel _numberLabel;
+	private UILabel _nameLabel;
 
-	private void Awake()
+	public void SetRegion(RegionData region)
 	{
-		Util.TryGetComponent(this, ref _nameLabel, "NameLabel");
-		Util.TryGetComponent(this, ref _numberLabel, "NumberLabel");
+		if (_numberLabel == null)
+			_numberLabel = FindLabel("NumberLabel");
+		if (_nameLabel == null)
+			_nameLabel = FindLabel("NameLabel");
+		if (region == null)
+			return;
+		if (_numberLabel != null)
+			_numberLabel.text = region.number.ToString();
+		if (_nameLabel != null)
+			_nameLabel.text = region.Name;
 	}
 
-	public void SetRegion(RegionData regionData)
+	UILabel FindLabel(string path)
 	{
-		if (regionData == null)
-		{
-			return;
-		}
-		if (_nameLabel != null)
-		{
-			_nameLabel.text = Strings.GetString(regionData.nameId);
-		}
-		if (_numberLabel != null)
-		{
-			_numberLabel.text = regionData.number.ToString();
-		}
+		Transform t = transform.Find(path);
+		return t != null ? t.GetComponent<UILabel>() : null;
 	}
 }

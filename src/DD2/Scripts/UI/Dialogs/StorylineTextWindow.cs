@@ -1,34 +1,31 @@
 using UnityEngine;
 
-/// <summary>
-/// The region's story told once before its first mission: a header and a text, closed by a touch.
-/// </summary>
+// The story of a region told before its first mission: a header ("Header") and a text ("Text"); a tap closes it.
 public class StorylineTextWindow : StorylineWindow
 {
-    private UILabel _headerLabel;
-    private UILabel _textLabel;
+	private UILabel _header;
+	private UILabel _text;
 
-    public static StorylineTextWindow Open()
-    {
-        return NUIWindow.Open<StorylineTextWindow>();
-    }
+	public static StorylineTextWindow Open()
+	{
+		return NUIWindow.Open<StorylineTextWindow>();
+	}
 
-    public static bool IsOpened()
-    {
-        return NUIWindow.IsOpened<StorylineTextWindow>();
-    }
+	public static bool IsOpened()
+	{
+		return NUIWindow.IsOpened<StorylineTextWindow>();
+	}
 
-    protected override void Awake()
-    {
-        base.Awake();
+	protected override void Awake()
+	{
+		base.Awake();
+		GetComponent(ref _header, "Header");
+		GetComponent(ref _text, "Text");
+	}
 
-        GetComponent<UILabel>(ref _headerLabel, "HintCenter/HeaderLabel");
-        GetComponent<UILabel>(ref _textLabel, "HintCenter/TextLabel");
-    }
-
-    public void SetTexts(string text, string header)
-    {
-        _textLabel.text = text;
-        _headerLabel.text = header;
-    }
+	public void SetTexts(string text, string header)
+	{
+		_text.text = text;
+		_header.text = header;
+	}
 }
