@@ -4,7 +4,8 @@
 //     <Component type="TypeName" field="value"> <field name="list"><item>value</item>...</field> </Component>
 //     <GameObject name="Child"> ... </GameObject>
 //   </GameObject>
-// A value is text, a number, true/false, an enum name, "x y z[ w]" for vectors and colours, "#Child/Path" for an
+// A value is text, a number, true/false, an enum name, "x y z[ w]" for vectors and colours, "t v; t v; ..." for an
+// AnimationCurve (its keys' times and values), "#Child/Path" for an
 // object of the prefab itself (the GameObject, its Transform or the component of the field's type), and
 // "@Path" for an object of Resources.
 using System;
@@ -131,6 +132,7 @@ namespace UnityEngine
             if (type.IsEnum) return Enum.Parse(type, text.Replace('|', ','));
             if (type == typeof(bool)) return bool.Parse(text);
             if (type.IsPrimitive) return Convert.ChangeType(text, type, inv);
+            if (type == typeof(AnimationCurve)) return ParseCurve(text);
             string[] p = text.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
             float[] f = Array.ConvertAll(p, s => float.Parse(s, inv));
             if (type == typeof(Vector2)) return new Vector2(f[0], f[1]);
@@ -139,6 +141,17 @@ namespace UnityEngine
             if (type == typeof(Color)) return new Color(f[0], f[1], f[2], f.Length > 3 ? f[3] : 1f);
             if (type == typeof(Rect)) return new Rect(f[0], f[1], f[2], f[3]);
             throw new InvalidDataException("cannot read a " + type.Name + " from '" + text + "'");
+        }
+
+        static AnimationCurve ParseCurve(string text)
+        {
+            List<Keyframe> keys = new List<Keyframe>();
+            foreach (string key in text.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] p = key.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
+                keys.Add(new Keyframe(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture)));
+            }
+            return new AnimationCurve(keys.ToArray());
         }
     }
 }

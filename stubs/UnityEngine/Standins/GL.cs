@@ -32,6 +32,8 @@ namespace UnityEngine
             if (mat != null && source != null) mat.mainTexture = source;
             RenderTexture.active = dest;
         }
+
+        public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
     }
 
     public sealed class Gizmos

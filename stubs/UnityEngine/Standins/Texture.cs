@@ -26,6 +26,24 @@ namespace UnityEngine
 
         public TextureFormat format { get; private set; }
 
+        Color[] m_pixels;
+
+        // The pixels that the code sets are kept; Apply uploads nothing.
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (x < 0 || y < 0 || x >= width || y >= height) return;
+            if (m_pixels == null || m_pixels.Length != width * height) m_pixels = new Color[width * height];
+            m_pixels[y * width + x] = color;
+        }
+
+        public Color GetPixel(int x, int y)
+        {
+            if (m_pixels == null || x < 0 || y < 0 || x >= width || y >= height || m_pixels.Length != width * height) return new Color(0f, 0f, 0f, 0f);
+            return m_pixels[y * width + x];
+        }
+
+        public void Apply() { }
+
         // Reads the size from a PNG or JPEG header; the pixels stay blank (the stand-in decodes no images).
         public bool LoadImage(byte[] data)
         {

@@ -1,7 +1,6 @@
 namespace Normandy.Player
 {
     using Normandy;
-    using Normandy.Utils;
     using UnityEngine;
 
     internal class PlayerBehaviour_Main : MonoBehaviour

@@ -1,13 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// The root motion of the player's model: how far its root bone (Bip01, else the model) has moved in the plane
+/// The root motion of the player's model: how far its root bone (Bip001, else the model) has moved in the plane
 /// since the animation that plays began, and in the last frame. The model names the animation it starts
 /// (ManualSelectPlayingAnimation); ReEvaluate takes the bone's place as the new start.
 /// </summary>
 public class RootMotionSynchronizer : MonoBehaviour
 {
-    private const string ROOT_BONE_NAME = "Bip01";
+    private const string ROOT_BONE_NAME = "Bip001";
 
     private Transform _model;
     private Transform _rootBone;

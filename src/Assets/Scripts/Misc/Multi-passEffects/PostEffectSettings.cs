@@ -49,7 +49,7 @@ public abstract class PostEffectSettings : MonoBehaviour
             }
             else if (field.FieldType == typeof(Vector4))
             {
-                field.SetValue(this, Vector4.Lerp((Vector4)a, (Vector4)b, lerpTime));
+                field.SetValue(this, (Vector4)a + ((Vector4)b - (Vector4)a) * lerpTime);
             }
             else if (field.FieldType == typeof(Color))
             {

@@ -98,14 +98,6 @@ public class PostProcessManager : MonoBehaviour
     public void ReleaseCameraFromPostProcess(Camera cam)
     {
         _attachedCameras.Remove(cam);
-        if (cam != null)
-        {
-            CameraPostRenderHook hook = cam.GetComponent<CameraPostRenderHook>();
-            if (hook != null)
-            {
-                Destroy(hook);
-            }
-        }
     }
 
     private void Update()

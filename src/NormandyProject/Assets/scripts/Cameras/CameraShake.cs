@@ -53,7 +53,7 @@ public class CameraShake : MonoBehaviour, ICameraBaseEffect
         }
 
         float fade = _strength * _timeLeft / Duration;
-        _offset = Random.insideUnitSphere * Amplitude * fade;
+        _offset = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f)) * Amplitude * fade;
         _rotation = Quaternion.Euler(Random.Range(-1f, 1f) * RotationAmplitude * fade, Random.Range(-1f, 1f) * RotationAmplitude * fade, 0f);
     }
 

@@ -270,8 +270,8 @@ public class TrajectoryMover : ITrajectoryMover
     {
         for (int i = 0; i + 1 < _points.Length; i++)
         {
-            float da = plane.GetDistanceToPoint(_points[i]);
-            float db = plane.GetDistanceToPoint(_points[i + 1]);
+            float da = Vector3.Dot(plane.normal, _points[i]) + plane.distance;
+            float db = Vector3.Dot(plane.normal, _points[i + 1]) + plane.distance;
             if ((da <= 0f && db >= 0f) || (da >= 0f && db <= 0f))
             {
                 float t = Mathf.Approximately(da, db) ? 0f : da / (da - db);

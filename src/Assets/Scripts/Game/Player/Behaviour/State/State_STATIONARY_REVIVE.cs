@@ -1,4 +1,3 @@
-using Normandy.Turret;
 using UnityEngine;
 
 namespace Normandy.Player
