@@ -94,7 +94,7 @@ public class Rocket : Projectile
 			RaycastHit hit;
 			if (array != null && array.Length > 0 && Utils.ClosestRayCastHit(ray.origin, array, drawLine: false, out hit))
 			{
-				PlayMissingPlayerSound(isRocket: true, ray, hit);
+				PlayMissingPlayerSound(rocket: true, ray, hit);
 			}
 		}
 		_lastPosition = GetComponent<Rigidbody>().position;

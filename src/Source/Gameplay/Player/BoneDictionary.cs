@@ -1,13 +1,10 @@
 using UnityEngine;
 
-namespace Normandy.Player.Animation
+/// <summary>
+/// The bone names of an armour part's skinned mesh, by the mesh's bone index: PlayerRoot maps the part's bone
+/// weights onto the player model's bones by these names.
+/// </summary>
+public class BoneDictionary : MonoBehaviour
 {
-    /// <summary>
-    /// The bone names of an armour part's skinned mesh, by the mesh's bone index: PlayerRoot maps the part's bone
-    /// weights onto the player model's bones by these names.
-    /// </summary>
-    public class BoneDictionary : MonoBehaviour
-    {
-        public string[] Bones = new string[0];
-    }
+    public string[] Bones = new string[0];
 }

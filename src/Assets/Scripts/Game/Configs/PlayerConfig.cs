@@ -1,4 +1,3 @@
-using Data;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Normandy.Player;
-using Normandy.Player.Animation;
 
 public class PlayerRoot : SingletonMonoBehaviour<PlayerRoot>
 {
