@@ -1,0 +1,222 @@
+// The player's jobs in a mission, driven frame by frame as the host drives them. Off until the game's mission
+// gameplay builds (PlayerRoot, LevelRoot and their dependencies: UI, shop, AI and mission areas): define
+// PLAYER_MISSION_JOBS (or drop this #if) then.
+#if PLAYER_MISSION_JOBS
+using System.Collections.Generic;
+using Normandy.Player;
+using UnityEngine;
+using Xunit;
+
+public class MissionJobsTests
+{
+    // Records the hits that reach its object, as an enemy's OnHit would.
+    public class HitRecorder : MonoBehaviour
+    {
+        public readonly List<HitDescriptor> Hits = new List<HitDescriptor>();
+
+        void OnHit(HitDescriptor hit) { Hits.Add(hit); }
+    }
+
+    readonly VantagePoint[] _points;
+    readonly List<GameMessenger.Messages> _sent = new List<GameMessenger.Messages>();
+
+    // A level as a mission scene holds it: one blocking with three vantage points in a row (the middle one in
+    // cover, where the player arrives); LevelRoot's LevelCreator makes the camera, the player and the weapon, and
+    // the tap on the loading screen starts the fight.
+    public MissionJobsTests()
+    {
+        Engine.Reset();
+        SingletonSpawningMonoBehaviour<MainSingleton>.Get();
+        new GameObject("GameInput").AddComponent<GameInput>();
+
+        GameObject level = new GameObject("Level");
+        Blocking blocking = new GameObject("Blocking_01").AddComponent<Blocking>();
+        blocking.transform.parent = level.transform;
+        _points = new VantagePoint[3];
+        for (int i = 0; i < _points.Length; i++)
+        {
+            _points[i] = new GameObject("VP" + i).AddComponent<VantagePoint>();
+            _points[i].transform.parent = blocking.transform;
+            _points[i].transform.position = new Vector3(i * 4f, 0f, 0f);
+            _points[i].id = i;
+            _points[i].ArrivableVantagePoint = i == 1;
+            _points[i].CoverType = i == 1 ? VantagePoint.CoverTypeEnum.CoverSitting : VantagePoint.CoverTypeEnum.CoverNone;
+            blocking.PointsController.VantagePoints.Add(_points[i]);
+        }
+        level.AddComponent<LevelRoot>();
+
+        for (int i = 0; i < 300 && !SingletonMonoBehaviour<PlayerRoot>.Exists; i++) Engine.Frame();
+        GameMessenger.Send(GameMessenger.Messages.LoadingDoTap);
+        Engine.Frames(30);
+    }
+
+    static void Tap(GameInput.Buttons button)
+    {
+        GameMessenger.Send(GameMessenger.Messages.InputButtonDown, button);
+        GameMessenger.Send(GameMessenger.Messages.InputButtonUp, button);
+    }
+
+    // A target on the camera's line of fire.
+    static HitRecorder TargetAhead()
+    {
+        Ray ray = CameraRoot.ScreenCenterRay;
+        GameObject target = GameObject.CreatePrimitive(PrimitiveType.Cube);
+        target.transform.position = ray.origin + ray.direction * 10f;
+        target.transform.localScale = Vector3.one * 3f;
+        return target.AddComponent<HitRecorder>();
+    }
+
+    static HitDescriptor EnemyBullet(float damage)
+    {
+        return new HitDescriptor
+        {
+            damage = damage,
+            projectileOwner = WeaponOwner.EnemyHuman,
+            weaponType = WeaponType.AIHUMAN_RIFLE,
+            sourcePosition = PlayerRoot.Position + Vector3.forward * 20f
+        };
+    }
+
+    static void HitPlayer(HitDescriptor hit)
+    {
+        SingletonMonoBehaviour<PlayerRoot>.Instance.SendMessage("OnHit", hit);
+    }
+
+    [Fact]
+    public void ThePlayerArrivesInCoverAndMovesBetweenVantagePoints()
+    {
+        Assert.Same(_points[1], PlayerRoot.CurrentVP);
+        Assert.True(PlayerRoot.IsInCover);
+
+        Tap(GameInput.Buttons.Right);
+        Engine.Frames(90);
+        Assert.Same(_points[2], PlayerRoot.CurrentVP);
+    }
+
+    [Fact]
+    public void FireLeavesTheClipAndHitsTheTargetAndReloadRefillsIt()
+    {
+        Tap(GameInput.Buttons.Cover); // stand up
+        Engine.Frames(30);
+        HitRecorder target = TargetAhead();
+        float clip = PlayerWeaponRoot.GetBulletsInClipCurWeapon();
+
+        Tap(GameInput.Buttons.Fire);
+        Engine.Frames(30);
+        Assert.Equal(clip - 1, PlayerWeaponRoot.GetBulletsInClipCurWeapon());
+        Assert.NotEmpty(target.Hits);
+        Assert.True(target.Hits[0].damage > 0f);
+        Assert.Equal(WeaponOwner.Player, target.Hits[0].projectileOwner);
+
+        Tap(GameInput.Buttons.Reload);
+        Engine.Frames(150);
+        Assert.True(PlayerWeaponRoot.IsClipFullCurWeapon());
+    }
+
+    [Fact]
+    public void AGrenadeIsThrownAndWithoutGrenadesTheStoreOpens()
+    {
+        MainSingleton.PlayerData.GrenadesAmount = 1;
+        Tap(GameInput.Buttons.ThrowGrenade);
+        Engine.Frames(60);
+        Assert.Equal(0, MainSingleton.PlayerData.GrenadesAmount);
+
+        Tap(GameInput.Buttons.ThrowGrenade);
+        Engine.Frames(5);
+        Assert.NotNull(Object.FindObjectOfType<InMissionStorePopup>());
+    }
+
+    [Fact]
+    public void AStationaryGunAtTheVantagePointIsMannedAndFires()
+    {
+        TurretData turretData = Singleton<WeaponManager>.Instance.GetWeaponById("Maxon") as TurretData;
+        StationaryGun gun = WeaponFactory.Create(turretData) as StationaryGun;
+        gun.SetCameraBinding(new CameraBinding
+        {
+            Positioning = new CameraRoot.CameraParameters { BindPositionTransform = new GameObject("GunCamera").transform, BindTargetTransform = new GameObject("GunTarget").transform }
+        });
+        _points[2].PlacedStationaryGun = gun;
+
+        Tap(GameInput.Buttons.Right);
+        Engine.Frames(120);
+        Assert.Same(gun, PlayerWeaponRoot.CurrentWeaponBehaviour);
+
+        float clip = PlayerWeaponRoot.GetBulletsInClipCurWeapon();
+        GameMessenger.Send(GameMessenger.Messages.InputButtonDown, GameInput.Buttons.Fire);
+        Engine.Frames(30);
+        GameMessenger.Send(GameMessenger.Messages.InputButtonUp, GameInput.Buttons.Fire);
+        Engine.Frame();
+        Assert.True(PlayerWeaponRoot.GetBulletsInClipCurWeapon() < clip);
+    }
+
+    [Fact]
+    public void AHitHurtsThePlayerAndBlursTheViewAndLowHealthReddensIt()
+    {
+        Tap(GameInput.Buttons.Cover); // out of cover, where bullets hit
+        Engine.Frames(30);
+        HitBlurPostEffectSettings hitBlur = CameraRoot.PostProcess.defaultConfiguration.GetComponent<HitBlurPostEffectSettings>();
+        LowHealthPostEffectSettings lowHealth = CameraRoot.PostProcess.defaultConfiguration.GetComponent<LowHealthPostEffectSettings>();
+
+        HitPlayer(EnemyBullet(10f));
+        Engine.Frame();
+        Assert.Equal(0.9f, PlayerRoot.HealthPercentage, 3);
+        Assert.True(hitBlur.enabled);
+        Assert.False(lowHealth.enabled);
+
+        HitPlayer(EnemyBullet(65f));
+        Engine.Frames(2);
+        Assert.True(PlayerRoot.LowHealth);
+        Assert.True(lowHealth.enabled);
+    }
+
+    [Fact]
+    public void ThePlayerDiesAndRevives()
+    {
+        GameMessenger.Subscribe(GameMessenger.Messages.PlayerFallen, this);
+        Tap(GameInput.Buttons.Cover);
+        Engine.Frames(30);
+
+        HitPlayer(EnemyBullet(1000f));
+        Engine.Frames(60);
+        Assert.False(PlayerRoot.IsAlive);
+        Assert.Contains(GameMessenger.Messages.PlayerFallen, _sent);
+
+        GameMessenger.Send(GameMessenger.Messages.PlayerRevive);
+        Engine.Frames(60);
+        Assert.True(PlayerRoot.IsAlive);
+        Assert.Equal(1f, PlayerRoot.HealthPercentage);
+        Assert.True(PlayerRoot.ReadyToChanngeCover);
+        GameMessenger.Unsubscribe(GameMessenger.Messages.PlayerFallen, this);
+    }
+
+    void OnPlayerFallen() { _sent.Add(GameMessenger.Messages.PlayerFallen); }
+
+    [Fact]
+    public void TheLevelFinishesWithTheWinAnimation()
+    {
+        GameMessenger.Send(GameMessenger.Messages.LastBlockingComplete);
+        Engine.Frames(90);
+        Assert.True(WinLoseConditionChecker.IsLevelFinished);
+        Assert.NotNull(GameObject.Find("WinCamera(Clone)"));
+    }
+
+    [Fact]
+    public void AKillShotRunsTheBulletCamera()
+    {
+        DebugRoot.AlwaysEnableBulletCamera = true;
+        try
+        {
+            Tap(GameInput.Buttons.Cover);
+            Engine.Frames(30);
+            TargetAhead();
+            Tap(GameInput.Buttons.Fire);
+            Engine.Frames(5);
+            Assert.True(BulletCamera.Exists);
+        }
+        finally
+        {
+            DebugRoot.AlwaysEnableBulletCamera = false;
+        }
+    }
+}
+#endif
