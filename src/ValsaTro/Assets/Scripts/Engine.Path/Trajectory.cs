@@ -101,15 +101,7 @@ public class Trajectory : MonoBehaviour
     // the point's data: position, rotation, its marker's speed and kind
     public TransformData GetPointData(int index)
     {
-        Transform point = transform.GetChild(index);
-        TransformData data = new TransformData(point);
-        TrajectoryPoint marker = point.GetComponent<TrajectoryPoint>();
-        if (marker != null)
-        {
-            data.SpeedKoef = marker.GetKoefSpeed();
-            data.PointType = marker.PointType;
-        }
-        return data;
+        return new TransformData(transform.GetChild(index));
     }
 
     public List<TransformData> GetFirePoints()
