@@ -212,10 +212,7 @@ public partial class AIConfiguration : Singleton<AIConfiguration>
         }
         holder.name = enemyID + "(Clone)";
         AIDestructionBehaviour destruction = holder.GetComponent<AIDestructionBehaviour>() ?? holder.AddComponent<AIDestructionBehaviour>();
-        if (destruction.Destructions == null)
-        {
-            destruction.Destructions = new LevelOfDestruction[0];
-        }
+        destruction.Destructions = DestructionLevels(holder.transform, parameters.MaxHealth);
         destruction.SetHealth(parameters.MaxHealth);
         destruction.ExplosionRadius = parameters.ExplosionRadius;
         destruction.ExplosionDamage = parameters.ExplosionDamage;
@@ -254,6 +251,24 @@ public partial class AIConfiguration : Singleton<AIConfiguration>
         {
             fighter.LengthFlight = parameters.LengthFlight;
         }
+    }
+
+    // The model's parts damage_01, damage_02 ... damage_NN break in turn as the health falls: part k when it is down
+    // to (N - k) / N of the most.
+    private static LevelOfDestruction[] DestructionLevels(Transform model, float maxHealth)
+    {
+        List<LevelOfDestruction> levels = new List<LevelOfDestruction>();
+        for (int k = 1; Utils.FindTransform(model, "damage_" + k.ToString("00"), true) != null; k++)
+        {
+            LevelOfDestruction level = new LevelOfDestruction();
+            level.CoverPartName = "damage_" + k.ToString("00");
+            levels.Add(level);
+        }
+        for (int k = 0; k < levels.Count; k++)
+        {
+            levels[k].MinHealth = maxHealth * (levels.Count - 1 - k) / levels.Count;
+        }
+        return levels.ToArray();
     }
 
     private static GameObject LoadModel(string path)

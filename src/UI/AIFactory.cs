@@ -196,10 +196,10 @@ public class AIFactory : SingletonMonoBehaviour<AIFactory>
                         }
 
                         GunTankWeaponBehaviour gunWeapon = result.GetComponent<GunTankWeaponBehaviour>();
-                        if (gunWeapon.WeaponOwner == WeaponOwner.None) Destroy(gunWeapon);
+                        if (gunWeapon.WeaponOwner == WeaponOwner.EnemyTank) Destroy(gunWeapon);
 
                         MachineGunTankWeaponBehaviour machineGunWeapon = result.GetComponent<MachineGunTankWeaponBehaviour>();
-                        if (machineGunWeapon.WeaponOwner == WeaponOwner.None) Destroy(machineGunWeapon);
+                        if (machineGunWeapon.WeaponOwner == WeaponOwner.EnemyTank) Destroy(machineGunWeapon);
 
                         AttachUpgrade("upgrade_slot_top", result.transform, vp.UpgradeSlotTop);
                         AttachUpgrade("upgrade_slot_front", result.transform, vp.UpgradeSlotFront);

@@ -2,9 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using MiniJSON;
 using System.Xml.Serialization;
-using SharedLibs;
 
 [Serializable]
 public class VehicleParameters : ISerializable
