@@ -42,8 +42,8 @@ public static class GameAnalytics
   private static string _vgpGUID = string.Empty;
   private static string _videoAdsGUID = string.Empty;
   private static CVAOffer _currentCVAOffer = (CVAOffer) null;
-  public static event Action<CommonShopItem> ItemReceived = (Action<CommonShopItem> A_0) => {};
-  public static event Action<IAPShopItem> IAPPurchased = (Action<IAPShopItem> A_0) => {};
+  public static event Action<CommonShopItem> ItemReceived = (CommonShopItem A_0) => {};
+  public static event Action<IAPShopItem> IAPPurchased = (IAPShopItem A_0) => {};
 
   private static Dictionary<string, object> ConvertDictionary(Dictionary<string, string> data)
   {

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// What the phone's back key goes back from: the popup on top (it closes as a tap outside it would), else, in the
-/// menus, the home screen's back button. In a mission (its UI camera set and active) only popups are closed.
+/// What the phone's back key goes back from: the popup on top (it closes as a tap outside it would), else, on the
+/// home screen, its overlay's back button. In a mission (its UI camera set and active) only popups are closed.
 /// Back() tells whether the key did something; AndroidUtils asks to quit when it did not on the main menu.
 /// </summary>
 public class BackKeyManager
@@ -12,7 +12,7 @@ public class BackKeyManager
 
 	private readonly List<GameObject> _popups = new List<GameObject>();
 
-	private HomeScreen _homeScreen;
+	private NUIScreen _homeScreen;
 
 	private UISimpleButton _mainMenuBackButton;
 
@@ -36,7 +36,7 @@ public class BackKeyManager
 		_popups.Add(popup);
 	}
 
-	public void SetHomeScreen(HomeScreen homeScreen)
+	public void SetHomeScreen(NUIScreen homeScreen)
 	{
 		_homeScreen = homeScreen;
 	}
@@ -63,19 +63,11 @@ public class BackKeyManager
 		{
 			return false;
 		}
-		if (_mainMenuBackButton != null && _mainMenuBackButton.gameObject.activeInHierarchy && _mainMenuBackButton.onClick != null)
+		bool onHomeScreen = _homeScreen != null && _homeScreen.gameObject.activeInHierarchy;
+		if (onHomeScreen && _mainMenuBackButton != null && _mainMenuBackButton.gameObject.activeInHierarchy && _mainMenuBackButton.onClick != null)
 		{
 			_mainMenuBackButton.onClick();
 			return true;
-		}
-		if (_homeScreen != null && _homeScreen.gameObject.activeInHierarchy)
-		{
-			System.Action backAction = _homeScreen.GetBackButtonAction();
-			if (backAction != null)
-			{
-				backAction();
-				return true;
-			}
 		}
 		return false;
 	}
