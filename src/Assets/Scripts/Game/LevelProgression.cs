@@ -444,8 +444,10 @@ public class LevelProgression
         return result;
     }
 
-    public void GetEliteAndDailyMissions(ref MissionData dailyData, ref MissionData eliteData)
+    public void GetEliteAndDailyMissions(out MissionData dailyData, out MissionData eliteData)
     {
+        dailyData = null;
+        eliteData = null;
         var mData = MainSingleton.LevelProgression.GetCurrentHeroicMission();
         if(mData != null)
         {

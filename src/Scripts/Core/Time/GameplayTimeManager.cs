@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The pause of the gameplay (tutorial steps, menus over a mission) and the time played in the current mission.
+/// The pause of the gameplay (tutorial steps, menus over a mission) and the time played in the current mission;
+/// a level root holds it as a component (LevelBuilderUtility.InstantiateCommonPrefabs).
 /// </summary>
-public static class GameplayTimeManager
+public class GameplayTimeManager : MonoBehaviour
 {
 	public static bool IsGamePaused { get; private set; }
 

@@ -1,5 +1,3 @@
-using OutfitTypes = SkinTemplates.TemplateType;
-
 public class LevelEarnedRewards
 {
     public void AddForMission(MissionData missionData, bool win)

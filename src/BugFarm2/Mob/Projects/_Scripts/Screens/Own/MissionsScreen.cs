@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenmetor.Localization;
-using GameTypes;
 
 public sealed class MissionsScreen : BaseHomeScreen, IEnergyHolder
 {
