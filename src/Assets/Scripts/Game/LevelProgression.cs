@@ -444,10 +444,8 @@ public class LevelProgression
         return result;
     }
 
-    public void GetEliteAndDailyMissions(out MissionData dailyData, out MissionData eliteData)
+    public void GetEliteAndDailyMissions(ref MissionData dailyData, ref MissionData eliteData)
     {
-        dailyData = null;
-        eliteData = null;
         var mData = MainSingleton.LevelProgression.GetCurrentHeroicMission();
         if(mData != null)
         {
