@@ -284,11 +284,11 @@ public static class Util
 	}
 
 	/// <summary>
-	/// A new object named name with the given components and a T.
+	/// A copy of the prefab of that name (or, without one, a new object named name with the given components) with a T.
 	/// </summary>
 	public static T CreateGameObject<T>(string name, params Type[] components) where T : Component
 	{
-		GameObject go = new GameObject(name, components);
+		GameObject go = CreateGameObject(name) ?? new GameObject(name, components);
 		return go.GetOrAddComponent<T>();
 	}
 
