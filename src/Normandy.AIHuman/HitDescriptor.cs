@@ -17,7 +17,7 @@ public class HitDescriptor {
     public WeaponOwner projectileOwner;
     public VantagePoint PlayerVP;
     public WeaponType weaponType = WeaponType.RIFLE;
-    public WeaponHitType hitType = WeaponHitType.NONE;
+    public WeaponHitType hitType = WeaponHitType.COMMON;
     public string weaponId;
     public bool criticalStrike = false;
     public bool bulletCamera = false;

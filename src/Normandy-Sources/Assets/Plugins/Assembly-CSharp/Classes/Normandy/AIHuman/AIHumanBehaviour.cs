@@ -1,5 +1,3 @@
-using Assets.Classes.Normandy;
-using Normandy.Configs;
 using System;
 using System.Text;
 using UnityEngine;
@@ -282,7 +280,7 @@ namespace Normandy.AIHuman
         {
           _armor.EnablePhysics(false);
         }
-        if (DamagingParameters.LastWoundedPart != PartOfBodyWoundedType.UNKNOWN && hitDescriptor.projectileOwner == WeaponOwner.Player)
+        if (DamagingParameters.LastWoundedPart != PartOfBodyWoundedType.NONE && hitDescriptor.projectileOwner == WeaponOwner.Player)
         {
           if (hitDescriptor.weaponType == WeaponType.RIFLE || hitDescriptor.weaponType == WeaponType.MACHINE_GUN)
           {
