@@ -1,4 +1,3 @@
-using SharedRuntime;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

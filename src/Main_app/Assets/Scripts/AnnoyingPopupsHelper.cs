@@ -356,6 +356,6 @@ public static class AnnoyingPopupsHelper
 
 	public static bool TryShowSubscriptionDlg()
 	{
-        return MainSingleton.PlayerData.CheckSubscriptionReward(showPopup:false);
+        return MainSingleton.PlayerData.CheckSubscriptionReward(inBank:false);
     }
 }

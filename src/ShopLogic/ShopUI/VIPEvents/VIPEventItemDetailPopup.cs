@@ -70,11 +70,11 @@ public class VIPEventItemDetailPopup :
         suitImage.InitWithPlayerRoot(suitToShow, false);
         name.text = suitToShow.name;
         string text = string.Empty;
-        if (suitToShow.GetSuitPieceAttributeType(0) != SuitPieceAttributeType.NONE)
+        if (suitToShow.GetSuitPieceAttributeType(0) != SuitAttributeType.NONE)
         {
             text = suitToShow.GetSuitPieceAttributeDesc(0) + '\n';
         }
-        if (suitToShow.GetSuitPieceAttributeType(1) != SuitPieceAttributeType.NONE)
+        if (suitToShow.GetSuitPieceAttributeType(1) != SuitAttributeType.NONE)
         {
             text += suitToShow.GetSuitPieceAttributeDesc(1);
         }

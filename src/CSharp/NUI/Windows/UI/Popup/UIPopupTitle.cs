@@ -15,6 +15,13 @@ public class UIPopupTitle : NUIElement
 		label.text = text;
 	}
 
+	// The text at a font size (the label's scale).
+	public void SetText(string text, float fontSize)
+	{
+		label.text = text;
+		label.SetFontSize(fontSize);
+	}
+
 	public void SetAlpha(float alpha)
 	{
 		foreach (UIWidget w in GetComponentsInChildren<UIWidget>(true))

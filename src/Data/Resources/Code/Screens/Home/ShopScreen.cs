@@ -533,7 +533,7 @@ public sealed partial class ShopScreen : BaseHomeScreen
 					mysteryBoxItem.transform.localRotation = Quaternion.Euler(0f, 0f, treeOffset - (_lwTreeContainer.transform.childCount - 1) * 15f);
 					mysteryBoxItem.transform.localPosition = Vector3.forward * 50f * (itemCount - _lwTreeContainer.transform.childCount - 1);
 					mysteryBoxItem.transform.localPosition += Vector3.right * -(treeOffset - (_lwTreeContainer.transform.childCount - 1) * 15f) * 5f;
-					mysteryBoxItem.Init(commonShopItem);
+					mysteryBoxItem.Init(commonShopItem, true, false);
 					animateMysteryBoxItem(mysteryBoxItem);
 				}
 			}
@@ -543,7 +543,7 @@ public sealed partial class ShopScreen : BaseHomeScreen
 			var mysteryBoxItem = NUIElement.Create<MysteryBoxItem>("MysteryBoxItem");
 			mysteryBoxItem.transform.SetParent(_lwTreeContainer);
 			Util.Reset(mysteryBoxItem.transform);
-			mysteryBoxItem.Init(selectedPlate.item);
+			mysteryBoxItem.Init(selectedPlate.item, true, false);
 			animateMysteryBoxItem(mysteryBoxItem);
 		}
 		

@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using NodeCanvas.BehaviourTrees;
-using NodeCanvas.Framework;
 using UnityEngine;
 
 public class HomeScreen : BaseHomeScreen

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenmetor.Localization;
-using GameTypes;
 
 public sealed class MissionsScreen : BaseHomeScreen, IEnergyHolder
 {
@@ -332,8 +331,8 @@ public sealed class MissionsScreen : BaseHomeScreen, IEnergyHolder
             defaultMissionSelected = true;
             int currentRegion = MainSingleton.PlayerData.CurrentRegion;
 
-            MissionData eliteMisson, dailyMission;
-            MainSingleton.LevelProgression.GetEliteAndDailyMissions(out eliteMisson, out dailyMission);
+            MissionData eliteMisson = null, dailyMission = null;
+            MainSingleton.LevelProgression.GetEliteAndDailyMissions(ref eliteMisson, ref dailyMission);
 
             if (dailyMission != null && dailyMission.GetDifficultTypeForBlocking(dailyMission.GetWorseBlockingId()) == MissionData.DifficultType.EASY) {
                 SelectMission(MissionClass.HEROIC_ELITE, WeaponType.NONE);
@@ -384,8 +383,8 @@ public sealed class MissionsScreen : BaseHomeScreen, IEnergyHolder
 
     private void RefreshIcons() {
         RefreshIcon(Singleton<MissionsHelper>.Instance.GetNextGrindMission(MainSingleton.PlayerData.CurrentRegion), MissionClass.GRIND);
-        MissionData eliteMission, dailyMission;
-        MainSingleton.LevelProgression.GetEliteAndDailyMissions(out eliteMission, out dailyMission);
+        MissionData eliteMission = null, dailyMission = null;
+        MainSingleton.LevelProgression.GetEliteAndDailyMissions(ref eliteMission, ref dailyMission);
         RefreshIcon(eliteMission, MissionClass.HEROIC_DAILY);
         RefreshIcon(dailyMission, MissionClass.HEROIC_ELITE);
     }

@@ -106,7 +106,7 @@ public class HeroicPopupSlot : NUIElement
 	public void InitWithSuit(string suitId, string regionID)
 	{
 		List<SuitShopItem> list = new List<SuitShopItem>();
-		SuitShopItem[] itemsByType = MainSingleton.ShopData.ShopConfig.GetItemsByType<SuitShopItem>();
+		List<SuitShopItem> itemsByType = MainSingleton.ShopData.ShopConfig.GetItemsByType<SuitShopItem>();
 		foreach (SuitShopItem suitShopItem in itemsByType)
 		{
 			if (suitShopItem.pieceType != SuitPieceType.OUTFIT && suitShopItem.outfitId == suitId)

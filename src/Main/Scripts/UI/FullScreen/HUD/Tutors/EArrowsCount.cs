@@ -1,0 +1,6 @@
+// Whether the tutorial points one arrow at one element or arrows at every element of the type.
+public enum EArrowsCount
+{
+	SINGLE,
+	MULTY
+}
