@@ -1,0 +1,7 @@
+using System;
+
+// A bonus that an armor gives its wearer (none of the armors in the game lists any).
+[Serializable]
+public class ArmorBonusInfo
+{
+}
