@@ -2,7 +2,8 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// Loads the game's assets by path: a full asset path ("Assets/Resources/3D/X.prefab") or a Resources path ("3D/X").
+/// Loads the game's assets by path: a full asset path ("Assets/Resources/3D/X.prefab") or a Resources path, with or
+/// without the file's extension ("3D/X", "Shared/Projectiles/Prefabs/Grenade.prefab").
 /// An asset that a loaded pack (asset bundle) holds under its full asset path comes from the pack.
 /// </summary>
 public static class ResourcesManager
@@ -44,8 +45,7 @@ public static class ResourcesManager
 		if (path.StartsWith(RESOURCES_FOLDER))
 		{
 			path = path.Substring(RESOURCES_FOLDER.Length);
-			path = Path.ChangeExtension(path, null);
 		}
-		return path;
+		return Path.ChangeExtension(path, null);
 	}
 }
