@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Xml;
 using UnityEngine;
-using Zenmetor.Plugins.ABTesting;
 using System.Runtime.Serialization;
 using FastSerializer;
 

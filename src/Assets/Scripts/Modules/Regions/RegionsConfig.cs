@@ -1,6 +1,5 @@
 using System;
 using FastSerializer;
-using Zenmetor.Plugins.ABTesting;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Xml;

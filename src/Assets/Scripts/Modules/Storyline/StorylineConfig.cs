@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using System.Xml;
 using System.Xml.Serialization;
 using UnityEngine;
-using Zenmetor.Plugins.ABTesting;
 using FastSerializer;
 using Zenmetor.Localization;
 
