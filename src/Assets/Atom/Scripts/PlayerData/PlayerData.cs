@@ -990,7 +990,7 @@ public class PlayerData
 
     public void ReduceSoftCurrency(int count)
     {
-        _softCurrency += count;
+        _softCurrency -= count;
         if ((int)_softCurrency < 0)
         {
             _softCurrency = 0;
@@ -1083,7 +1083,7 @@ public class PlayerData
 
     public void ReduceHardCurrency(int count)
     {
-        _hardCurrency += count;
+        _hardCurrency -= count;
         if ((int)_hardCurrency < 0)
         {
             count += (int)_hardCurrency;
@@ -1127,7 +1127,7 @@ public class PlayerData
 
     public void ReduceGemsCurrency(int count)
     {
-        _gemsCurrency += count;
+        _gemsCurrency -= count;
         if ((int)_gemsCurrency < 0)
         {
             _gemsCurrency = 0;
@@ -1166,7 +1166,7 @@ public class PlayerData
 
     public bool IsEnoughMoney(string currency, int money)
     {
-        return MoneyDelta(currency, money) >= 0;
+        return MoneyDelta(currency, -money) >= 0;
     }
     #endregion
 	
