@@ -104,4 +104,22 @@ public class ProgressTests
         Assert.False(pack.IsOnSale());
         Assert.Equal(200, pack.price);
     }
+
+    [Fact]
+    public void AOneTimeOfferPairIsOfferedUntilItIsShownOnce()
+    {
+        List<PackShopItem> pair = MainSingleton.TimeOffersManager.TryGetNextOTOPacks();
+
+        Assert.Equal(2, pair.Count);
+        Assert.Equal(70, EconomyGame.Item<PackShopItem>("pack_oto_b").price);
+        Assert.Equal(2, MainSingleton.TimeOffersManager.TryGetNextOTOPacks().Count);
+        // The time offers popup closes: a one-time offer ends.
+        foreach (PackShopItem pack in pair)
+        {
+            MainSingleton.PlayerData.DeactivateOfferForItem(pack.id);
+        }
+
+        Assert.Null(MainSingleton.TimeOffersManager.TryGetNextOTOPacks());
+        Assert.Equal(100, EconomyGame.Item<PackShopItem>("pack_oto_b").price);
+    }
 }

@@ -1,10 +1,9 @@
-using System;
+using UnityEngine;
 
+// The offers of Offers.xml; PlayerData activates them and keeps their times.
 public static class OffersHelper
 {
 	private static OffersConfig _config;
-
-	public static event Action<OfferData> OfferActivated = delegate { };
 
 	public static OffersConfig Config
 	{
@@ -23,7 +22,7 @@ public static class OffersHelper
 		OfferData offer = Config.items.Find(item => item.id == offerId);
 		if (offer != null)
 		{
-			OfferActivated(offer);
+			Debug.Log("Offer " + offer.id + " on " + offer.itemId + ": " + offer.offerType + ", " + offer.discount + "% off");
 		}
 	}
 }

@@ -3,8 +3,6 @@ using UnityEngine;
 
 public abstract class BaseShopItem : ShopConfigItem
 {
-	private DateTime _overrideEndUtc = DateTime.MinValue;
-
 	public string NameID
 	{
 		get { return nameId; }
@@ -15,22 +13,10 @@ public abstract class BaseShopItem : ShopConfigItem
 		get { return string.Empty; }
 	}
 
+	// A timed sale's time comes from the item's limited offer (Offers.xml); the shop sets no other timer.
 	public TimeSpan overrideTimeLeft
 	{
-		get
-		{
-			if (_overrideEndUtc == DateTime.MinValue)
-			{
-				return TimeSpan.Zero;
-			}
-			TimeSpan left = _overrideEndUtc - ServerTimeHelper.GetUtcTimeSafely();
-			return left > TimeSpan.Zero ? left : TimeSpan.Zero;
-		}
-	}
-
-	public void SetOverrideEnd(DateTime utcEnd)
-	{
-		_overrideEndUtc = utcEnd;
+		get { return TimeSpan.Zero; }
 	}
 
 	public virtual string GetShopPrefabPath()

@@ -91,7 +91,7 @@ public class WeaponShopItem : CommonShopItem
 			for (int region = 0; region <= 99; region++)
 			{
 				HeroicEventData heroicEvent = MainSingleton.LevelProgression.GetHeroicEvent(region);
-				if (heroicEvent != null && System.Array.Exists(heroicEvent.MissionsList, missionIds.Contains))
+				if (heroicEvent != null && heroicEvent.MissionsList != null && System.Array.Exists(heroicEvent.MissionsList, missionIds.Contains))
 				{
 					return region;
 				}
