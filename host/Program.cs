@@ -19,10 +19,13 @@ using UnityEngine;
 
 static class Program
 {
-    // Scene name → the start components that the scene holds, each on a GameObject of its own name.
+    // Scene name → the start components that the scene holds, each on a GameObject of its own name; "@Path" is a
+    // prefab of Resources that the scene holds as it is (a mission scene: its level root and blockings).
     static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
     {
         { "boot", new[] { "Boot" } },
+        { "normandy_1", new[] { "@Levels/normandy_1" } },
+        { "ardennes_1", new[] { "@Levels/ardennes_1" } },
     };
 
     static readonly Assembly Game = Assembly.Load("Assembly-CSharp");
@@ -105,6 +108,13 @@ static class Program
         if (!Scenes.TryGetValue(name, out starts)) return false;
         foreach (string typeName in starts)
         {
+            if (typeName.StartsWith("@"))
+            {
+                GameObject prefab = Resources.Load<GameObject>(typeName.Substring(1));
+                if (prefab != null) UnityEngine.Object.Instantiate(prefab).name = prefab.name;
+                else Console.WriteLine("host: scene '" + name + "' holds " + typeName + ", which is not in Assets/Resources");
+                continue;
+            }
             Type type = Game.GetType(typeName);
             if (type == null)
             {

@@ -1,0 +1,151 @@
+using UnityEngine;
+using Xunit;
+
+// The missions' jobs, driven frame by frame as the host drives them: a mission is picked and started, its action tree
+// runs, a win or a loss ends it with the final popup, the first start runs the tutorial, a region's story is told once.
+public class MissionJobsTests
+{
+    public MissionJobsTests()
+    {
+        MissionGame.NewPlayer();
+    }
+
+    static MissionFinalPopup FinalPopup()
+    {
+        return Object.FindObjectOfType<MissionFinalPopup>();
+    }
+
+    static UILabel Label(Component root, string path)
+    {
+        Transform t = root.transform.Find(path);
+        return t != null ? t.GetComponent<UILabel>() : null;
+    }
+
+    static void StartAndFight(string missionName)
+    {
+        MissionGame.Mission(missionName).StartMission();
+        MissionGame.TapUntilFighting(600);
+        Assert.True(LevelRoot.IsGameplayStarted);
+    }
+
+    [Fact]
+    public void AMissionPickedOnTheMapStartsInItsScene()
+    {
+        Application.LoadLevel("maps");
+        MissionGame.Frames(60);
+        MissionsScreen screen = MainSingleton.NUI.OpenMissionsScreen();
+
+        screen.SelectMission(MissionClass.LADDER, WeaponType.RIFLE);
+        screen.ClickStartButton();
+        MissionGame.TapUntilFighting(600);
+
+        Assert.Equal("normandy_1", Application.loadedLevelName);
+        Assert.Equal("KillN", LevelRoot.Instance.LoadedMissionData.MissionName);
+        Assert.Equal(1, LevelRoot.Instance.Blockings.Length);
+        Assert.Equal("Blocking_KillN", LevelRoot.CurrentBlocking.GetDebugName());
+    }
+
+    [Fact]
+    public void TheMissionsActionTreeRunsItsNodes()
+    {
+        StartAndFight("KillN");
+
+        Blocking blocking = (Blocking)LevelRoot.CurrentBlocking;
+        ANode_AIHumanSpawner spawner = blocking.CollectTreeElements<ANode_AIHumanSpawner>()[0];
+        Cond_KillN killN = blocking.CollectTreeElements<Cond_KillN>()[0];
+        Assert.True(spawner.IsActivated());
+        Assert.Equal(2, killN.n);
+        Assert.True(MissionGame.Until(() => MissionGame.LivingEnemies().Count == 3, 600));
+        Assert.False(blocking.CollectTreeElements<ANode_Win>()[0].IsActivated());
+    }
+
+    [Fact]
+    public void AWinOpensTheFinalPopupWithTheRewardAndSavesTheProgression()
+    {
+        StartAndFight("KillN");
+        int money = MainSingleton.PlayerData.SoftCurrency;
+
+        MissionGame.KillEnemies(2, 600);
+        Assert.True(MissionGame.Until(() => FinalPopup() != null, 600));
+
+        MissionFinalPopup popup = FinalPopup();
+        Assert.Equal(Zenmetor.Localization.Strings.GetString("VICTORY"), Label(popup, "All/Base/WingsOfWin/Title").text);
+        Assert.True(MainSingleton.PlayerData.SoftCurrency >= money + MissionGame.Mission("KillN").RewardSC());
+        Assert.True(MainSingleton.LevelProgression.IsMissionPassed("KillN"));
+
+        MissionGame.Tap(popup.transform.Find("All/Base/ContinueButtonWin").gameObject);
+        MissionGame.Frames(10);
+        Assert.True(MissionGame.Until(() => Application.loadedLevelName == "maps", 600));
+
+        MissionGame.Restart();
+        Assert.True(MainSingleton.LevelProgression.IsMissionPassed("KillN"));
+    }
+
+    [Fact]
+    public void RunningOutOfTimeOpensTheFinalPopupAsFailed()
+    {
+        StartAndFight("Timer");
+
+        Assert.True(MissionGame.Until(() => FinalPopup() != null, 60 * 30));
+
+        Assert.Equal(Zenmetor.Localization.Strings.GetString("DEFEAT"), Label(FinalPopup(), "All/Base/WingsOfLoose/Title").text);
+        Assert.False(MainSingleton.LevelProgression.IsMissionPassed("Timer"));
+    }
+
+    [Fact]
+    public void ThePlayersDeathOpensTheFinalPopupAsFailed()
+    {
+        StartAndFight("KillAll");
+
+        HitDescriptor hit = new HitDescriptor { damage = 100000f, projectileOwner = WeaponOwner.EnemyHuman, weaponType = WeaponType.AIHUMAN_RIFLE, sourcePosition = PlayerRoot.Position + Vector3.forward * 20f };
+        MissionGame.Until(delegate
+        {
+            if (PlayerRoot.IsAlive) SingletonMonoBehaviour<PlayerRoot>.Instance.SendMessage("OnHit", hit);
+            return FinalPopup() != null;
+        }, 900);
+
+        Assert.False(PlayerRoot.IsAlive);
+        Assert.NotNull(FinalPopup());
+        Assert.Equal(Zenmetor.Localization.Strings.GetString("DEFEAT"), Label(FinalPopup(), "All/Base/WingsOfLoose/Title").text);
+        Assert.False(MainSingleton.LevelProgression.IsMissionPassed("KillAll"));
+    }
+
+    [Fact]
+    public void TheFirstStartRunsTheTutorialToItsEnd()
+    {
+        Application.LoadLevel("boot");
+        Assert.True(MissionGame.Until(() => MainSingleton.TutorialRoot != null, 900));
+        Assert.False(TutorialRoot.IsMainCompleted());
+
+        MissionGame.TapUntilFighting(900);
+        Assert.Equal("Tutorial", LevelRoot.Instance.LoadedMissionData.MissionName);
+        MissionGame.KillEnemies(2, 900);
+        Assert.True(MissionGame.Until(() => FinalPopup() != null, 900));
+
+        Assert.True(TutorialRoot.IsFirstCombatCompleted());
+        Assert.True(TutorialRoot.IsMainCompleted());
+        Assert.Null(MainSingleton.TutorialRoot);
+
+        MissionGame.Restart();
+        Assert.True(TutorialRoot.IsMainCompleted());
+    }
+
+    [Fact]
+    public void ARegionsStoryIsToldBeforeItsFirstMissionOnly()
+    {
+        MissionGame.Mission("KillN").StartMission();
+        MissionGame.Frames(5);
+        StorylineTextWindow story = Object.FindObjectOfType<StorylineTextWindow>();
+        Assert.NotNull(story);
+        Assert.Equal(Zenmetor.Localization.Strings.GetString("IDS_STORY_NORMANDY_TEXT"), Label(story, "Text").text);
+        MissionGame.TapUntilFighting(600);
+
+        MissionGame.Mission("KillAll").StartMission();
+        MissionGame.Frames(5);
+        Assert.Null(Object.FindObjectOfType<StorylineTextWindow>());
+
+        MissionGame.Mission("ArdennesKillN").StartMission();
+        MissionGame.Frames(5);
+        Assert.NotNull(Object.FindObjectOfType<StorylineTextWindow>());
+    }
+}
