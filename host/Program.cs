@@ -20,12 +20,12 @@ using UnityEngine;
 static class Program
 {
     // Scene name → the start components that the scene holds, each on a GameObject of its own name; "@Path" is a
-    // prefab of Resources that the scene holds as it is (a mission scene: its level root and blockings).
+    // prefab of Resources that the scene holds as it is (a mission scene: its level root and blockings; Assets/Resources/Scenes).
     static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
     {
         { "boot", new[] { "Boot" } },
-        { "normandy_1", new[] { "@Levels/normandy_1" } },
-        { "ardennes_1", new[] { "@Levels/ardennes_1" } },
+        { "normandy_1", new[] { "@Scenes/normandy_1" } },
+        { "ardennes_1", new[] { "@Scenes/ardennes_1" } },
     };
 
     static readonly Assembly Game = Assembly.Load("Assembly-CSharp");

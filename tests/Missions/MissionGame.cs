@@ -44,7 +44,7 @@ public static class MissionGame
             new GameObject("Boot").AddComponent<Boot>();
             return true;
         }
-        GameObject level = Resources.Load<GameObject>("Levels/" + name);
+        GameObject level = Resources.Load<GameObject>("Scenes/" + name);
         if (level == null) return false;
         UnityEngine.Object.Instantiate(level).name = level.name;
         return true;

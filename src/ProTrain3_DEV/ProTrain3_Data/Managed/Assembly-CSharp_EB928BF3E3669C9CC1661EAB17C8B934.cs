@@ -40,9 +40,9 @@ public static class AchievementsManager
 	{
 		LevelProgression progress = MainSingleton.LevelProgression;
 		MissionsHelper missions = MissionsHelper.Instance;
-		float ww1progress = 0.2f * progress.GetClassProgress((int)CampaignIdentifer.WW1, MissionClass.STORY);
-		float ww2progress = 0.2f * progress.GetClassProgress((int)CampaignIdentifer.WW2, MissionClass.STORY);
-		float ww3progress = 0.2f * progress.GetClassProgress((int)CampaignIdentifer.WW3, MissionClass.STORY);
+		float ww1progress = 0.2f * progress.GetClassProgress((int)CampaignIdentifer.WW1, MissionClass.STORY, WeaponType.NONE);
+		float ww2progress = 0.2f * progress.GetClassProgress((int)CampaignIdentifer.WW2, MissionClass.STORY, WeaponType.NONE);
+		float ww3progress = 0.2f * progress.GetClassProgress((int)CampaignIdentifer.WW3, MissionClass.STORY, WeaponType.NONE);
 		ReportProgress(COMPLETE_ARDENNES_ACHIEVEMENT, ww1progress);
 		ReportProgress(COMPLETE_GERMANY_ACHIEVEMENT, ww2progress);
 		ReportProgress(COMPLETE_ITALY_ACHIEVEMENT, ww3progress);
