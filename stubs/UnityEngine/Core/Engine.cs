@@ -87,6 +87,8 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) { go.m_inScene = true; s_gameObjects.Add(go); }
 
+        // A type of a loaded assembly, or of one that they reference and that is not loaded yet (a library's type that
+        // only a prefab names so far).
         internal static Type FindType(string name)
         {
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
@@ -94,6 +96,14 @@ namespace UnityEngine
                 Type t = a.GetType(name, false);
                 if (t != null) return t;
             }
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (AssemblyName reference in a.GetReferencedAssemblies())
+                {
+                    Type t;
+                    try { t = Assembly.Load(reference).GetType(name, false); }
+                    catch (System.IO.IOException) { continue; }
+                    if (t != null) return t;
+                }
             return null;
         }
 

@@ -83,7 +83,8 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
-        public static Object[] FindObjectsOfType(Type type) { return Engine.FindObjects(type, false).ToArray(); }
+        // As Unity's, the array is of the type asked for (callers write "FindObjectsOfType(typeof(T)) as T[]").
+        public static Object[] FindObjectsOfType(Type type) { return TypedArray(Engine.FindObjects(type, false), type); }
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
@@ -93,6 +94,13 @@ namespace UnityEngine
             return result;
         }
 
-        public static Object[] FindObjectsOfTypeAll(Type type) { return Engine.FindObjects(type, true).ToArray(); }
+        public static Object[] FindObjectsOfTypeAll(Type type) { return TypedArray(Engine.FindObjects(type, true), type); }
+
+        static Object[] TypedArray(List<Object> found, Type type)
+        {
+            Object[] result = typeof(Object).IsAssignableFrom(type) ? (Object[])Array.CreateInstance(type, found.Count) : new Object[found.Count];
+            found.CopyTo(result);
+            return result;
+        }
     }
 }
