@@ -24,8 +24,8 @@ static class Program
     static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
     {
         { "boot", new[] { "Boot" } },
-        { "normandy_1", new[] { "@Scenes/normandy_1" } },
-        { "ardennes_1", new[] { "@Scenes/ardennes_1" } },
+        { "normandy_1", new[] { "@Scenes/normandy_1", "GameInput", "PowerupRoot", "AIFactory" } },
+        { "ardennes_1", new[] { "@Scenes/ardennes_1", "GameInput", "PowerupRoot", "AIFactory" } },
     };
 
     static readonly Assembly Game = Assembly.Load("Assembly-CSharp");

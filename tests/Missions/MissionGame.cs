@@ -36,17 +36,30 @@ public static class MissionGame
         Engine.Frames(2);
     }
 
-    // The host's scene table.
+    // The host's scene table: a scene's start components, each on a GameObject of its own name; "@Path" is a prefab of
+    // Resources that the scene holds as it is.
+    static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
+    {
+        { "boot", new[] { "Boot" } },
+        { "maps", new[] { "@Scenes/maps" } },
+        { "normandy_1", new[] { "@Scenes/normandy_1", "GameInput", "PowerupRoot", "AIFactory" } },
+        { "ardennes_1", new[] { "@Scenes/ardennes_1", "GameInput", "PowerupRoot", "AIFactory" } },
+    };
+
     static bool LoadScene(string name)
     {
-        if (name == "boot")
+        string[] starts;
+        if (!Scenes.TryGetValue(name, out starts)) return false;
+        foreach (string start in starts)
         {
-            new GameObject("Boot").AddComponent<Boot>();
-            return true;
+            if (start.StartsWith("@"))
+            {
+                GameObject prefab = Resources.Load<GameObject>(start.Substring(1));
+                if (prefab != null) UnityEngine.Object.Instantiate(prefab).name = prefab.name;
+                continue;
+            }
+            new GameObject(start).AddComponent(typeof(Boot).Assembly.GetType(start));
         }
-        GameObject level = Resources.Load<GameObject>("Scenes/" + name);
-        if (level == null) return false;
-        UnityEngine.Object.Instantiate(level).name = level.name;
         return true;
     }
 

@@ -26,6 +26,7 @@ public class MissionJobsTests
         MissionGame.Mission(missionName).StartMission();
         MissionGame.TapUntilFighting(600);
         Assert.True(LevelRoot.IsGameplayStarted);
+        MissionGame.Frames(2);
     }
 
     [Fact]
@@ -53,7 +54,7 @@ public class MissionJobsTests
         Blocking blocking = (Blocking)LevelRoot.CurrentBlocking;
         ANode_AIHumanSpawner spawner = blocking.CollectTreeElements<ANode_AIHumanSpawner>()[0];
         Cond_KillN killN = blocking.CollectTreeElements<Cond_KillN>()[0];
-        Assert.True(spawner.IsActivated());
+        Assert.True(spawner.GetComponent<GameplayNode>().IsActive());
         Assert.Equal(2, killN.n);
         Assert.True(MissionGame.Until(() => MissionGame.LivingEnemies().Count == 3, 600));
         Assert.False(blocking.CollectTreeElements<ANode_Win>()[0].IsActivated());

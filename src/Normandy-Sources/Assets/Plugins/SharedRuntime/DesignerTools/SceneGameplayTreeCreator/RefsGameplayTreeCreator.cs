@@ -38,11 +38,21 @@ public class RefsGameplayTreeCreator : SceneGameplayTreeCreator, IRefsTreeCreato
 	}
 
 	/// <summary>
-	/// Gives each element of the tree its externals (the ids that it reads, with their data from Externals.xml)
-	/// and creates the standard external variables that it lacks, with their default values.
+	/// Puts the creator's dummies (its children with a spawner's, a point's... component) into its storages, gives
+	/// each element of the tree its externals (the ids that it reads, with their data from Externals.xml) and creates
+	/// the standard external variables that it lacks, with their default values.
 	/// </summary>
 	public void InitElements()
 	{
+		List<IDummiesStorage> storages = GetStorages();
+		foreach (Transform dummy in GetComponentsInChildren<Transform>(true))
+		{
+			if (dummy == transform)
+				continue;
+			foreach (IDummiesStorage storage in storages)
+				storage.TryAddGameplayRef(dummy.gameObject);
+		}
+
 		foreach (Element_Base element in TreeUtils.GetChildComponents<Element_Base>(gameObject))
 		{
 			element.creator = this;
