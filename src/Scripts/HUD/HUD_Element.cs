@@ -4,6 +4,7 @@ using UnityEngine;
 // visibility (active, disabled or hidden) that shows or hides its widgets and colliders.
 public class HUD_Element : MonoBehaviour
 {
+	[SerializeField]
 	protected EHUDElementType _type = EHUDElementType.NONE;
 	protected UIPanel _panel;
 
