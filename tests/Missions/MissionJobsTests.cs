@@ -140,11 +140,14 @@ public class MissionJobsTests
         Assert.NotNull(story);
         Assert.Equal(Zenmetor.Localization.Strings.GetString("IDS_STORY_NORMANDY_TEXT"), Label(story, "Text").text);
         MissionGame.TapUntilFighting(600);
+        Assert.Equal("KillN", LevelRoot.Instance.LoadedMissionData.MissionName);
 
+        MissionGame.Restart();
         MissionGame.Mission("KillAll").StartMission();
         MissionGame.Frames(5);
         Assert.Null(Object.FindObjectOfType<StorylineTextWindow>());
 
+        MissionGame.Restart();
         MissionGame.Mission("ArdennesKillN").StartMission();
         MissionGame.Frames(5);
         Assert.NotNull(Object.FindObjectOfType<StorylineTextWindow>());
