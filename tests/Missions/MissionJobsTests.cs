@@ -61,6 +61,23 @@ public class MissionJobsTests
     }
 
     [Fact]
+    public void TheHudShowsTheKillCounterAndTheTimer()
+    {
+        StartAndFight("Timer");
+        HUD_Controller hud = HUD_Controller.Instance;
+        UILabel counter = Label(hud, "Counters/counterHigh");
+        UILabel timer = Label(hud, "TimerPanel/text");
+
+        MissionGame.Frames(30);
+        Assert.Equal(Zenmetor.Localization.Strings.GetString("Killed") + " 0/3", counter.text);
+        Assert.StartsWith("00:2", timer.text);
+
+        MissionGame.KillEnemies(1, 600);
+        MissionGame.Frames(2);
+        Assert.Equal(Zenmetor.Localization.Strings.GetString("Killed") + " 1/3", counter.text);
+    }
+
+    [Fact]
     public void AWinOpensTheFinalPopupWithTheRewardAndSavesTheProgression()
     {
         StartAndFight("KillN");
