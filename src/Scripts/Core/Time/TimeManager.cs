@@ -5,7 +5,7 @@ using UnityEngine;
 /// The game's time scale: slow motion effects and the pause, and the deltas that gameplay and UI animations use.
 /// Its instance ticks OnUpdate every frame for the actions that update themselves.
 /// </summary>
-public class TimeManager : SingletonSpawningMonoBehaviour<TimeManager>
+public class TimeManager : FixedTimestepDriver
 {
 	public event Action OnUpdate;
 
