@@ -1,4 +1,3 @@
-using SharedRuntime;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -7,6 +6,7 @@ using UnityEngine;
 
 public sealed partial class ShopScreen : BaseHomeScreen
 {
+	public enum State { Idle, Spinning, Stopped }
 	private const float MysteryBoxItemOffset = 350f;
 
 	private const float _baseButton2XPos = -292f;

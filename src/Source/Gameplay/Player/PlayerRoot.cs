@@ -1,7 +1,6 @@
 namespace Normandy.Player
 {
     using Normandy;
-    using Normandy.Utils;
     using UnityEngine;
 
     internal class PlayerBehaviour_Main : MonoBehaviour
@@ -99,7 +98,7 @@ namespace Normandy.Player
             }
         }
 
-        public void ResetCamera()
+        public void OnResetCamera()
         {
             CameraBinding track = _lastCameraBinding;
             ClearLastCameraBinding();

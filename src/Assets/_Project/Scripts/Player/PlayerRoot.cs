@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Normandy.Player;
-using Normandy.Player.Animation;
 
 public class PlayerRoot : SingletonMonoBehaviour<PlayerRoot>
 {
@@ -801,7 +800,7 @@ public class PlayerRoot : SingletonMonoBehaviour<PlayerRoot>
 
 	public static void CameraReset()
 	{
-		SingletonMonoBehaviour<PlayerRoot>.Instance._behaviour.ResetCamera();
+		SingletonMonoBehaviour<PlayerRoot>.Instance._behaviour.OnResetCamera();
 	}
 	
 	public static void ShowAfterTransition()

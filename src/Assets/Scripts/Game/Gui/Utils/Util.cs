@@ -284,11 +284,11 @@ public static class Util
 	}
 
 	/// <summary>
-	/// A new object named name with the given components and a T.
+	/// A copy of the prefab of that name (or, without one, a new object named name with the given components) with a T.
 	/// </summary>
 	public static T CreateGameObject<T>(string name, params Type[] components) where T : Component
 	{
-		GameObject go = new GameObject(name, components);
+		GameObject go = CreateGameObject(name) ?? new GameObject(name, components);
 		return go.GetOrAddComponent<T>();
 	}
 
@@ -331,7 +331,13 @@ public static class Util
 
 	#region Transforms
 
-	public static void Reset(Transform t)
+	// True for null and for a destroyed object.
+	public static bool IsNullOrDestroyed(this UnityEngine.Object o)
+	{
+		return o == null;
+	}
+
+	public static void Reset(this Transform t)
 	{
 		t.localPosition = Vector3.zero;
 		t.localRotation = Quaternion.identity;
