@@ -7,12 +7,12 @@ using UnityEngine;
 /// A destructible or cover that changes its pieces makes its combiner dirty; the combiner bakes again at the end
 /// of the frame. The visual mode shows either the baked meshes or the separate objects.
 /// </summary>
-public class MeshCombine : MonoBehaviour
+public partial class MeshCombine : MonoBehaviour
 {
     private const string COMBINED_NAME = "Combined";
 
     private static readonly List<MeshCombine> _all = new List<MeshCombine>();
-    private static EVisualMode _visualMode = EVisualMode.GEOMETRY_VISUAL_MODE_FINAL;
+    private static bool _showSeparateObjects;
 
     public bool AllowToDestroyBakedObjects;
 
@@ -23,11 +23,6 @@ public class MeshCombine : MonoBehaviour
     public bool IsDirty
     {
         get { return _dirty; }
-    }
-
-    public static EVisualMode VisualMode
-    {
-        get { return _visualMode; }
     }
 
     private void Awake()
@@ -64,9 +59,10 @@ public class MeshCombine : MonoBehaviour
         }
     }
 
-    public static void SetVisualMode(EVisualMode mode, bool vertexLightingModel, bool useLightmap)
+    // The separate objects shown instead of the baked meshes (a debug view of the level), or not.
+    private static void ShowSeparateObjects(bool separate)
     {
-        _visualMode = mode;
+        _showSeparateObjects = separate;
         foreach (MeshCombine combine in _all)
         {
             if (combine != null)
@@ -78,7 +74,7 @@ public class MeshCombine : MonoBehaviour
 
     private bool ShowsCombined
     {
-        get { return _visualMode != EVisualMode.GEOMETRY_VISUAL_MODE_SEPARATE_OBJECTS; }
+        get { return !_showSeparateObjects; }
     }
 
     private void ApplyVisualMode()
