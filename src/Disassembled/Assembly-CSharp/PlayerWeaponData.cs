@@ -391,7 +391,7 @@ public class PlayerWeaponData : ShopWeaponData
             !PlayerWeaponRoot.Exists )
             return;
         var levelRoot = LevelRoot.Instance;
-        DifficultType difficultType = levelRoot.LoadedMissionData.GetDifficultTypeForBlocking(levelRoot.CurrentBlockingIndex);
+        MissionData.DifficultType difficultType = levelRoot.LoadedMissionData.GetDifficultTypeForBlocking(levelRoot.CurrentBlockingIndex);
         damageModifier = Singleton<MissionsHelper>.Instance.
             DamageModifiersConfig.items.Find(m=>m.DifficultType == difficultType && m.WeaponType == PlayerWeaponRoot.CurrentWeaponBehaviour.WeaponType);
     }

@@ -35,6 +35,7 @@ public class UIMainButton : UIBaseButton
 	private Style _lastStyle = Style.Normal;
 	private UIAnimationList _anims = new UIAnimationList(16);
 	private bool _initialized;
+	private UIAnimationScaleAbsolute _appear;
 
 	public UILabel label1 { get { Init(); return _label1; } }
 	public UILabel label2 { get { Init(); return _label2; } }
@@ -205,14 +206,14 @@ public class UIMainButton : UIBaseButton
 		return _anims.IsPlaying();
 	}
 
-	// Scales the button in from nothing after delay seconds.
+	// Scales the button in from nothing (to its original scale) after delay seconds.
 	public void PlayAppearAnimation(float delay)
 	{
 		if (!gameObject.activeSelf)
 			return;
-		_anims.StopAndClear();
-		UIAnimationScaleAbsolute scale = gameObject.AddComponent<UIAnimationScaleAbsolute>().Setup(cachedTransform.localScale * 0.01f, cachedTransform.localScale, delay, 0.3f, Interpolators.EasingType.BackOut);
-		_anims.Add(scale);
-		scale.ForcePlay();
+		if (_appear != null)
+			Destroy(_appear);
+		_appear = gameObject.AddComponent<UIAnimationScaleAbsolute>().Setup(_originalScale * 0.01f, _originalScale, delay, 0.3f, Interpolators.EasingType.BackOut);
+		_appear.ForcePlay();
 	}
 }
