@@ -30,6 +30,12 @@ public class SceneGameplayTreeCreator : MonoBehaviour
 			}
 			return null;
 		}
+		set
+		{
+			_gameplayTree = value as GameplayTree;
+			if (value is ScreenplayTree)
+				_screenplayTree = (ScreenplayTree)value;
+		}
 	}
 
 	protected virtual void Awake()
