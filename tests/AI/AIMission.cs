@@ -1,58 +1,68 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Normandy.AIHuman;
-using Normandy.AITank;
 using UnityEngine;
 
-// A mission built in code the way the level's scene, LevelBuilderUtility.InstantiateCommonPrefabs and
-// LevelRoot.InitBlockings build one: the level root with the AI's common components, one blocking with its firepoints,
-// spawners and nodes, started as LevelRoot starts its current blocking. The action graph is left empty: a test
-// activates its spawner nodes and checks its conditions itself.
+// A mission built in code the way a mission scene holds one (the level's editor saves it as the level prefabs of
+// Assets/Resources/Levels do): a level with one blocking, its vantage point, firepoints and spawners, and its action
+// tree (a start node whose edges lead to the spawner nodes). Started as the game starts a scene: the player on a
+// fresh save, LevelRoot and its LevelCreator (camera, HUD, player, AI prefetch), then the tap on the loading screen
+// that starts the blocking.
 public sealed class AIMission
 {
     public readonly GameObject Level;
-    public readonly LevelRoot Root;
     public readonly Blocking Blocking;
-    public readonly AIWatcher Watcher;
     public readonly List<string> Log = new List<string>();
 
-    private AIMission(string hivemind)
+    private readonly GameObject _tree;
+    private readonly GameplayNode _start;
+
+    private AIMission()
     {
         Engine.Reset();
+        Application.runFolder = Path.Combine(Path.GetTempPath(), "normandy-ai-" + Guid.NewGuid().ToString("N"));
+        PlayerPrefs.DeleteAll();
+        StorageManagerCached.Reset();
         Singleton<AIConfiguration>.DestroyInstance();
+        Singleton<WeaponManager>.DestroyInstance();
+        Singleton<MissionsHelper>.DestroyInstance();
+        Singleton<RegionsHelper>.DestroyInstance();
+        ServerTimeHelper.SetServerTime(new DateTime(2015, 6, 1, 12, 0, 0, DateTimeKind.Utc));
         UnityEngine.Random.seed = 7;
         Application.logMessageReceived += (condition, stack, type) => Log.Add(type + ": " + condition);
+        string logFile = Environment.GetEnvironmentVariable("AI_TEST_LOG");
+        if (!string.IsNullOrEmpty(logFile))
+        {
+            Application.logMessageReceived += (condition, stack, type) => File.AppendAllText(logFile, Time.time.ToString("F2") + " " + type + ": " + condition + "\n" + (type == LogType.Log ? "" : stack + "\n"));
+        }
+        MainSingleton.Get();
 
         Level = new GameObject("Level");
-        // The level's own start (loading screens, prefetch, cut-scenes) is LevelCreator's: it does not run here.
-        Level.AddComponent<LevelCreator>().enabled = false;
-        Root = Level.AddComponent<LevelRoot>();
-        Root.enabled = false;
-        Root.LoadedMissionData.Hivemind = hivemind;
-        Level.AddComponent<LevelRootCoversController>();
-        Level.AddComponent<WinLoseConditionChecker>();
-        Watcher = Level.AddComponent<AIWatcher>();
-        Level.AddComponent<AIAllySpawnSystem>();
-        Level.AddComponent<AIFactory>();
-
         GameObject blockings = new GameObject(BlockingsList.BLOCKINGS_LIST_GAMEOBJECT_NAME);
         blockings.transform.parent = Level.transform;
         blockings.AddComponent<BlockingsList>();
-        GameObject blockingObject = new GameObject("Blocking_01");
+        GameObject blockingObject = new GameObject("Blocking_AI");
         blockingObject.transform.parent = blockings.transform;
         Blocking = blockingObject.AddComponent<Blocking>();
-        Blocking.ActionTree = blockingObject.AddComponent<GameplayTree>();
-        Root._blockings = new List<Blocking> { Blocking };
+
+        _tree = new GameObject("GameplayTree");
+        _tree.transform.parent = Blocking.transform;
+        GameObject start = new GameObject("ANode_Start");
+        start.transform.parent = Blocking.transform;
+        start.AddComponent<ANode_Base>();
+        _start = start.AddComponent<GameplayNode>();
+        _tree.AddComponent<GameplayTree>()._rootNode = _start;
+
+        VantagePoint vp = AddDummy<VantagePoint>("VantagePoint_0", Vector3.zero, Vector3.forward);
+        vp.id = 0;
+        vp.ArrivableVantagePoint = true;
+        Blocking.AddToStorage(vp.gameObject);
     }
 
     public static AIMission Create()
     {
-        return new AIMission("Default");
-    }
-
-    public static AIMission Create(string hivemind)
-    {
-        return new AIMission(hivemind);
+        return new AIMission();
     }
 
     public AIHivemind Hivemind
@@ -76,46 +86,39 @@ public sealed class AIMission
     {
         AIHumanFirePoint fp = AddDummy<AIHumanFirePoint>(ally ? "AllyFirePoint" : "FirePoint", position, Vector3.back);
         fp.Ally = ally;
-        Blocking.PointsController.AddFirePoint(fp);
+        Blocking.AddToStorage(fp.gameObject);
         return fp;
-    }
-
-    public VantagePoint AddVantagePoint(Vector3 position)
-    {
-        VantagePoint vp = AddDummy<VantagePoint>("VantagePoint", position, Vector3.forward);
-        Blocking.PointsController.VantagePoints.Add(vp);
-        return vp;
     }
 
     public AIHumanEscapePoint AddEscapePoint(Vector3 position)
     {
         AIHumanEscapePoint ep = AddDummy<AIHumanEscapePoint>("EscapePoint", position, Vector3.zero);
-        Blocking.PointsController.EscapePoints.Add(ep);
+        Blocking.AddToStorage(ep.gameObject);
         return ep;
     }
 
     public AIHumanSpawner AddHumanSpawner(Vector3 position)
     {
         AIHumanSpawner spawner = AddDummy<AIHumanSpawner>("HumanSpawner", position, Vector3.back);
-        Blocking.SpawnersController.HumanSpawners.Add(spawner);
+        Blocking.AddToStorage(spawner.gameObject);
         return spawner;
     }
 
     public AIDestructionSpawner AddDestructionSpawner(Vector3 position)
     {
         AIDestructionSpawner spawner = AddDummy<AIDestructionSpawner>("DestructionSpawner", position, Vector3.back);
-        Blocking.SpawnersController.DestructionSpawns.Add(spawner);
+        Blocking.AddToStorage(spawner.gameObject);
         return spawner;
     }
 
     public AIGroupAirPlaneSpawner AddAirPlaneSpawner(Vector3 position, Vector3 forward)
     {
         AIGroupAirPlaneSpawner spawner = AddDummy<AIGroupAirPlaneSpawner>("AirPlaneSpawner", position, forward);
-        Blocking.SpawnersController.AirPlaneSpawners.Add(spawner);
+        Blocking.AddToStorage(spawner.gameObject);
         return spawner;
     }
 
-    // A tank spawner at the trajectory's first point, the trajectory's points as given.
+    // A tank spawner at the trajectory's first point; its trajectory's points as given.
     public AITankSpawner AddTankSpawner(params Vector3[] trajectory)
     {
         AITankSpawner spawner = AddDummy<AITankSpawner>("TankSpawner", trajectory[0], trajectory[1] - trajectory[0]);
@@ -129,27 +132,64 @@ public sealed class AIMission
         }
         typeof(AITankSpawner).GetField("MoveTrajectories", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
             .SetValue(spawner, new[] { path });
-        Blocking.SpawnersController.TankSpawners.Add(spawner);
+        Blocking.AddToStorage(spawner.gameObject);
         return spawner;
     }
 
-    // A spawner node of the blocking's action graph, its spawners given.
-    public T AddNode<T>(Action<T> setUp) where T : ANode_BaseSpawner
+    // A node of the blocking's tree that the start node leads to, set up as the level's editor sets its fields.
+    public T AddNode<T>(Action<T> setUp) where T : ANode_Base
     {
         T node = AddDummy<T>(typeof(T).Name, Blocking.transform.position, Vector3.zero);
+        GameplayNode gameplayNode = node.gameObject.AddComponent<GameplayNode>();
         node.Init();
         setUp(node);
+        Connect(_start, gameplayNode, null);
         return node;
     }
 
-    // The blocking starts as LevelRoot starts it: its data from the mission (the hivemind), then launched.
+    // An edge from the node to a win node that passes when the condition holds; the win node.
+    public ANode_Win AddWinAfter<TCondition>(ANode_Base node, Action<TCondition> setUp) where TCondition : Cond_Base
+    {
+        ANode_Win win = AddDummy<ANode_Win>("ANode_Win", Blocking.transform.position, Vector3.zero);
+        GameplayNode winNode = win.gameObject.AddComponent<GameplayNode>();
+        TCondition condition = AddDummy<TCondition>(typeof(TCondition).Name, Blocking.transform.position, Vector3.zero);
+        condition.Init();
+        setUp(condition);
+        Connect(node.GetComponent<GameplayNode>(), winNode, condition);
+        return win;
+    }
+
+    private void Connect(GameplayNode from, GameplayNode to, Cond_Base condition)
+    {
+        GameplayEdge edge = AddDummy<GameplayEdge>("Edge_" + to.name, Blocking.transform.position, Vector3.zero);
+        edge._ownerNode = from;
+        edge._targetNode = to;
+        edge._targetNodeCondition = condition;
+        from.AddChild(edge);
+    }
+
+    // The level starts: LevelRoot (its LevelCreator makes the camera, the HUD and the player, prefetches the
+    // blocking's enemies and, with no loading screen, starts the fight as its tap would).
     public void Start()
     {
-        Blocking.InitByLoadedMissionData(Root.LoadedMissionData, 0);
-        Blocking.SetEnable(true, false);
-        Blocking.PointsController.CalculateShootingFirepoints();
-        Blocking.SpawnersController.CalculateShootingFirepoints();
-        GameMessenger.Send(GameMessenger.Messages.CurrentBlockingStarted);
+        // The scene's start objects and the level root's components, as a mission scene holds them.
+        new GameObject("GameInput").AddComponent<GameInput>();
+        new GameObject("PowerupRoot").AddComponent<PowerupRoot>();
+        new GameObject("AIFactory").AddComponent<AIFactory>();
+        LevelRoot root = Level.AddComponent<LevelRoot>();
+        root._blockings = new List<Blocking> { Blocking };
+        Level.AddComponent<LevelComponents>();
+        Level.AddComponent<LevelRootCoversController>();
+        Level.AddComponent<GameplayTimeManager>();
+        Level.AddComponent<WinLoseProcessor>();
+        Level.AddComponent<WinLoseConditionChecker>();
+        Level.AddComponent<AIWatcher>();
+        Level.AddComponent<AIAllySpawnSystem>();
+        if (!RunUntil(() => LevelRoot.IsGameplayStarted, 30f))
+        {
+            throw new InvalidOperationException("the level did not start:\n" + string.Join("\n", Log));
+        }
+        Engine.Frame();
     }
 
     public void Run(float seconds)
@@ -157,7 +197,7 @@ public sealed class AIMission
         Engine.Frames(Mathf.CeilToInt(seconds / Engine.FrameStep));
     }
 
-    // Runs frames until the check holds (at most the seconds given); whether it held.
+    // Runs frames until the check holds (at most for the seconds given); whether it held.
     public bool RunUntil(Func<bool> check, float seconds)
     {
         for (int i = 0; i < Mathf.CeilToInt(seconds / Engine.FrameStep); i++)
@@ -176,7 +216,18 @@ public sealed class AIMission
         return new List<T>(UnityEngine.Object.FindObjectsOfType<T>());
     }
 
-    // A shot of the player's that kills whoever it hits (at the collider given, e.g. a head).
+    // The soldiers in the fight (not parked in the factory's pool).
+    public static List<AIHumanBehaviour_Wrapper> Soldiers(bool ally)
+    {
+        return All<AIHumanBehaviour_Wrapper>().FindAll(h => h.Ally == ally && h.IsAlive && h.transform.position.y < 500f);
+    }
+
+    public static string State(Component soldier)
+    {
+        return soldier.GetComponent<AIHumanStateMachine>().DebugLabel();
+    }
+
+    // A shot of the player's (at the collider given, e.g. the head, or at the body).
     public static HitDescriptor PlayerShot(float damage, Collider collider)
     {
         HitDescriptor hit = new HitDescriptor();
@@ -186,6 +237,7 @@ public sealed class AIMission
         hit.hitType = WeaponHitType.COMMON;
         hit.colliders = collider != null ? new[] { collider } : new Collider[0];
         hit.position = collider != null ? collider.transform.position : Vector3.zero;
+        hit.sourcePosition = PlayerRoot.Position;
         return hit;
     }
 
