@@ -519,10 +519,22 @@ public class AIHivemind : MonoBehaviour
         return candidates;
     }
 
+    // Whether the soldier at his firepoint moves on by his own choice: once he has shot his least shooting sequences
+    // there, by his advance probability.
+    private static bool WantsToAdvance(AIHumanBehaviour beh)
+    {
+        int done = beh.ShootingParameters != null ? beh.ShootingParameters.ShootingSequencesCounter : 0;
+        int least = beh.ShootingParameters != null && beh.ShootingParameters.FirepointLoopParams != null ? beh.ShootingParameters.FirepointLoopParams.MinShootingSequences : 0;
+        float probability = beh.Params != null && beh.Params.advanceActionParameter != null ? beh.Params.advanceActionParameter.DoAdvanceProbability : 0f;
+        return done >= least && Random.value < probability;
+    }
+
     /// <summary>
-    /// A firepoint for the soldier to run to, taken for it (null if none is free or no advance ticket is left when
-    /// useTicket). The choice follows the soldier's SelectingFPParameters: a short, near or cross run by their
-    /// probabilities, a retreat when fewer friends than RetreatIfLessFriendsThan live.
+    /// A firepoint for the soldier to run to, taken for it (null if he stays or none is free or no advance ticket is
+    /// left when useTicket). A soldier without a firepoint of his own (none yet, or his was taken or became unusable)
+    /// always looks for one; one at his firepoint moves on to retreat (fewer friends alive than his
+    /// RetreatIfLessFriendsThan: to a firepoint farther from the player) or by his own choice (WantsToAdvance). The
+    /// choice follows his SelectingFPParameters: a short, near or cross run by their probabilities.
     /// </summary>
     public AIHumanFirePoint_Base RetrieveAdvanceFirepoint(AIHumanBehaviour beh, out EAdvanceType advanceType, bool useTicket = true)
     {
@@ -531,23 +543,28 @@ public class AIHivemind : MonoBehaviour
         {
             return null;
         }
-        List<AIHumanFirePoint_Base> candidates = CandidateFirePoints(beh);
-        if (candidates.Count == 0)
-        {
-            return null;
-        }
         Vector3 from = beh.transform.position;
         Vector3 player = PlayerRoot.Position;
         SelectingFPParameters selecting = beh.Params != null ? beh.Params.selectingFPParameters : null;
         bool retreat = !beh.Ally && selecting != null && LivingEnemiesCount < selecting.RetreatIfLessFriendsThan;
+        bool atOwnFirepoint = beh.CurrentFP != null && beh.CurrentFP.Occupier == beh && beh.CurrentFP.Usable;
+        if (atOwnFirepoint && !retreat && !WantsToAdvance(beh))
+        {
+            return null;
+        }
+        List<AIHumanFirePoint_Base> candidates = CandidateFirePoints(beh);
         if (retreat)
         {
             float ownDepth = Vector3.Distance(from, player);
             List<AIHumanFirePoint_Base> farther = candidates.FindAll(fp => Vector3.Distance(fp.transform.position, player) > ownDepth);
-            if (farther.Count > 0)
+            if (farther.Count > 0 || atOwnFirepoint)
             {
                 candidates = farther;
             }
+        }
+        if (candidates.Count == 0)
+        {
+            return null;
         }
         AIHumanFirePoint_Base chosen = ChooseByDistance(candidates, from, selecting);
         if (chosen == null)

@@ -37,6 +37,8 @@ public sealed class AIMission
             Application.logMessageReceived += (condition, stack, type) => File.AppendAllText(logFile, Time.time.ToString("F2") + " " + type + ": " + condition + "\n" + (type == LogType.Log ? "" : stack + "\n"));
         }
         MainSingleton.Get();
+        // The player takes his rifle into the mission, as the missions screen gives it to him.
+        MainSingleton.PlayerData.CurrentWeapon = MainSingleton.PlayerData.GetWeaponDataForType(WeaponType.RIFLE);
 
         Level = new GameObject("Level");
         GameObject blockings = new GameObject(BlockingsList.BLOCKINGS_LIST_GAMEOBJECT_NAME);
