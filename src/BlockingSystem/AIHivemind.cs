@@ -658,7 +658,7 @@ public class AIHivemind : MonoBehaviour
     /// <summary>
     /// What the soldier shoots at in its next shooting sequence: an enemy soldier shoots at the player (by the
     /// weapon's probability, or whenever there is no ally) or at a living ally; an ally at the living enemies. Null if
-    /// there is nothing to shoot at or (useTicket) no shooting ticket is left.
+    /// there is nothing to shoot at or (useTicket: the enemies) no shooting ticket is left.
     /// </summary>
     public List<AITarget> RetrieveShootingPoints(AIHumanBehaviour beh, bool useTicket, bool playerOnly = false)
     {
@@ -692,7 +692,7 @@ public class AIHivemind : MonoBehaviour
         }
         if (aims.Count == 0)
         {
-            return useTicket ? null : result;
+            return null;
         }
         if (useTicket && !RetrieveTicket(Ticket.Shooting, beh))
         {

@@ -18,6 +18,9 @@ public sealed class AIMission
     private readonly GameObject _tree;
     private readonly GameplayNode _start;
 
+    // The log of the current mission (one at a time: the engine is static).
+    private static Application.LogCallback _logHandler;
+
     private AIMission()
     {
         Engine.Reset();
@@ -30,12 +33,17 @@ public sealed class AIMission
         Singleton<RegionsHelper>.DestroyInstance();
         ServerTimeHelper.SetServerTime(new DateTime(2015, 6, 1, 12, 0, 0, DateTimeKind.Utc));
         UnityEngine.Random.seed = 7;
-        Application.logMessageReceived += (condition, stack, type) => Log.Add(type + ": " + condition);
+        Application.logMessageReceived -= _logHandler;
         string logFile = Environment.GetEnvironmentVariable("AI_TEST_LOG");
-        if (!string.IsNullOrEmpty(logFile))
+        _logHandler = (condition, stack, type) =>
         {
-            Application.logMessageReceived += (condition, stack, type) => File.AppendAllText(logFile, Time.time.ToString("F2") + " " + type + ": " + condition + "\n" + (type == LogType.Log ? "" : stack + "\n"));
-        }
+            Log.Add(type + ": " + condition);
+            if (!string.IsNullOrEmpty(logFile))
+            {
+                File.AppendAllText(logFile, Time.time.ToString("F2") + " " + type + ": " + condition + "\n" + (type == LogType.Log ? "" : stack + "\n"));
+            }
+        };
+        Application.logMessageReceived += _logHandler;
         MainSingleton.Get();
         // The player takes his rifle into the mission, as the missions screen gives it to him.
         MainSingleton.PlayerData.CurrentWeapon = MainSingleton.PlayerData.GetWeaponDataForType(WeaponType.RIFLE);
@@ -149,16 +157,21 @@ public sealed class AIMission
         return node;
     }
 
-    // An edge from the node to a win node that passes when the condition holds; the win node.
-    public ANode_Win AddWinAfter<TCondition>(ANode_Base node, Action<TCondition> setUp) where TCondition : Cond_Base
+    // An edge from the node to a new node (a win, a loss...) that passes when the condition holds; the new node.
+    public TNode AddAfter<TNode, TCondition>(ANode_Base node, Action<TCondition> setUp) where TNode : ANode_Base where TCondition : Cond_Base
     {
-        ANode_Win win = AddDummy<ANode_Win>("ANode_Win", Blocking.transform.position, Vector3.zero);
-        GameplayNode winNode = win.gameObject.AddComponent<GameplayNode>();
+        TNode next = AddDummy<TNode>(typeof(TNode).Name, Blocking.transform.position, Vector3.zero);
+        GameplayNode nextNode = next.gameObject.AddComponent<GameplayNode>();
         TCondition condition = AddDummy<TCondition>(typeof(TCondition).Name, Blocking.transform.position, Vector3.zero);
         condition.Init();
         setUp(condition);
-        Connect(node.GetComponent<GameplayNode>(), winNode, condition);
-        return win;
+        Connect(node.GetComponent<GameplayNode>(), nextNode, condition);
+        return next;
+    }
+
+    public static bool IsActive(ANode_Base node)
+    {
+        return node.GetComponent<GameplayNode>().IsActive();
     }
 
     private void Connect(GameplayNode from, GameplayNode to, Cond_Base condition)
@@ -230,9 +243,19 @@ public sealed class AIMission
     }
 
     // A shot of the player's (at the collider given, e.g. the head, or at the body).
+    // The player presses a button of his HUD and lets it go.
+    public void Press(GameInput.Buttons button)
+    {
+        GameMessenger.Send(GameMessenger.Messages.InputButtonDown, button);
+        Engine.Frame();
+        GameMessenger.Send(GameMessenger.Messages.InputButtonUp, button);
+        Engine.Frame();
+    }
+
     public static HitDescriptor PlayerShot(float damage, Collider collider)
     {
         HitDescriptor hit = new HitDescriptor();
+        hit.headShotKoef = 3f;
         hit.damage = damage;
         hit.projectileOwner = WeaponOwner.Player;
         hit.weaponType = WeaponType.RIFLE;
