@@ -38,7 +38,15 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object LoadAssetAtPath(string assetPath, Type type) { return null; }
+        // An asset by its project path ("Assets/Configs/XML/X.xml"), as the editor loads it; null if there is none.
+        public static Object LoadAssetAtPath(string assetPath, Type type)
+        {
+            string file = Path.Combine(Path.GetDirectoryName(Application.dataPath) ?? "", assetPath);
+            if (!File.Exists(file)) return null;
+            Object asset = LoadFile(file, type);
+            if (asset != null) asset.name = Path.GetFileNameWithoutExtension(file);
+            return asset;
+        }
 
         public static AsyncOperation UnloadUnusedAssets()
         {

@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Loads the game's assets by path: a full asset path ("Assets/Resources/3D/X.prefab") or a Resources path, with or
 /// without the file's extension ("3D/X", "Shared/Projectiles/Prefabs/Grenade.prefab").
-/// An asset that a loaded pack (asset bundle) holds under its full asset path comes from the pack.
+/// An asset that a loaded pack (asset bundle) holds under its full asset path comes from the pack; one of the project
+/// outside Resources that no pack holds comes from its project file, as in the editor.
 /// </summary>
 public static class ResourcesManager
 {
@@ -22,6 +23,11 @@ public static class ResourcesManager
 			return Zenmetor.AssetBundles.AssetBundles.Load<T>(path);
 		}
 		T asset = Resources.Load<T>(ToResourcesPath(path));
+		if (asset == null && path.StartsWith("Assets/") && !path.StartsWith(RESOURCES_FOLDER))
+		{
+			// an asset of the project that no pack holds (the tanks' scripts...): from its project file, as in the editor
+			asset = Resources.LoadAssetAtPath(path, typeof(T)) as T;
+		}
 		if (asset == null)
 		{
 			Debug.LogWarning("ResourcesManager: no asset " + path);
