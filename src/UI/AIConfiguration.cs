@@ -241,6 +241,15 @@ public partial class AIConfiguration : Singleton<AIConfiguration>
             plane.MaxHealth = parameters.Health;
             plane.MaxSpeed = parameters.Speed;
         }
+        AIAirPlaneModel model = prefab.GetComponent<AIAirPlaneModel>();
+        if (model != null)
+        {
+            model.Model = LoadModel(parameters.ModelPath) ?? model.Model;
+            if (!string.IsNullOrEmpty(parameters.DestroyedModelPath))
+            {
+                model.DestroyedModel = LoadModel(parameters.DestroyedModelPath);
+            }
+        }
         AIAirPlaneBomber bomber = plane as AIAirPlaneBomber;
         if (bomber != null && parameters.LengthFlight > 0f)
         {

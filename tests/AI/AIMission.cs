@@ -70,6 +70,12 @@ public sealed class AIMission
         Blocking.AddToStorage(vp.gameObject);
     }
 
+    // The way the player looks from the blocking's vantage point (forward: +z).
+    public void PlayerLooks(Vector3 forward)
+    {
+        Blocking.PointsController.VantagePoints[0].transform.rotation = Quaternion.LookRotation(forward);
+    }
+
     public static AIMission Create()
     {
         return new AIMission();

@@ -1,13 +1,16 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// Watches the level's AI and writes its life to the log: who spawns where, who dies, escapes or is parked, and
-/// how many enemies were killed and escaped so far.
+/// how many enemies were killed and escaped so far. An enemy that got away (a running target parked at its escape
+/// point, a plane gone after its flight, a tank off its trajectory) counts once as escaped, not as killed.
 /// </summary>
 public class AIWatcher : MonoBehaviour
 {
     private int _killed;
     private int _escaped;
+    private readonly HashSet<AIBehaviour> _escapedNow = new HashSet<AIBehaviour>();
 
     public int KilledCount
     {
@@ -42,11 +45,17 @@ public class AIWatcher : MonoBehaviour
 
     private void OnAISpawned(AIBehaviour beh)
     {
+        _escapedNow.Remove(beh);
         Debug.Log("AI spawned: " + Describe(beh));
     }
 
     private void OnAIDied(AIBehaviour beh)
     {
+        if (beh.Escaped)
+        {
+            CountEscape(beh);
+            return;
+        }
         if (!beh.Ally)
         {
             _killed++;
@@ -56,15 +65,28 @@ public class AIWatcher : MonoBehaviour
 
     private void OnAIEscape(AIBehaviour beh)
     {
+        CountEscape(beh);
+    }
+
+    private void OnAIParked(AIBehaviour beh)
+    {
+        if (beh.Escaped)
+        {
+            CountEscape(beh);
+        }
+        Debug.Log("AI parked: " + Describe(beh));
+    }
+
+    private void CountEscape(AIBehaviour beh)
+    {
+        if (!_escapedNow.Add(beh))
+        {
+            return;
+        }
         if (!beh.Ally)
         {
             _escaped++;
         }
         Debug.Log("AI escaped: " + Describe(beh) + " (enemies escaped: " + _escaped + ")");
-    }
-
-    private void OnAIParked(AIBehaviour beh)
-    {
-        Debug.Log("AI parked: " + Describe(beh));
     }
 }
