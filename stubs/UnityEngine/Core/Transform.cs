@@ -200,7 +200,7 @@ namespace UnityEngine
 
         [Obsolete] public void RotateAroundLocal(Vector3 axis, float angle)
         {
-            localRotation = m_localRotation * Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis);
+            rotation = Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * rotation;
         }
 
         // Unity 4's older form: about the axis (world space) through the transform's own position, angle in radians.
