@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZenmetorMobileUI;
 using Zenmetor.Localization;
 namespace Normandy.Player
 {

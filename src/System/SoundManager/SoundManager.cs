@@ -414,7 +414,7 @@ public class SoundManager : SingletonSpawningMonoBehaviour<SoundManager>
 		
 	}
 
-	public void PlaySound(AudioSourceWrapper source, string id, float fadein)
+	public void PlaySound(AudioSourceWrapper source, string id, float fadein = 0f)
 	{
 		var info = GetSoundInformation(id);
 		if (info == null)

@@ -88,7 +88,7 @@ namespace UnityEngine
         internal static void Register(GameObject go) { go.m_inScene = true; s_gameObjects.Add(go); }
 
         // A type of a loaded assembly, or of one that they reference and that is not loaded yet (a library's type that
-        // only a prefab names so far).
+        // only a prefab names so far); an engine type may be named without its namespace (Camera, BoxCollider).
         internal static Type FindType(string name)
         {
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
@@ -104,7 +104,7 @@ namespace UnityEngine
                     catch (System.IO.IOException) { continue; }
                     if (t != null) return t;
                 }
-            return null;
+            return name.IndexOf('.') < 0 ? FindType("UnityEngine." + name) : null;
         }
 
         internal static T[] Cast<T>(Component[] components)

@@ -254,7 +254,7 @@ public class RenderManager : MonoBehaviour
         }
 
         //instantiate weather effects
-        if (Application.isPlaying && _lightmapPreset.RenderParams.WeatherPS != null && NormandyQualityRenderSettings.UseAdditionalParticleEffects != ENormandyRendererEffectsSetting.OFF)
+        if (Application.isPlaying && _lightmapPreset.RenderParams.WeatherPS != null && NormandyQualityRenderSettings.UseAdditionalParticleEffects != NormandyQualityRenderSettings.ADDITIONAL_PARTICLES_EFFECTS_USAGE.ADDITIONAL_PARTICLES_EFFECTS_DISABLED)
         {
             Instantiate(_lightmapPreset.RenderParams.WeatherPS);
         }
