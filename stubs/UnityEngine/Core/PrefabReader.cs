@@ -52,6 +52,7 @@ namespace UnityEngine
             if (e.Attribute("position") != null) go.transform.localPosition = (Vector3)Parse((string)e.Attribute("position"), typeof(Vector3));
             if (e.Attribute("rotation") != null) go.transform.localEulerAngles = (Vector3)Parse((string)e.Attribute("rotation"), typeof(Vector3));
             if (e.Attribute("scale") != null) go.transform.localScale = (Vector3)Parse((string)e.Attribute("scale"), typeof(Vector3));
+            List<Component> read = new List<Component>();
             foreach (XElement child in e.Elements())
             {
                 if (child.Name == "Component")
@@ -59,12 +60,14 @@ namespace UnityEngine
                     string typeName = (string)child.Attribute("type");
                     Type type = Engine.FindType(typeName);
                     if (type == null) throw new InvalidDataException("prefab component type not found: " + typeName);
+                    // one that a RequireComponent added is taken; a second of the same type is a component of its own
                     Component c = go.GetComponent(type);
-                    if (c == null || c.GetType() != type)
+                    if (c == null || c.GetType() != type || read.Contains(c))
                     {
                         c = (Component)Activator.CreateInstance(type, true);
                         Engine.Attach(go, c);
                     }
+                    read.Add(c);
                     SetFields(c, child, links, root);
                 }
                 else if (child.Name == "GameObject") ReadObject(child, go.transform, links, root);
