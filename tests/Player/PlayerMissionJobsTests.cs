@@ -1,13 +1,10 @@
-// The player's jobs in a mission, driven frame by frame as the host drives them. Off until the game's mission
-// gameplay builds (PlayerRoot, LevelRoot and their dependencies: UI, shop, AI and mission areas): define
-// PLAYER_MISSION_JOBS (or drop this #if) then.
-#if PLAYER_MISSION_JOBS
+// The player's jobs in a mission, driven frame by frame as the host drives them.
 using System.Collections.Generic;
 using Normandy.Player;
 using UnityEngine;
 using Xunit;
 
-public class MissionJobsTests
+public class PlayerMissionJobsTests
 {
     // Records the hits that reach its object, as an enemy's OnHit would.
     public class HitRecorder : MonoBehaviour
@@ -23,7 +20,7 @@ public class MissionJobsTests
     // A level as a mission scene holds it: one blocking with three vantage points in a row (the middle one in
     // cover, where the player arrives); LevelRoot's LevelCreator makes the camera, the player and the weapon, and
     // the tap on the loading screen starts the fight.
-    public MissionJobsTests()
+    public PlayerMissionJobsTests()
     {
         Engine.Reset();
         SingletonSpawningMonoBehaviour<MainSingleton>.Get();
@@ -219,4 +216,3 @@ public class MissionJobsTests
         }
     }
 }
-#endif
