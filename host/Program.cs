@@ -24,6 +24,7 @@ static class Program
     static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
     {
         { "boot", new[] { "Boot" } },
+        { "maps", new[] { "@Scenes/maps" } },
         { "normandy_1", new[] { "@Scenes/normandy_1", "GameInput", "PowerupRoot", "AIFactory" } },
         { "ardennes_1", new[] { "@Scenes/ardennes_1", "GameInput", "PowerupRoot", "AIFactory" } },
     };

@@ -16,6 +16,11 @@ public class BootWindow : NUIWindow
         return _instance;
     }
 
+    public override bool IsCached()
+    {
+        return false;
+    }
+
     public static bool Exists
     {
         get { return _instance != null; }

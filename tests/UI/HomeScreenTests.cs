@@ -1,0 +1,39 @@
+using UnityEngine;
+using Xunit;
+
+// The home screen opens with its overlay, which shows the player's currencies (and energy, when the config turns it on); its settings button opens
+// the settings.
+public class HomeScreenTests
+{
+    public HomeScreenTests() { UIGame.NewPlayer(); }
+
+    [Fact]
+    public void HomeScreenShowsCurrencies()
+    {
+        MainSingleton.PlayerData.AddSoftCurrency(1500, PlayerData.SCSource.Cheats);
+        HomeScreen home = MainSingleton.NUI.OpenHomeScreen();
+        Engine.Frames(3);
+
+        HomeOverlay overlay = MainSingleton.NUI.windowManager.FindActiveWindowOfType<HomeOverlay>();
+        Assert.NotNull(overlay);
+        Assert.Same(home, MainSingleton.NUI.screen);
+        PlayerData player = MainSingleton.PlayerData;
+        Assert.Equal(UIUtil.FormatScCurrencyString(player.SoftCurrency), overlay.transform.Find("TopRightMenu/Stats/SCLabel").GetComponent<UILabel>().text);
+        Assert.Equal(UIUtil.FormatHcCurrencyString(player.HardCurrency), overlay.hcLabel.text);
+        // Player.xml turns energy off: the overlay hides its energy block.
+        Assert.False(MainSingleton.EnergyManager.TurnOnEnergy);
+        Assert.False(overlay.transform.Find("TopMenu/Energy").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void SettingsButtonOpensSettings()
+    {
+        HomeScreen home = MainSingleton.NUI.OpenHomeScreen();
+        Engine.Frames(3);
+
+        UICamera.Tap(home.transform.Find("Bottom/AnimationBottom/Buttons/SettingsButton").gameObject);
+        Engine.Frame();
+
+        Assert.True(SettingsPopup.IsOpened());
+    }
+}
