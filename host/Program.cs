@@ -1,6 +1,7 @@
 // The host: does Unity's part for the game's scripts. It loads a scene by creating that scene's start components,
 // runs frames with a fixed time step, and acts as the phone, reading typed commands:
-//   frames N      run N frames            tap PATH     tap the object at PATH (e.g. UIRoot/Camera/Button)
+//   frames N      run N frames            tap PATH     tap the object at PATH (e.g. UIRoot/Camera/Button;
+//                                         Name[2] is the second of same-named siblings, as `screen` prints them)
 //   screen        print the open windows and the text of their labels
 //   load SCENE    load a scene            pause|resume the application goes to the background and back
 //   quit
@@ -129,7 +130,7 @@ static class Program
 
     static void Tap(string path)
     {
-        GameObject go = GameObject.Find(path);
+        GameObject go = path.Contains("[") ? FindIndexed(path) : GameObject.Find(path);
         if (go == null)
         {
             Console.WriteLine("host: nothing to tap at " + path);
@@ -137,6 +138,32 @@ static class Program
         }
         UICamera.Tap(go);
         Engine.Frame();
+    }
+
+    // A path whose names may carry the place among same-named siblings, as `screen` prints it: A/B[2]/C.
+    static GameObject FindIndexed(string path)
+    {
+        Transform t = null;
+        foreach (string part in path.Split('/'))
+        {
+            int open = part.IndexOf('[');
+            string name = open < 0 ? part : part.Substring(0, open);
+            int index = open < 0 ? 1 : int.Parse(part.Substring(open + 1, part.Length - open - 2));
+            Transform found = null;
+            foreach (Transform c in Siblings(t))
+                if (c.gameObject.activeInHierarchy && c.name == name && --index == 0) { found = c; break; }
+            if (found == null) return null;
+            t = found;
+        }
+        return t != null ? t.gameObject : null;
+    }
+
+    static List<Transform> Siblings(Transform parent)
+    {
+        List<Transform> list = new List<Transform>();
+        if (parent != null) foreach (Transform c in parent) list.Add(c);
+        else foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>()) if (go.transform.parent == null) list.Add(go.transform);
+        return list;
     }
 
     static void PrintScreen()
@@ -156,7 +183,10 @@ static class Program
             PropertyInfo p = c.GetType().GetProperty("text");
             if (p != null && p.PropertyType == typeof(string)) text += " \"" + p.GetValue(c, null) + "\"";
         }
-        Console.WriteLine(indent + t.name + text);
+        int same = 0, place = 0;
+        foreach (Transform c in Siblings(t.parent))
+            if (c.name == t.name && c.gameObject.activeInHierarchy) { same++; if (c == t) place = same; }
+        Console.WriteLine(indent + t.name + (same > 1 ? "[" + place + "]" : "") + text);
         foreach (Transform child in t) Print(child, indent + "  ");
     }
 }
