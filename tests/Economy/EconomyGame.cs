@@ -43,8 +43,9 @@ public static class EconomyGame
     {
         StorageManagerCached.Reset();
         Singleton<WeaponManager>.DestroyInstance();
-        ServerTimeHelper.SetServerTime(Start);
         MainSingleton.Get();
+        // The server's time comes after the services start (ComponentsSingleton forgets any earlier one).
+        ServerTimeHelper.SetServerTime(Start);
         Engine.Frames(2);
     }
 }
