@@ -68,11 +68,30 @@ namespace UnityEngine
                         Engine.Attach(go, c);
                     }
                     read.Add(c);
+                    FillSerializable(c, 0);
                     SetFields(c, child, links, root);
                 }
                 else if (child.Name == "GameObject") ReadObject(child, go.transform, links, root);
             }
             return go;
+        }
+
+        // As Unity's serializer does, a serialized field of a [Serializable] class of the game is never null.
+        static void FillSerializable(object target, int depth)
+        {
+            for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(Flags | BindingFlags.DeclaredOnly))
+                {
+                    Type ft = f.FieldType;
+                    if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                    if (!ft.IsClass || ft.IsAbstract || ft.IsGenericType || ft.Assembly == typeof(object).Assembly || typeof(Object).IsAssignableFrom(ft)
+                        || !ft.IsDefined(typeof(SerializableAttribute), false) || f.GetValue(target) != null || depth > 7) continue;
+                    ConstructorInfo ctor = ft.GetConstructor(Flags, null, Type.EmptyTypes, null);
+                    if (ctor == null) continue;
+                    object value = ctor.Invoke(null);
+                    FillSerializable(value, depth + 1);
+                    f.SetValue(target, value);
+                }
         }
 
         static void SetFields(object target, XElement e, List<Action> links, Func<GameObject> root)

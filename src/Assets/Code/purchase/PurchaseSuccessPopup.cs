@@ -20,6 +20,11 @@ public class PurchaseSuccessPopup : NUIPopup
         return NUIWindow.IsOpened<PurchaseSuccessPopup>();
     }
 
+    public override bool IsCached()
+    {
+        return false;
+    }
+
     public static PurchaseSuccessPopup Open(IAPShopItem item)
     {
         return NUIWindow.Open<PurchaseSuccessPopup>().Init(item);
