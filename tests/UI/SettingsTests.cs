@@ -44,4 +44,19 @@ public class SettingsTests
 
         Assert.False(LocalNotificationsManager.NotificationsEnable);
     }
+
+    [Fact]
+    public void AboutShowsItsTextInAnInfoPopupInsteadOfTheSettings()
+    {
+        SettingsPopup popup = MainSingleton.NUI.ShowSettingsPopup();
+        Engine.Frames(2);
+
+        UIGame.Tap(popup, "Forward/MapButtonsBlock/AboutBtn");
+        Engine.Frames(2);
+
+        Assert.False(SettingsPopup.IsOpened());
+        InfoPopup info = MainSingleton.NUI.windowManager.FindActiveWindowOfType<InfoPopup>();
+        Assert.NotNull(info);
+        Assert.StartsWith("Normandy", UIGame.Label(info, "SimpleScroll/Panel/Items/Label").text);
+    }
 }
