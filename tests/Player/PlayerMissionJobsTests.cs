@@ -1,5 +1,7 @@
 // The player's jobs in a mission, driven frame by frame as the host drives them.
+using System;
 using System.Collections.Generic;
+using System.IO;
 using Normandy.Player;
 using UnityEngine;
 using Xunit;
@@ -17,18 +19,39 @@ public class PlayerMissionJobsTests
     readonly VantagePoint[] _points;
     readonly List<GameMessenger.Messages> _sent = new List<GameMessenger.Messages>();
 
-    // A level as a mission scene holds it: one blocking with three vantage points in a row (the middle one in
-    // cover, where the player arrives); LevelRoot's LevelCreator makes the camera, the player and the weapon, and
-    // the tap on the loading screen starts the fight.
+    // A level as a mission scene holds it, started on a fresh save as Boot leaves the game: one blocking (an empty action tree) with
+    // three vantage points in a row (the middle one in cover, where the player arrives); the level root with the
+    // components that the scene gives it, whose LevelCreator makes the camera, the player and the weapon and, with no
+    // loading screen, starts the fight as its tap would.
     public PlayerMissionJobsTests()
     {
         Engine.Reset();
+        Application.runFolder = Path.Combine(Path.GetTempPath(), "normandy-player-" + Guid.NewGuid().ToString("N"));
+        PlayerPrefs.DeleteAll();
+        StorageManagerCached.Reset();
+        Singleton<WeaponManager>.DestroyInstance();
+        Singleton<MissionsHelper>.DestroyInstance();
+        Singleton<RegionsHelper>.DestroyInstance();
+        ServerTimeHelper.SetServerTime(new DateTime(2015, 6, 1, 12, 0, 0, DateTimeKind.Utc));
         SingletonSpawningMonoBehaviour<MainSingleton>.Get();
+        // The player takes his rifle into the mission, as the missions screen gives it to him.
+        MainSingleton.PlayerData.CurrentWeapon = MainSingleton.PlayerData.GetWeaponDataForType(WeaponType.RIFLE);
         new GameObject("GameInput").AddComponent<GameInput>();
+        new GameObject("PowerupRoot").AddComponent<PowerupRoot>();
+        new GameObject("AIFactory").AddComponent<AIFactory>();
 
         GameObject level = new GameObject("Level");
+        GameObject blockings = new GameObject(BlockingsList.BLOCKINGS_LIST_GAMEOBJECT_NAME);
+        blockings.transform.parent = level.transform;
+        blockings.AddComponent<BlockingsList>();
         Blocking blocking = new GameObject("Blocking_01").AddComponent<Blocking>();
-        blocking.transform.parent = level.transform;
+        blocking.transform.parent = blockings.transform;
+        GameObject start = new GameObject("ANode_Start");
+        start.transform.parent = blocking.transform;
+        start.AddComponent<ANode_Base>();
+        GameObject tree = new GameObject("GameplayTree");
+        tree.transform.parent = blocking.transform;
+        tree.AddComponent<GameplayTree>()._rootNode = start.AddComponent<GameplayNode>();
         _points = new VantagePoint[3];
         for (int i = 0; i < _points.Length; i++)
         {
@@ -38,12 +61,18 @@ public class PlayerMissionJobsTests
             _points[i].id = i;
             _points[i].ArrivableVantagePoint = i == 1;
             _points[i].CoverType = i == 1 ? VantagePoint.CoverTypeEnum.CoverSitting : VantagePoint.CoverTypeEnum.CoverNone;
-            blocking.PointsController.VantagePoints.Add(_points[i]);
+            blocking.AddToStorage(_points[i].gameObject);
         }
-        level.AddComponent<LevelRoot>();
+        level.AddComponent<LevelRoot>()._blockings = new List<Blocking> { blocking };
+        level.AddComponent<LevelComponents>();
+        level.AddComponent<LevelRootCoversController>();
+        level.AddComponent<GameplayTimeManager>();
+        level.AddComponent<WinLoseProcessor>();
+        level.AddComponent<WinLoseConditionChecker>();
+        level.AddComponent<AIWatcher>();
+        level.AddComponent<AIAllySpawnSystem>();
 
-        for (int i = 0; i < 300 && !SingletonMonoBehaviour<PlayerRoot>.Exists; i++) Engine.Frame();
-        GameMessenger.Send(GameMessenger.Messages.LoadingDoTap);
+        for (int i = 0; i < 300 && !LevelRoot.IsGameplayStarted; i++) Engine.Frame();
         Engine.Frames(30);
     }
 
@@ -120,7 +149,7 @@ public class PlayerMissionJobsTests
 
         Tap(GameInput.Buttons.ThrowGrenade);
         Engine.Frames(5);
-        Assert.NotNull(Object.FindObjectOfType<InMissionStorePopup>());
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<InMissionStorePopup>());
     }
 
     [Fact]
