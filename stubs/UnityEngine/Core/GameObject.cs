@@ -193,6 +193,10 @@ namespace UnityEngine
             GameObject go = new GameObject(type.ToString());
             go.AddComponent<MeshFilter>().sharedMesh = new Mesh();
             go.AddComponent<MeshRenderer>();
+            if (type == PrimitiveType.Cube) go.AddComponent<BoxCollider>();
+            else if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
+            else if (type == PrimitiveType.Capsule || type == PrimitiveType.Cylinder) go.AddComponent<CapsuleCollider>();
+            else go.AddComponent<MeshCollider>();
             return go;
         }
 

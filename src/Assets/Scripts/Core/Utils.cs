@@ -1073,14 +1073,31 @@ public static class Utils
 	public static void SetCentralRotation(Transform t, float minHorizontal, float minVertical, float maxHorizontal, float maxVertical)
 	{
 		Vector3 angles = t.eulerAngles;
-		t.eulerAngles = new Vector3((minVertical + maxVertical) * 0.5f, (minHorizontal + maxHorizontal) * 0.5f, angles.z);
+		t.eulerAngles = new Vector3(MiddleAngle(minVertical, maxVertical), MiddleAngle(minHorizontal, maxHorizontal), angles.z);
 	}
 
-	// The limits may lie outside 0..360: the angle is taken in the turn nearest to the middle of the limits.
+	// A limit may be given in another turn than the other (a lower limit of 314 is -46): the limits are the arc
+	// that goes up from min to max.
+	private static float ArcSpan(float min, float max)
+	{
+		return max - min >= 360f ? 360f : Mathf.Repeat(max - min, 360f);
+	}
+
+	private static float MiddleAngle(float min, float max)
+	{
+		return min + ArcSpan(min, max) * 0.5f;
+	}
+
+	// An angle outside the arc goes to its nearer end.
 	private static float ClampAngle(float angle, float min, float max)
 	{
-		float middle = (min + max) * 0.5f;
-		return Mathf.Clamp(middle + Mathf.DeltaAngle(middle, angle), min, max);
+		float span = ArcSpan(min, max);
+		float offset = Mathf.Repeat(angle - min, 360f);
+		if (span >= 360f || offset <= span)
+		{
+			return min + offset;
+		}
+		return offset - span < 360f - offset ? min + span : min;
 	}
 
 	#endregion
