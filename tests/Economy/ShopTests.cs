@@ -91,7 +91,7 @@ public class ShopTests
         PlayerData player = MainSingleton.PlayerData;
         int grenadesBefore = player.GrenadesAmount;
         int softBefore = player.SoftCurrency;
-        ConsumableShopItem grenades = EconomyGame.Item<ConsumableShopItem>("grenade_x3");
+        ConsumableShopItem grenades = EconomyGame.Item<ConsumableShopItem>("grenades_3");
 
         grenades.Purchase();
 

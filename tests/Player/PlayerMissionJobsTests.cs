@@ -34,6 +34,10 @@ public class PlayerMissionJobsTests
         Singleton<RegionsHelper>.DestroyInstance();
         ServerTimeHelper.SetServerTime(new DateTime(2015, 6, 1, 12, 0, 0, DateTimeKind.Utc));
         SingletonSpawningMonoBehaviour<MainSingleton>.Get();
+        // What Boot's start of the gameplay keeps for every level and no level makes: the bullet camera's bullet.
+        Utils.Helper_InstantiateIfNotPresent<SuperBullet>();
+        SuperBullet.Hide();
+        Utils.Helper_InstantiateIfNotPresent<TrailsCacher>();
         // The player takes his rifle into the mission, as the missions screen gives it to him.
         MainSingleton.PlayerData.CurrentWeapon = MainSingleton.PlayerData.GetWeaponDataForType(WeaponType.RIFLE);
         new GameObject("GameInput").AddComponent<GameInput>();

@@ -8,9 +8,14 @@ public class TurretData : PlayerWeaponData
 {
     public override BaseWeaponBehaviour InitWeapon(GameObject weaponModel)
     {
-        StationaryGun gun = Type == WeaponType.STATIONARY_MAXON
-            ? (StationaryGun)weaponModel.AddComponent<StationaryGunMaxon>()
-            : weaponModel.AddComponent<StationaryGunBrauning>();
+        // the Maxon's own Init counts its barrels
+        if (Type == WeaponType.STATIONARY_MAXON)
+        {
+            StationaryGunMaxon maxon = weaponModel.AddComponent<StationaryGunMaxon>();
+            maxon.Init(this);
+            return maxon;
+        }
+        StationaryGun gun = weaponModel.AddComponent<StationaryGunBrauning>();
         gun.Init(this);
         return gun;
     }
