@@ -1,33 +1,29 @@
 using UnityEngine;
 using Xunit;
 
-// The camera's post effects as gameplay switches them (CameraRoot.EnableCustomSpecialEffect / ClearHitEffects go
-// to these calls of its PostProcessManager): an effect goes on, lives by its own rule, and goes off.
+// The camera's post effects as gameplay switches them: the gameplay camera from its prefab, as Boot and LevelCreator
+// make it, and CameraRoot's calls (a hit's blur, the bullet camera's blur, their clearing); an effect goes on, lives
+// by its own rule, and goes off.
 public class PostEffectsTests
 {
-    readonly PostProcessManager _manager;
-    readonly HitBlurPostEffectSettings _hitBlur;
-    readonly ContusionPostEffectSettings _contusion;
+    HitBlurPostEffectSettings _hitBlur;
+    ContusionPostEffectSettings _contusion;
 
-    public PostEffectsTests()
+    void StartCamera()
     {
         Engine.Reset();
         HitBlurPostEffect.BulletCam = false;
-        GameObject camera = new GameObject("Camera", typeof(Camera));
-        PostProcessConfiguration configuration = camera.AddComponent<PostProcessConfiguration>();
-        _hitBlur = camera.AddComponent<HitBlurPostEffectSettings>();
-        _hitBlur.enabled = false;
-        _contusion = camera.AddComponent<ContusionPostEffectSettings>();
-        _contusion.enabled = false;
-        _manager = camera.AddComponent<PostProcessManager>();
-        _manager.defaultConfiguration = configuration;
+        CameraRoot camera = Utils.Helper_InstantiateIfNotPresent<CameraRoot>();
+        _hitBlur = camera.GetComponent<HitBlurPostEffectSettings>();
+        _contusion = camera.GetComponent<ContusionPostEffectSettings>();
         Engine.Frames(2);
     }
 
     [Fact]
-    public void HitBlurGoesOnAndFadesOff()
+    public void AHitsBlurGoesOnAndFadesOff()
     {
-        _manager.PlayEffectIfExists(typeof(HitBlurPostEffect));
+        StartCamera();
+        CameraRoot.EnableCustomSpecialEffect(typeof(HitBlurPostEffect));
         Engine.Frame();
         Assert.True(_hitBlur.enabled);
 
@@ -37,24 +33,34 @@ public class PostEffectsTests
     }
 
     [Fact]
-    public void HitBlurHoldsWhileABulletCameraRuns()
+    public void TheBlurHoldsWhileTheBulletCameraRunsUntilItIsCleared()
     {
-        HitBlurPostEffect.BulletCam = true;
-        _manager.PlayEffectIfExists(typeof(HitBlurPostEffect));
+        StartCamera();
+        CameraRoot.PlayBulletCamPostEffect();
         Engine.Frames(60);
         Assert.True(_hitBlur.enabled);
 
-        _manager.StopEffectIfExists(typeof(HitBlurPostEffect));
+        CameraRoot.ClearHitEffects();
+        CameraRoot.ClearBulletCamPostEffect();
         Engine.Frame();
         Assert.False(_hitBlur.enabled);
     }
 
     [Fact]
-    public void AnEffectThatTheConfigurationLacksIsIgnored()
+    public void WithPostEffectsOffInTheQualitySettingsAHitSwitchesNothingOn()
     {
-        _manager.PlayEffectIfExists(typeof(FlashLightPostEffect));
-        Engine.Frames(2);
-        Assert.False(_hitBlur.enabled);
-        Assert.False(_contusion.enabled);
+        NormandyQualityRenderSettings.PostEffectsSet = NormandyQualityRenderSettings.EPostEffectsSet.Off;
+        try
+        {
+            StartCamera();
+            Assert.Null(CameraRoot.PostProcess);
+            CameraRoot.EnableCustomSpecialEffect(typeof(HitBlurPostEffect));
+            Engine.Frame();
+            Assert.False(_hitBlur.enabled);
+        }
+        finally
+        {
+            NormandyQualityRenderSettings.PostEffectsSet = NormandyQualityRenderSettings.EPostEffectsSet.Full;
+        }
     }
 }

@@ -144,6 +144,27 @@ public class PlayerMissionJobsTests
     }
 
     [Fact]
+    public void TheLastShotOfTheClipReloadsWithoutTheButton()
+    {
+        Tap(GameInput.Buttons.Cover);
+        Engine.Frames(30);
+        bool emptied = false;
+        for (int shot = 0; shot < PlayerWeaponRoot.GetClipSizeCurWeapon() && !emptied; shot++)
+        {
+            Tap(GameInput.Buttons.Fire);
+            for (int i = 0; i < 30 && !emptied; i++)
+            {
+                Engine.Frame();
+                emptied = PlayerWeaponRoot.IsClipEmptyCurWeapon();
+            }
+        }
+        Assert.True(emptied);
+
+        Engine.Frames(150);
+        Assert.True(PlayerWeaponRoot.IsClipFullCurWeapon());
+    }
+
+    [Fact]
     public void AGrenadeIsThrownAndWithoutGrenadesTheStoreOpens()
     {
         MainSingleton.PlayerData.GrenadesAmount = 1;
