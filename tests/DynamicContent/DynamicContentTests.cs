@@ -7,6 +7,7 @@ using DynamicContent;
 using UnityEngine;
 using Xunit;
 using Zenmetor.AssetBundles;
+using Zenmetor.AsyncOperations;
 using Zenmetor.DownloadableFiles;
 using Zenmetor.DynamicContentPipeline;
 using Zenmetor.UnityBuildSystem;
@@ -21,6 +22,8 @@ public class DynamicContentTests : IDisposable
     static readonly string RunFolder = Path.Combine(Path.GetTempPath(), "normandy-dlc-run-" + Guid.NewGuid().ToString("N"));
 
     readonly ContentServer _server;
+    readonly Application.LogCallback _onLog;
+    string _lastException;
     ForcedUpdateStatus? _forcedUpdateStatus;
     string _forcedUpdateUrl;
 
@@ -31,8 +34,14 @@ public class DynamicContentTests : IDisposable
 
     public DynamicContentTests()
     {
+        _onLog = (text, stackTrace, type) => { if (type == LogType.Exception) _lastException = stackTrace; };
+        Application.logMessageReceived += _onLog;
         _server = new ContentServer();
         ContentLayout.host = _server.Url;
+        // The content update's wiring keeps the folders of the run that first used it, and its callback pump runs on
+        // an engine object: a test class before this one may have moved the run folder and reset the engine.
+        Application.runFolder = Path.GetDirectoryName(Path.GetDirectoryName(DependencyRegistration.repositoryFactory.GetLocalRepository().path));
+        DependencyRegistration.cbPump = new MainThreadCallbackPump(DependencyRegistration.coroutineStarter);
         if (DynamicContentManager.currentCheck != null)
         {
             DynamicContentManager.currentCheck.Stop();
@@ -45,10 +54,13 @@ public class DynamicContentTests : IDisposable
             Directory.Delete(folder, true);
             Directory.CreateDirectory(folder);
         }
+        // Boot loads the save before the update (the update's analytics events read it).
+        StorageManagerCached.Reset();
     }
 
     public void Dispose()
     {
+        Application.logMessageReceived -= _onLog;
         _server.Dispose();
     }
 
@@ -90,7 +102,10 @@ public class DynamicContentTests : IDisposable
 
         Assert.Equal(SharedPackState.Loaded, second.Key);
         Assert.False(DynamicContentManager.hasDownloadBeenStarted);
-        Assert.Equal(new[] { "GET /live/android/ForcedUpdate.xml" }, _server.Requests.FindAll(r => r.StartsWith("GET ")));
+        // Only the forced-update file, which has no tag (the first run's background check may fetch it too).
+        List<string> downloads = _server.Requests.FindAll(r => r.StartsWith("GET "));
+        Assert.Contains("GET /live/android/ForcedUpdate.xml", downloads);
+        Assert.All(downloads, r => Assert.Equal("GET /live/android/ForcedUpdate.xml", r));
         Assert.True(AssetBundles.Contains("Assets/Configs/XML/DLCEntities.xml"));
     }
 
@@ -215,12 +230,12 @@ public class DynamicContentTests : IDisposable
         callback(status != ForcedUpdateStatus.Obsolete);
     }
 
-    static void RunUntil(Func<bool> condition)
+    void RunUntil(Func<bool> condition)
     {
         Stopwatch watch = Stopwatch.StartNew();
         while (!condition())
         {
-            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(60), "timed out");
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(15), "timed out; last exception logged: " + _lastException);
             Engine.Frame();
             Thread.Sleep(1);
         }
