@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A named logger with one instance, I. Messages are built only when their level is logged; Debug is not.
+/// A named logger with one instance, I. Messages are built only when their level is logged; Debug is not, nor the
+/// Info of the maker's packages ("Package." loggers), which traces every step of their operations.
 /// </summary>
 public class LoggerSingleton<T> where T : LoggerSingleton<T>, new()
 {
@@ -33,6 +34,10 @@ public class LoggerSingleton<T> where T : LoggerSingleton<T>, new()
 
 	public void Info(Func<string> message)
 	{
+		if (_loggerName.StartsWith("Package."))
+		{
+			return;
+		}
 		UnityEngine.Debug.Log("[" + _loggerName + "] " + message());
 	}
 }
