@@ -36,4 +36,28 @@ public class HomeScreenTests
 
         Assert.True(SettingsPopup.IsOpened());
     }
+
+    static void PressBack()
+    {
+        Input.SetKey(KeyCode.Escape, true);
+        Engine.Frame();
+        Input.SetKey(KeyCode.Escape, false);
+        Engine.Frame();
+    }
+
+    [Fact]
+    public void BackKeyOnTheHomeScreenAsksToQuitAndAgainClosesTheQuestion()
+    {
+        MainSingleton.NUI.OpenHomeScreen();
+        Engine.Frames(3);
+
+        PressBack();
+        InfoPopup question = MainSingleton.NUI.windowManager.FindActiveWindowOfType<InfoPopup>();
+        Assert.NotNull(question);
+        Assert.Equal("QUIT GAME?", question.GetComponentInChildren<UIPopupTitle>().label.text);
+
+        PressBack();
+        Assert.False(NUIWindow.IsOpened<InfoPopup>());
+        Assert.True(MainSingleton.NUI.screen is HomeScreen);
+    }
 }
