@@ -1,0 +1,53 @@
+using UnityEngine;
+using Xunit;
+
+// Scene "maps": its flow opens the home screen; the missions button opens the missions map (the region, its next
+// mission and the battle button), whose back button returns home.
+public class MissionsMapTests
+{
+    public MissionsMapTests()
+    {
+        UIGame.NewPlayer();
+        MapFlowScript.SetViewToGoOnStart(MapFlowScript.TypeView.Store); // a fresh process's first view
+        Application.LoadLevel("maps");
+        Assert.True(UIGame.Until(() => MainSingleton.NUI.screen is HomeScreen, 300));
+    }
+
+    static T Window<T>() where T : NUIWindow
+    {
+        return MainSingleton.NUI.windowManager.FindActiveWindowOfType<T>();
+    }
+
+    [Fact]
+    public void MissionsButtonOpensTheMapOfTheFirstRegionAndBackReturnsHome()
+    {
+        UIGame.Tap(MainSingleton.NUI.screen, "Bottom/AnimationBottom/Buttons/MissionsButton");
+        Assert.True(UIGame.Until(() => MainSingleton.NUI.screen is MissionsScreen, 60));
+
+        MissionsScreen map = (MissionsScreen)MainSingleton.NUI.screen;
+        Assert.Equal("Normandy", UIGame.Label(map, "Up/RegionPanel/NameLabel").text);
+        Assert.True(map.transform.Find("Right/InfoPanel/Unlocked/StartButton").gameObject.activeInHierarchy);
+        Assert.NotEqual("", UIGame.Label(map, "Right/InfoPanel/Unlocked/MissionInfo/MissionTitleLabel").text);
+
+        UIGame.Tap(Window<HomeOverlay>(), "TopMenu/BackButton");
+        Assert.True(UIGame.Until(() => MainSingleton.NUI.screen is HomeScreen, 60));
+    }
+
+    // The second region tells to complete the first.
+    [Fact]
+    public void TheNextRegionIsLockedUntilTheFirstIsDone()
+    {
+        UIGame.Tap(MainSingleton.NUI.screen, "Bottom/AnimationBottom/Buttons/MissionsButton");
+        Assert.True(UIGame.Until(() => MainSingleton.NUI.screen is MissionsScreen, 60));
+        MissionsScreen map = (MissionsScreen)MainSingleton.NUI.screen;
+
+        UIGame.Tap(map, "Up/RegionPanel/Switch/NextButton");
+
+        Assert.Equal(1, map.SelectedRegion);
+        Assert.Equal("Ardennes", UIGame.Label(map, "Up/RegionPanel/NameLabel").text);
+        Assert.True(map.transform.Find("Right/InfoPanel/Locked").gameObject.activeSelf);
+        Assert.False(map.transform.Find("Right/InfoPanel/Unlocked").gameObject.activeSelf);
+        Assert.Equal(Zenmetor.Localization.Strings.GetStringFormat("COMPLETE ALL 5 STARS IN {0}", "R1 Normandy"),
+            UIGame.Label(map, "Right/InfoPanel/Locked/RegionLockedInfoLabel").text);
+    }
+}
