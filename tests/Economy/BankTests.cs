@@ -28,6 +28,27 @@ public class BankTests
     }
 
     [Fact]
+    public void APackTappedInTheBankEndsUnpaidAndTheBankStaysOpen()
+    {
+        PlayerData player = MainSingleton.PlayerData;
+        int hardBefore = player.HardCurrency;
+
+        // The home overlay's plus button.
+        BankPopup.TryToOpen("home");
+        EconomyGame.Frames(2);
+        IAPShopItemPlate[] plates = UnityEngine.Object.FindObjectsOfType<IAPShopItemPlate>();
+        Assert.Equal(4, plates.Length);
+        UICamera.Tap(plates[0].gameObject);
+        Assert.True(NUIWindow.IsOpened<IAPBuyPopup>());
+        EconomyGame.Frames(3);
+
+        Assert.False(NUIWindow.IsOpened<IAPBuyPopup>());
+        Assert.False(IAPProcessor.IsTransactionStarted());
+        Assert.True(BankPopup.IsOpened());
+        Assert.Equal(hardBefore, player.HardCurrency);
+    }
+
+    [Fact]
     public void OnlyAReceiptFromTheStoreDeliversTheGold()
     {
         PlayerData player = MainSingleton.PlayerData;

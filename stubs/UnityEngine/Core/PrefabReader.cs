@@ -76,7 +76,7 @@ namespace UnityEngine
             return go;
         }
 
-        // As Unity's serializer does, a serialized field of a [Serializable] class of the game is never null.
+        // As Unity's serializer does, a serialized array or field of a [Serializable] class of the game is never null.
         static void FillSerializable(object target, int depth)
         {
             for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
@@ -84,6 +84,11 @@ namespace UnityEngine
                 {
                     Type ft = f.FieldType;
                     if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                    if (ft.IsArray && ft.GetArrayRank() == 1 && f.GetValue(target) == null)
+                    {
+                        f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                        continue;
+                    }
                     if (!ft.IsClass || ft.IsAbstract || ft.IsGenericType || ft.Assembly == typeof(object).Assembly || typeof(Object).IsAssignableFrom(ft)
                         || !ft.IsDefined(typeof(SerializableAttribute), false) || f.GetValue(target) != null || depth > 7) continue;
                     ConstructorInfo ctor = ft.GetConstructor(Flags, null, Type.EmptyTypes, null);
