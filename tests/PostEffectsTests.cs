@@ -9,9 +9,11 @@ public class PostEffectsTests
     HitBlurPostEffectSettings _hitBlur;
     ContusionPostEffectSettings _contusion;
 
-    void StartCamera()
+    // on a device whose quality settings give it this set of post effects
+    void StartCamera(NormandyQualityRenderSettings.EPostEffectsSet postEffects)
     {
         Engine.Reset();
+        NormandyQualityRenderSettings.PostEffectsSet = postEffects;
         HitBlurPostEffect.BulletCam = false;
         CameraRoot camera = Utils.Helper_InstantiateIfNotPresent<CameraRoot>();
         _hitBlur = camera.GetComponent<HitBlurPostEffectSettings>();
@@ -22,7 +24,7 @@ public class PostEffectsTests
     [Fact]
     public void AHitsBlurGoesOnAndFadesOff()
     {
-        StartCamera();
+        StartCamera(NormandyQualityRenderSettings.EPostEffectsSet.Full);
         CameraRoot.EnableCustomSpecialEffect(typeof(HitBlurPostEffect));
         Engine.Frame();
         Assert.True(_hitBlur.enabled);
@@ -35,7 +37,7 @@ public class PostEffectsTests
     [Fact]
     public void TheBlurHoldsWhileTheBulletCameraRunsUntilItIsCleared()
     {
-        StartCamera();
+        StartCamera(NormandyQualityRenderSettings.EPostEffectsSet.Full);
         CameraRoot.PlayBulletCamPostEffect();
         Engine.Frames(60);
         Assert.True(_hitBlur.enabled);
@@ -49,18 +51,10 @@ public class PostEffectsTests
     [Fact]
     public void WithPostEffectsOffInTheQualitySettingsAHitSwitchesNothingOn()
     {
-        NormandyQualityRenderSettings.PostEffectsSet = NormandyQualityRenderSettings.EPostEffectsSet.Off;
-        try
-        {
-            StartCamera();
-            Assert.Null(CameraRoot.PostProcess);
-            CameraRoot.EnableCustomSpecialEffect(typeof(HitBlurPostEffect));
-            Engine.Frame();
-            Assert.False(_hitBlur.enabled);
-        }
-        finally
-        {
-            NormandyQualityRenderSettings.PostEffectsSet = NormandyQualityRenderSettings.EPostEffectsSet.Full;
-        }
+        StartCamera(NormandyQualityRenderSettings.EPostEffectsSet.Off);
+        Assert.Null(CameraRoot.PostProcess);
+        CameraRoot.EnableCustomSpecialEffect(typeof(HitBlurPostEffect));
+        Engine.Frame();
+        Assert.False(_hitBlur.enabled);
     }
 }

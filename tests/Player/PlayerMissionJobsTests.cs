@@ -33,6 +33,7 @@ public class PlayerMissionJobsTests
         Singleton<MissionsHelper>.DestroyInstance();
         Singleton<RegionsHelper>.DestroyInstance();
         ServerTimeHelper.SetServerTime(new DateTime(2015, 6, 1, 12, 0, 0, DateTimeKind.Utc));
+        NormandyQualityRenderSettings.PostEffectsSet = NormandyQualityRenderSettings.EPostEffectsSet.Full; // a device that shows them
         SingletonSpawningMonoBehaviour<MainSingleton>.Get();
         // What Boot's start of the gameplay keeps for every level and no level makes: the bullet camera's bullet.
         Utils.Helper_InstantiateIfNotPresent<SuperBullet>();

@@ -89,20 +89,30 @@ public class PlayerWeaponRoot : SingletonMonoBehaviour<PlayerWeaponRoot>
         SetCurrentWeapon();
     }
 
-    // the weapon data the player fights with: the mission's trial weapon, else the player's current weapon
+    // the weapon data the player fights with: the mission's trial weapon, else the player's current weapon (the
+    // mission screens choose it), else, in a mission that no mission screen started (the tutorial), his weapon of
+    // the type of the mission's first blocking, as those screens would choose it
     private static PlayerWeaponData PlayerWeaponDataForMission()
     {
-        if (SingletonMonoBehaviour<LevelRoot>.Exists && LevelRoot.Instance.LoadedMissionData != null
-            && !string.IsNullOrEmpty(LevelRoot.Instance.LoadedMissionData.TrialWeapon))
+        MissionData mission = SingletonMonoBehaviour<LevelRoot>.Exists ? LevelRoot.Instance.LoadedMissionData : null;
+        if (mission != null && !string.IsNullOrEmpty(mission.TrialWeapon))
         {
-            PlayerWeaponData trial = Singleton<WeaponManager>.Instance.GetWeaponById(LevelRoot.Instance.LoadedMissionData.TrialWeapon);
+            PlayerWeaponData trial = Singleton<WeaponManager>.Instance.GetWeaponById(mission.TrialWeapon);
             if (trial != null)
             {
                 return trial;
             }
         }
 
-        return SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.CurrentWeapon : null;
+        if (!SingletonSpawningMonoBehaviour<MainSingleton>.Exists)
+        {
+            return null;
+        }
+        if (MainSingleton.PlayerData.CurrentWeapon == null && mission != null)
+        {
+            return MainSingleton.PlayerData.GetWeaponDataForType(mission.GetWeaponTypeByBlockingId(0));
+        }
+        return MainSingleton.PlayerData.CurrentWeapon;
     }
 
     // installs the player's own weapon, making it if the weapon data changed or it was lost with its holder
