@@ -90,8 +90,8 @@ public class PlayerWeaponRoot : SingletonMonoBehaviour<PlayerWeaponRoot>
     }
 
     // the weapon data the player fights with: the mission's trial weapon, else the player's current weapon (the
-    // mission screens choose it), else, in a mission that no mission screen started (the tutorial), his weapon of
-    // the type of the mission's first blocking, as those screens would choose it
+    // mission screens choose it); in a mission that no mission screen started (the tutorial) his current weapon
+    // becomes his weapon of the type of the mission's first blocking, as those screens would choose it
     private static PlayerWeaponData PlayerWeaponDataForMission()
     {
         MissionData mission = SingletonMonoBehaviour<LevelRoot>.Exists ? LevelRoot.Instance.LoadedMissionData : null;
@@ -110,7 +110,7 @@ public class PlayerWeaponRoot : SingletonMonoBehaviour<PlayerWeaponRoot>
         }
         if (MainSingleton.PlayerData.CurrentWeapon == null && mission != null)
         {
-            return MainSingleton.PlayerData.GetWeaponDataForType(mission.GetWeaponTypeByBlockingId(0));
+            MainSingleton.PlayerData.CurrentWeapon = MainSingleton.PlayerData.GetWeaponDataForType(mission.GetWeaponTypeByBlockingId(0));
         }
         return MainSingleton.PlayerData.CurrentWeapon;
     }
