@@ -44,6 +44,8 @@ public sealed class AIMission
             }
         };
         Application.logMessageReceived += _logHandler;
+        // The device's quality, as Boot sets it (hit effects and the other additional particle effects on).
+        NormandyQualityRenderSettings.SetupQualityCategoryForCurrentDevice();
         MainSingleton.Get();
         // The player takes his rifle into the mission, as the missions screen gives it to him.
         MainSingleton.PlayerData.CurrentWeapon = MainSingleton.PlayerData.GetWeaponDataForType(WeaponType.RIFLE);
