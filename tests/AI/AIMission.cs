@@ -23,15 +23,7 @@ public sealed class AIMission
 
     private AIMission()
     {
-        Engine.Reset();
-        Application.runFolder = Path.Combine(Path.GetTempPath(), "normandy-ai-" + Guid.NewGuid().ToString("N"));
-        PlayerPrefs.DeleteAll();
-        StorageManagerCached.Reset();
-        Singleton<AIConfiguration>.DestroyInstance();
-        Singleton<WeaponManager>.DestroyInstance();
-        Singleton<MissionsHelper>.DestroyInstance();
-        Singleton<RegionsHelper>.DestroyInstance();
-        ServerTimeHelper.SetServerTime(new DateTime(2015, 6, 1, 12, 0, 0, DateTimeKind.Utc));
+        TestProcess.Install("ai");
         UnityEngine.Random.seed = 7;
         Application.logMessageReceived -= _logHandler;
         string logFile = Environment.GetEnvironmentVariable("AI_TEST_LOG");

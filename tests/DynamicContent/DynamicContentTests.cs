@@ -19,7 +19,6 @@ public class DynamicContentTests : IDisposable
     const string BaseUrl = "http://content.example/live";
     const string Packs = "http://content.example/live/android/packs/v1/";
     static readonly string[] Configs = { "VIPEventTiers.xml" };
-    static readonly string RunFolder = Path.Combine(Path.GetTempPath(), "normandy-dlc-run-" + Guid.NewGuid().ToString("N"));
 
     readonly ContentServer _server;
     readonly Application.LogCallback _onLog;
@@ -27,35 +26,14 @@ public class DynamicContentTests : IDisposable
     ForcedUpdateStatus? _forcedUpdateStatus;
     string _forcedUpdateUrl;
 
-    static DynamicContentTests()
-    {
-        Application.runFolder = RunFolder;
-    }
-
     public DynamicContentTests()
     {
         _onLog = (text, stackTrace, type) => { if (type == LogType.Exception) _lastException = stackTrace; };
         Application.logMessageReceived += _onLog;
         _server = new ContentServer();
+        // A new install (its save loaded, as Boot loads it before the update, whose analytics events read it).
+        TestProcess.Install("dlc");
         ContentLayout.host = _server.Url;
-        // The content update's wiring keeps the folders of the run that first used it, and its callback pump runs on
-        // an engine object: a test class before this one may have moved the run folder and reset the engine.
-        Application.runFolder = Path.GetDirectoryName(Path.GetDirectoryName(DependencyRegistration.repositoryFactory.GetLocalRepository().path));
-        DependencyRegistration.cbPump = new MainThreadCallbackPump(DependencyRegistration.coroutineStarter);
-        if (DynamicContentManager.currentCheck != null)
-        {
-            DynamicContentManager.currentCheck.Stop();
-            DynamicContentManager.currentCheck = null;
-        }
-        AssetBundles.UnloadAll(true);
-        DependencyRegistration.ClearPackCache();
-        foreach (string folder in new[] { Application.persistentDataPath, Application.temporaryCachePath })
-        {
-            Directory.Delete(folder, true);
-            Directory.CreateDirectory(folder);
-        }
-        // Boot loads the save before the update (the update's analytics events read it).
-        StorageManagerCached.Reset();
     }
 
     public void Dispose()

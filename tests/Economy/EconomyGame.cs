@@ -1,26 +1,22 @@
 using System;
-using System.IO;
 using UnityEngine;
 
 // Test helper: a player on a fresh save with the game's economy up (MainSingleton and its services), on a server
 // clock that the test sets, with the shipped configs under Assets/Configs/XML.
 public static class EconomyGame
 {
-    public static readonly DateTime Start = new DateTime(2015, 6, 1, 12, 0, 0, DateTimeKind.Utc);
+    public static readonly DateTime Start = TestProcess.ServerTime;
 
     public static void NewPlayer()
     {
-        Engine.Reset();
-        Application.runFolder = Path.Combine(Path.GetTempPath(), "normandy-economy-" + Guid.NewGuid().ToString("N"));
-        PlayerPrefs.DeleteAll();
+        TestProcess.Install("economy");
         Launch();
     }
 
     // The application quits and starts again on the same save.
     public static void Restart()
     {
-        StorageManagerCached.Flush();
-        Engine.Reset();
+        TestProcess.Restart();
         Launch();
     }
 
@@ -41,8 +37,6 @@ public static class EconomyGame
 
     private static void Launch()
     {
-        StorageManagerCached.Reset();
-        Singleton<WeaponManager>.DestroyInstance();
         MainSingleton.Get();
         // The server's time comes after the services start (ComponentsSingleton forgets any earlier one).
         ServerTimeHelper.SetServerTime(Start);

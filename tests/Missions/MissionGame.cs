@@ -1,93 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 
-// Test helper: the host's part for the mission tests. A player on a fresh save; the host's scene table (a mission
-// scene is the level prefab that Assets/Resources/Levels holds under its name, "boot" is Boot); the phone's taps
-// and the frames.
-public static class MissionGame
+// Test helper: the host's part for the mission tests (GameHost: a mission scene is the level prefab that
+// Assets/Resources/Scenes holds under its name) and the steps of a mission: its start, the taps up to its fight, the
+// kills.
+public class MissionGame : GameHost
 {
-    public static void NewPlayer()
-    {
-        Engine.Reset();
-        Application.runFolder = Path.Combine(Path.GetTempPath(), "normandy-missions-" + Guid.NewGuid().ToString("N"));
-        PlayerPrefs.DeleteAll();
-        Launch();
-    }
-
-    // The application quits and starts again on the same save.
-    public static void Restart()
-    {
-        StorageManagerCached.Flush();
-        Engine.Reset();
-        Launch();
-    }
-
-    static void Launch()
-    {
-        Engine.SceneLoader = LoadScene;
-        StorageManagerCached.Reset();
-        Singleton<WeaponManager>.DestroyInstance();
-        Singleton<MissionsHelper>.DestroyInstance();
-        Singleton<RegionsHelper>.DestroyInstance();
-        ServerTimeHelper.SetServerTime(new DateTime(2015, 6, 1, 12, 0, 0, DateTimeKind.Utc));
-        MainSingleton.Get();
-        Engine.Frames(2);
-    }
-
-    // The host's scene table: a scene's start components, each on a GameObject of its own name; "@Path" is a prefab of
-    // Resources that the scene holds as it is.
-    static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
-    {
-        { "boot", new[] { "Boot" } },
-        { "maps", new[] { "@Scenes/maps" } },
-        { "normandy_1", new[] { "@Scenes/normandy_1", "GameInput", "PowerupRoot", "AIFactory" } },
-        { "ardennes_1", new[] { "@Scenes/ardennes_1", "GameInput", "PowerupRoot", "AIFactory" } },
-    };
-
-    static bool LoadScene(string name)
-    {
-        string[] starts;
-        if (!Scenes.TryGetValue(name, out starts)) return false;
-        foreach (string start in starts)
-        {
-            if (start.StartsWith("@"))
-            {
-                GameObject prefab = Resources.Load<GameObject>(start.Substring(1));
-                if (prefab != null) UnityEngine.Object.Instantiate(prefab).name = prefab.name;
-                continue;
-            }
-            new GameObject(start).AddComponent(typeof(Boot).Assembly.GetType(start));
-        }
-        return true;
-    }
-
     public static MissionData Mission(string name)
     {
         return Singleton<MissionsHelper>.Instance.GetMissionDataByName(name, string.Empty);
-    }
-
-    public static void Frames(int count)
-    {
-        Engine.Frames(count);
-    }
-
-    // Runs frames until the condition holds (at most the given number).
-    public static bool Until(Func<bool> condition, int maxFrames)
-    {
-        for (int i = 0; i < maxFrames; i++)
-        {
-            if (condition()) return true;
-            Engine.Frame();
-        }
-        return condition();
-    }
-
-    public static void Tap(GameObject target)
-    {
-        UICamera.Tap(target);
-        Engine.Frame();
     }
 
     // Taps through what stands between the start of a mission and its fight: the region's story, the loading

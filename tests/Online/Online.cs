@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
 using System.Threading;
 using GameServer;
 using UnityEngine;
@@ -22,7 +21,6 @@ public static class Online
         {
             if (s_server == null)
             {
-                Application.runFolder = Path.Combine(Path.GetTempPath(), "normandy-tests-" + Process.GetCurrentProcess().Id);
                 s_server = new EdgeServer();
                 s_server.Start();
             }
@@ -30,11 +28,11 @@ public static class Online
         }
     }
 
-    /// <summary>Sets the client up afresh (new device, no saved login) against the stand-in.</summary>
+    /// <summary>Sets the client up afresh (new install on a new device, no saved login) against the stand-in.</summary>
     public static void Init(FacebookWrapper facebook = null)
     {
+        TestProcess.Install("online");
         Environment.SetEnvironmentVariable("NORMANDY_GAME_SERVER", Server.Address);
-        PlayerPrefs.DeleteAll();
         SystemInfo.deviceUniqueIdentifier = "device-" + Guid.NewGuid().ToString("N");
         Disconnects.Clear();
         Log.Clear();

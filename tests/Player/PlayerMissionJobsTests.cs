@@ -25,14 +25,7 @@ public class PlayerMissionJobsTests
     // loading screen, starts the fight as its tap would.
     public PlayerMissionJobsTests()
     {
-        Engine.Reset();
-        Application.runFolder = Path.Combine(Path.GetTempPath(), "normandy-player-" + Guid.NewGuid().ToString("N"));
-        PlayerPrefs.DeleteAll();
-        StorageManagerCached.Reset();
-        Singleton<WeaponManager>.DestroyInstance();
-        Singleton<MissionsHelper>.DestroyInstance();
-        Singleton<RegionsHelper>.DestroyInstance();
-        ServerTimeHelper.SetServerTime(new DateTime(2015, 6, 1, 12, 0, 0, DateTimeKind.Utc));
+        TestProcess.Install("player");
         NormandyQualityRenderSettings.PostEffectsSet = NormandyQualityRenderSettings.EPostEffectsSet.Full; // a device that shows them
         SingletonSpawningMonoBehaviour<MainSingleton>.Get();
         // What Boot's start of the gameplay keeps for every level and no level makes: the bullet camera's bullet.

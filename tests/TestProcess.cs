@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using System.Reflection;
+using DynamicContent;
+using UnityEngine;
+using zenmetor.Gluon;
+using Zenmetor.AssetBundles;
+using Zenmetor.DynamicContentPipeline;
+
+// Test helper: the tests run one after another in one process, where the game runs in a process of its own each time.
+// Start is that process's start: the engine with no objects and the statics that a fresh process has (the ones that
+// the game sets once in its life and never resets, each listed here); Install adds a new install's run folder.
+public static class TestProcess
+{
+    public static readonly DateTime ServerTime = new DateTime(2015, 6, 1, 12, 0, 0, DateTimeKind.Utc);
+
+    // The settings (environment) that the test run was given, which a test may change for its own process.
+    static readonly string[] Settings = { "NORMANDY_GAME_SERVER", "NORMANDY_CONTENT_URL", "NORMANDY_CRASHLOG_URL" };
+    static readonly string[] Given = Array.ConvertAll(Settings, Environment.GetEnvironmentVariable);
+
+    // A new install: a run folder of its own, nothing saved.
+    public static void Install(string name)
+    {
+        Engine.Reset();
+        Application.runFolder = Path.Combine(Path.GetTempPath(), "normandy-" + name + "-" + Guid.NewGuid().ToString("N"));
+        PlayerPrefs.DeleteAll();
+        Start();
+    }
+
+    // The application quits (its save written) and starts again on the same install.
+    public static void Restart()
+    {
+        StorageManagerCached.Flush();
+        PlayerPrefs.Save();
+        Start();
+    }
+
+    public static void Start()
+    {
+        Engine.Reset();
+        for (int i = 0; i < Settings.Length; i++) Environment.SetEnvironmentVariable(Settings[i], Given[i]);
+        Fresh(typeof(SingletonSpawningMonoBehaviour<MainSingleton>));
+        Singleton<WeaponManager>.DestroyInstance();
+        Singleton<MissionsHelper>.DestroyInstance();
+        Singleton<RegionsHelper>.DestroyInstance();
+        Singleton<AIConfiguration>.DestroyInstance();
+        // The content update's wiring: its callback pump and downloads run on an engine object; its folders are the run's.
+        AssetBundles.UnloadAll(true);
+        Fresh(typeof(DependencyRegistration));
+        Fresh(typeof(DynamicContentManager));
+        Fresh(typeof(ContentLayout));
+        Fresh(typeof(Gluon));
+        Fresh(typeof(KontagentAnalytics));
+        Fresh(typeof(AndroidUtils));
+        Fresh(typeof(Storyline));
+        Fresh(typeof(BaseHomeScreen));
+        Fresh(typeof(MapFlowScript));
+        StorageManagerCached.Reset();
+        ServerTimeHelper.SetServerTime(ServerTime);
+    }
+
+    // A type's statics as a fresh process has them: zero, then its static constructor.
+    static void Fresh(Type type)
+    {
+        foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+        {
+            if (field.IsLiteral) continue;
+            if (field.IsInitOnly) throw new InvalidOperationException(type + "." + field.Name + " is read-only");
+            field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+        }
+        if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+    }
+}
