@@ -19,8 +19,8 @@ public class PlayerMissionJobsTests
     readonly VantagePoint[] _points;
     readonly List<GameMessenger.Messages> _sent = new List<GameMessenger.Messages>();
 
-    // A level as a mission scene holds it, started on a fresh save as Boot leaves the game: one blocking (an empty action tree) with
-    // three vantage points in a row (the middle one in cover, where the player arrives); the level root with the
+    // A level as a mission scene holds it, started on a fresh save as Boot leaves the game: one blocking (an empty
+    // action tree) with three vantage points in a row (the middle one in cover, where the player arrives); the level root with the
     // components that the scene gives it, whose LevelCreator makes the camera, the player and the weapon and, with no
     // loading screen, starts the fight as its tap would.
     public PlayerMissionJobsTests()
@@ -81,10 +81,14 @@ public class PlayerMissionJobsTests
         Engine.Frames(30);
     }
 
+    // The phone's tap on the HUD's button of that input.
     static void Tap(GameInput.Buttons button)
     {
-        GameMessenger.Send(GameMessenger.Messages.InputButtonDown, button);
-        GameMessenger.Send(GameMessenger.Messages.InputButtonUp, button);
+        string name = button == GameInput.Buttons.Left ? "MoveLeft"
+            : button == GameInput.Buttons.Right ? "MoveRight"
+            : button == GameInput.Buttons.ThrowGrenade ? "Grenade"
+            : button.ToString();
+        UICamera.Tap(UnityEngine.Object.FindObjectOfType<HUDRoot>().transform.Find("HUD_Offset/HUD_Controller/" + name + "Button").gameObject);
     }
 
     // A target on the camera's line of fire.
@@ -194,9 +198,10 @@ public class PlayerMissionJobsTests
         Assert.Same(gun, PlayerWeaponRoot.CurrentWeaponBehaviour);
 
         float clip = PlayerWeaponRoot.GetBulletsInClipCurWeapon();
-        GameMessenger.Send(GameMessenger.Messages.InputButtonDown, GameInput.Buttons.Fire);
+        GameObject fire = UnityEngine.Object.FindObjectOfType<HUDRoot>().transform.Find("HUD_Offset/HUD_Controller/FireButton").gameObject;
+        fire.SendMessage("OnPress", true); // the fire button held for a second
         Engine.Frames(30);
-        GameMessenger.Send(GameMessenger.Messages.InputButtonUp, GameInput.Buttons.Fire);
+        fire.SendMessage("OnPress", false);
         Engine.Frame();
         Assert.True(PlayerWeaponRoot.GetBulletsInClipCurWeapon() < clip);
     }
