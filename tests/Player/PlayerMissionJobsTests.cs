@@ -265,10 +265,17 @@ public class PlayerMissionJobsTests
         {
             Tap(GameInput.Buttons.Cover);
             Engine.Frames(30);
-            TargetAhead();
+            HitRecorder target = TargetAhead();
             Tap(GameInput.Buttons.Fire);
             Engine.Frames(5);
             Assert.True(BulletCamera.Exists);
+            Assert.True(Time.timeScale < 1f);
+
+            // the bullet reaches its target in slow motion; then the camera and the game's speed come back
+            for (int i = 0; i < 1200 && BulletCamera.Exists; i++) Engine.Frame();
+            Assert.False(BulletCamera.Exists);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.NotEmpty(target.Hits);
         }
         finally
         {
