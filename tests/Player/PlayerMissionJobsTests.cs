@@ -170,7 +170,7 @@ public class PlayerMissionJobsTests
     }
 
     [Fact]
-    public void AGrenadeIsThrownAndWithoutGrenadesTheStoreOpens()
+    public void AGrenadeIsThrownAndWithoutGrenadesTheStoreSellsThem()
     {
         MainSingleton.PlayerData.GrenadesAmount = 1;
         Tap(GameInput.Buttons.ThrowGrenade);
@@ -179,7 +179,17 @@ public class PlayerMissionJobsTests
 
         Tap(GameInput.Buttons.ThrowGrenade);
         Engine.Frames(5);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<InMissionStorePopup>());
+        InMissionStorePopup store = UnityEngine.Object.FindObjectOfType<InMissionStorePopup>();
+        Assert.NotNull(store);
+
+        // the first offer bought: paid for, and one of its grenades thrown at once
+        ConsumableShopItem offer = MainSingleton.ShopData.ShopConfig.FindItemById("grenades_3") as ConsumableShopItem;
+        int money = MainSingleton.PlayerData.SoftCurrency;
+        UICamera.Tap(store.transform.Find("BuyButton2").gameObject);
+        Engine.Frames(60);
+        Assert.Equal(money - offer.price, MainSingleton.PlayerData.SoftCurrency);
+        Assert.Equal(offer.count - 1, MainSingleton.PlayerData.GrenadesAmount);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<InMissionStorePopup>());
     }
 
     [Fact]
