@@ -34,6 +34,11 @@ public static class MissionGame
         ServerTimeHelper.SetServerTime(new DateTime(2015, 6, 1, 12, 0, 0, DateTimeKind.Utc));
         MainSingleton.Get();
         Engine.Frames(2);
+        // The content pipeline's callback pump is static and its coroutine went with the engine's objects; a call from
+        // the main thread starts it again once it has missed a frame (the frame count starts again too: two calls).
+        DynamicContent.DependencyRegistration.cbPump.CallOnMainThread(delegate { });
+        Engine.Frames(3);
+        DynamicContent.DependencyRegistration.cbPump.CallOnMainThread(delegate { });
     }
 
     // The host's scene table: a scene's start components, each on a GameObject of its own name; "@Path" is a prefab of

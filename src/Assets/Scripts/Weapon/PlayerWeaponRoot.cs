@@ -102,7 +102,18 @@ public class PlayerWeaponRoot : SingletonMonoBehaviour<PlayerWeaponRoot>
             }
         }
 
-        return SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.CurrentWeapon : null;
+        if (!SingletonSpawningMonoBehaviour<MainSingleton>.Exists)
+        {
+            return null;
+        }
+
+        // a mission started with no weapon chosen on the map (the tutorial's): the weapon of the blocking's type
+        if (MainSingleton.PlayerData.CurrentWeapon == null && LevelRoot.CurrentBlocking != null)
+        {
+            MainSingleton.PlayerData.CurrentWeapon = MainSingleton.PlayerData.GetWeaponDataForType(LevelRoot.CurrentBlocking.GetParameters().WeaponType);
+        }
+
+        return MainSingleton.PlayerData.CurrentWeapon;
     }
 
     // installs the player's own weapon, making it if the weapon data changed or it was lost with its holder
