@@ -114,6 +114,10 @@ public class MissionJobsTests
     public void ThePlayersDeathOpensTheFinalPopupAsFailed()
     {
         StartAndFight("KillAll");
+        // out of cover, where the enemies' bullets hit
+        GameMessenger.Send(GameMessenger.Messages.InputButtonDown, GameInput.Buttons.Cover);
+        GameMessenger.Send(GameMessenger.Messages.InputButtonUp, GameInput.Buttons.Cover);
+        MissionGame.Frames(30);
 
         HitDescriptor hit = new HitDescriptor { damage = 100000f, projectileOwner = WeaponOwner.EnemyHuman, weaponType = WeaponType.AIHUMAN_RIFLE, sourcePosition = PlayerRoot.Position + Vector3.forward * 20f };
         MissionGame.Until(delegate
