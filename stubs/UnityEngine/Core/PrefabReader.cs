@@ -4,7 +4,7 @@
 //     <Component type="TypeName" field="value"> <field name="list"><item>value</item>...</field> </Component>
 //     <GameObject name="Child"> ... </GameObject>
 //   </GameObject>
-// A value is text, a number, true/false, an enum name, "x y z[ w]" for vectors and colours, "t v; t v; ..." for an
+// A value is text, a number, true/false, an enum name, text for a type made from a string (a LocalizedString's id), "x y z[ w]" for vectors and colours, "t v; t v; ..." for an
 // AnimationCurve (its keys' times and values), "#Child/Path" for an
 // object of the prefab itself (the GameObject, its Transform or the component of the field's type), and
 // "@Path" for an object of Resources.
@@ -155,6 +155,8 @@ namespace UnityEngine
             if (type == typeof(bool)) return bool.Parse(text);
             if (type.IsPrimitive) return Convert.ChangeType(text, type, inv);
             if (type == typeof(AnimationCurve)) return ParseCurve(text);
+            MethodInfo fromText = type.GetMethod("op_Implicit", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(string) }, null);
+            if (fromText != null && fromText.ReturnType == type) return fromText.Invoke(null, new object[] { text });
             string[] p = text.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
             float[] f = Array.ConvertAll(p, s => float.Parse(s, inv));
             if (type == typeof(Vector2)) return new Vector2(f[0], f[1]);
