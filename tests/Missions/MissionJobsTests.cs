@@ -141,8 +141,19 @@ public class MissionJobsTests
 
         MissionGame.TapUntilFighting(900);
         Assert.Equal("Tutorial", LevelRoot.Instance.LoadedMissionData.MissionName);
-        MissionGame.KillEnemies(2, 900);
-        Assert.True(MissionGame.Until(() => FinalPopup() != null, 900));
+        MissionGame.Frames(2);
+        Assert.Equal(WeaponType.RIFLE, PlayerWeaponRoot.Type);
+        UILabel hint = Label(Object.FindObjectOfType<TutorialHUD>(), "Hint/text");
+        Assert.Equal(Zenmetor.Localization.Strings.GetString("IDS_TUTORIAL_FIRE"), hint.text);
+
+        // the player taps the fire button until the enemies in his sights are dead
+        GameObject fire = HUD_Controller.Instance.transform.Find("FireButton").gameObject;
+        int frame = 0;
+        Assert.True(MissionGame.Until(delegate
+        {
+            if (++frame % 30 == 0 && FinalPopup() == null) UICamera.Tap(fire);
+            return FinalPopup() != null;
+        }, 1800));
 
         Assert.True(TutorialRoot.IsFirstCombatCompleted());
         Assert.True(TutorialRoot.IsMainCompleted());
