@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 // Test helper: a player on a fresh save with the game's economy up (MainSingleton and its services), on a server
@@ -42,6 +43,9 @@ public static class EconomyGame
     private static void Launch()
     {
         StorageManagerCached.Reset();
+        // A fresh start: no services, and no story open, that an earlier test left behind.
+        SingletonSpawningMonoBehaviour<MainSingleton>.DestroyInstance();
+        typeof(Storyline).GetField("_counter", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
         Singleton<WeaponManager>.DestroyInstance();
         MainSingleton.Get();
         // The server's time comes after the services start (ComponentsSingleton forgets any earlier one).

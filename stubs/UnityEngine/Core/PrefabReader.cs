@@ -7,7 +7,8 @@
 // A value is text, a number, true/false, an enum name, "x y z[ w]" for vectors and colours, "t v; t v; ..." for an
 // AnimationCurve (its keys' times and values), "#Child/Path" for an
 // object of the prefab itself (the GameObject, its Transform or the component of the field's type), and
-// "@Path" for an object of Resources.
+// "@Path" for an object of Resources. As in Unity, a serialized array or field of a [Serializable] class that the
+// prefab leaves out is empty, not null.
 using System;
 using System.Collections;
 using System.Collections.Generic;
