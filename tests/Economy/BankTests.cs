@@ -49,6 +49,23 @@ public class BankTests
     }
 
     [Fact]
+    public void WithTooLittleGoldForAPackGetMoreNowOpensTheBank()
+    {
+        PackShopItem pack = EconomyGame.Item<PackShopItem>("pack_starter");
+        Assert.True(MainSingleton.PlayerData.HardCurrency < pack.price);
+
+        pack.Purchase();
+        EconomyGame.Frames(2);
+        InsufficientFundsPopup popup = UnityEngine.Object.FindObjectOfType<InsufficientFundsPopup>();
+        UICamera.Tap(popup.transform.Find("Themes/HardLucky/Button2").gameObject);
+        EconomyGame.Frames(2);
+
+        Assert.False(InsufficientFundsPopup.IsOpened());
+        Assert.True(BankPopup.IsOpened());
+        Assert.False(pack.IsPurchased());
+    }
+
+    [Fact]
     public void OnlyAReceiptFromTheStoreDeliversTheGold()
     {
         PlayerData player = MainSingleton.PlayerData;
