@@ -37,6 +37,25 @@ public class ProgressTests
     }
 
     [Fact]
+    public void AFinishedUpgradeIsToldOnceWithItsWeaponAndNode()
+    {
+        WeaponShopItem rifle = EconomyGame.Item<WeaponShopItem>("m1_garand");
+        UpgradeTreeData.NodeData node = MainSingleton.UpgradeManager.upgradeTrees[rifle.GetUpgradeTreeId()].GetNode("precision_1");
+        node.RunUpgrade(rifle.GetUpgradeTreeEntity());
+
+        EconomyGame.At(EconomyGame.Start.AddSeconds(601));
+        EconomyGame.Frames(70);
+
+        Assert.True(UpgradeCompletePopup.IsOpened());
+        UpgradeCompletePopup popup = UnityEngine.Object.FindObjectOfType<UpgradeCompletePopup>();
+        Assert.Equal(rifle.name, popup.transform.Find("WeaponLabel").GetComponent<UILabel>().text);
+        Assert.Contains("PRECISION I", popup.transform.Find("UpgradeLabel").GetComponent<UILabel>().text);
+        UICamera.Tap(popup.transform.Find("CloseButton").gameObject);
+        EconomyGame.Frames(70);
+        Assert.False(UpgradeCompletePopup.IsOpened());
+    }
+
+    [Fact]
     public void EnergyIsSpentOnAMissionAndComesBackOnTheServerTimerUpToTheCap()
     {
         bool turnedOn = PlayerHelper.Config.TurnOnEnergy;
