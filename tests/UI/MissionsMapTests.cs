@@ -8,7 +8,6 @@ public class MissionsMapTests
     public MissionsMapTests()
     {
         UIGame.NewPlayer();
-        MapFlowScript.SetViewToGoOnStart(MapFlowScript.TypeView.Store); // a fresh process's first view
         Application.LoadLevel("maps");
         Assert.True(UIGame.Until(() => MainSingleton.NUI.screen is HomeScreen, 300));
     }

@@ -27,7 +27,11 @@ public static class UIGame
     static void Launch()
     {
         Engine.SceneLoader = LoadScene;
+        // the statics as a fresh process has them
         AndroidUtils.Init();
+        AndroidUtils.Instance.HandleResume();
+        BaseHomeScreen.prefetching = false;
+        MapFlowScript.SetViewToGoOnStart(MapFlowScript.TypeView.Store);
         StorageManagerCached.Reset();
         Singleton<WeaponManager>.DestroyInstance();
         Singleton<MissionsHelper>.DestroyInstance();
