@@ -60,4 +60,16 @@ public class HomeScreenTests
         Assert.False(NUIWindow.IsOpened<InfoPopup>());
         Assert.True(MainSingleton.NUI.screen is HomeScreen);
     }
+
+    [Fact]
+    public void PlusButtonOpensTheBank()
+    {
+        MainSingleton.NUI.OpenHomeScreen();
+        Engine.Frames(3);
+
+        UIGame.Tap(MainSingleton.NUI.windowManager.FindActiveWindowOfType<HomeOverlay>(), "TopRightMenu/PlusButton");
+        Engine.Frames(2);
+
+        Assert.True(BankPopup.IsOpened());
+    }
 }
