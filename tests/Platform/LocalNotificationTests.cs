@@ -1,31 +1,19 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// MainSingleton runs LocalNotificationsManager; the phone pausing and resuming the game schedules and clears them.
+// MainSingleton's start runs LocalNotificationsManager; the phone pausing the game schedules the call-back
+// notifications and its coming back clears them, unless the player turned them off in the settings.
 public class LocalNotificationTests
 {
     public LocalNotificationTests()
     {
-        Engine.Reset();
-        SetEnabled(true);
+        UIGame.NewPlayer();
         ServiceLog.Clear();
-    }
-
-    // As the settings' switch does.
-    static void SetEnabled(bool enabled)
-    {
-        LocalNotificationsManager.NotificationsEnable = enabled;
-        ANM_Wrapper.Init(enabled);
-        ANM_Wrapper.Instance.Enable = enabled;
     }
 
     [Fact]
     public void NotificationIsScheduledOnPauseAndClearedOnResume()
     {
-        LocalNotificationsManager.Instance.Run(new LocalNotificationsMessageMaker());
-        ServiceLog.Clear();
-
         Engine.ApplicationPause(true);
 
         Assert.Contains(ServiceLog.Entries, e => e.StartsWith("ANotificationManager: scheduled in " + LocalNotificationsManager.SECONDS_IN_DAY + " s: "));
@@ -40,19 +28,13 @@ public class LocalNotificationTests
     [Fact]
     public void NothingIsScheduledWhenThePlayerTurnedNotificationsOff()
     {
-        LocalNotificationsManager.Instance.Run(new LocalNotificationsMessageMaker());
-        SetEnabled(false);
-        try
-        {
-            ServiceLog.Clear();
+        SettingsPopup popup = MainSingleton.NUI.ShowSettingsPopup();
+        Engine.Frames(2);
+        UIGame.Tap(popup.GetComponentInChildren<UISettingsToggle>().gameObject);
+        ServiceLog.Clear();
 
-            Engine.ApplicationPause(true);
+        Engine.ApplicationPause(true);
 
-            Assert.DoesNotContain(ServiceLog.Entries, e => e.StartsWith("ANotificationManager: scheduled in"));
-        }
-        finally
-        {
-            SetEnabled(true);
-        }
+        Assert.DoesNotContain(ServiceLog.Entries, e => e.StartsWith("ANotificationManager: scheduled in"));
     }
 }

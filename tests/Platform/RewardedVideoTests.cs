@@ -1,39 +1,36 @@
+using UnityEngine;
 using Xunit;
 using Zenmetor.VideoAds;
-using Zenmetor.VideoAds.Providers;
 
-// The bank's rewarded video: VideoAds plays the AdColony provider's video and reports the reward it grants.
+// The bank's "watch a video": with AdColony turned on in the player config, MainSingleton's start opens the video ads
+// (VideoAdsHelper, on a device that shows them); the bank's button plays one, and its reward is paid in gold while the
+// game runs, with the delivered popup.
 public class RewardedVideoTests
 {
     [Fact]
-    public void WatchedVideoGrantsItsReward()
+    public void AWatchedVideoPaysItsRewardInGold()
     {
-        VideoAds.Init(new IProvider[] { new AdColonyProvider("version:1.0,store:google", "app", "video_zone") });
-        uint granted = 0;
-        int started = 0, finished = 0;
-        System.Action<uint> onReward = amount => granted += amount;
-        System.Action onStarted = () => started++, onFinished = () => finished++;
-        VideoAds.onReward += onReward;
-        VideoAds.onStarted += onStarted;
-        VideoAds.onFinished += onFinished;
+        NormandyQualityRenderSettings.SetupQualityCategoryForCurrentDevice();
+        PlayerHelper.Config.TurnOnAdColony = true;
         try
         {
-            Assert.True(VideoAds.isAvailable);
-            uint expected = VideoAds.GetExpectedReward();
+            UIGame.NewPlayer();
+            int gold = MainSingleton.PlayerData.HardCurrency;
+            int reward = (int)VideoAds.GetExpectedReward();
 
-            VideoAds.Show();
+            // What the bank's watch-video button does.
+            AAds_Wrapper.Instance.WatchVideoButtonPressed = true;
+            VideoAdsHelper.OpenInterface();
+            Engine.Frames(2);
 
-            Assert.True(expected > 0);
-            Assert.Equal(expected, granted);
-            Assert.Equal(1, started);
-            Assert.Equal(1, finished);
-            Assert.True(VideoAds.isAvailable);
+            Assert.True(reward > 0);
+            Assert.Equal(gold + reward, MainSingleton.PlayerData.HardCurrency);
+            Assert.NotNull(Object.FindObjectOfType<PurchaseSuccessPopup>());
         }
         finally
         {
-            VideoAds.onReward -= onReward;
-            VideoAds.onStarted -= onStarted;
-            VideoAds.onFinished -= onFinished;
+            PlayerHelper.Config.TurnOnAdColony = false;
+            AAds_Wrapper.Instance.WatchVideoButtonPressed = false;
         }
     }
 }

@@ -1,0 +1,30 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// SoundManager plays the sounds of Sounds/Sounds.xml at their own volume times the player's volumes (set by the
+// settings' sliders): music at the music volume, effects at the sound volume.
+public class SoundTests
+{
+    public SoundTests() { UIGame.NewPlayer(); }
+
+    static AudioSource PlayingClip(string clip)
+    {
+        return MainSingleton.SoundManager.GetComponentsInChildren<AudioSource>().Single(s => s.clip != null && s.clip.name == clip);
+    }
+
+    [Fact]
+    public void MusicAndEffectsPlayAtThePlayersVolumes()
+    {
+        SoundManager.MusicVolume = 0.5f;
+        SoundManager.SoundVolume = 0.25f;
+
+        // As LevelCreator plays a mission's music theme and a button its click.
+        MainSingleton.SoundManager.PlayMusic("music_battle");
+        MainSingleton.SoundManager.PlaySound(SoundManager.SOUND_PROCEED_BUTTON_CLICK);
+        Engine.Frames(90);
+
+        Assert.Equal(0.8f * 0.5f, PlayingClip("music_battle").volume, 3);
+        Assert.Equal(0.25f, PlayingClip("gm_button_click").volume, 3);
+    }
+}
