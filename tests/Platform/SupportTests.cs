@@ -1,36 +1,40 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The support screen (HelShiftPopup, the settings' support button) opens through HelpShiftHelper for the player's id.
+// The settings' support button opens customer support (Helpshift through ACS_Wrapper, which ComponentsSingleton
+// starts); its badge counts the support team's unread answers and is hidden while there are none.
 public class SupportTests
 {
-    public SupportTests() { Engine.Reset(); }
+    public SupportTests() { UIGame.NewPlayer(); }
+
+    static SettingsPopup OpenSettings()
+    {
+        SettingsPopup popup = MainSingleton.NUI.ShowSettingsPopup();
+        Engine.Frames(2);
+        return popup;
+    }
 
     [Fact]
-    public void SupportOpensWithThePlayerId()
+    public void SupportButtonOpensSupportAndClosesTheSettings()
     {
-        HelpShiftHelper.Init();
+        SettingsPopup popup = OpenSettings();
         ServiceLog.Clear();
 
-        HelpShiftHelper.Open("player-42");
+        UIGame.Tap(popup, "Forward/MapButtonsBlock/HelpShiftBtn");
+        Engine.Frame();
 
-        Assert.Contains(ServiceLog.Entries, e => e.StartsWith("CustomerSupport: support opened for user player-42"));
-        Assert.Contains("player_id=player-42", ServiceLog.Entries.Last());
+        Assert.Contains(ServiceLog.Entries, e => e.StartsWith("CustomerSupport: support opened"));
+        Assert.False(SettingsPopup.IsOpened());
     }
 
     [Fact]
     public void BadgeIsHiddenWithoutUnreadAnswers()
     {
-        HelpShiftHelper.Init();
-        GameObject badge = new GameObject("Badge");
-        UILabel label = new GameObject("Label").AddComponent<UILabel>();
-        label.transform.parent = badge.transform;
-        int shown = -1;
+        SettingsPopup popup = OpenSettings();
 
-        HelpShiftHelper.UpdateBadgeLabel(ref shown, label);
+        Transform badge = popup.transform.Find("Forward/MapButtonsBlock/Badge");
 
-        Assert.Equal(0, shown);
-        Assert.False(badge.activeSelf);
+        Assert.NotNull(badge);
+        Assert.False(badge.gameObject.activeSelf);
     }
 }
