@@ -25,6 +25,8 @@ static class Program
     static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
     {
         { "boot", new[] { "Boot" } },
+        // Loaded additively by Boot, which only waits for it: the Substance materials (art); no script of the game starts in it.
+        { "SubstancesLoader", new string[0] },
         { "maps", new[] { "@Scenes/maps" } },
         { "normandy_1", new[] { "@Scenes/normandy_1", "GameInput", "PowerupRoot", "AIFactory" } },
         { "ardennes_1", new[] { "@Scenes/ardennes_1", "GameInput", "PowerupRoot", "AIFactory" } },
