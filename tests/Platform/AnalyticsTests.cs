@@ -1,18 +1,30 @@
-using System.Linq;
+using System.Collections.Generic;
+using UnityEngine;
 using Xunit;
 
-// Boot's Awake starts the Kontagent session; the game's events then reach Kontagent with their names made safe.
+// A start from scene "boot": Boot's Awake starts Kontagent's session and the maker's analytics (once in the
+// application's life), and the start's content update reports to both, Kontagent first.
 public class AnalyticsTests
 {
+    public AnalyticsTests() { UIGame.NewPlayer(); }
+
     [Fact]
-    public void SessionStartsAndEventsReachKontagent()
+    public void BootsContentUpdateReportsToKontagentAndTheMakersAnalytics()
     {
         ServiceLog.Clear();
-        KontagentAnalytics.Init();
+        List<string> log = new List<string>();
 
-        KontagentAnalytics.LogEvent("MISSION STARTED!", "PROG", "MISSION_STARTED", null, 3, null, null);
+        Application.LoadLevel("boot");
+        Assert.True(UIGame.Until(() =>
+        {
+            log = new List<string>(ServiceLog.Entries);
+            return log.Exists(e => e.StartsWith("ZenmetorAnalytics: EVENT {name=START, st1=DLC, st2=BOOT, st3=FORCEDUPDATE"));
+        }, 600));
 
-        Assert.Contains(ServiceLog.Entries, e => e.StartsWith("Kontagent: session started"));
-        Assert.Contains(ServiceLog.Entries, e => e.StartsWith("Kontagent: event MISSION_STARTED_ st1=PROG st2=MISSION_STARTED st3= level=3"));
+        // KontagentAnalytics passes events on only once its session is started.
+        int kontagent = log.FindIndex(e => e.StartsWith("Kontagent: event START st1=DLC st2=BOOT st3=FORCEDUPDATE"));
+        int zenmetor = log.FindIndex(e => e.StartsWith("ZenmetorAnalytics: EVENT {name=START, st1=DLC, st2=BOOT, st3=FORCEDUPDATE"));
+        Assert.True(kontagent >= 0);
+        Assert.True(kontagent < zenmetor);
     }
 }
