@@ -18,10 +18,12 @@ public static class TestProcess
     static readonly string[] Settings = { "NORMANDY_GAME_SERVER", "NORMANDY_CONTENT_URL", "NORMANDY_CRASHLOG_URL" };
     static readonly string[] Given = Array.ConvertAll(Settings, Environment.GetEnvironmentVariable);
 
-    // A new install: a run folder of its own, nothing saved.
+    // A new install on a device with the run's settings: a run folder of its own, nothing saved.
     public static void Install(string name)
     {
         Engine.Reset();
+        for (int i = 0; i < Settings.Length; i++) Environment.SetEnvironmentVariable(Settings[i], Given[i]);
+        Fresh(typeof(ContentLayout));
         Application.runFolder = Path.Combine(Path.GetTempPath(), "normandy-" + name + "-" + Guid.NewGuid().ToString("N"));
         PlayerPrefs.DeleteAll();
         Start();
@@ -38,7 +40,6 @@ public static class TestProcess
     public static void Start()
     {
         Engine.Reset();
-        for (int i = 0; i < Settings.Length; i++) Environment.SetEnvironmentVariable(Settings[i], Given[i]);
         Fresh(typeof(SingletonSpawningMonoBehaviour<MainSingleton>));
         Singleton<WeaponManager>.DestroyInstance();
         Singleton<MissionsHelper>.DestroyInstance();
@@ -48,7 +49,6 @@ public static class TestProcess
         AssetBundles.UnloadAll(true);
         Fresh(typeof(DependencyRegistration));
         Fresh(typeof(DynamicContentManager));
-        Fresh(typeof(ContentLayout));
         Fresh(typeof(Gluon));
         Fresh(typeof(KontagentAnalytics));
         Fresh(typeof(AndroidUtils));

@@ -19,8 +19,8 @@ public class PlayerMissionJobsTests
     readonly VantagePoint[] _points;
     readonly List<GameMessenger.Messages> _sent = new List<GameMessenger.Messages>();
 
-    // A level as a mission scene holds it, started on a fresh save as Boot leaves the game: one blocking (an empty action tree) with
-    // three vantage points in a row (the middle one in cover, where the player arrives); the level root with the
+    // A level as a mission scene holds it, started on a fresh save as Boot leaves the game: one blocking (an empty
+    // action tree) with three vantage points in a row (the middle one in cover, where the player arrives); the level root with the
     // components that the scene gives it, whose LevelCreator makes the camera, the player and the weapon and, with no
     // loading screen, starts the fight as its tap would.
     public PlayerMissionJobsTests()
@@ -74,10 +74,14 @@ public class PlayerMissionJobsTests
         Engine.Frames(30);
     }
 
+    // The phone's tap on the HUD's button of that input.
     static void Tap(GameInput.Buttons button)
     {
-        GameMessenger.Send(GameMessenger.Messages.InputButtonDown, button);
-        GameMessenger.Send(GameMessenger.Messages.InputButtonUp, button);
+        string name = button == GameInput.Buttons.Left ? "MoveLeft"
+            : button == GameInput.Buttons.Right ? "MoveRight"
+            : button == GameInput.Buttons.ThrowGrenade ? "Grenade"
+            : button.ToString();
+        UICamera.Tap(UnityEngine.Object.FindObjectOfType<HUDRoot>().transform.Find("HUD_Offset/HUD_Controller/" + name + "Button").gameObject);
     }
 
     // A target on the camera's line of fire.
@@ -159,7 +163,7 @@ public class PlayerMissionJobsTests
     }
 
     [Fact]
-    public void AGrenadeIsThrownAndWithoutGrenadesTheStoreOpens()
+    public void AGrenadeIsThrownAndWithoutGrenadesTheStoreSellsThem()
     {
         MainSingleton.PlayerData.GrenadesAmount = 1;
         Tap(GameInput.Buttons.ThrowGrenade);
@@ -168,7 +172,17 @@ public class PlayerMissionJobsTests
 
         Tap(GameInput.Buttons.ThrowGrenade);
         Engine.Frames(5);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<InMissionStorePopup>());
+        InMissionStorePopup store = UnityEngine.Object.FindObjectOfType<InMissionStorePopup>();
+        Assert.NotNull(store);
+
+        // the first offer bought: paid for, and one of its grenades thrown at once
+        ConsumableShopItem offer = MainSingleton.ShopData.ShopConfig.FindItemById("grenades_3") as ConsumableShopItem;
+        int money = MainSingleton.PlayerData.SoftCurrency;
+        UICamera.Tap(store.transform.Find("BuyButton2").gameObject);
+        Engine.Frames(60);
+        Assert.Equal(money - offer.price, MainSingleton.PlayerData.SoftCurrency);
+        Assert.Equal(offer.count - 1, MainSingleton.PlayerData.GrenadesAmount);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<InMissionStorePopup>());
     }
 
     [Fact]
@@ -187,9 +201,10 @@ public class PlayerMissionJobsTests
         Assert.Same(gun, PlayerWeaponRoot.CurrentWeaponBehaviour);
 
         float clip = PlayerWeaponRoot.GetBulletsInClipCurWeapon();
-        GameMessenger.Send(GameMessenger.Messages.InputButtonDown, GameInput.Buttons.Fire);
+        GameObject fire = UnityEngine.Object.FindObjectOfType<HUDRoot>().transform.Find("HUD_Offset/HUD_Controller/FireButton").gameObject;
+        fire.SendMessage("OnPress", true); // the fire button held for a second
         Engine.Frames(30);
-        GameMessenger.Send(GameMessenger.Messages.InputButtonUp, GameInput.Buttons.Fire);
+        fire.SendMessage("OnPress", false);
         Engine.Frame();
         Assert.True(PlayerWeaponRoot.GetBulletsInClipCurWeapon() < clip);
     }
@@ -253,10 +268,17 @@ public class PlayerMissionJobsTests
         {
             Tap(GameInput.Buttons.Cover);
             Engine.Frames(30);
-            TargetAhead();
+            HitRecorder target = TargetAhead();
             Tap(GameInput.Buttons.Fire);
             Engine.Frames(5);
             Assert.True(BulletCamera.Exists);
+            Assert.True(Time.timeScale < 1f);
+
+            // the bullet reaches its target in slow motion; then the camera and the game's speed come back
+            for (int i = 0; i < 1200 && BulletCamera.Exists; i++) Engine.Frame();
+            Assert.False(BulletCamera.Exists);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.NotEmpty(target.Hits);
         }
         finally
         {

@@ -1,10 +1,26 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using Zenmetor.DynamicContentPipeline;
 using UnityEngine;
 using Xunit;
 
-// A start after the tutorial: boot loads the game and then scene "maps", whose flow opens the home screen.
-public class BootTests
+// A start after the tutorial: boot loads the game (its content update against the content server) and then scene
+// "maps", whose flow opens the home screen.
+public class BootTests : IDisposable
 {
-    public BootTests() { UIGame.NewPlayer(); }
+    readonly ContentServer _server = new ContentServer();
+
+    public BootTests()
+    {
+        UIGame.NewPlayer();
+        ContentLayout.host = _server.Url;
+    }
+
+    public void Dispose()
+    {
+        _server.Dispose();
+    }
 
     [Fact]
     public void AStartAfterTheTutorialEndsOnTheHomeScreen()
@@ -14,8 +30,14 @@ public class BootTests
         UIGame.Restart();
 
         Application.LoadLevel("boot");
-        Assert.True(UIGame.Until(() => MainSingleton.NUI.screen is HomeScreen, 3000));
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!(MainSingleton.NUI.screen is HomeScreen) && watch.Elapsed < TimeSpan.FromSeconds(15))
+        {
+            Engine.Frame();
+            Thread.Sleep(1);
+        }
 
+        Assert.True(MainSingleton.NUI.screen is HomeScreen);
         Assert.Equal("maps", Application.loadedLevelName);
         Assert.Null(MainSingleton.TutorialRoot);
         Assert.True(NUIWindow.IsOpened<HomeOverlay>());
