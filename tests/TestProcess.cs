@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Reflection.Emit;
 using DynamicContent;
 using UnityEngine;
 using zenmetor.Gluon;
@@ -59,7 +60,8 @@ public static class TestProcess
         ServerTimeHelper.SetServerTime(ServerTime);
     }
 
-    // A type's statics as a fresh process has them: zero, then its static constructor.
+    // A type's statics as a fresh process has them: zero, then its static constructor (called as code: the runtime
+    // runs a type's initializer once, and Invoke of it does nothing after that).
     static void Fresh(Type type)
     {
         foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
@@ -68,6 +70,11 @@ public static class TestProcess
             if (field.IsInitOnly) throw new InvalidOperationException(type + "." + field.Name + " is read-only");
             field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
         }
-        if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+        if (type.TypeInitializer == null) return;
+        DynamicMethod initializer = new DynamicMethod("Fresh" + type.Name, null, Type.EmptyTypes, type.Module, true);
+        ILGenerator il = initializer.GetILGenerator();
+        il.Emit(OpCodes.Call, type.TypeInitializer);
+        il.Emit(OpCodes.Ret);
+        ((Action)initializer.CreateDelegate(typeof(Action)))();
     }
 }
