@@ -51,11 +51,18 @@ public static class TestProcess
         Fresh(typeof(DependencyRegistration));
         Fresh(typeof(DynamicContentManager));
         Fresh(typeof(Gluon));
-        Fresh(typeof(KontagentAnalytics));
-        Fresh(typeof(AndroidUtils));
-        Fresh(typeof(Storyline));
-        Fresh(typeof(BaseHomeScreen));
-        Fresh(typeof(MapFlowScript));
+        // What the game does once in a process's life (analytics' sessions, the intro movie), and what it keeps for
+        // the rest of it (the game's statistics, the last selections and loads, a purchase in the bank). Not the
+        // plugins' wrappers: the plugins' stand-ins keep their handlers.
+        foreach (Type type in new[]
+        {
+            typeof(KontagentAnalytics), typeof(ZenmetorAnalytics), typeof(Boot), typeof(GameStatistic), typeof(Loading),
+            typeof(HomeScreen), typeof(MissionsScreen), typeof(MapFlowScript), typeof(BaseHomeScreen), typeof(Storyline),
+            typeof(AnnoyingPopupsHelper), typeof(BankPopup), typeof(AndroidUtils), typeof(BackKeyManager),
+            typeof(Zenmetor.Platform.Events), typeof(PlayerBehaviourTrigger),
+            typeof(Boot).Assembly.GetType("Normandy.Player.PlayerBehaviour_Main"),
+        })
+            Fresh(type);
         StorageManagerCached.Reset();
         ServerTimeHelper.SetServerTime(ServerTime);
     }
@@ -67,6 +74,8 @@ public static class TestProcess
         foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
         {
             if (field.IsLiteral) continue;
+            // a read-only value the static constructor sets again as it was; a read-only object it would replace
+            if (field.IsInitOnly && (field.FieldType == typeof(string) || field.FieldType.IsPrimitive)) continue;
             if (field.IsInitOnly) throw new InvalidOperationException(type + "." + field.Name + " is read-only");
             field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
         }

@@ -71,7 +71,9 @@ namespace UnityEngine
         /// <summary>Forgets every object, as a fresh start of the player (for tests).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in s_gameObjects.ToArray()) if (go && go.transform.parent == null) DestroyNow(go);
+            // what a script makes while the others are destroyed (a singleton asked for in an OnDestroy) goes too
+            for (int pass = 0; pass < 10 && s_gameObjects.Exists(go => go && go.transform.parent == null); pass++)
+                foreach (GameObject go in s_gameObjects.ToArray()) if (go && go.transform.parent == null) DestroyNow(go);
             s_gameObjects.Clear();
             s_behaviours.Clear();
             s_destroyQueue.Clear();
