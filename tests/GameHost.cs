@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // Test helper: the host's part (host/Program.cs) for the tests that run the game: a player on a new install with
-// MainSingleton up, the host's scene table (a scene's start components, each on a GameObject of its own name; "@Path"
-// is a prefab of Resources that the scene holds as it is), the frames and the phone's taps. UIGame and MissionGame
-// are this with their own steps.
+// MainSingleton up (the device set up as Boot sets it), the host's scene table (a scene's start components, each on a
+// GameObject of its own name; "@Path" is a prefab of Resources that the scene holds as it is), the frames and the
+// phone's taps. UIGame and MissionGame are this with their own steps.
 public class GameHost
 {
     public static void NewPlayer()
@@ -24,6 +24,8 @@ public class GameHost
     static void Launch()
     {
         Engine.SceneLoader = LoadScene;
+        // what Boot's Awake does first: the device's quality, Android's back key
+        NormandyQualityRenderSettings.SetupQualityCategoryForCurrentDevice();
         AndroidUtils.Init();
         MainSingleton.Get();
         Engine.Frames(2);

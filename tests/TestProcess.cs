@@ -51,15 +51,17 @@ public static class TestProcess
         Fresh(typeof(DependencyRegistration));
         Fresh(typeof(DynamicContentManager));
         Fresh(typeof(Gluon));
-        // What the game does once in a process's life (analytics' sessions, the intro movie), and what it keeps for
-        // the rest of it (the game's statistics, the last selections and loads, a purchase in the bank). Not the
-        // plugins' wrappers: the plugins' stand-ins keep their handlers.
+        GameInput.AllButtonsOff();
+        // What the game does once in a process's life (analytics' sessions, the intro movie, the device's quality), and
+        // what it keeps for the rest of it (the game's statistics, the last selections and loads, a purchase in the
+        // bank). Not the plugins' wrappers: the plugins' stand-ins keep their handlers.
         foreach (Type type in new[]
         {
             typeof(KontagentAnalytics), typeof(ZenmetorAnalytics), typeof(Boot), typeof(GameStatistic), typeof(Loading),
             typeof(HomeScreen), typeof(MissionsScreen), typeof(MapFlowScript), typeof(BaseHomeScreen), typeof(Storyline),
             typeof(AnnoyingPopupsHelper), typeof(BankPopup), typeof(AndroidUtils), typeof(BackKeyManager),
-            typeof(Zenmetor.Platform.Events), typeof(PlayerBehaviourTrigger),
+            typeof(Zenmetor.Platform.Events), typeof(PlayerBehaviourTrigger), typeof(BaseQualitySettings),
+            typeof(NormandyQualityRenderSettings), typeof(AndroidQualitySettings),
             typeof(Boot).Assembly.GetType("Normandy.Player.PlayerBehaviour_Main"),
         })
             Fresh(type);
