@@ -237,7 +237,10 @@ namespace UnityEngine
             if (go != null)
             {
                 foreach (Transform child in go.transform.m_children.ToArray()) DestroyNow(child.gameObject);
-                foreach (Component c in go.m_components.ToArray()) if (!(c is Transform)) DestroyComponent(c);
+                // every script's OnDestroy first, while its object still holds its other components, as in Unity
+                Component[] components = go.m_components.ToArray();
+                foreach (Component c in components) if (c is MonoBehaviour) EndBehaviour((MonoBehaviour)c);
+                foreach (Component c in components) if (!(c is Transform)) RemoveComponent(c);
                 if (go.transform.parent != null) go.transform.parent.m_children.Remove(go.transform);
                 go.transform.m_destroyed = true;
                 go.m_destroyed = true;
@@ -256,15 +259,21 @@ namespace UnityEngine
 
         static void DestroyComponent(Component c)
         {
-            MonoBehaviour mb = c as MonoBehaviour;
-            if (mb != null)
-            {
-                if (mb.gameObject.activeInHierarchy) Disable(mb);
-                mb.StopAllCoroutines();
-                mb.CancelInvoke();
-                if (mb.m_awoken) Messages.Lifecycle(mb, "OnDestroy");
-                s_behaviours.Remove(mb);
-            }
+            if (c is MonoBehaviour) EndBehaviour((MonoBehaviour)c);
+            RemoveComponent(c);
+        }
+
+        static void EndBehaviour(MonoBehaviour mb)
+        {
+            if (mb.gameObject.activeInHierarchy) Disable(mb);
+            mb.StopAllCoroutines();
+            mb.CancelInvoke();
+            if (mb.m_awoken) Messages.Lifecycle(mb, "OnDestroy");
+            s_behaviours.Remove(mb);
+        }
+
+        static void RemoveComponent(Component c)
+        {
             c.gameObject.m_components.Remove(c);
             c.m_destroyed = true;
         }
