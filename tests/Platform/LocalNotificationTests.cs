@@ -35,6 +35,7 @@ public class LocalNotificationTests
 
         Engine.ApplicationPause(true);
 
+        Assert.Contains("ANotificationManager: scheduled notifications cleared", ServiceLog.Entries);
         Assert.DoesNotContain(ServiceLog.Entries, e => e.StartsWith("ANotificationManager: scheduled in"));
     }
 }

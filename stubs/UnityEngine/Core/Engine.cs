@@ -71,7 +71,9 @@ namespace UnityEngine
         /// <summary>Forgets every object, as a fresh start of the player (for tests).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in s_gameObjects.ToArray()) if (go && go.transform.parent == null) DestroyNow(go);
+            // What the destruction itself makes (an OnDisable asking for a spawning singleton) goes as well.
+            for (int pass = 0; pass < 4 && s_gameObjects.Count > 0; pass++)
+                foreach (GameObject go in s_gameObjects.ToArray()) if (go && go.transform.parent == null) DestroyNow(go);
             s_gameObjects.Clear();
             s_behaviours.Clear();
             s_destroyQueue.Clear();
