@@ -4,10 +4,11 @@
 //     <Component type="TypeName" field="value"> <field name="list"><item>value</item>...</field> </Component>
 //     <GameObject name="Child"> ... </GameObject>
 //   </GameObject>
-// A value is text, a number, true/false, an enum name, "x y z[ w]" for vectors and colours, "t v; t v; ..." for an
+// A value is text, a number, true/false, an enum name, text for a type made from a string (a LocalizedString's id), "x y z[ w]" for vectors and colours, "t v; t v; ..." for an
 // AnimationCurve (its keys' times and values), "#Child/Path" for an
 // object of the prefab itself (the GameObject, its Transform or the component of the field's type), and
-// "@Path" for an object of Resources.
+// "@Path" for an object of Resources. As in Unity, a serialized array or field of a [Serializable] class that the
+// prefab leaves out is empty, not null.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -76,7 +77,7 @@ namespace UnityEngine
             return go;
         }
 
-        // As Unity's serializer does, a serialized field of a [Serializable] class of the game is never null.
+        // As Unity's serializer does, a serialized array or field of a [Serializable] class of the game is never null.
         static void FillSerializable(object target, int depth)
         {
             for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
@@ -84,6 +85,11 @@ namespace UnityEngine
                 {
                     Type ft = f.FieldType;
                     if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                    if (ft.IsArray && ft.GetArrayRank() == 1 && f.GetValue(target) == null)
+                    {
+                        f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                        continue;
+                    }
                     if (!ft.IsClass || ft.IsAbstract || ft.IsGenericType || ft.Assembly == typeof(object).Assembly || typeof(Object).IsAssignableFrom(ft)
                         || !ft.IsDefined(typeof(SerializableAttribute), false) || f.GetValue(target) != null || depth > 7) continue;
                     ConstructorInfo ctor = ft.GetConstructor(Flags, null, Type.EmptyTypes, null);
@@ -155,6 +161,8 @@ namespace UnityEngine
             if (type == typeof(bool)) return bool.Parse(text);
             if (type.IsPrimitive) return Convert.ChangeType(text, type, inv);
             if (type == typeof(AnimationCurve)) return ParseCurve(text);
+            MethodInfo fromText = type.GetMethod("op_Implicit", BindingFlags.Public | BindingFlags.Static, null, new[] { typeof(string) }, null);
+            if (fromText != null && fromText.ReturnType == type) return fromText.Invoke(null, new object[] { text });
             string[] p = text.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
             float[] f = Array.ConvertAll(p, s => float.Parse(s, inv));
             if (type == typeof(Vector2)) return new Vector2(f[0], f[1]);
