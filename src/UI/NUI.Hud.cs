@@ -4,6 +4,11 @@ public partial class NUI
 	public HUDRoot OpenHudScreen()
 	{
 		HUDRoot hud = _screen as HUDRoot;
-		return hud != null ? hud : HUDRoot.Open();
+		if (hud != null)
+			return hud;
+		hud = HUDRoot.Open();
+		if (hud != null)
+			hud.Init();
+		return hud;
 	}
 }
