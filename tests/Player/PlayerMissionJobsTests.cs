@@ -237,6 +237,24 @@ public class PlayerMissionJobsTests
     }
 
     [Fact]
+    public void TheHudShowsThePlayersHealthAndFollowsAHitAndTheGrenades()
+    {
+        Transform hud = UnityEngine.Object.FindObjectOfType<HUDRoot>().transform.Find("HUD_Offset/HUD_Controller");
+        UILabel health = hud.Find("PlayerHealthBar/healthBar/healthText").GetComponent<UILabel>();
+        Assert.Equal("100/100", health.text);
+
+        Tap(GameInput.Buttons.Cover); // out of cover, where bullets hit
+        Engine.Frames(30);
+        HitPlayer(EnemyBullet(10f));
+        Engine.Frame();
+        Assert.Equal("90/100", health.text);
+
+        MainSingleton.PlayerData.GrenadesAmount = 1;
+        Engine.Frame();
+        Assert.Equal("1", hud.Find("GrenadeButton/FirstText").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
     public void ThePlayerDiesAndRevives()
     {
         GameMessenger.Subscribe(GameMessenger.Messages.PlayerFallen, this);
