@@ -5,7 +5,7 @@
 //     <GameObject name="Child"> ... </GameObject>
 //   </GameObject>
 // A value is text, a number, true/false, an enum name, text for a type made from a string (a LocalizedString's id), "x y z[ w]" for vectors and colours, "t v; t v; ..." for an
-// AnimationCurve (its keys' times and values), "#Child/Path" for an
+// AnimationCurve (its keys' times and values), <item field="value" .../> for an item of a [Serializable] class, "#Child/Path" for an
 // object of the prefab itself (the GameObject, its Transform or the component of the field's type), and
 // "@Path" for an object of Resources. As in Unity, a serialized array or field of a [Serializable] class that the
 // prefab leaves out is empty, not null.
@@ -130,7 +130,7 @@ namespace UnityEngine
         {
             Type element = listType.IsArray ? listType.GetElementType() : listType.GetGenericArguments()[0];
             List<object> values = new List<object>();
-            foreach (XElement item in items) values.Add(Resolve(item.Value, element, root));
+            foreach (XElement item in items) values.Add(item.HasAttributes || item.HasElements ? ReadValue(item, element, root) : Resolve(item.Value, element, root));
             if (listType.IsArray)
             {
                 Array array = Array.CreateInstance(element, values.Count);
@@ -140,6 +140,17 @@ namespace UnityEngine
             IList list = (IList)Activator.CreateInstance(listType);
             foreach (object v in values) list.Add(v);
             return list;
+        }
+
+        // An item of a [Serializable] class of the game: its fields as attributes, as a component's are.
+        static object ReadValue(XElement item, Type type, GameObject root)
+        {
+            object value = Activator.CreateInstance(type, true);
+            FillSerializable(value, 0);
+            List<Action> links = new List<Action>();
+            SetFields(value, item, links, () => root);
+            foreach (Action link in links) link();
+            return value;
         }
 
         static object Resolve(string text, Type type, GameObject root)

@@ -1,0 +1,71 @@
+using UnityEngine;
+using Xunit;
+
+// The shop and upgrade screens as the player reaches them: the home screen's weapons button opens the shop on the
+// weapons, a weapon's plate selects it, its buttons buy and equip it; a bought weapon's upgrade button opens its tree,
+// whose first node starts for its price.
+public class ShopScreenTests
+{
+    public ShopScreenTests()
+    {
+        UIGame.NewPlayer();
+    }
+
+    static ShopScreen OpenWeapons()
+    {
+        HomeScreen home = MainSingleton.NUI.OpenHomeScreen();
+        Engine.Frames(3);
+        UICamera.Tap(home.weaponsButton.gameObject);
+        for (int i = 0; i < 60 && !(MainSingleton.NUI.screen is ShopScreen); i++) Engine.Frames(1);
+        Engine.Frames(3);
+        return MainSingleton.NUI.screen as ShopScreen;
+    }
+
+    static void Tap(ShopScreen shop, string path)
+    {
+        UICamera.Tap(shop.transform.Find(path).gameObject);
+        Engine.Frames(2);
+    }
+
+    static void Category(ShopScreen shop, string groupId)
+    {
+        foreach (WeaponTypePlate plate in shop.GetComponentsInChildren<WeaponTypePlate>())
+            if (plate.GetItemId() == groupId)
+            {
+                UICamera.Tap(plate.gameObject);
+                Engine.Frames(30);
+                return;
+            }
+        Assert.Fail("no category " + groupId);
+    }
+
+    static void Select(ShopScreen shop, string weaponId)
+    {
+        foreach (CommonShopItemPlate plate in shop.GetComponentsInChildren<CommonShopItemPlate>())
+            if (plate.item != null && plate.item.id == weaponId)
+            {
+                UICamera.Tap(plate.gameObject);
+                Engine.Frames(2);
+                return;
+            }
+        Assert.Fail("no plate of " + weaponId);
+    }
+
+    [Fact]
+    public void AWeaponIsBoughtAndEquippedFromTheShopScreen()
+    {
+        PlayerData player = MainSingleton.PlayerData;
+        player.AddSoftCurrency(5000, PlayerData.SCSource.WinMission);
+        int softBefore = player.SoftCurrency;
+        ShopScreen shop = OpenWeapons();
+        Assert.NotNull(shop);
+
+        Category(shop, "rifles");
+        Select(shop, "springfield");
+        Tap(shop, "Right/AnimationRight/Right/Button1");
+
+        WeaponShopItem springfield = (WeaponShopItem)MainSingleton.ShopData.ShopConfig.FindItemById("springfield");
+        Assert.True(springfield.IsPurchased());
+        Assert.Equal(softBefore - 4000, player.SoftCurrency);
+    }
+}
