@@ -51,21 +51,72 @@ public class ShopScreenTests
         Assert.Fail("no plate of " + weaponId);
     }
 
+    static WeaponShopItem Weapon(string id)
+    {
+        return (WeaponShopItem)MainSingleton.ShopData.ShopConfig.FindItemById(id);
+    }
+
     [Fact]
-    public void AWeaponIsBoughtAndEquippedFromTheShopScreen()
+    public void AWeaponIsBoughtForWarCashAndEquippedFromTheShopScreen()
     {
         PlayerData player = MainSingleton.PlayerData;
         player.AddSoftCurrency(5000, PlayerData.SCSource.WinMission);
         int softBefore = player.SoftCurrency;
         ShopScreen shop = OpenWeapons();
-        Assert.NotNull(shop);
+        Category(shop, "rifles");
+        Select(shop, "springfield");
 
+        Tap(shop, "Right/AnimationRight/Right/Button1");
+
+        Assert.True(Weapon("springfield").IsPurchased());
+        Assert.Equal(softBefore - 4000, player.SoftCurrency);
+        Assert.False(Weapon("springfield").IsEquipped());
+        Assert.Equal("EQUIP", shop.transform.Find("Right/AnimationRight/Right/Button2/Label3").GetComponent<UILabel>().text);
+
+        Tap(shop, "Right/AnimationRight/Right/Button2");
+
+        Assert.True(Weapon("springfield").IsEquipped());
+    }
+
+    [Fact]
+    public void WithTooLittleWarCashTheBuyButtonOpensInsufficientFunds()
+    {
+        PlayerData player = MainSingleton.PlayerData;
+        player.ReduceSoftCurrency(player.SoftCurrency - 3999);
+        ShopScreen shop = OpenWeapons();
+        Category(shop, "rifles");
+        Select(shop, "springfield");
+
+        Tap(shop, "Right/AnimationRight/Right/Button1");
+
+        Assert.False(Weapon("springfield").IsPurchased());
+        Assert.Equal(3999, player.SoftCurrency);
+        Assert.True(InsufficientFundsPopup.IsOpened());
+    }
+
+    [Fact]
+    public void ABoughtWeaponsUpgradeButtonOpensItsTreeAndStartsItsFirstNode()
+    {
+        PlayerData player = MainSingleton.PlayerData;
+        player.AddSoftCurrency(5000, PlayerData.SCSource.WinMission);
+        ShopScreen shop = OpenWeapons();
         Category(shop, "rifles");
         Select(shop, "springfield");
         Tap(shop, "Right/AnimationRight/Right/Button1");
+        int softBefore = player.SoftCurrency;
 
-        WeaponShopItem springfield = (WeaponShopItem)MainSingleton.ShopData.ShopConfig.FindItemById("springfield");
-        Assert.True(springfield.IsPurchased());
-        Assert.Equal(softBefore - 4000, player.SoftCurrency);
+        Tap(shop, "Right/AnimationRight/Right/Button1");
+        Engine.Frames(3);
+        UpgradeScreen upgrade = MainSingleton.NUI.screen as UpgradeScreen;
+        Assert.NotNull(upgrade);
+        Assert.Equal("springfield", upgrade.currentEntity);
+        Assert.Equal("PRECISION I", upgrade.selectedPlate.node.name);
+
+        UICamera.Tap(upgrade.button1.gameObject);
+        Engine.Frames(2);
+
+        Assert.Equal(softBefore - 500, player.SoftCurrency);
+        Assert.Equal(1, MainSingleton.UpgradeManager.GetUpgradesInProcessCount("springfield"));
+        Assert.Equal(UpgradeTreeNodePlate.State.Upgrading, upgrade.selectedPlate.state);
     }
 }

@@ -130,7 +130,7 @@ namespace UnityEngine
         {
             Type element = listType.IsArray ? listType.GetElementType() : listType.GetGenericArguments()[0];
             List<object> values = new List<object>();
-            foreach (XElement item in items) values.Add(item.HasAttributes || item.HasElements ? ReadValue(item, element, root) : Resolve(item.Value, element, root));
+            foreach (XElement item in items) values.Add(item.HasAttributes ? ReadValue(item, element, root) : Resolve(item.Value, element, root));
             if (listType.IsArray)
             {
                 Array array = Array.CreateInstance(element, values.Count);
@@ -148,7 +148,7 @@ namespace UnityEngine
             object value = Activator.CreateInstance(type, true);
             FillSerializable(value, 0);
             List<Action> links = new List<Action>();
-            SetFields(value, item, links, () => root);
+            foreach (XAttribute a in item.Attributes()) Set(value, a.Name.LocalName, a.Value, null, links, () => root);
             foreach (Action link in links) link();
             return value;
         }
