@@ -1,14 +1,13 @@
 using UnityEngine;
 using Xunit;
-using Zenmetor.VideoAds;
 
 // The bank's "watch a video": with AdColony turned on in the player config, MainSingleton's start opens the video ads
-// (VideoAdsHelper, on a device that shows them); the bank's button plays one, and its reward is paid in gold while the
-// game runs, with the delivered popup.
+// (VideoAdsHelper, on a device that shows them) and the bank shows its watch-video button; a video played from it
+// pays its reward in gold while the game runs, with the delivered popup.
 public class RewardedVideoTests
 {
     [Fact]
-    public void AWatchedVideoPaysItsRewardInGold()
+    public void AVideoWatchedFromTheBankPaysItsRewardInGold()
     {
         NormandyQualityRenderSettings.SetupQualityCategoryForCurrentDevice();
         PlayerHelper.Config.TurnOnAdColony = true;
@@ -16,15 +15,14 @@ public class RewardedVideoTests
         {
             UIGame.NewPlayer();
             int gold = MainSingleton.PlayerData.HardCurrency;
-            int reward = (int)VideoAds.GetExpectedReward();
-
-            // What the bank's watch-video button does.
-            AAds_Wrapper.Instance.WatchVideoButtonPressed = true;
-            VideoAdsHelper.OpenInterface();
+            BankPopup.TryToOpen("home");
             Engine.Frames(2);
 
-            Assert.True(reward > 0);
-            Assert.Equal(gold + reward, MainSingleton.PlayerData.HardCurrency);
+            UIGame.Tap(Object.FindObjectOfType<BankPopup>(), "WatchVideoButton");
+            Engine.Frames(2);
+
+            Assert.True(gold < MainSingleton.PlayerData.HardCurrency);
+            Assert.Equal(gold + (int)Zenmetor.VideoAds.VideoAds.GetExpectedReward(), MainSingleton.PlayerData.HardCurrency);
             Assert.NotNull(Object.FindObjectOfType<PurchaseSuccessPopup>());
         }
         finally
