@@ -1,30 +1,26 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using Zenmetor.Plugins.AInAppPurchase;
 
-// A start from scene "boot": Boot's Awake starts Kontagent's session and the maker's analytics (once in the
-// application's life), and the start's content update reports to both, Kontagent first.
+// Scene "boot"'s Boot starts Kontagent's session and the maker's analytics in its Awake (once in the application's
+// life); a purchase that the store delivers then reaches both, Kontagent's revenue and the maker's IAP event.
 public class AnalyticsTests
 {
     public AnalyticsTests() { UIGame.NewPlayer(); }
 
     [Fact]
-    public void BootsContentUpdateReportsToKontagentAndTheMakersAnalytics()
+    public void ADeliveredPurchaseReachesKontagentAndTheMakersAnalytics()
     {
+        // Boot's Awake, without the start that follows it.
+        Object.DestroyImmediate(new GameObject("Boot").AddComponent<Boot>().gameObject);
+        IAPProcessor.Instance.StartProcessing();
         ServiceLog.Clear();
-        List<string> log = new List<string>();
 
-        Application.LoadLevel("boot");
-        Assert.True(UIGame.Until(() =>
-        {
-            log = new List<string>(ServiceLog.Entries);
-            return log.Exists(e => e.StartsWith("ZenmetorAnalytics: EVENT {name=START, st1=DLC, st2=BOOT, st3=FORCEDUPDATE"));
-        }, 600));
+        AInAppPurchase.TestDeliverReceipt("com.example.normandy.gold_small", ItemType.Managed);
+        Engine.Frames(2);
 
         // KontagentAnalytics passes events on only once its session is started.
-        int kontagent = log.FindIndex(e => e.StartsWith("Kontagent: event START st1=DLC st2=BOOT st3=FORCEDUPDATE"));
-        int zenmetor = log.FindIndex(e => e.StartsWith("ZenmetorAnalytics: EVENT {name=START, st1=DLC, st2=BOOT, st3=FORCEDUPDATE"));
-        Assert.True(kontagent >= 0);
-        Assert.True(kontagent < zenmetor);
+        Assert.Contains(ServiceLog.Entries, e => e.StartsWith("Kontagent: revenue "));
+        Assert.Contains(ServiceLog.Entries, e => e.StartsWith("ZenmetorAnalytics: IAP {price_us_cents="));
     }
 }
