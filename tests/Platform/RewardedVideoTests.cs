@@ -2,14 +2,14 @@ using UnityEngine;
 using Xunit;
 
 // The bank's "watch a video": with AdColony turned on in the player config, MainSingleton's start opens the video ads
-// (VideoAdsHelper, on a device that shows them) and the bank shows its watch-video button; a video played from it
+// (VideoAdsHelper, on a device whose quality category shows them) and the bank shows its watch-video button; a video played from it
 // pays its reward in gold while the game runs, with the delivered popup.
 public class RewardedVideoTests
 {
     [Fact]
     public void AVideoWatchedFromTheBankPaysItsRewardInGold()
     {
-        NormandyQualityRenderSettings.SetupQualityCategoryForCurrentDevice();
+        NormandyQualityRenderSettings.ShowFlurryAds = true;
         PlayerHelper.Config.TurnOnAdColony = true;
         try
         {
@@ -28,6 +28,7 @@ public class RewardedVideoTests
         finally
         {
             PlayerHelper.Config.TurnOnAdColony = false;
+            NormandyQualityRenderSettings.ShowFlurryAds = false;
             AAds_Wrapper.Instance.WatchVideoButtonPressed = false;
         }
     }
