@@ -71,8 +71,8 @@ namespace UnityEngine
         /// <summary>Forgets every object, as a fresh start of the player (for tests).</summary>
         public static void Reset()
         {
-            // what a script makes while the others are destroyed (a singleton asked for in an OnDestroy) goes too
-            for (int pass = 0; pass < 10 && s_gameObjects.Exists(go => go && go.transform.parent == null); pass++)
+            // What the destruction itself makes (an OnDisable asking for a spawning singleton) goes as well.
+            for (int pass = 0; pass < 4 && s_gameObjects.Count > 0; pass++)
                 foreach (GameObject go in s_gameObjects.ToArray()) if (go && go.transform.parent == null) DestroyNow(go);
             s_gameObjects.Clear();
             s_behaviours.Clear();
@@ -239,7 +239,10 @@ namespace UnityEngine
             if (go != null)
             {
                 foreach (Transform child in go.transform.m_children.ToArray()) DestroyNow(child.gameObject);
-                foreach (Component c in go.m_components.ToArray()) if (!(c is Transform)) DestroyComponent(c);
+                // every script's OnDestroy first, while its object still holds its other components, as in Unity
+                Component[] components = go.m_components.ToArray();
+                foreach (Component c in components) if (c is MonoBehaviour) EndBehaviour((MonoBehaviour)c);
+                foreach (Component c in components) if (!(c is Transform)) RemoveComponent(c);
                 if (go.transform.parent != null) go.transform.parent.m_children.Remove(go.transform);
                 go.transform.m_destroyed = true;
                 go.m_destroyed = true;
@@ -258,15 +261,21 @@ namespace UnityEngine
 
         static void DestroyComponent(Component c)
         {
-            MonoBehaviour mb = c as MonoBehaviour;
-            if (mb != null)
-            {
-                if (mb.gameObject.activeInHierarchy) Disable(mb);
-                mb.StopAllCoroutines();
-                mb.CancelInvoke();
-                if (mb.m_awoken) Messages.Lifecycle(mb, "OnDestroy");
-                s_behaviours.Remove(mb);
-            }
+            if (c is MonoBehaviour) EndBehaviour((MonoBehaviour)c);
+            RemoveComponent(c);
+        }
+
+        static void EndBehaviour(MonoBehaviour mb)
+        {
+            if (mb.gameObject.activeInHierarchy) Disable(mb);
+            mb.StopAllCoroutines();
+            mb.CancelInvoke();
+            if (mb.m_awoken) Messages.Lifecycle(mb, "OnDestroy");
+            s_behaviours.Remove(mb);
+        }
+
+        static void RemoveComponent(Component c)
+        {
             c.gameObject.m_components.Remove(c);
             c.m_destroyed = true;
         }
