@@ -1,16 +1,19 @@
 using System.Collections.Generic;
+using Normandy.AIHuman;
 using UnityEngine;
 
 /// <summary>
-/// Watches the level's AI and writes its life to the log: who spawns where, who dies, escapes or is parked, and
-/// how many enemies were killed and escaped so far. An enemy that got away (a running target parked at its escape
-/// point, a plane gone after its flight, a tank off its trajectory) counts once as escaped, not as killed.
+/// Watches the level's AI and writes its life to the log: who spawns where, the states a soldier goes through, who
+/// dies, escapes or is parked, and how many enemies were killed and escaped so far. An enemy that got away (a running
+/// target parked at its escape point, a plane gone after its flight, a tank off its trajectory) counts once as
+/// escaped, not as killed.
 /// </summary>
 public class AIWatcher : MonoBehaviour
 {
     private int _killed;
     private int _escaped;
     private readonly HashSet<AIBehaviour> _escapedNow = new HashSet<AIBehaviour>();
+    private readonly Dictionary<AIHumanStateMachine, string> _states = new Dictionary<AIHumanStateMachine, string>();
 
     public int KilledCount
     {
@@ -41,6 +44,21 @@ public class AIWatcher : MonoBehaviour
     private static string Describe(AIBehaviour beh)
     {
         return (beh.Ally ? "ally " : "enemy ") + beh.GetId() + " at " + beh.transform.position;
+    }
+
+    private void LateUpdate()
+    {
+        foreach (AIHumanStateMachine machine in FindObjectsOfType<AIHumanStateMachine>())
+        {
+            string state = machine.DebugLabel().Split(' ', '\n', '.')[0];
+            string last;
+            if (state == "StateNull" || (_states.TryGetValue(machine, out last) && last == state))
+            {
+                continue;
+            }
+            _states[machine] = state;
+            Debug.Log("AI state: " + machine.name + " " + state + " at " + machine.transform.position);
+        }
     }
 
     private void OnAISpawned(AIBehaviour beh)
