@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Normandy.AIHuman;
+using Normandy.AITank;
 using UnityEngine;
 
 /// <summary>
-/// Watches the level's AI and writes its life to the log: who spawns where, the states a soldier goes through, who
+/// Watches the level's AI and writes its life to the log: who spawns where, the states a soldier or tank goes through, who
 /// dies, escapes or is parked, and how many enemies were killed and escaped so far. An enemy that got away (a running
 /// target parked at its escape point, a plane gone after its flight, a tank off its trajectory) counts once as
 /// escaped, not as killed.
@@ -13,7 +15,10 @@ public class AIWatcher : MonoBehaviour
     private int _killed;
     private int _escaped;
     private readonly HashSet<AIBehaviour> _escapedNow = new HashSet<AIBehaviour>();
-    private readonly Dictionary<AIHumanStateMachine, string> _states = new Dictionary<AIHumanStateMachine, string>();
+    private readonly Dictionary<Component, string> _states = new Dictionary<Component, string>();
+    // A tank's state machine keeps its state to itself: the watcher reads it as a debugger would.
+    private static readonly FieldInfo TankMachine = typeof(AITankBehaviour).GetField("_stateMachine", BindingFlags.Instance | BindingFlags.NonPublic);
+    private static readonly FieldInfo MachineState = typeof(Normandy.AITank.AIStateMachine).GetField("_state", BindingFlags.Instance | BindingFlags.NonPublic);
 
     public int KilledCount
     {
@@ -50,15 +55,25 @@ public class AIWatcher : MonoBehaviour
     {
         foreach (AIHumanStateMachine machine in FindObjectsOfType<AIHumanStateMachine>())
         {
-            string state = machine.DebugLabel().Split(' ', '\n', '.')[0];
-            string last;
-            if (state == "StateNull" || (_states.TryGetValue(machine, out last) && last == state))
-            {
-                continue;
-            }
-            _states[machine] = state;
-            Debug.Log("AI state: " + machine.name + " " + state + " at " + machine.transform.position);
+            LogState(machine, machine.DebugLabel().Split(' ', '\n', '.')[0]);
         }
+        foreach (AITankBehaviour tank in FindObjectsOfType<AITankBehaviour>())
+        {
+            object machine = TankMachine.GetValue(tank);
+            object state = machine != null ? MachineState.GetValue(machine) : null;
+            LogState(tank, state != null ? state.GetType().Name.Replace("AIState_", "") : "StateNull");
+        }
+    }
+
+    private void LogState(Component unit, string state)
+    {
+        string last;
+        if (state == "StateNull" || (_states.TryGetValue(unit, out last) && last == state))
+        {
+            return;
+        }
+        _states[unit] = state;
+        Debug.Log("AI state: " + unit.name + " " + state + " at " + unit.transform.position);
     }
 
     private void OnAISpawned(AIBehaviour beh)
