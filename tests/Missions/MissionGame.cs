@@ -27,6 +27,8 @@ public static class MissionGame
     static void Launch()
     {
         Engine.SceneLoader = LoadScene;
+        // as Boot's Awake does (the home overlay reads it)
+        AndroidUtils.Init();
         StorageManagerCached.Reset();
         Singleton<WeaponManager>.DestroyInstance();
         Singleton<MissionsHelper>.DestroyInstance();
