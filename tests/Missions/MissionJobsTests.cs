@@ -99,6 +99,37 @@ public class MissionJobsTests
         Assert.True(MainSingleton.LevelProgression.IsMissionPassed("KillN"));
     }
 
+    // The kill-all mission's blocking brings a tank with its soldiers: the level's log shows both spawn, their states
+    // as they change and each soldier's death counted; the soldiers dead, the mission is won.
+    [Fact]
+    public void TheKillAllMissionsTankAndSoldiersShowInTheLog()
+    {
+        System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
+        Application.LogCallback onLog = (condition, stack, type) => log.Add(condition);
+        Application.logMessageReceived += onLog;
+        StartAndFight("KillAll");
+
+        Assert.True(MissionGame.Until(() => log.Exists(l => l.StartsWith("AI state: EnemyHeavyVehicle2") && l.Contains(" GunFire ")), 60 * 20));
+        Assert.Contains(log, l => l.StartsWith("AI spawned: enemy EnemyHeavyVehicle2 at (-10.0, 0.0, 60.0)"));
+        Assert.Contains(log, l => l.StartsWith("AI state: EnemyHeavyVehicle2") && l.Contains(" Move "));
+        Assert.Contains(log, l => l.StartsWith("AI state: EnemyStandard") && l.Contains(" FirepointLoop "));
+
+        int killed = 0;
+        Assert.True(MissionGame.Until(delegate
+        {
+            foreach (AIBehaviour enemy in MissionGame.LivingEnemies())
+            {
+                if (enemy is AIHumanBehaviour_Wrapper) { MissionGame.Kill(enemy); killed++; }
+            }
+            return FinalPopup() != null;
+        }, 600));
+        Assert.Equal(2, killed);
+        Assert.Contains(log, l => l.StartsWith("AI died: enemy EnemyStandard") && l.EndsWith("(enemies killed: 2)"));
+        Assert.Contains(MissionGame.LivingEnemies(), e => e is AITankBehaviour_Wrapper);
+        Assert.True(MainSingleton.LevelProgression.IsMissionPassed("KillAll"));
+        Application.logMessageReceived -= onLog;
+    }
+
     [Fact]
     public void RunningOutOfTimeOpensTheFinalPopupAsFailed()
     {
