@@ -23,6 +23,12 @@ public class HUDRoot : NUIScreen
         return NUIWindow.Open<HUDRoot>();
     }
 
+    // closed, its controller lets go of its prefabs: the next mission opens a new HUD
+    public override bool IsCached()
+    {
+        return false;
+    }
+
 	public static bool IsPressed { get { return _isPressed; } }
     public static bool Exist { get { return _instance != null; } }
 
