@@ -3,8 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // The time offers on coming home: the one-time offer and the limited-time offer, each a popup of two packs side by side
-// (name and buy button). Closed, the one-time offer is gone; the limited-time one comes again at the next start while it
-// lasts.
+// (name and buy button). Each is marked as displayed in the save once shown, so neither comes at the next start.
 public class TimeOffersTests
 {
     public TimeOffersTests() { UIGame.NewPlayer(); }
@@ -21,7 +20,7 @@ public class TimeOffersTests
     }
 
     [Fact]
-    public void TheOneTimeOfferComesOnceTheLimitedTimeOfferWhileItLasts()
+    public void TheOneTimeAndTheLimitedTimeOffersComeOnce()
     {
         string oto = Zenmetor.Localization.Strings.GetString("IDS_OTO_STATIC_TEXT");
         string lto = Zenmetor.Localization.Strings.GetString("IDS_LTO_STATIC_TEXT");
@@ -35,6 +34,6 @@ public class TimeOffersTests
         Assert.False(TimeOffersPopup.IsOpened());
 
         UIGame.Restart();
-        Assert.Equal(new[] { lto }, GoHome());
+        Assert.Empty(GoHome());
     }
 }
