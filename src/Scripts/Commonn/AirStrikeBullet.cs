@@ -13,15 +13,7 @@ public class AirStrikeBullet : BulletBase
     {
         _timeLife = TimeLife;
 
-        int layerMask = launchParameters.LayerMask;
-        if (launchParameters.Owner == WeaponOwner.Player || launchParameters.Owner == WeaponOwner.Ally)
-        {
-            layerMask &= ~(1 << Const.PlayerLayer) & ~(1 << Const.AllyLayer);
-        }
-        else
-        {
-            layerMask &= ~(1 << Const.EnemyLayer);
-        }
+        int layerMask = ShotLayerMask(launchParameters);
 
         Vector3 target = launchParameters.EndPosition;
         Ray ray = new Ray(launchParameters.StartPosition, launchParameters.EndPosition - launchParameters.StartPosition);

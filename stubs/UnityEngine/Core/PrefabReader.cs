@@ -4,11 +4,11 @@
 //     <Component type="TypeName" field="value"> <field name="list"><item>value</item>...</field> </Component>
 //     <GameObject name="Child"> ... </GameObject>
 //   </GameObject>
-// A value is text, a number, true/false, an enum name, text for a type made from a string (a LocalizedString's id), "x y z[ w]" for vectors and colours, "t v; t v; ..." for an
-// AnimationCurve (its keys' times and values), <item field="value" .../> for an item of a [Serializable] class, "#Child/Path" for an
-// object of the prefab itself (the GameObject, its Transform or the component of the field's type), and
-// "@Path" for an object of Resources. As in Unity, a serialized array or field of a [Serializable] class that the
-// prefab leaves out is empty, not null.
+// A value is text, a number, true/false, an enum name, text for a type made from a string (a LocalizedString's id),
+// "x y z[ w]" for vectors and colours, "t v; t v; ..." for an AnimationCurve (its keys' times and values),
+// <item field="value" .../> for an item of a [Serializable] class, "#Child/Path" for an object of the prefab itself
+// (the GameObject, its Transform or the component of the field's type), and "@Path" for an object of Resources.
+// As in Unity, a serialized array or field of a [Serializable] class that the prefab leaves out is empty, not null.
 using System;
 using System.Collections;
 using System.Collections.Generic;

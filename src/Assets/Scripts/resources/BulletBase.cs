@@ -14,6 +14,17 @@ public abstract class BulletBase : Projectile
 
     protected float _timeLife;
 
+    // the shot's layers less its own side's: the player's and allies' shots pass through them, enemies' through enemies
+    protected static int ShotLayerMask(ProjectileLaunchParameters launchParameters)
+    {
+        int layerMask = launchParameters.LayerMask;
+        if (launchParameters.Owner == WeaponOwner.Player || launchParameters.Owner == WeaponOwner.Ally)
+        {
+            return layerMask & ~(1 << Const.PlayerLayer) & ~(1 << Const.AllyLayer);
+        }
+        return layerMask & ~(1 << Const.EnemyLayer);
+    }
+
     protected void CreateBulletTrail(Vector3 start, Vector3 end, float length, ProjectileLaunchParameters launchParameters, ref float timeLife)
     {
         Vector3 endPoint = start + (end - start).normalized * length;

@@ -21,15 +21,7 @@ public class LightningBullet : BulletBase
     {
         _timeLife = TimeLife;
 
-        int layerMask = launchParameters.LayerMask;
-        if (launchParameters.Owner == WeaponOwner.Player || launchParameters.Owner == WeaponOwner.Ally)
-        {
-            layerMask &= ~(1 << Const.PlayerLayer) & ~(1 << Const.AllyLayer);
-        }
-        else
-        {
-            layerMask &= ~(1 << Const.EnemyLayer);
-        }
+        int layerMask = ShotLayerMask(launchParameters);
 
         WeaponTeslaData teslaData = launchParameters.weaponData != null
             ? launchParameters.weaponData.WeaponData.GetAdditionalWeaponData() as WeaponTeslaData
