@@ -100,7 +100,7 @@ static class Program
     static void StartGameServer()
     {
         if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("NORMANDY_GAME_SERVER"))) return;
-        GameServer.EdgeServer server = new GameServer.EdgeServer { NewPlayerGift = 25 };
+        GameServer.EdgeServer server = new GameServer.EdgeServer();
         server.Start();
         Environment.SetEnvironmentVariable("NORMANDY_GAME_SERVER", server.Address);
         Console.WriteLine("host: game server stand-in on " + server.Address);

@@ -51,6 +51,7 @@ public static class TestProcess
         Fresh(typeof(DependencyRegistration));
         Fresh(typeof(DynamicContentManager));
         Fresh(typeof(Gluon));
+        Fresh(typeof(ZenmetorOnHandler));
         GameInput.AllButtonsOff();
         // What the game does once in a process's life (analytics' sessions, the intro movie, the device's quality), and
         // what it keeps for the rest of it (the game's statistics, the last selections and loads, a purchase in the

@@ -1,7 +1,8 @@
 // Part of the stand-in for the game server (the Gluon edge), written from the game's callers: a TCP server on
 // 127.0.0.1 that reads the client's frames (message code + BSON, EdgeConnection's format) and answers each request
-// with its paired response type, keeping players, attributes, wallet, mail, chat, leaderboards, groups, documents
-// and escrow in memory. Point the game at it with NORMANDY_GAME_SERVER=127.0.0.1:<Port>.
+// with its paired response type: the requests that the game sends (logins, time, the gift's attributes, catalog,
+// calendar, receipt validation), its players kept in memory; any other request gets an error. Point the game at it
+// with NORMANDY_GAME_SERVER=127.0.0.1:<Port>.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,7 +28,6 @@ namespace GameServer
             public readonly object writeLock = new object();
             public string connectionSession = Guid.NewGuid().ToString("N");
             public string playerId;
-            public readonly HashSet<string> subscribedGroups = new HashSet<string>();
         }
 
         readonly object _lock = new object();
@@ -126,11 +126,7 @@ namespace GameServer
                 }
             }
             catch (Exception) { }
-            lock (_lock)
-            {
-                _peers.Remove(peer);
-                foreach (HashSet<string> members in _rooms.Values) if (peer.playerId != null && !IsOnline(peer.playerId)) members.Remove(peer.playerId);
-            }
+            lock (_lock) _peers.Remove(peer);
             peer.client.Close();
         }
 
@@ -142,10 +138,12 @@ namespace GameServer
                 return Failure((AbstractGluonResponseMessage)Activator.CreateInstance(responseType ?? typeof(ErrorResponse)), ErrorType.NOT_LOGGED_IN, "Log in first");
             MethodInfo handler = GetType().GetMethod("Handle", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(Peer), requestType }, null);
             if (handler == null)
-                return Echo(request, (AbstractGluonResponseMessage)Activator.CreateInstance(responseType ?? typeof(ErrorResponse)));
+                return Failure((AbstractGluonResponseMessage)Activator.CreateInstance(responseType ?? typeof(ErrorResponse)), ErrorType.INVALID_REQUEST_MESSAGE, "No such service: " + requestType.Name);
             try
             {
-                return (AbstractGluonResponseMessage)handler.Invoke(this, new object[] { peer, request });
+                AbstractGluonResponseMessage response = (AbstractGluonResponseMessage)handler.Invoke(this, new object[] { peer, request });
+                if (response.status == GluonResponseStatus.SUCCESS) response.errorType = ErrorType.NO_ERROR;
+                return response;
             }
             catch (TargetInvocationException e)
             {
@@ -155,22 +153,10 @@ namespace GameServer
 
         static readonly HashSet<string> Anonymous = new HashSet<string>
         {
-            "AuthenticatePlayerRequest", "CreatePlayerRequest", "AuthenticateSessionRequest", "AuthenticateEmailPlayerRequest",
+            "AuthenticatePlayerRequest", "CreatePlayerRequest", "AuthenticateSessionRequest",
             "RegisterEmailPlayerRequest", "ForgotEmailPasswordRequest", "UpdateEmailPasswordRequest", "AuthenticateFacebookPlayerRequest",
-            "RegisterFacebookPlayerRequest", "GetCurrentUTCTimeRequest", "CheckNickNameRequest",
+            "RegisterFacebookPlayerRequest", "GetCurrentUTCTimeRequest",
         };
-
-        // A request with no handler of its own: success, with the fields it shares with its request copied.
-        static AbstractGluonResponseMessage Echo(AbstractGluonMessage request, AbstractGluonResponseMessage response)
-        {
-            foreach (PropertyInfo p in response.GetType().GetProperties())
-            {
-                PropertyInfo q = request.GetType().GetProperty(p.Name);
-                if (q != null && p.CanWrite && p.PropertyType.IsAssignableFrom(q.PropertyType) && p.DeclaringType != typeof(AbstractGluonMessage))
-                    p.SetValue(response, q.GetValue(request, null), null);
-            }
-            return response;
-        }
 
         static T Failure<T>(T response, ErrorType error, string description) where T : AbstractGluonResponseMessage
         {
@@ -194,17 +180,6 @@ namespace GameServer
                 lock (peer.writeLock) peer.stream.Write(frame, 0, frame.Length);
             }
             catch (Exception) { }
-        }
-
-        void Notify(string playerId, AbstractGluonMessage notification)
-        {
-            foreach (Peer peer in _peers.ToArray()) if (peer.playerId == playerId) Send(peer, notification);
-        }
-
-        bool IsOnline(string playerId)
-        {
-            foreach (Peer peer in _peers) if (peer.playerId == playerId) return true;
-            return false;
         }
 
         // The request's BSON document, read as a dictionary, made into the request's type (requests have no

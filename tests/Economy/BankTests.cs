@@ -10,6 +10,13 @@ public class BankTests
         EconomyGame.NewPlayer();
     }
 
+    // A paid receipt is validated by the game server first, whose stand-in refuses every one (PurchaseValidationTests);
+    // what a purchase gives is seen with the validation off, as the game's setting allows for testing.
+    static void WithoutValidation()
+    {
+        ZenmetorOnHandler.Configs.GetEnvironmentState().validateIAPs = "false";
+    }
+
     [Fact]
     public void BuyingGoldEndsUnpaidThroughTheStoresFailure()
     {
@@ -68,6 +75,7 @@ public class BankTests
     [Fact]
     public void OnlyAReceiptFromTheStoreDeliversTheGold()
     {
+        WithoutValidation();
         PlayerData player = MainSingleton.PlayerData;
         int hardBefore = player.HardCurrency;
         IAPProcessor.Instance.StartProcessing();
@@ -94,6 +102,7 @@ public class BankTests
     [Fact]
     public void BuyingTheLargestIAPPutsThePlayerInItsSegmentAtOnce()
     {
+        WithoutValidation();
         UsersSegmentation segmentation = MainSingleton.UsersSegmentation;
         IAPProcessor.Instance.StartProcessing();
 
@@ -107,6 +116,7 @@ public class BankTests
     [Fact]
     public void ASubscriptionPaysItsDailyGoldOncePerServerDay()
     {
+        WithoutValidation();
         PlayerData player = MainSingleton.PlayerData;
         int hardBefore = player.HardCurrency;
         IAPProcessor.Instance.StartProcessing();

@@ -14,6 +14,8 @@ public class AnalyticsTests
         // Boot's Awake, without the start that follows it.
         Object.DestroyImmediate(new GameObject("Boot").AddComponent<Boot>().gameObject);
         IAPProcessor.Instance.StartProcessing();
+        // with the game server's validation off, as the game's setting allows for testing (its stand-in refuses every receipt)
+        ZenmetorOnHandler.Configs.GetEnvironmentState().validateIAPs = "false";
         ServiceLog.Clear();
 
         AInAppPurchase.TestDeliverReceipt("com.example.normandy.gold_small", ItemType.Managed);

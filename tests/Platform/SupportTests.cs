@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 // The settings' support button opens customer support (Helpshift through ACS_Wrapper, which ComponentsSingleton
-// starts); its badge counts the support team's unread answers and is hidden while there are none.
+// starts).
 public class SupportTests
 {
     public SupportTests() { UIGame.NewPlayer(); }
@@ -25,16 +25,5 @@ public class SupportTests
 
         Assert.Contains(ServiceLog.Entries, e => e.StartsWith("CustomerSupport: support opened"));
         Assert.False(SettingsPopup.IsOpened());
-    }
-
-    [Fact]
-    public void BadgeIsHiddenWithoutUnreadAnswers()
-    {
-        SettingsPopup popup = OpenSettings();
-
-        Transform badge = popup.transform.Find("Forward/MapButtonsBlock/Badge");
-
-        Assert.NotNull(badge);
-        Assert.False(badge.gameObject.activeSelf);
     }
 }

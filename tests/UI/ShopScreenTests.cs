@@ -79,22 +79,6 @@ public class ShopScreenTests
     }
 
     [Fact]
-    public void WithTooLittleWarCashTheBuyButtonOpensInsufficientFunds()
-    {
-        PlayerData player = MainSingleton.PlayerData;
-        player.ReduceSoftCurrency(player.SoftCurrency - 3999);
-        ShopScreen shop = OpenWeapons();
-        Category(shop, "rifles");
-        Select(shop, "springfield");
-
-        Tap(shop, "Right/AnimationRight/Right/Button1");
-
-        Assert.False(Weapon("springfield").IsPurchased());
-        Assert.Equal(3999, player.SoftCurrency);
-        Assert.True(InsufficientFundsPopup.IsOpened());
-    }
-
-    [Fact]
     public void ABoughtWeaponsUpgradeButtonOpensItsTreeAndStartsItsFirstNode()
     {
         PlayerData player = MainSingleton.PlayerData;

@@ -3,26 +3,11 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Runs the online service's actions one after another. An action of a kind already queued is not run twice:
-/// it finishes with the result of the one queued. A new queue (the service set up again) takes over the
-/// actions of the queue it replaces.
+/// it finishes with the result of the one queued.
 /// </summary>
 public class ZenmetorOnActionQueue {
 	
-	private static ZenmetorOnActionQueue _latest;
-	
 	private readonly List<ZenmetorOnAction> _actions    = new List<ZenmetorOnAction>();
-	
-	public ZenmetorOnActionQueue() {
-		if(_latest != null) {
-			foreach(ZenmetorOnAction action in _latest._actions) {
-				action.OnFinish                        -= _latest.OnActionFinished;
-				action.OnFinish                        += OnActionFinished;
-				_actions.Add(action);
-			}
-			_latest._actions.Clear();
-		}
-		_latest                                         = this;
-	}
 	
 	public void StartUniqueAction<T>(T action) where T : ZenmetorOnAction {
 		foreach(ZenmetorOnAction queued in _actions) {

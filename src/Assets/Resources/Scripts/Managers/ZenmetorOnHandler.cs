@@ -93,7 +93,7 @@ public class ZenmetorOnHandler : SingletonSpawningMonoBehaviour<ZenmetorOnHandle
 			}
 			return _queue;
 		}
-		private set { _queue = value; }
+		private set { }
 	}
 	
 	private void InitZenmetorOn() {
@@ -279,6 +279,6 @@ public class ZenmetorOnHandler : SingletonSpawningMonoBehaviour<ZenmetorOnHandle
 			}
 			return sIsValidationEnabled;
 		}
-		private set { Configs.GetEnvironmentState().validateIAPs = value ? "true" : "false"; }
+		private set { }
 	}
 }

@@ -5,7 +5,8 @@ using Zenmetor.Plugins.AInAppPurchase;
 
 // The game's side of in-app purchases: asks the store (through AIAP_Wrapper) for the IAP items' products, starts one
 // purchase at a time and, when the store answers, delivers the item (paid) or ends the purchase (failed, cancelled,
-// deferred). An item is delivered only on the store's receipt.
+// deferred). An item is delivered only on the store's receipt and, while ZenmetorOnHandler.ValidateIAPs is on, only
+// after the game server has answered that the receipt is valid for the product.
 public class IAPProcessor : SingletonSpawningMonoBehaviour<IAPProcessor>
 {
 	private static bool _transactionStarted;
@@ -112,6 +113,16 @@ public class IAPProcessor : SingletonSpawningMonoBehaviour<IAPProcessor>
 
 	public void OnTransactionCompleted(string productId, int quantity, string transactionId, string receipt)
 	{
+		if (ZenmetorOnHandler.ValidateIAPs)
+		{
+			Validate(productId, transactionId, receipt, delegate { DeliverTransaction(productId, quantity, transactionId); });
+			return;
+		}
+		DeliverTransaction(productId, quantity, transactionId);
+	}
+
+	private void DeliverTransaction(string productId, int quantity, string transactionId)
+	{
 		_transactionStarted = false;
 		IAPShopItem item = GetIAPItemByProductID(productId);
 		if (item != null)
@@ -129,6 +140,16 @@ public class IAPProcessor : SingletonSpawningMonoBehaviour<IAPProcessor>
 
 	public void OnSubscriptionCompleted(string productId, int quantity, string transactionId, string receipt)
 	{
+		if (ZenmetorOnHandler.ValidateIAPs)
+		{
+			Validate(productId, transactionId, receipt, delegate { DeliverSubscription(productId, transactionId); });
+			return;
+		}
+		DeliverSubscription(productId, transactionId);
+	}
+
+	private void DeliverSubscription(string productId, string transactionId)
+	{
 		_transactionStarted = false;
 		IAPShopItem item = GetIAPItemByProductID(productId);
 		if (item != null)
@@ -142,6 +163,39 @@ public class IAPProcessor : SingletonSpawningMonoBehaviour<IAPProcessor>
 		}
 		AIAP_Wrapper.Instance.ConfirmCurrentIapRecipt(productId);
 		onTransactionCompleted(productId);
+	}
+
+	// The purchase stays started until the game server answers; a refused receipt ends it at the store, one that
+	// could not be validated stays with the store (it comes again), and either way the purchase fails, nothing given.
+	private void Validate(string productId, string transactionId, string receipt, Action deliver)
+	{
+		ZenmetorOnHandler.IAPValidationLogger.I.Info(() => "Validating " + productId + " (" + transactionId + ")");
+		GameAnalytics.IAPValidationStarted(productId, transactionId);
+		ValidateIAPAction action = new ValidateIAPAction(productId, receipt);
+		action.OnFinish += delegate
+		{
+			if (action.Valid)
+			{
+				ZenmetorOnHandler.IAPValidationLogger.I.Info(() => productId + " valid");
+				GameAnalytics.IAPValidationSuccessful(productId, transactionId);
+				deliver();
+				GameAnalytics.IAPValidationSaveCompleted(productId, transactionId);
+				return;
+			}
+			ZenmetorOnActionResult result = action.Result;
+			ZenmetorOnHandler.IAPValidationLogger.I.Info(() => productId + " not validated: " + result.description);
+			if (result.errorType == ZenmetorOnActionResult.ErrorType.NotConnected || result.errorType == ZenmetorOnActionResult.ErrorType.Timeout)
+			{
+				GameAnalytics.IAPValidationUnknownState(productId, transactionId, result.errorType.ToString(), result.description, 1);
+			}
+			else
+			{
+				GameAnalytics.IAPValidationFailed(productId, transactionId, result.errorType.ToString(), result.description);
+				AIAP_Wrapper.Instance.ConfirmCurrentIapRecipt(productId);
+			}
+			OnTransactionFailed(productId, result.description, (int)result.errorType);
+		};
+		ZenmetorOnHandler.Queue.StartUniqueAction(action);
 	}
 
 	public void OnTransactionFailed(string productId, string error, int errorCode)
