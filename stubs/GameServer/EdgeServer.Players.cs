@@ -150,15 +150,6 @@ namespace GameServer
             return new DeleteAttributesResponse { playerInfo = player.Info };
         }
 
-        static List<T> Page<T>(List<T> list, int first, int count)
-        {
-            if (first < 0) first = 0;
-            if (count <= 0) count = int.MaxValue;
-            List<T> page = new List<T>();
-            for (int i = first; i < list.Count && page.Count < count; i++) page.Add(list[i]);
-            return page;
-        }
-
         // The receipt validator: as a licence server would, it finds no receipt valid.
         AbstractGluonResponseMessage Handle(Peer peer, ValidateInAppPurchaseRequest r)
         {

@@ -16,6 +16,15 @@ namespace GameServer
 
         static int Pages(int total, int size) { return size <= 0 ? 1 : Math.Max(1, (total + size - 1) / size); }
 
+        static List<T> Page<T>(List<T> list, int first, int count)
+        {
+            if (first < 0) first = 0;
+            if (count <= 0) count = int.MaxValue;
+            List<T> page = new List<T>();
+            for (int i = first; i < list.Count && page.Count < count; i++) page.Add(list[i]);
+            return page;
+        }
+
         // Catalog and calendar, as configured on the stand-in
         AbstractGluonResponseMessage Handle(Peer peer, GetCatalogRequest r)
         {

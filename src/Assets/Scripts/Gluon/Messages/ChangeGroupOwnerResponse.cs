@@ -1,11 +1,3 @@
 namespace zenmetor.Gluon {
-
-    public class ChangeGroupOwnerResponse : AbstractGluonResponseMessage {
-
-        public ChangeGroupOwnerResponse() { }
-
-        public string groupName { get; set; }
-        public string groupType { get; set; }
-        public string newOwnerId { get; set; }
-    }
+    public class ChangeGroupOwnerResponse : AbstractGluonResponseMessage { }
 }

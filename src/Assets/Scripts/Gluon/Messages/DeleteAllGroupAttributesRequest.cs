@@ -1,20 +1,3 @@
 namespace zenmetor.Gluon {
-
-    public class DeleteAllGroupAttributesRequest : AbstractGluonMessage {
-
-        public DeleteAllGroupAttributesRequest(string groupName, string groupType) {
-            this.groupName = groupName;
-            this.groupType = groupType;
-            this.passthrough = null;
-        }
-
-        public DeleteAllGroupAttributesRequest(string groupName, string groupType, string passthrough) {
-            this.groupName = groupName;
-            this.groupType = groupType;
-            this.passthrough = passthrough;
-        }
-
-        public string groupName { get; set; }
-        public string groupType { get; set; }
-    }
+    public class DeleteAllGroupAttributesRequest : AbstractGluonMessage { }
 }

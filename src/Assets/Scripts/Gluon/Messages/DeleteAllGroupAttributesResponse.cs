@@ -1,10 +1,3 @@
 namespace zenmetor.Gluon {
-
-    public class DeleteAllGroupAttributesResponse : AbstractGluonResponseMessage {
-
-        public DeleteAllGroupAttributesResponse() { }
-
-        public string groupName { get; set; }
-        public string groupType { get; set; }
-    }
+    public class DeleteAllGroupAttributesResponse : AbstractGluonResponseMessage { }
 }

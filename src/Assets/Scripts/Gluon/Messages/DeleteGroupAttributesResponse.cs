@@ -1,10 +1,3 @@
 namespace zenmetor.Gluon {
-
-    public class DeleteGroupAttributesResponse : AbstractGluonResponseMessage {
-
-        public DeleteGroupAttributesResponse() { }
-
-        public string groupName { get; set; }
-        public string groupType { get; set; }
-    }
+    public class DeleteGroupAttributesResponse : AbstractGluonResponseMessage { }
 }

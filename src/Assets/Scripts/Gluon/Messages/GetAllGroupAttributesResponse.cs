@@ -1,9 +1,3 @@
 namespace zenmetor.Gluon {
-
-    public class GetAllGroupAttributesResponse : AbstractGluonResponseMessage {
-
-        public GetAllGroupAttributesResponse() { }
-
-        public GroupAttributes groupAttributes { get; set; }
-    }
+    public class GetAllGroupAttributesResponse : AbstractGluonResponseMessage { }
 }

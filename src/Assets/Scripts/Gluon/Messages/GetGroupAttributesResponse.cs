@@ -1,9 +1,3 @@
 namespace zenmetor.Gluon {
-
-    public class GetGroupAttributesResponse : AbstractGluonResponseMessage {
-
-        public GetGroupAttributesResponse() { }
-
-        public GroupAttributes groupAttributes { get; set; }
-    }
+    public class GetGroupAttributesResponse : AbstractGluonResponseMessage { }
 }

@@ -1,10 +1,3 @@
 namespace zenmetor.Gluon {
-    using System.Collections.Generic;
-
-    public class GetRandomGroupsResponse : AbstractGluonResponseMessage {
-
-        public GetRandomGroupsResponse() { }
-
-        public List<GroupSummary> groups { get; set; }
-    }
+    public class GetRandomGroupsResponse : AbstractGluonResponseMessage { }
 }

@@ -1,10 +1,3 @@
 namespace zenmetor.Gluon {
-    using System.Collections.Generic;
-
-    public class GetSentJoinGroupRequestsResponse : AbstractGluonResponseMessage {
-
-        public GetSentJoinGroupRequestsResponse() { }
-
-        public List<SentJoinGroupRequest> requests { get; set; }
-    }
+    public class GetSentJoinGroupRequestsResponse : AbstractGluonResponseMessage { }
 }

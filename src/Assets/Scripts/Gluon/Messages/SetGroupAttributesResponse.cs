@@ -1,10 +1,3 @@
 namespace zenmetor.Gluon {
-
-    public class SetGroupAttributesResponse : AbstractGluonResponseMessage {
-
-        public SetGroupAttributesResponse() { }
-
-        public string groupName { get; set; }
-        public string groupType { get; set; }
-    }
+    public class SetGroupAttributesResponse : AbstractGluonResponseMessage { }
 }

@@ -1,11 +1,3 @@
 namespace zenmetor.Gluon {
-
-    public class GetMyGroupMemberAttributesResponse : AbstractGluonResponseMessage {
-
-        public GetMyGroupMemberAttributesResponse() { }
-
-        public string groupName { get; set; }
-        public string groupType { get; set; }
-        public PlayerAndAttributes attributes { get; set; }
-    }
+    public class GetMyGroupMemberAttributesResponse : AbstractGluonResponseMessage { }
 }

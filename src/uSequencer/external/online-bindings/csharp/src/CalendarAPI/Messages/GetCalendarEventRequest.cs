@@ -9,13 +9,6 @@ namespace zenmetor.Gluon {
             this.passthrough = null;
         }
 
-        public GetCalendarEventRequest(string calendarName, string eventName, int timezone, string passthrough) {
-            this.calendarName = calendarName;
-            this.eventName = eventName;
-            this.timezone = timezone;
-            this.passthrough = passthrough;
-        }
-
         public GetCalendarEventRequest() { }
 
         public string calendarName { get; set; }

@@ -13,16 +13,6 @@ namespace zenmetor.Gluon {
             this.passthrough = null;
         }
 
-        public GetCalendarEventsRequest(List<string> calendarNames, long startTime, long endTime, int timezone, List<string> tagsFilter, List<CalendarEventState> stateFilter, string passthrough) {
-            this.calendarNames = calendarNames;
-            this.startTime = startTime;
-            this.endTime = endTime;
-            this.timezone = timezone;
-            this.tagsFilter = tagsFilter;
-            this.stateFilter = stateFilter;
-            this.passthrough = passthrough;
-        }
-
         public GetCalendarEventsRequest() { }
 
         public List<string> calendarNames { get; set; }

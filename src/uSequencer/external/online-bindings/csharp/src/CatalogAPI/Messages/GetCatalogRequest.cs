@@ -12,15 +12,6 @@ namespace zenmetor.Gluon {
             this.passthrough = null;
         }
 
-        public GetCatalogRequest(string baseCatalogName, List<string> variantCatalogNames, List<CatalogSort> sorting, int pageIndex, int productsPerPage, string passthrough) {
-            this.baseCatalogName = baseCatalogName;
-            this.variantCatalogNames = variantCatalogNames;
-            this.sorting = sorting;
-            this.pageIndex = pageIndex;
-            this.productsPerPage = productsPerPage;
-            this.passthrough = passthrough;
-        }
-
         public GetCatalogRequest() { }
 
         public string baseCatalogName { get; set; }

@@ -1,9 +1,3 @@
 namespace zenmetor.Gluon {
-
-    public class SetDocumentByIdResponse : AbstractGluonResponseMessage {
-
-        public SetDocumentByIdResponse() { }
-
-        public string documentId { get; set; }
-    }
+    public class SetDocumentByIdResponse : AbstractGluonResponseMessage { }
 }

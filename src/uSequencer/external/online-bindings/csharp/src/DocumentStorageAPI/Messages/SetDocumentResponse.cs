@@ -1,9 +1,3 @@
 namespace zenmetor.Gluon {
-
-    public class SetDocumentResponse : AbstractGluonResponseMessage {
-
-        public SetDocumentResponse() { }
-
-        public string documentId { get; set; }
-    }
+    public class SetDocumentResponse : AbstractGluonResponseMessage { }
 }

@@ -1,9 +1,3 @@
 namespace zenmetor.Gluon {
-
-    public class ClaimQueuedItemsCommitResponse : AbstractGluonResponseMessage {
-
-        public ClaimQueuedItemsCommitResponse() { }
-
-        public string claimId { get; set; }
-    }
+    public class ClaimQueuedItemsCommitResponse : AbstractGluonResponseMessage { }
 }

@@ -1,9 +1,3 @@
 namespace zenmetor.Gluon {
-
-    public class ClaimQueuedItemsRollbackResponse : AbstractGluonResponseMessage {
-
-        public ClaimQueuedItemsRollbackResponse() { }
-
-        public string claimId { get; set; }
-    }
+    public class ClaimQueuedItemsRollbackResponse : AbstractGluonResponseMessage { }
 }
