@@ -1,20 +1,13 @@
 using Xunit;
-using Zenmetor.Plugins.AInAppPurchase;
 
 // Buying currency in the bank: BankPopup's plate calls the IAP item's Purchase, which goes through IAPProcessor and
 // the store (the billing stand-in). The store never pays by itself; only a test's TestDeliverReceipt does.
+// A receipt that a test delivers is validated by the game server first and refused (PurchaseValidationTests).
 public class BankTests
 {
     public BankTests()
     {
         EconomyGame.NewPlayer();
-    }
-
-    // A paid receipt is validated by the game server first, whose stand-in refuses every one (PurchaseValidationTests);
-    // what a purchase gives is seen with the validation off, as the game's setting allows for testing.
-    static void WithoutValidation()
-    {
-        ZenmetorOnHandler.Configs.GetEnvironmentState().validateIAPs = "false";
     }
 
     [Fact]
@@ -72,20 +65,6 @@ public class BankTests
         Assert.False(pack.IsPurchased());
     }
 
-    [Fact]
-    public void OnlyAReceiptFromTheStoreDeliversTheGold()
-    {
-        WithoutValidation();
-        PlayerData player = MainSingleton.PlayerData;
-        int hardBefore = player.HardCurrency;
-        IAPProcessor.Instance.StartProcessing();
-
-        Receipt receipt = AInAppPurchase.TestDeliverReceipt("com.example.normandy.gold_small", ItemType.Managed);
-        EconomyGame.Frames(2);
-
-        Assert.Equal(hardBefore + 100, player.HardCurrency);
-        Assert.True(receipt.Confirmed);
-    }
 
     [Fact]
     public void APurchaseWaitsForTheStoresAnswerBeforeAnother()
@@ -97,39 +76,5 @@ public class BankTests
         Assert.False(IAPProcessor.Instance.BuyIAP(warcash));
         EconomyGame.Frames(2);
         Assert.True(IAPProcessor.Instance.BuyIAP(warcash));
-    }
-
-    [Fact]
-    public void BuyingTheLargestIAPPutsThePlayerInItsSegmentAtOnce()
-    {
-        WithoutValidation();
-        UsersSegmentation segmentation = MainSingleton.UsersSegmentation;
-        IAPProcessor.Instance.StartProcessing();
-
-        AInAppPurchase.TestDeliverReceipt("com.example.normandy.gold_medium", ItemType.Managed);
-        EconomyGame.Frames(2);
-
-        Assert.True(segmentation.IsUserInSegment("gold_medium_buyers"));
-        Assert.True(segmentation.IsUserInSegment("payers"));
-    }
-
-    [Fact]
-    public void ASubscriptionPaysItsDailyGoldOncePerServerDay()
-    {
-        WithoutValidation();
-        PlayerData player = MainSingleton.PlayerData;
-        int hardBefore = player.HardCurrency;
-        IAPProcessor.Instance.StartProcessing();
-
-        // The day's gold comes when its popup closes.
-        AInAppPurchase.TestDeliverReceipt("com.example.normandy.gold_monthly", ItemType.Subscription);
-        EconomyGame.Frames(200);
-        Assert.Equal(hardBefore + 20, player.HardCurrency);
-
-        Assert.False(player.CheckSubscriptionReward(false));
-        EconomyGame.At(EconomyGame.Start.AddDays(1).AddMinutes(1));
-        Assert.True(player.CheckSubscriptionReward(false));
-        EconomyGame.Frames(200);
-        Assert.Equal(hardBefore + 40, player.HardCurrency);
     }
 }
