@@ -1,16 +1,14 @@
 using UnityEngine;
 using Xunit;
 
-// The bank's "watch a video": with AdColony turned on in the player config, MainSingleton's start opens the video ads
-// (VideoAdsHelper, on a device whose quality category shows them) and the bank shows its watch-video button; a video played from it
+// The bank's "watch a video": with AdColony turned on in the shipped player config, MainSingleton's start opens the
+// video ads (VideoAdsHelper, on a device whose quality category shows them) and the bank shows its watch-video button; a video played from it
 // pays its reward in gold while the game runs, with the delivered popup.
 public class RewardedVideoTests
 {
     [Fact]
     public void AVideoWatchedFromTheBankPaysItsRewardInGold()
     {
-        NormandyQualityRenderSettings.ShowFlurryAds = true;
-        PlayerHelper.Config.TurnOnAdColony = true;
         try
         {
             UIGame.NewPlayer();
@@ -27,8 +25,6 @@ public class RewardedVideoTests
         }
         finally
         {
-            PlayerHelper.Config.TurnOnAdColony = false;
-            NormandyQualityRenderSettings.ShowFlurryAds = false;
             AAds_Wrapper.Instance.WatchVideoButtonPressed = false;
         }
     }
