@@ -12,6 +12,7 @@ public class ComponentsSingleton : SingletonSpawningMonoBehaviour<ComponentsSing
 		HelpShiftHelper.Init();
 		TrialPayManager.Init();
 		PlayHavenHelper.Init();
+		new Zenmetor.CrashReporter.CrashReporterRuntime(new Zenmetor.AsyncOperations.Coroutines.CoroutineStarter()).SendReports();
 
         RenderSwitcher.Init();
 	}
