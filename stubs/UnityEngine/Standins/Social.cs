@@ -1,5 +1,6 @@
 // Part of the stand-in for Unity's social API (Game Center / Google Play Games), written from the game's callers:
-// the local user signs in at once; achievement progress is kept (0..100 per id) and reported as done.
+// the local user signs in at once; achievement progress is kept (0..100 per id) and reported as done; the service's
+// achievements and leaderboards screens open (to the log) for a signed-in user and are closed by the user.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -42,6 +43,16 @@ namespace UnityEngine
                 Debug.Log("Social: achievement " + achievementID + " at " + s_progress[achievementID] + "%");
             }
             if (callback != null) callback(ok);
+        }
+
+        public static void ShowAchievementsUI()
+        {
+            if (s_localUser.authenticated) Debug.Log("Social: achievements screen shown, " + s_progress.Count + " achievements in progress");
+        }
+
+        public static void ShowLeaderboardUI()
+        {
+            if (s_localUser.authenticated) Debug.Log("Social: leaderboards screen shown");
         }
     }
 }

@@ -27,11 +27,11 @@ public class ASocial_Wrapper
 
 	public void ShowAchievements()
 	{
-		Debug.Log("Social: achievements shown");
+		Social.ShowAchievementsUI();
 	}
 
 	public void ShowLeaderboards()
 	{
-		Debug.Log("Social: leaderboards shown");
+		Social.ShowLeaderboardUI();
 	}
 }
