@@ -3,7 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // SoundManager plays the sounds of Sounds/Sounds.xml at their own volume times the player's volumes (set by the
-// settings' sliders): music at the music volume, effects at the sound volume.
+// settings' sliders): music at the music volume, effects at the sound volume. A mission plays its music and ambient
+// themes; every sound id that the code names has its sound.
 public class SoundTests
 {
     public SoundTests() { UIGame.NewPlayer(); }
@@ -26,5 +27,36 @@ public class SoundTests
 
         Assert.Equal(0.8f * 0.5f, PlayingClip("music_battle").volume, 3);
         Assert.Equal(0.25f, PlayingClip("gm_button_click").volume, 3);
+    }
+
+    static AudioSource Source(string name)
+    {
+        return MainSingleton.SoundManager.transform.Find(name).GetComponent<AudioSource>();
+    }
+
+    [Fact]
+    public void AMissionPlaysItsMusicAndAmbientThemes()
+    {
+        MissionData mission = MissionGame.Mission("KillN");
+        mission.StartMission();
+        MissionGame.TapUntilFighting(600);
+        Engine.Frames(60);
+
+        Assert.Equal(mission.MusicTheme, Source("MusicSource").clip.name);
+        Assert.Equal(mission.AmbientTheme, Source("AmbientSource").clip.name);
+        Assert.True(Source("MusicSource").volume > 0f);
+        Assert.True(Source("AmbientSource").volume > 0f);
+    }
+
+    [Fact]
+    public void EverySoundIdTheCodeNamesIsPlayed()
+    {
+        foreach (System.Reflection.FieldInfo field in typeof(SoundManager).GetFields())
+        {
+            if (field.FieldType != typeof(string)) continue;
+            string id = (string)field.GetValue(null);
+            MainSingleton.SoundManager.PlaySound(id);
+            Assert.True(MainSingleton.SoundManager.GetComponentsInChildren<AudioSource>().Any(s => s.clip != null && s.clip.name == id), id);
+        }
     }
 }
