@@ -136,8 +136,8 @@ public class NUIWindowManager
 	    bool hasFullScreenOverlapAbove = false;
 		bool hasSpecialOverlapAbove = false;
 
-		foreach (var win in _activeWindows) {
-			if (win != null)
+		foreach (var win in new List<NUIWindow>(_activeWindows)) {
+			if (win != null && _activeWindows.Contains(win))
 			{
 				Util.SetLocalZ(win.transform, zDepth);
 				zDepth += deltaDepth;

@@ -296,6 +296,8 @@ namespace UnityEngine
             return op;
         }
 
+        internal static void CompleteAtFrameEnd(AsyncOperation op) { s_pendingLoadOperations.Add(op); }
+
         static void ProcessLoads()
         {
             while (s_pendingLoads.Count > 0)

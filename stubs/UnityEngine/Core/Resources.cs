@@ -48,10 +48,11 @@ namespace UnityEngine
             return asset;
         }
 
+        // done at the end of the frame, as Unity's unloading is never done at once
         public static AsyncOperation UnloadUnusedAssets()
         {
             AsyncOperation op = new AsyncOperation();
-            op.Complete();
+            Engine.CompleteAtFrameEnd(op);
             return op;
         }
 

@@ -18,6 +18,11 @@ public static class ResourcesManager
 
 	public static T Load<T>(string path) where T : Object
 	{
+		// an empty name (a weapon without that effect) asks for nothing, as Resources.Load("") gives nothing
+		if (string.IsNullOrEmpty(path))
+		{
+			return null;
+		}
 		if (Zenmetor.AssetBundles.AssetBundles.Contains(path))
 		{
 			return Zenmetor.AssetBundles.AssetBundles.Load<T>(path);

@@ -275,6 +275,12 @@ namespace Normandy.AIHuman
       if (!IsAlive)
       {
         hitDescriptor.numKills++;
+        if (hitDescriptor.projectileOwner == WeaponOwner.Player)
+        {
+          GameStatistic.AddValue("killed_human_enemies", 1);
+          if (hitDescriptor.numKills == 2)
+            GameStatistic.AddValue("multi_kill", 1);
+        }
         CheckForDead();
         if (_armor != null && !_armor.IsBroken)
         {
@@ -286,6 +292,8 @@ namespace Normandy.AIHuman
           {
             string key = AIAnimatedModel_Human.GetTextByBodyWoundedType(DamagingParameters.LastWoundedPart);
             HUD_Controller.ShowMessage(HUD_Message.MessagePriority.LOW, Zenmetor.Localization.Strings.GetString(key), 1f);
+            GameStatistic.AddValue(DamagingParameters.LastWoundedPart == PartOfBodyWoundedType.HEAD_SHOT ? "killed_human_enemies_headshots"
+              : DamagingParameters.LastWoundedPart == PartOfBodyWoundedType.LIMB_SHOT ? "killed_human_enemies_limbshots" : "killed_human_enemies_chestshots", 1);
           }
         }
         if (!TutorialRoot.IsMainCompleted() && hitDescriptor.projectileOwner == WeaponOwner.Player)
