@@ -46,6 +46,7 @@ public static class TestProcess
         Singleton<MissionsHelper>.DestroyInstance();
         Singleton<RegionsHelper>.DestroyInstance();
         Singleton<AIConfiguration>.DestroyInstance();
+        Singleton<GameStatisticAnalytics>.DestroyInstance();
         // The content update's wiring: its callback pump and downloads run on an engine object; its folders are the run's.
         AssetBundles.UnloadAll(true);
         Fresh(typeof(DependencyRegistration));
