@@ -2,6 +2,8 @@
 // runs frames with a fixed time step, and acts as the phone, reading typed commands:
 //   frames N      run N frames            tap PATH     tap the object at PATH (e.g. UIRoot/Camera/Button;
 //                                         Name[2] is the second of same-named siblings, as `screen` prints them)
+//   drag PATH DX DY [FRAMES]  press the object at PATH, move the finger by DX, DY screen pixels over FRAMES frames
+//                 (default 10), lift it
 //   screen        print the open windows and the text of their labels
 //   load SCENE    load a scene            pause|resume the application goes to the background and back
 //   quit
@@ -60,6 +62,7 @@ static class Program
                 case "": break;
                 case "frames": Engine.Frames(arg == "" ? 1 : int.Parse(arg)); break;
                 case "tap": Tap(arg); break;
+                case "drag": Drag(arg); break;
                 case "screen": PrintScreen(); break;
                 case "load": Application.LoadLevel(arg); Engine.Frame(); break;
                 case "pause": Engine.ApplicationPause(true); break;
@@ -139,6 +142,35 @@ static class Program
             return;
         }
         UICamera.Tap(go);
+        Engine.Frame();
+    }
+
+    static void Drag(string arg)
+    {
+        string[] words = arg.Split(' ');
+        int numbers = words.Length >= 4 ? 3 : 2;
+        if (words.Length < 3)
+        {
+            Console.WriteLine("host: drag PATH DX DY [FRAMES]");
+            return;
+        }
+        string path = string.Join(" ", words, 0, words.Length - numbers);
+        float dx = float.Parse(words[words.Length - numbers], System.Globalization.CultureInfo.InvariantCulture);
+        float dy = float.Parse(words[words.Length - numbers + 1], System.Globalization.CultureInfo.InvariantCulture);
+        int frames = numbers == 3 ? Math.Max(1, int.Parse(words[words.Length - 1])) : 10;
+        GameObject go = path.Contains("[") ? FindIndexed(path) : GameObject.Find(path);
+        if (go == null)
+        {
+            Console.WriteLine("host: nothing to drag at " + path);
+            return;
+        }
+        UICamera.Press(go);
+        for (int i = 0; i < frames; i++)
+        {
+            UICamera.Drag(new Vector2(dx / frames, dy / frames));
+            Engine.Frame();
+        }
+        UICamera.Release();
         Engine.Frame();
     }
 

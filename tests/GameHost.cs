@@ -78,6 +78,19 @@ public class GameHost
         Engine.Frame();
     }
 
+    // The host's drag: a finger pressed on the object, moved by delta (screen pixels) over the frames, lifted.
+    public static void Drag(GameObject target, Vector2 delta, int frames)
+    {
+        UICamera.Press(target);
+        for (int i = 0; i < frames; i++)
+        {
+            UICamera.Drag(delta / frames);
+            Engine.Frame();
+        }
+        UICamera.Release();
+        Engine.Frame();
+    }
+
     public static void Tap(Component window, string path)
     {
         Transform t = window.transform.Find(path);

@@ -1,5 +1,6 @@
 // Part of the stand-in for NGUI 2.x, written from the game's callers: the event system of the UI. There are no raycasts:
-// the host names the object that a finger taps and calls UICamera.Tap, which sends that object NGUI's events.
+// the host names the object that a finger taps and calls UICamera.Tap, which sends that object NGUI's events; a finger that
+// stays down and moves is Press, Drag each frame, and Release.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -22,6 +23,10 @@ public class UICamera : MonoBehaviour
 
     static readonly List<UICamera> s_list = new List<UICamera>();
     static GameObject s_selected;
+    static MouseOrTouch s_held;
+
+    // How far (pixels) a touch moves before it no longer counts as a click.
+    const float TouchDragThreshold = 40f;
 
     public static MouseOrTouch currentTouch;
     public static int currentTouchID = -1;
@@ -85,6 +90,52 @@ public class UICamera : MonoBehaviour
         selectedObject = target;
         Notify(target, "OnPress", false);
         if (touch.clickNotification != ClickNotification.None) Notify(target, "OnClick", null);
+        currentTouch = null;
+        currentTouchID = -1;
+    }
+
+    // A finger goes down on the object and stays: OnPress(true).
+    public static void Press(GameObject target)
+    {
+        if (target == null || !target.activeInHierarchy) return;
+        UICamera cam = FindCameraForLayer(target.layer) ?? eventHandler;
+        currentCamera = cam != null ? cam.cachedCamera : null;
+        Vector2 pos = ScreenPoint(target);
+        s_held = new MouseOrTouch { pos = pos, lastPos = pos, pressedCam = currentCamera, current = target, pressed = target, clickTime = Time.unscaledTime, clickNotification = ClickNotification.BasedOnDelta };
+        lastTouchPosition = pos;
+        hoveredObject = target;
+        Send(s_held, "OnPress", true);
+        selectedObject = target;
+    }
+
+    // The held finger moves by delta (screen pixels): OnDrag(delta) to the object it pressed.
+    public static void Drag(Vector2 delta)
+    {
+        if (s_held == null) return;
+        s_held.lastPos = s_held.pos;
+        s_held.pos += delta;
+        s_held.delta = delta;
+        s_held.totalDelta += delta;
+        lastTouchPosition = s_held.pos;
+        if (s_held.totalDelta.magnitude > TouchDragThreshold) s_held.clickNotification = ClickNotification.None;
+        Send(s_held, "OnDrag", delta);
+    }
+
+    // The held finger lifts: OnPress(false), and OnClick if it has not moved past the drag threshold.
+    public static void Release()
+    {
+        MouseOrTouch touch = s_held;
+        if (touch == null) return;
+        s_held = null;
+        Send(touch, "OnPress", false);
+        if (touch.clickNotification != ClickNotification.None) Send(touch, "OnClick", null);
+    }
+
+    static void Send(MouseOrTouch touch, string funcName, object obj)
+    {
+        currentTouchID = 0;
+        currentTouch = touch;
+        Notify(touch.pressed, funcName, obj);
         currentTouch = null;
         currentTouchID = -1;
     }

@@ -142,6 +142,32 @@ public class PlayerMissionJobsTests
     }
 
     [Fact]
+    public void ADragOnTheAimingButtonTurnsTheSightsOffTheTargetAndBack()
+    {
+        Tap(GameInput.Buttons.Cover); // stand up
+        Engine.Frames(30);
+        HitRecorder target = TargetAhead();
+        target.transform.position = CameraRoot.ScreenCenterRay.GetPoint(30f); // a man's width, as far as the enemies stand
+        target.transform.localScale = Vector3.one * 0.5f;
+        GameObject scope = UnityEngine.Object.FindObjectOfType<HUDRoot>().transform.Find("HUD_Offset/HUD_Controller/ScopeButton").gameObject;
+        Tap(GameInput.Buttons.Fire);
+        Engine.Frames(30);
+        Assert.Single(target.Hits);
+
+        GameHost.Drag(scope, new Vector2(600f, 0f), 15); // the sights turn about 2 degrees at the default sensitivity
+        Engine.Frames(30);
+        Tap(GameInput.Buttons.Fire);
+        Engine.Frames(30);
+        Assert.Single(target.Hits);
+
+        GameHost.Drag(scope, new Vector2(-400f, 0f), 15); // shorter: the first drag, from the hip, turned the sights less
+        Engine.Frames(30);
+        Tap(GameInput.Buttons.Fire);
+        Engine.Frames(30);
+        Assert.Equal(2, target.Hits.Count);
+    }
+
+    [Fact]
     public void TheLastShotOfTheClipReloadsWithoutTheButton()
     {
         Tap(GameInput.Buttons.Cover);
@@ -292,9 +318,13 @@ public class PlayerMissionJobsTests
             Assert.True(BulletCamera.Exists);
             Assert.True(Time.timeScale < 1f);
 
-            // the bullet reaches its target in slow motion; then the camera and the game's speed come back
-            for (int i = 0; i < 1200 && BulletCamera.Exists; i++) Engine.Frame();
+            // the bullet reaches its target in slow motion; the configured time after the hit (real time), the camera
+            // and the game's speed come back
+            for (int i = 0; i < 1200 && target.Hits.Count == 0; i++) Engine.Frame();
+            int framesAfterHit = 0;
+            for (; framesAfterHit < 1200 && BulletCamera.Exists; framesAfterHit++) Engine.Frame();
             Assert.False(BulletCamera.Exists);
+            Assert.InRange(framesAfterHit * Engine.FrameStep, 0f, SingletonAsset<BulletCameraConfiguration>.Instance.TimeAfterHit + 0.2f);
             Assert.Equal(1f, Time.timeScale);
             Assert.NotEmpty(target.Hits);
         }

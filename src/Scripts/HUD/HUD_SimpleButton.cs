@@ -1,6 +1,7 @@
 using UnityEngine;
 
-// A HUD button: its UI button's presses go to the game as input (GameInput's InputButtonDown/Up messages).
+// A HUD button: its UI button's presses go to the game as input (GameInput's InputButtonDown/Up messages), and a finger
+// dragged on it as InputButtonDrag [button, delta] (the aiming that HUDRoot takes).
 public class HUD_SimpleButton : HUD_Element
 {
 	public GameInput.Buttons inputButton;
@@ -34,6 +35,11 @@ public class HUD_SimpleButton : HUD_Element
 			return;
 		_pressed = pressed;
 		GameMessenger.Send(pressed ? GameMessenger.Messages.InputButtonDown : GameMessenger.Messages.InputButtonUp, inputButton);
+	}
+
+	private void OnDrag(Vector2 delta)
+	{
+		GameMessenger.Send(GameMessenger.Messages.InputButtonDrag, new object[] { inputButton, delta });
 	}
 
 	// Releases the button if it is held (when it gets hidden or disabled).

@@ -35,7 +35,7 @@ namespace UnityEngine
             ProcessLoads();
         }
 
-        /// <summary>Runs one frame: Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end of frame, destruction, scene loads.</summary>
+        /// <summary>Runs one frame: Start, FixedUpdate, the bodies' motion, Update, Invoke, coroutines, LateUpdate, end of frame, destruction, scene loads.</summary>
         public static void Frame()
         {
             FrameCount++;
@@ -43,6 +43,7 @@ namespace UnityEngine
             RunStarts();
             ForEachBehaviour("FixedUpdate");
             Scheduler.Resume(Scheduler.Phase.FixedUpdate);
+            Rigidbody.MoveAll(Time.deltaTime);
             ForEachBehaviour("Update");
             RunInvocations();
             Scheduler.Resume(Scheduler.Phase.Update);

@@ -1,12 +1,18 @@
 // Part of the stand-in for Unity's physics, written from the game's callers: a body keeps what the code sets; a force
-// changes its velocity at once as one physics step would, but nothing moves it.
+// changes its velocity at once as one physics step would; each frame a body that is not kinematic moves by its velocity,
+// under gravity where it uses it (nothing collides).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class Rigidbody : Component
     {
+        static readonly List<Rigidbody> s_bodies = new List<Rigidbody>();
+
         bool m_sleeping;
+
+        public Rigidbody() { s_bodies.Add(this); }
 
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
@@ -72,6 +78,17 @@ namespace UnityEngine
         public void Sleep() { m_sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
         public void WakeUp() { m_sleeping = false; }
         public bool IsSleeping() { return m_sleeping; }
+
+        internal static void MoveAll(float deltaTime)
+        {
+            s_bodies.RemoveAll(b => !b);
+            foreach (Rigidbody body in s_bodies.ToArray())
+                if (body && body.gameObject.m_inScene && body.gameObject.activeInHierarchy && !body.isKinematic && !body.m_sleeping)
+                {
+                    if (body.useGravity) body.velocity += Physics.gravity * deltaTime;
+                    body.transform.position += body.velocity * deltaTime;
+                }
+        }
 
         Vector3 Change(Vector3 amount, ForceMode mode)
         {

@@ -18,9 +18,10 @@ public class TimeManager : FixedTimestepDriver
 		get { return Time.timeScale; }
 	}
 
+	// The frame's real time while the game runs (slow motion does not stretch it), none while it is paused.
 	public static float DeltaTimeScaled
 	{
-		get { return Time.deltaTime; }
+		get { return TimeScale > 0f ? RealtimeDelta : 0f; }
 	}
 
 	public static float Realtime
