@@ -274,6 +274,25 @@ public class PlayerMissionJobsTests
     }
 
     [Fact]
+    public void AMedkitHealsByItsConfiguredAmountAndIsKeptAtFullHealth()
+    {
+        MainSingleton.PlayerData.MedkitsAmount = 2;
+        Tap(GameInput.Buttons.Medkit); // at full health: nothing to heal, the medkit kept
+        Engine.Frames(2);
+        Assert.Equal(2, MainSingleton.PlayerData.MedkitsAmount);
+
+        Tap(GameInput.Buttons.Cover); // out of cover, where bullets hit
+        Engine.Frames(30);
+        HitPlayer(EnemyBullet(70f));
+        Engine.Frame();
+        Tap(GameInput.Buttons.Medkit);
+        Engine.Frames(2);
+        Assert.Equal(1, MainSingleton.PlayerData.MedkitsAmount);
+        Assert.Equal(0.3f + Utils.FindPlayerMedkitData().RestoreHealthAmount / 100f, PlayerRoot.HealthPercentage, 3);
+        Assert.Equal(50f, Utils.FindPlayerMedkitData().RestoreHealthAmount);
+    }
+
+    [Fact]
     public void ThePlayerDiesAndRevives()
     {
         GameMessenger.Subscribe(GameMessenger.Messages.PlayerFallen, this);
