@@ -211,6 +211,38 @@ public class PlayerMissionJobsTests
         Assert.Null(UnityEngine.Object.FindObjectOfType<InMissionStorePopup>());
     }
 
+    // An enemy's body on the enemies' layer, standing on the ground.
+    static HitRecorder EnemyAt(Vector3 position)
+    {
+        HitRecorder enemy = TargetAhead();
+        enemy.transform.position = position + Vector3.up * 0.5f;
+        enemy.transform.localScale = Vector3.one;
+        enemy.gameObject.layer = Const.EnemyLayer;
+        return enemy;
+    }
+
+    [Fact]
+    public void AThrownGrenadeLandsAndHurtsTheEnemiesInItsRadiusByItsDamage()
+    {
+        GameObject ground = new GameObject("Ground"); // the terrain, as the mission scene has it
+        BoxCollider box = ground.AddComponent<BoxCollider>();
+        box.center = new Vector3(0f, -0.5f, 0f);
+        box.size = new Vector3(1000f, 1f, 1000f);
+        Vector3 ahead = PlayerRoot.Position + Vector3.forward * 23f;
+        HitRecorder near = EnemyAt(ahead + Vector3.left * 1.5f);
+        HitRecorder next = EnemyAt(ahead + Vector3.right * 1.5f + Vector3.forward * 2f);
+        HitRecorder far = EnemyAt(ahead + Vector3.right * 15f);
+        PlayerGrenadeData grenade = Utils.FindPlayerGrenadeData();
+
+        Tap(GameInput.Buttons.ThrowGrenade);
+        Engine.Frames(150);
+        Assert.Equal(2, MainSingleton.PlayerData.GrenadesAmount);
+        Assert.Equal(grenade.Damage, Assert.Single(near.Hits).damage);
+        Assert.Equal(grenade.Damage, Assert.Single(next.Hits).damage);
+        Assert.Equal(WeaponType.GRENADE, near.Hits[0].weaponType);
+        Assert.Empty(far.Hits);
+    }
+
     [Fact]
     public void AStationaryGunAtTheVantagePointIsMannedAndFires()
     {

@@ -1,6 +1,6 @@
 // Part of the stand-in for Unity's physics, written from the game's callers: a body keeps what the code sets; a force
 // changes its velocity at once as one physics step would; each frame a body that is not kinematic moves by its velocity,
-// under gravity where it uses it (nothing collides).
+// under gravity where it uses it, and stops where its way meets a collider (no bounce, no collision messages).
 using System;
 using System.Collections.Generic;
 
@@ -86,8 +86,30 @@ namespace UnityEngine
                 if (body && body.gameObject.m_inScene && body.gameObject.activeInHierarchy && !body.isKinematic && !body.m_sleeping)
                 {
                     if (body.useGravity) body.velocity += Physics.gravity * deltaTime;
-                    body.transform.position += body.velocity * deltaTime;
+                    Vector3 step = body.velocity * deltaTime;
+                    RaycastHit hit;
+                    if (body.Meets(step, out hit))
+                    {
+                        body.transform.position = hit.point;
+                        body.velocity = Vector3.zero;
+                    }
+                    else body.transform.position += step;
                 }
+        }
+
+        // The first collider on the body's way over this step that it may touch (not its own, not a trigger).
+        bool Meets(Vector3 step, out RaycastHit hit)
+        {
+            hit = new RaycastHit();
+            if (step == Vector3.zero) return false;
+            Collider own = GetComponent<Collider>();
+            foreach (RaycastHit h in Physics.RaycastAll(transform.position, step, step.magnitude, Physics.AllLayers))
+                if (!h.collider.transform.IsChildOf(transform) && !h.collider.isTrigger && (own == null || Physics.CanCollide(own, h.collider)))
+                {
+                    hit = h;
+                    return true;
+                }
+            return false;
         }
 
         Vector3 Change(Vector3 amount, ForceMode mode)
