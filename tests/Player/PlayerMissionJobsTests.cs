@@ -259,12 +259,16 @@ public class PlayerMissionJobsTests
         Assert.Same(gun, PlayerWeaponRoot.CurrentWeaponBehaviour);
 
         float clip = PlayerWeaponRoot.GetBulletsInClipCurWeapon();
+        HitRecorder enemy = EnemyAt(CameraRoot.ScreenCenterRay.GetPoint(20f) - Vector3.up * 0.5f);
         GameObject fire = UnityEngine.Object.FindObjectOfType<HUDRoot>().transform.Find("HUD_Offset/HUD_Controller/FireButton").gameObject;
         fire.SendMessage("OnPress", true); // the fire button held for a second
         Engine.Frames(30);
         fire.SendMessage("OnPress", false);
-        Engine.Frame();
+        Engine.Frames(10);
         Assert.True(PlayerWeaponRoot.GetBulletsInClipCurWeapon() < clip);
+        // its explosive rounds blow up at the enemy and hurt him by the gun's damage
+        Assert.NotEmpty(enemy.Hits);
+        Assert.Equal(turretData.Damage1, enemy.Hits[0].damage);
     }
 
     [Fact]

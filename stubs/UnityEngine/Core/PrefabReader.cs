@@ -6,7 +6,8 @@
 //   </GameObject>
 // A value is text, a number, true/false, an enum name, text for a type made from a string (a LocalizedString's id),
 // "x y z[ w]" for vectors and colours, "t v; t v; ..." for an AnimationCurve (its keys' times and values),
-// <item field="value" .../> for an item of a [Serializable] class, "#Child/Path" for an object of the prefab itself
+// <item field="value" .../> for an item of a [Serializable] class, <field name="obj" field="value" ...> (with <field>
+// elements of its own inside) for the fields of an object that a field holds, "#Child/Path" for an object of the prefab itself
 // (the GameObject, its Transform or the component of the field's type), and "@Path" for an object of Resources.
 // As in Unity, a serialized array or field of a [Serializable] class that the prefab leaves out is empty, not null.
 using System;
@@ -14,6 +15,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
 
@@ -103,9 +105,28 @@ namespace UnityEngine
         static void SetFields(object target, XElement e, List<Action> links, Func<GameObject> root)
         {
             foreach (XAttribute a in e.Attributes())
-                if (a.Name != "type") Set(target, a.Name.LocalName, a.Value, null, links, root);
+                if (a.Name != "type" && !(e.Name == "field" && a.Name == "name")) Set(target, a.Name.LocalName, a.Value, null, links, root);
             foreach (XElement f in e.Elements("field"))
-                Set(target, (string)f.Attribute("name"), f.HasElements ? null : f.Value, f.HasElements ? f.Elements("item") : null, links, root);
+            {
+                if (f.Attributes().Count() > 1 || f.Elements("field").Any()) SetNested(target, (string)f.Attribute("name"), f, links, root);
+                else Set(target, (string)f.Attribute("name"), f.HasElements ? null : f.Value, f.HasElements ? f.Elements("item") : null, links, root);
+            }
+        }
+
+        // <field name="obj" x="1"><field name="inner" y="#Child"/></field>: fields of the object that a field holds.
+        static void SetNested(object target, string name, XElement e, List<Action> links, Func<GameObject> root)
+        {
+            FieldInfo field = null;
+            for (Type t = target.GetType(); t != null && field == null; t = t.BaseType) field = t.GetField(name, Flags | BindingFlags.DeclaredOnly);
+            if (field == null) throw new InvalidDataException(target.GetType().Name + " has no field " + name);
+            object value = field.GetValue(target);
+            if (value == null)
+            {
+                value = Activator.CreateInstance(field.FieldType, true);
+                FillSerializable(value, 0);
+            }
+            SetFields(value, e, links, root);
+            field.SetValue(target, value);
         }
 
         static void Set(object target, string name, string text, IEnumerable<XElement> items, List<Action> links, Func<GameObject> root)
