@@ -142,6 +142,32 @@ public class PlayerMissionJobsTests
     }
 
     [Fact]
+    public void ADragOnTheAimingButtonTurnsTheSightsOffTheTargetAndBack()
+    {
+        Tap(GameInput.Buttons.Cover); // stand up
+        Engine.Frames(30);
+        HitRecorder target = TargetAhead();
+        target.transform.position = CameraRoot.ScreenCenterRay.GetPoint(30f); // a man's width, as far as the enemies stand
+        target.transform.localScale = Vector3.one * 0.5f;
+        GameObject scope = UnityEngine.Object.FindObjectOfType<HUDRoot>().transform.Find("HUD_Offset/HUD_Controller/ScopeButton").gameObject;
+        Tap(GameInput.Buttons.Fire);
+        Engine.Frames(30);
+        Assert.Single(target.Hits);
+
+        GameHost.Drag(scope, new Vector2(600f, 0f), 15); // the sights turn about 2 degrees at the default sensitivity
+        Engine.Frames(30);
+        Tap(GameInput.Buttons.Fire);
+        Engine.Frames(30);
+        Assert.Single(target.Hits);
+
+        GameHost.Drag(scope, new Vector2(-400f, 0f), 15); // shorter: the first drag, from the hip, turned the sights less
+        Engine.Frames(30);
+        Tap(GameInput.Buttons.Fire);
+        Engine.Frames(30);
+        Assert.Equal(2, target.Hits.Count);
+    }
+
+    [Fact]
     public void TheLastShotOfTheClipReloadsWithoutTheButton()
     {
         Tap(GameInput.Buttons.Cover);
@@ -185,6 +211,38 @@ public class PlayerMissionJobsTests
         Assert.Null(UnityEngine.Object.FindObjectOfType<InMissionStorePopup>());
     }
 
+    // An enemy's body on the enemies' layer, standing on the ground.
+    static HitRecorder EnemyAt(Vector3 position)
+    {
+        HitRecorder enemy = TargetAhead();
+        enemy.transform.position = position + Vector3.up * 0.5f;
+        enemy.transform.localScale = Vector3.one;
+        enemy.gameObject.layer = Const.EnemyLayer;
+        return enemy;
+    }
+
+    [Fact]
+    public void AThrownGrenadeLandsAndHurtsTheEnemiesInItsRadiusByItsDamage()
+    {
+        GameObject ground = new GameObject("Ground"); // the terrain, as the mission scene has it
+        BoxCollider box = ground.AddComponent<BoxCollider>();
+        box.center = new Vector3(0f, -0.5f, 0f);
+        box.size = new Vector3(1000f, 1f, 1000f);
+        Vector3 ahead = PlayerRoot.Position + Vector3.forward * 23f;
+        HitRecorder near = EnemyAt(ahead + Vector3.left * 1.5f);
+        HitRecorder next = EnemyAt(ahead + Vector3.right * 1.5f + Vector3.forward * 2f);
+        HitRecorder far = EnemyAt(ahead + Vector3.right * 15f);
+        PlayerGrenadeData grenade = Utils.FindPlayerGrenadeData();
+
+        Tap(GameInput.Buttons.ThrowGrenade);
+        Engine.Frames(150);
+        Assert.Equal(2, MainSingleton.PlayerData.GrenadesAmount);
+        Assert.Equal(grenade.Damage, Assert.Single(near.Hits).damage);
+        Assert.Equal(grenade.Damage, Assert.Single(next.Hits).damage);
+        Assert.Equal(WeaponType.GRENADE, near.Hits[0].weaponType);
+        Assert.Empty(far.Hits);
+    }
+
     [Fact]
     public void AStationaryGunAtTheVantagePointIsMannedAndFires()
     {
@@ -201,12 +259,16 @@ public class PlayerMissionJobsTests
         Assert.Same(gun, PlayerWeaponRoot.CurrentWeaponBehaviour);
 
         float clip = PlayerWeaponRoot.GetBulletsInClipCurWeapon();
+        HitRecorder enemy = EnemyAt(CameraRoot.ScreenCenterRay.GetPoint(20f) - Vector3.up * 0.5f);
         GameObject fire = UnityEngine.Object.FindObjectOfType<HUDRoot>().transform.Find("HUD_Offset/HUD_Controller/FireButton").gameObject;
         fire.SendMessage("OnPress", true); // the fire button held for a second
         Engine.Frames(30);
         fire.SendMessage("OnPress", false);
-        Engine.Frame();
+        Engine.Frames(10);
         Assert.True(PlayerWeaponRoot.GetBulletsInClipCurWeapon() < clip);
+        // its explosive rounds blow up at the enemy and hurt him by the gun's damage
+        Assert.NotEmpty(enemy.Hits);
+        Assert.Equal(turretData.Damage1, enemy.Hits[0].damage);
     }
 
     [Fact]
@@ -245,6 +307,25 @@ public class PlayerMissionJobsTests
         MainSingleton.PlayerData.GrenadesAmount = 1;
         Engine.Frame();
         Assert.Equal("1", hud.Find("GrenadeButton/FirstText").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void AMedkitHealsByItsConfiguredAmountAndIsKeptAtFullHealth()
+    {
+        MainSingleton.PlayerData.MedkitsAmount = 2;
+        Tap(GameInput.Buttons.Medkit); // at full health: nothing to heal, the medkit kept
+        Engine.Frames(2);
+        Assert.Equal(2, MainSingleton.PlayerData.MedkitsAmount);
+
+        Tap(GameInput.Buttons.Cover); // out of cover, where bullets hit
+        Engine.Frames(30);
+        HitPlayer(EnemyBullet(70f));
+        Engine.Frame();
+        Tap(GameInput.Buttons.Medkit);
+        Engine.Frames(2);
+        Assert.Equal(1, MainSingleton.PlayerData.MedkitsAmount);
+        Assert.Equal(0.3f + Utils.FindPlayerMedkitData().RestoreHealthAmount / 100f, PlayerRoot.HealthPercentage, 3);
+        Assert.Equal(50f, Utils.FindPlayerMedkitData().RestoreHealthAmount);
     }
 
     [Fact]
@@ -292,9 +373,13 @@ public class PlayerMissionJobsTests
             Assert.True(BulletCamera.Exists);
             Assert.True(Time.timeScale < 1f);
 
-            // the bullet reaches its target in slow motion; then the camera and the game's speed come back
-            for (int i = 0; i < 1200 && BulletCamera.Exists; i++) Engine.Frame();
+            // the bullet reaches its target in slow motion; the configured time after the hit (real time), the camera
+            // and the game's speed come back
+            for (int i = 0; i < 1200 && target.Hits.Count == 0; i++) Engine.Frame();
+            int framesAfterHit = 0;
+            for (; framesAfterHit < 1200 && BulletCamera.Exists; framesAfterHit++) Engine.Frame();
             Assert.False(BulletCamera.Exists);
+            Assert.InRange(framesAfterHit * Engine.FrameStep, 0f, SingletonAsset<BulletCameraConfiguration>.Instance.TimeAfterHit + 0.2f);
             Assert.Equal(1f, Time.timeScale);
             Assert.NotEmpty(target.Hits);
         }
