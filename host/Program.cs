@@ -183,7 +183,7 @@ static class Program
         foreach (Component c in t.GetComponents<Component>())
         {
             PropertyInfo p = c.GetType().GetProperty("text");
-            if (p != null && p.PropertyType == typeof(string)) text += " \"" + p.GetValue(c, null) + "\"";
+            if (p != null && p.PropertyType == typeof(string) && !(c is Behaviour && !((Behaviour)c).enabled)) text += " \"" + p.GetValue(c, null) + "\"";
         }
         int same = 0, place = 0;
         foreach (Transform c in Siblings(t.parent))

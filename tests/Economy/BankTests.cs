@@ -122,4 +122,20 @@ public class BankTests
         EconomyGame.Frames(200);
         Assert.Equal(hardBefore + 40, player.HardCurrency);
     }
+
+    [Fact]
+    public void TheBanksGoldLabelCountsUpToTheBalanceThatAPaidPurchaseBrings()
+    {
+        BankPopup.TryToOpen("home");
+        EconomyGame.Frames(2);
+        BankPopup bank = UnityEngine.Object.FindObjectOfType<BankPopup>();
+        // A pack tapped (the store answers unpaid), then a receipt that pays: its gold flies to the bank's label.
+        UICamera.Tap(UnityEngine.Object.FindObjectsOfType<IAPShopItemPlate>()[0].gameObject);
+        EconomyGame.Frames(5);
+        AInAppPurchase.TestDeliverReceipt("com.example.normandy.gold_small", ItemType.Managed);
+
+        Assert.True(GameHost.Until(() => NUIWindow.IsOpened<PurchaseSuccessPopup>(), 10));
+        Assert.True(GameHost.Until(() => !NUIWindow.IsOpened<PurchaseSuccessPopup>(), 600));
+        Assert.Equal(UIUtil.FormatHcCurrencyString(MainSingleton.PlayerData.HardCurrency, true), GameHost.Label(bank, "HCLabel").text);
+    }
 }

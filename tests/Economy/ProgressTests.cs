@@ -58,35 +58,25 @@ public class ProgressTests
     [Fact]
     public void EnergyIsSpentOnAMissionAndComesBackOnTheServerTimerUpToTheCap()
     {
-        bool turnedOn = PlayerHelper.Config.TurnOnEnergy;
-        PlayerHelper.Config.TurnOnEnergy = true;
-        try
-        {
-            EnergyManager energy = MainSingleton.EnergyManager;
-            energy.Init();
-            PlayerData player = MainSingleton.PlayerData;
-            int max = PlayerHelper.EnergyMax;
-            Assert.Equal(max, player.EnergySum);
-            MissionData mission = new MissionData();
-            mission.energyCost = 3;
+        EnergyManager energy = MainSingleton.EnergyManager;
+        PlayerData player = MainSingleton.PlayerData;
+        int max = PlayerHelper.EnergyMax;
+        Assert.Equal(max, player.EnergySum);
+        MissionData mission = new MissionData();
+        mission.energyCost = 3;
 
-            Assert.True(energy.IsEnoughEnergy(3));
-            energy.SpendEnergy(mission);
-            Assert.Equal(max - 3, player.EnergySum);
+        Assert.True(energy.IsEnoughEnergy(3));
+        energy.SpendEnergy(mission);
+        Assert.Equal(max - 3, player.EnergySum);
 
-            EconomyGame.At(EconomyGame.Start.AddSeconds(PlayerHelper.EnergyRegenPeriod + 1));
-            EconomyGame.Frames(1);
-            Assert.Equal(max - 3 + PlayerHelper.Config.EnergyRegenDelta, player.EnergySum);
+        EconomyGame.At(EconomyGame.Start.AddSeconds(PlayerHelper.EnergyRegenPeriod + 1));
+        EconomyGame.Frames(1);
+        Assert.Equal(max - 3 + PlayerHelper.Config.EnergyRegenDelta, player.EnergySum);
 
-            EconomyGame.At(EconomyGame.Start.AddDays(1));
-            EconomyGame.Frames(1);
-            Assert.Equal(max, player.EnergySum);
-            Assert.False(energy.IsEnoughEnergy(max + 1));
-        }
-        finally
-        {
-            PlayerHelper.Config.TurnOnEnergy = turnedOn;
-        }
+        EconomyGame.At(EconomyGame.Start.AddDays(1));
+        EconomyGame.Frames(1);
+        Assert.Equal(max, player.EnergySum);
+        Assert.False(energy.IsEnoughEnergy(max + 1));
     }
 
     [Fact]

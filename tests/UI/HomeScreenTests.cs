@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The home screen opens with its overlay, which shows the player's currencies (and energy, when the config turns it on); its settings button opens
+// The home screen opens with its overlay, which shows the player's currencies and energy; its settings button opens
 // the settings.
 public class HomeScreenTests
 {
@@ -11,6 +11,7 @@ public class HomeScreenTests
     public void HomeScreenShowsCurrencies()
     {
         MainSingleton.PlayerData.AddSoftCurrency(1500, PlayerData.SCSource.Cheats);
+        ServerTimeHelper.SetServerTime(TestProcess.ServerTime); // as the game server tells it
         HomeScreen home = MainSingleton.NUI.OpenHomeScreen();
         Engine.Frames(3);
 
@@ -20,9 +21,10 @@ public class HomeScreenTests
         PlayerData player = MainSingleton.PlayerData;
         Assert.Equal(UIUtil.FormatScCurrencyString(player.SoftCurrency), overlay.transform.Find("TopRightMenu/Stats/SCLabel").GetComponent<UILabel>().text);
         Assert.Equal(UIUtil.FormatHcCurrencyString(player.HardCurrency), overlay.hcLabel.text);
-        // Player.xml turns energy off: the overlay hides its energy block.
-        Assert.False(MainSingleton.EnergyManager.TurnOnEnergy);
-        Assert.False(overlay.transform.Find("TopMenu/Energy").gameObject.activeSelf);
+        // Player.xml turns energy on: the overlay shows its energy block.
+        Assert.True(MainSingleton.EnergyManager.TurnOnEnergy);
+        Assert.True(overlay.transform.Find("TopMenu/Energy").gameObject.activeSelf);
+        Assert.Equal(PlayerHelper.EnergyMax + "/" + PlayerHelper.EnergyMax, overlay.transform.Find("TopMenu/Energy/EnergyLabel").GetComponent<UILabel>().text);
     }
 
     [Fact]

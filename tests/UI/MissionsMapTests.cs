@@ -49,4 +49,22 @@ public class MissionsMapTests
         Assert.Equal(Zenmetor.Localization.Strings.GetStringFormat("COMPLETE ALL 5 STARS IN {0}", "R1 Normandy"),
             UIGame.Label(map, "Right/InfoPanel/Locked/RegionLockedInfoLabel").text);
     }
+
+    // A mission costs energy: with less than its cost, the battle button shows the energy window instead of the brief's start.
+    [Fact]
+    public void WithTooLittleEnergyTheBattleButtonShowsTheEnergyWindow()
+    {
+        ServerTimeHelper.SetServerTime(TestProcess.ServerTime); // as the game server tells it
+        MainSingleton.PlayerData.SpendEnergy(MainSingleton.PlayerData.EnergySum);
+        UIGame.Tap(MainSingleton.NUI.screen, "Bottom/AnimationBottom/Buttons/MissionsButton");
+        Assert.True(UIGame.Until(() => MainSingleton.NUI.screen is MissionsScreen, 60));
+
+        UIGame.Tap(MainSingleton.NUI.screen, "Right/InfoPanel/Unlocked/StartButton");
+        Assert.True(UIGame.Until(() => EnergyStatesPopup.IsOpened(), 60));
+
+        EnergyStatesPopup popup = Window<EnergyStatesPopup>();
+        Assert.Equal("INSUFFICIENT ENERGY", UIGame.Label(popup, "Forward/Title/TitleLabel").text);
+        Assert.StartsWith("MORE IN ", UIGame.Label(popup, "Forward/Title/SubTitle/TimerLabel").text);
+        Assert.Equal("maps", Application.loadedLevelName);
+    }
 }

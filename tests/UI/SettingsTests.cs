@@ -59,4 +59,23 @@ public class SettingsTests
         Assert.NotNull(info);
         Assert.StartsWith("Normandy", UIGame.Label(info, "SimpleScroll/Panel/Items/Label").text);
     }
+
+    [Fact]
+    public void SettingsOpenedAgainShowTheirControlsWithTheSavedValues()
+    {
+        SettingsPopup popup = MainSingleton.NUI.ShowSettingsPopup();
+        Engine.Frames(2);
+        UICamera.Tap(popup.GetComponentInChildren<UISettingsToggle>().gameObject);
+        UICamera.Tap(popup.transform.Find("CloseButton").gameObject);
+        Engine.Frame();
+
+        popup = MainSingleton.NUI.ShowSettingsPopup();
+        Engine.Frames(2);
+
+        Assert.Equal(3, popup.transform.Find("Forward/SettingsBlock/Settings").GetComponentsInChildren<UISimpleSlider>().Length);
+        UISettingsToggle toggle = popup.GetComponentInChildren<UISettingsToggle>();
+        Assert.False(toggle.toggle);
+        UICamera.Tap(toggle.gameObject);
+        Assert.True(LocalNotificationsManager.NotificationsEnable);
+    }
 }

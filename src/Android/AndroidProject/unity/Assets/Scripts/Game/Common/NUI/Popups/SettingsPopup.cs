@@ -199,7 +199,6 @@ public class SettingsPopup : BasePopup
 
 	void Start()
 	{
-		InitSettingsBlock();
 		bool isGame = LevelRoot.IsGameplayStarted;
 		if (isGame)
 		{
@@ -297,11 +296,13 @@ public class SettingsPopup : BasePopup
         }
 		_closeButton.onHover -= OnMagicButtonPress;
 		_onSave();
+		_onSave = _onCancel = _onActivate = () => {};
 	}
 
     protected override void OnActivate()
 	{
 		base.OnActivate();
+		InitSettingsBlock();
 		_closeButton.onHover += OnMagicButtonPress;
 	}
 
