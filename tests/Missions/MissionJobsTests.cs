@@ -130,6 +130,36 @@ public class MissionJobsTests
         Application.logMessageReceived -= onLog;
     }
 
+    // The region's heroic event (HeroicEvents.xml) puts its icon on the map once the server's time is known; the icon
+    // opens the event's popup, its mission plays as a heroic copy of its mission, and a win moves the event on.
+    [Fact]
+    public void AHeroicEventShowsOnTheMapAndItsMissionPlays()
+    {
+        ServerTimeHelper.SetServerTime(TestProcess.ServerTime); // as the game server tells it
+        Application.LoadLevel("maps");
+        MissionGame.Frames(60);
+        MissionsScreen screen = MainSingleton.NUI.OpenMissionsScreen();
+        MissionGame.Frames(5);
+
+        MapIcon icon = System.Array.Find(Object.FindObjectsOfType<MapIcon>(), i => i.missionClass == MissionClass.HEROIC_DAILY);
+        Assert.NotNull(icon);
+        MissionGame.Tap(icon.gameObject);
+        HeroicPopup popup = Object.FindObjectOfType<HeroicPopup>();
+        Assert.True(HeroicPopup.IsOpened());
+        Assert.Equal("HEROIC NORMANDY", Label(popup, "Title").text);
+        Assert.Single(popup.GetComponentsInChildren<HeroicPopupSlot>());
+        MissionGame.Tap(popup.transform.Find("CloseButton").gameObject);
+        Assert.False(HeroicPopup.IsOpened());
+
+        screen.ClickStartButton();
+        MissionGame.TapUntilFighting(600);
+        Assert.Equal("heroic_normandy", LevelRoot.Instance.LoadedMissionData.HeroicEventId);
+        Assert.Equal(MissionClass.HEROIC_DAILY, LevelRoot.Instance.LoadedMissionData.Class);
+        MissionGame.KillEnemies(2, 600);
+        Assert.True(MissionGame.Until(() => FinalPopup() != null, 600));
+        Assert.Equal(1, MainSingleton.LevelProgression.GetHeroicEventProgress(0));
+    }
+
     [Fact]
     public void RunningOutOfTimeOpensTheFinalPopupAsFailed()
     {
