@@ -169,6 +169,33 @@ public class DynamicContentTests : IDisposable
         Assert.True(File.Exists(Path.Combine(bundles, "index_1_data.unity3d")));
     }
 
+    // The second region's pack is not on the device: its map offers the download, which RegionDownloadPopup runs; the
+    // pack is loaded and the region is ready.
+    [Fact]
+    public void TheSecondRegionsPackIsDownloadedThroughItsWindowAndLoaded()
+    {
+        GameHost.NewPlayer();
+        ContentLayout.host = _server.Url;
+        Update();
+        Application.LoadLevel("maps");
+        Assert.True(GameHost.Until(() => MainSingleton.NUI.screen is HomeScreen, 300));
+        GameHost.Tap(MainSingleton.NUI.screen, "Bottom/AnimationBottom/Buttons/MissionsButton");
+        Assert.True(GameHost.Until(() => MainSingleton.NUI.screen is MissionsScreen, 60));
+        MissionsScreen map = (MissionsScreen)MainSingleton.NUI.screen;
+        GameHost.Tap(map, "Up/RegionPanel/Switch/NextButton");
+        Transform preload = map.transform.Find("Right/InfoPanel/Locked/PreloadButton");
+        Assert.True(preload.gameObject.activeInHierarchy);
+
+        GameHost.Tap(preload.gameObject);
+        Assert.True(RegionDownloadPopup.IsOpened());
+        RunUntil(() => !RegionDownloadPopup.IsOpened());
+
+        Assert.Contains("GET /live/android/packs/v1/region2_data.unity3d", string.Join("\n", _server.Requests));
+        Assert.Equal("region 2", ResourcesManager.Load<TextAsset>("Assets/Configs/XML/Regions/Region2.txt").text);
+        Assert.True(Singleton<RegionsHelper>.Instance.GetRegionByIndex(1).ArePacksForRegionReadyOrLoaded());
+        Assert.False(preload.gameObject.activeInHierarchy);
+    }
+
     [Fact]
     public void BackgroundCheckEveryThirtySecondsSeesAnObsoleteVersion()
     {
