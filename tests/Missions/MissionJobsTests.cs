@@ -131,7 +131,8 @@ public class MissionJobsTests
     }
 
     // The region's heroic event (HeroicEvents.xml) puts its icon on the map once the server's time is known; the icon
-    // opens the event's popup, its mission plays as a heroic copy of its mission, and a win moves the event on.
+    // opens the event's popup, its mission plays as a heroic copy of its mission (its start spending its energy), and a
+    // win moves the event on.
     [Fact]
     public void AHeroicEventShowsOnTheMapAndItsMissionPlays()
     {
@@ -155,6 +156,8 @@ public class MissionJobsTests
         MissionGame.TapUntilFighting(600);
         Assert.Equal("heroic_normandy", LevelRoot.Instance.LoadedMissionData.HeroicEventId);
         Assert.Equal(MissionClass.HEROIC_DAILY, LevelRoot.Instance.LoadedMissionData.Class);
+        // its start spent the heroic mission's energy
+        Assert.Equal(PlayerHelper.EnergyMax - 1, MainSingleton.PlayerData.EnergySum);
         MissionGame.KillEnemies(2, 600);
         Assert.True(MissionGame.Until(() => FinalPopup() != null, 600));
         Assert.Equal(1, MainSingleton.LevelProgression.GetHeroicEventProgress(0));
