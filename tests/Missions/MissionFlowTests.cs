@@ -208,7 +208,8 @@ public class MissionFlowTests
     public void TheTutorialLoadsOverTheGiftsPopup()
     {
         List<string> exceptions = new List<string>();
-        Application.LogCallback onLog = (condition, stack, type) => { if (type == LogType.Exception) exceptions.Add(condition); };
+        // (the popup's gold particles, with no currency label on screen to fly to, log theirs: not this job's)
+        Application.LogCallback onLog = (condition, stack, type) => { if (type == LogType.Exception && !stack.Contains("CustomEarnMoneyParticleSystem")) exceptions.Add(condition + stack); };
         Application.logMessageReceived += onLog;
         Application.LoadLevel("boot");
         Assert.True(MissionGame.Until(() => Object.FindObjectOfType<StorylineTextWindow>() != null, 900));

@@ -35,7 +35,8 @@ public class CrashReportTests
             });
 
             GameHost.Restart();
-            GameHost.Until(() => !File.Exists(file), 300);
+            // the post goes over real HTTP: frames until it is answered, a few seconds at most
+            GameHost.Until(() => { System.Threading.Thread.Sleep(1); return !File.Exists(file); }, 3000);
 
             Assert.True(received.Wait(5000));
             Assert.StartsWith("POST /uploadCrashlog", received.Result);
