@@ -1,0 +1,66 @@
+using UnityEngine;
+using Xunit;
+
+// What a won mission leaves for the map: the Cutscene mission's reward item (a bronze box) shows in the payout window
+// on the way back, whose VIEW opens the shop on the box; KillN's offer shows the springfield at its price.
+public class MissionRewardTests
+{
+    public MissionRewardTests()
+    {
+        MissionGame.NewPlayer();
+        // a player past the tutorial who has been on the map (its time offers shown), as the host's user
+        GameStatistic.SetValue(GameStatistic.TUTORIAL_SHOP_COMPLETE, 1);
+        TutorialRoot.Save(GameStatistic.TUTORIAL_SHOP_COMPLETE);
+        Application.LoadLevel("maps");
+        Assert.True(MissionGame.Until(() => MainSingleton.NUI.screen is HomeScreen, 600));
+    }
+
+    static T Window<T>() where T : NUIWindow
+    {
+        return MainSingleton.NUI.windowManager.FindActiveWindowOfType<T>();
+    }
+
+    static void WinAndReturnToTheMap(string missionName, int kills)
+    {
+        MissionGame.Mission(missionName).StartMission();
+        MissionGame.TapUntilFighting(600);
+        MissionGame.Frames(2);
+        if (kills > 0) MissionGame.KillEnemies(kills, 600);
+        Assert.True(MissionGame.Until(() => Object.FindObjectOfType<MissionFinalPopup>() != null, 3000));
+        MissionGame.Tap(Object.FindObjectOfType<MissionFinalPopup>(), "All/Base/ContinueButtonWin");
+        Assert.True(MissionGame.Until(() => Application.loadedLevelName == "maps", 600));
+    }
+
+    [Fact]
+    public void AMissionsRewardBoxShowsInThePayoutWindowAndViewOpensItInTheShop()
+    {
+        WinAndReturnToTheMap("Cutscene", 0);
+
+        Assert.True(MissionGame.Until(() => Window<MysteryBoxPayoutPopup>() != null, 1200));
+        MysteryBoxPayoutPopup payout = Window<MysteryBoxPayoutPopup>();
+        Assert.Equal("BRONZE BOX", MissionGame.Label(payout, "NameLabel").text);
+        Assert.Equal(1, MainSingleton.PlayerData.GetMysteryBoxSpinCount("box_bronze_reward"));
+
+        MissionGame.Tap(payout, "ViewButton");
+
+        Assert.True(MissionGame.Until(() => MainSingleton.NUI.screen is ShopScreen, 300));
+        ShopScreen shop = (ShopScreen)MainSingleton.NUI.screen;
+        Assert.Equal("box_bronze", ShopScreen.lastItemId);
+        Assert.Equal("BRONZE BOX", MissionGame.Label(shop, "Items/AnimationBottom/List/Grid/MysteryBoxShopItemPlate/Panel2/Name").text);
+    }
+
+    [Fact]
+    public void AnOfferTiedToAMissionShowsItsWeaponAfterIt()
+    {
+        WinAndReturnToTheMap("KillN", 2);
+
+        Assert.True(MissionGame.Until(() => Window<UpsalePopup>() != null, 1200));
+        UpsalePopup upsale = Window<UpsalePopup>();
+        Assert.Equal("SPRINGFIELD", MissionGame.Label(upsale, "All/WeaponPanel/WeaponName").text);
+        Assert.Equal("BUY", MissionGame.Label(upsale, "All/Button2/Label1").text);
+
+        MissionGame.Tap(upsale, "All/Button1");
+
+        Assert.True(MissionGame.Until(() => MainSingleton.NUI.screen is ShopScreen, 300));
+    }
+}
