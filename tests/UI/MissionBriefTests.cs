@@ -36,4 +36,26 @@ public class MissionBriefTests
         UIGame.Tap(popup, "Buttons/Store");
         Assert.True(UIGame.Until(() => MainSingleton.NUI.screen is ShopScreen, 120));
     }
+
+    // A mission with a trial weapon shows it before the battle; its Battle starts the mission with that weapon.
+    [Fact]
+    public void AMissionsTrialWeaponIsShownAndItsBattleStartsTheMission()
+    {
+        MainSingleton.LevelProgression.AddLevelToList("KillN");
+        UIGame.Tap(MainSingleton.NUI.screen, "Bottom/AnimationBottom/Buttons/MissionsButton");
+        Assert.True(UIGame.Until(() => MainSingleton.NUI.screen is MissionsScreen, 60));
+        MissionsScreen map = (MissionsScreen)MainSingleton.NUI.screen;
+        map.SelectMission(MissionClass.LADDER, WeaponType.RIFLE);
+
+        UIGame.Tap(map, "Right/InfoPanel/Unlocked/StartButton");
+        UIGame.Frames(10);
+
+        TrialWeaponPopup popup = MainSingleton.NUI.windowManager.FindActiveWindowOfType<TrialWeaponPopup>();
+        Assert.NotNull(popup);
+        Assert.Contains("SPRINGFIELD", UIGame.Label(popup, "All/Title").text);
+        Assert.Equal(Zenmetor.Localization.Strings.GetString("IDS_TRIAL_SPRINGFIELD"), UIGame.Label(popup, "All/Text").text);
+        UIGame.Tap(popup, "All/Button");
+        MissionGame.TapUntilFighting(600);
+        Assert.Equal("KillAll", LevelRoot.Instance.LoadedMissionData.MissionName);
+    }
 }

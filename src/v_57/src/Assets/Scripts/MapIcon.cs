@@ -49,7 +49,7 @@ public class TrialWeaponPopup : NUIPopup {
       _text.text = weaponData.Purchased ? Strings.GetString("Time to put your spec op weapon into action!") : desc;
 
       _button.onClick = () => {
-         if (_button.GetCurrentStyle() == UIMainButton.Style.Positive) {
+         if (_button.GetCurrentStyle() != UIMainButton.Style.Downloading) {
             _onButtonAction();
             Close();
          }
