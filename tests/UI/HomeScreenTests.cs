@@ -50,6 +50,7 @@ public class HomeScreenTests
     {
         MainSingleton.NUI.OpenHomeScreen();
         Engine.Frames(3);
+        UIGame.Tap(MainSingleton.NUI.windowManager.FindActiveWindowOfType<VIPEventLaunchPopup>(), "All/CloseButton"); // the VIP event's start, shown first
 
         PressBack();
         InfoPopup question = MainSingleton.NUI.windowManager.FindActiveWindowOfType<InfoPopup>();
