@@ -71,4 +71,34 @@ public class MysteryBoxTests
         foreach (MysteryBoxPartShopItem part in parts)
             Assert.InRange(drawn[part.id] / (float)draws, part.RewardWeight / total - 0.03f, part.RewardWeight / total + 0.03f);
     }
+
+    // SPIN X10 draws ten parts for ten times the price; CLAIM pays them all.
+    [Fact]
+    public void TenSpinsPayTenPartsForTenTimesThePrice()
+    {
+        PlayerData player = MainSingleton.PlayerData;
+        player.AddHardCurrency(200, PlayerData.HCSource.Cheats);
+        int gold = player.HardCurrency, cash = player.SoftCurrency;
+        ShopScreen shop = OpenMysteryBoxes();
+        UIGame.Tap(shop, "Items/AnimationBottom/List/Grid/MysteryBoxShopItemPlate");
+        UIGame.Frames(10);
+
+        UIGame.Tap(shop, "LuckyWheel/Bottom/Right/SpinFiveTimesButton");
+        UIMainButton claim = null;
+        UIGame.Until(() => (claim = System.Array.Find(shop.GetComponentsInChildren<UIMainButton>(), b => b.label1.text == "CLAIM")) != null, 600);
+        Assert.NotNull(claim);
+        MysteryBoxItem[] drawn = shop.transform.Find("LuckyWheel/Items/List/Tree").GetComponentsInChildren<MysteryBoxItem>();
+        UIGame.Tap(claim.gameObject);
+        UIGame.Until(() => System.Array.TrueForAll(drawn, item => item == null || item.IsRewardReceived()), 1200);
+
+        Assert.Equal(10, drawn.Length);
+        int paidGold = 0, paidCash = 0;
+        foreach (MysteryBoxItem item in drawn)
+        {
+            if (item.itemData.RewardType == RewardType.HC) paidGold += item.itemData.RewardAmount;
+            if (item.itemData.RewardType == RewardType.SC) paidCash += item.itemData.RewardAmount;
+        }
+        Assert.Equal(gold - 200 + paidGold, player.HardCurrency);
+        Assert.Equal(cash + paidCash + 2000, player.SoftCurrency); // + the VIP event's first tier, 50 gold spent
+    }
 }
