@@ -58,4 +58,27 @@ public class MissionBriefTests
         MissionGame.TapUntilFighting(600);
         Assert.Equal("KillAll", LevelRoot.Instance.LoadedMissionData.MissionName);
     }
+
+    // A ladder mission harder than the player's weapon (Escape: 30 points, the Thompson 25) warns before the battle;
+    // PROCEED WITH CAUTION starts it.
+    [Fact]
+    public void ALadderHarderThanTheWeaponWarnsAndProceedStartsIt()
+    {
+        MainSingleton.LevelProgression.AddLevelToList("Timer");
+        UIGame.Tap(MainSingleton.NUI.screen, "Bottom/AnimationBottom/Buttons/MissionsButton");
+        Assert.True(UIGame.Until(() => MainSingleton.NUI.screen is MissionsScreen, 60));
+        MissionsScreen map = (MissionsScreen)MainSingleton.NUI.screen;
+        map.SelectMission(MissionClass.LADDER, WeaponType.MACHINE_GUN);
+
+        UIGame.Tap(map, "Right/InfoPanel/Unlocked/StartButton");
+        UIGame.Frames(10);
+
+        RequirementWeaponPowerPopup popup = MainSingleton.NUI.windowManager.FindActiveWindowOfType<RequirementWeaponPowerPopup>();
+        Assert.NotNull(popup);
+        Assert.Contains("DIFFICULT", UIGame.Label(popup, "PopupTitle/Label").text);
+        Assert.Contains("30", popup.GetComponentInChildren<UIRequirementWeaponInfoBlock>().transform.Find("TextLabel").GetComponent<UILabel>().text);
+        UIGame.Tap(popup, "Buttons/ProceedWithCaution");
+        MissionGame.TapUntilFighting(600);
+        Assert.Equal("Escape", LevelRoot.Instance.LoadedMissionData.MissionName);
+    }
 }
