@@ -8,16 +8,21 @@ public class MissionRewardTests
     public MissionRewardTests()
     {
         MissionGame.NewPlayer();
-        // a player past the tutorial who has been on the map (its time offers shown), as the host's user
+        // a player past the tutorial who has been on the map (its time offers and the VIP event's start shown), as the
+        // host's user
         GameStatistic.SetValue(GameStatistic.TUTORIAL_SHOP_COMPLETE, 1);
         TutorialRoot.Save(GameStatistic.TUTORIAL_SHOP_COMPLETE);
         Application.LoadLevel("maps");
         Assert.True(MissionGame.Until(() => MainSingleton.NUI.screen is HomeScreen, 600));
+        Assert.True(MissionGame.Until(() => Window<VIPEventLaunchPopup>() != null, 600));
+        MissionGame.Tap(Window<VIPEventLaunchPopup>(), "All/CloseButton");
     }
 
+    // The window of the type once it shows (a window opened on the way back waits under the loading window).
     static T Window<T>() where T : NUIWindow
     {
-        return MainSingleton.NUI.windowManager.FindActiveWindowOfType<T>();
+        T window = MainSingleton.NUI.windowManager.FindActiveWindowOfType<T>();
+        return window != null && window.gameObject.activeInHierarchy ? window : null;
     }
 
     static void WinAndReturnToTheMap(string missionName, int kills)
