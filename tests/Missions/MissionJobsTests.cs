@@ -248,4 +248,37 @@ public class MissionJobsTests
         MissionGame.Frames(5);
         Assert.NotNull(Object.FindObjectOfType<StorylineTextWindow>());
     }
+
+    // The map's stationary-gun ladder (MapIcons.xml) plays its mission on the blocking whose white box makes the gun
+    // of the mission's weapon type: the player moves to the gun's vantage point, takes the gun, and its bullets hurt
+    // the enemies by its damage.
+    [Fact]
+    public void TheStationaryGunMissionGivesThePlayerTheGunThatHurtsByItsDamage()
+    {
+        Application.LoadLevel("maps");
+        MissionGame.Frames(60);
+        MissionsScreen screen = MainSingleton.NUI.OpenMissionsScreen();
+        MissionGame.Frames(5);
+        MissionGame.Tap(System.Array.Find(Object.FindObjectsOfType<MapIcon>(), i => i.weaponType == WeaponType.STATIONARY_BROWING).gameObject);
+        MissionGame.Tap(screen, "Right/InfoPanel/Unlocked/StartButton");
+        MissionGame.TapUntilFighting(600);
+        Assert.Equal("StationaryBrowning", LevelRoot.Instance.LoadedMissionData.MissionName);
+        Assert.True(MissionGame.Until(() => MissionGame.LivingEnemies().Count == 3, 600));
+        foreach (AIBehaviour enemy in MissionGame.LivingEnemies())
+            enemy.GetComponentInChildren<Collider>().transform.root.gameObject.AddComponent<PlayerMissionJobsTests.HitRecorder>();
+
+        Transform hud = HUD_Controller.Instance.transform;
+        MissionGame.Tap(hud.Find("MoveRightButton").gameObject);
+        MissionGame.Frames(120);
+        StationaryGun gun = ((Blocking)LevelRoot.CurrentBlocking).VantagePoints[1].PlacedStationaryGun;
+        Assert.Same(gun, PlayerWeaponRoot.CurrentWeaponBehaviour);
+        Assert.Equal(WeaponType.STATIONARY_BROWING, gun.WeaponType);
+        MissionGame.Drag(hud.Find("FireButton").gameObject, Vector2.zero, 60);
+
+        var hits = new System.Collections.Generic.List<HitDescriptor>();
+        foreach (PlayerMissionJobsTests.HitRecorder recorder in Object.FindObjectsOfType<PlayerMissionJobsTests.HitRecorder>())
+            hits.AddRange(recorder.Hits);
+        Assert.NotEmpty(hits);
+        Assert.All(hits, h => Assert.Equal(Singleton<WeaponManager>.Instance.GetWeaponById("M1Garand").Damage1, h.damage));
+    }
 }
