@@ -135,7 +135,7 @@ static class Program
 
     static void Tap(string path)
     {
-        GameObject go = path.Contains("[") ? FindIndexed(path) : GameObject.Find(path);
+        GameObject go = Find(path);
         if (go == null)
         {
             Console.WriteLine("host: nothing to tap at " + path);
@@ -158,7 +158,7 @@ static class Program
         float dx = float.Parse(words[words.Length - numbers], System.Globalization.CultureInfo.InvariantCulture);
         float dy = float.Parse(words[words.Length - numbers + 1], System.Globalization.CultureInfo.InvariantCulture);
         int frames = numbers == 3 ? Math.Max(1, int.Parse(words[words.Length - 1])) : 10;
-        GameObject go = path.Contains("[") ? FindIndexed(path) : GameObject.Find(path);
+        GameObject go = Find(path);
         if (go == null)
         {
             Console.WriteLine("host: nothing to drag at " + path);
@@ -172,6 +172,11 @@ static class Program
         }
         UICamera.Release();
         Engine.Frame();
+    }
+
+    static GameObject Find(string path)
+    {
+        return path.Contains("[") ? FindIndexed(path) : GameObject.Find(path);
     }
 
     // A path whose names may carry the place among same-named siblings, as `screen` prints it: A/B[2]/C.

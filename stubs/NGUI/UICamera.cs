@@ -77,21 +77,10 @@ public class UICamera : MonoBehaviour
     // move; the generic event handler receives a copy of each.
     public static void Tap(GameObject target)
     {
-        if (target == null || !target.activeInHierarchy) return;
-        UICamera cam = FindCameraForLayer(target.layer) ?? eventHandler;
-        currentCamera = cam != null ? cam.cachedCamera : null;
-        Vector2 pos = ScreenPoint(target);
-        MouseOrTouch touch = new MouseOrTouch { pos = pos, lastPos = pos, pressedCam = currentCamera, current = target, pressed = target, clickTime = Time.unscaledTime };
-        currentTouchID = 0;
-        currentTouch = touch;
-        lastTouchPosition = pos;
-        hoveredObject = target;
-        Notify(target, "OnPress", true);
-        selectedObject = target;
-        Notify(target, "OnPress", false);
-        if (touch.clickNotification != ClickNotification.None) Notify(target, "OnClick", null);
-        currentTouch = null;
-        currentTouchID = -1;
+        MouseOrTouch held = s_held; // a finger held elsewhere stays down
+        Press(target);
+        Release();
+        s_held = held;
     }
 
     // A finger goes down on the object and stays: OnPress(true).

@@ -113,12 +113,7 @@ public class IAPProcessor : SingletonSpawningMonoBehaviour<IAPProcessor>
 
 	public void OnTransactionCompleted(string productId, int quantity, string transactionId, string receipt)
 	{
-		if (ZenmetorOnHandler.ValidateIAPs)
-		{
-			Validate(productId, transactionId, receipt, delegate { DeliverTransaction(productId, quantity, transactionId); });
-			return;
-		}
-		DeliverTransaction(productId, quantity, transactionId);
+		DeliverWhenValid(productId, transactionId, receipt, delegate { DeliverTransaction(productId, quantity, transactionId); });
 	}
 
 	private void DeliverTransaction(string productId, int quantity, string transactionId)
@@ -140,12 +135,7 @@ public class IAPProcessor : SingletonSpawningMonoBehaviour<IAPProcessor>
 
 	public void OnSubscriptionCompleted(string productId, int quantity, string transactionId, string receipt)
 	{
-		if (ZenmetorOnHandler.ValidateIAPs)
-		{
-			Validate(productId, transactionId, receipt, delegate { DeliverSubscription(productId, transactionId); });
-			return;
-		}
-		DeliverSubscription(productId, transactionId);
+		DeliverWhenValid(productId, transactionId, receipt, delegate { DeliverSubscription(productId, transactionId); });
 	}
 
 	private void DeliverSubscription(string productId, string transactionId)
@@ -165,10 +155,16 @@ public class IAPProcessor : SingletonSpawningMonoBehaviour<IAPProcessor>
 		onTransactionCompleted(productId);
 	}
 
-	// The purchase stays started until the game server answers; a refused receipt ends it at the store, one that
-	// could not be validated stays with the store (it comes again), and either way the purchase fails, nothing given.
-	private void Validate(string productId, string transactionId, string receipt, Action deliver)
+	// Delivers at once while ZenmetorOnHandler.ValidateIAPs is off. Else the purchase stays started until the game server
+	// answers; a refused receipt ends it at the store, one that could not be validated stays with the store (it comes
+	// again), and either way the purchase fails, nothing given.
+	private void DeliverWhenValid(string productId, string transactionId, string receipt, Action deliver)
 	{
+		if (!ZenmetorOnHandler.ValidateIAPs)
+		{
+			deliver();
+			return;
+		}
 		ZenmetorOnHandler.IAPValidationLogger.I.Info(() => "Validating " + productId + " (" + transactionId + ")");
 		GameAnalytics.IAPValidationStarted(productId, transactionId);
 		ValidateIAPAction action = new ValidateIAPAction(productId, receipt);
