@@ -61,7 +61,7 @@ public static class TestProcess
         {
             typeof(KontagentAnalytics), typeof(ZenmetorAnalytics), typeof(Boot), typeof(GameStatistic), typeof(Loading),
             typeof(HomeScreen), typeof(MissionsScreen), typeof(MapFlowScript), typeof(BaseHomeScreen), typeof(Storyline),
-            typeof(AnnoyingPopupsHelper), typeof(BankPopup), typeof(AndroidUtils), typeof(BackKeyManager),
+            typeof(AnnoyingPopupsHelper), typeof(BankPopup), typeof(IAPProcessor), typeof(AndroidUtils), typeof(BackKeyManager),
             typeof(Zenmetor.Platform.Events), typeof(PlayerBehaviourTrigger), typeof(BaseQualitySettings),
             typeof(NormandyQualityRenderSettings), typeof(AndroidQualitySettings),
             typeof(Boot).Assembly.GetType("Normandy.Player.PlayerBehaviour_Main"),

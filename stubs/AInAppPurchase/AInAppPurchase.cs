@@ -62,6 +62,12 @@ namespace Zenmetor.Plugins.AInAppPurchase
             }
         }
 
+        // The application is gone (its receiver with it): the answers it was waiting for never come.
+        internal static void DropAnswers()
+        {
+            s_answers.Clear();
+        }
+
         static void Answer(Action answer)
         {
             Init();
@@ -82,6 +88,11 @@ namespace Zenmetor.Plugins.AInAppPurchase
         void Update()
         {
             AInAppPurchase.DeliverAnswers();
+        }
+
+        void OnDestroy()
+        {
+            AInAppPurchase.DropAnswers();
         }
     }
 }
