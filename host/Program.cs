@@ -103,7 +103,7 @@ static class Program
     static void StartGameServer()
     {
         if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("NORMANDY_GAME_SERVER"))) return;
-        GameServer.EdgeServer server = new GameServer.EdgeServer();
+        GameServer.EdgeServer server = new GameServer.EdgeServer { StateFile = Path.Combine(Application.runFolder, "gameserver.json") };
         server.Start();
         Environment.SetEnvironmentVariable("NORMANDY_GAME_SERVER", server.Address);
         Console.WriteLine("host: game server stand-in on " + server.Address);

@@ -1,7 +1,11 @@
 // Part of the stand-in for the game server (the Gluon edge), written from the game's callers: players and their
 // logins (device, session, email, Facebook), time, the attributes the gift is kept in, and the receipt validator.
+// The players, their sessions and attributes are kept in StateFile (JSON) across starts, where one is given.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using System.Text.Json.Serialization;
 using zenmetor.Gluon;
 
 namespace GameServer
@@ -11,13 +15,51 @@ namespace GameServer
         class Player
         {
             public string id, loginId, password, nickName, email, emailPassword, facebookId;
-            public readonly Dictionary<string, object> attributes = new Dictionary<string, object>();
-            public PlayerInfo Info { get { return new PlayerInfo(id, nickName); } }
+            public Dictionary<string, object> attributes = new Dictionary<string, object>();
+            [JsonIgnore] public PlayerInfo Info { get { return new PlayerInfo(id, nickName); } }
         }
 
         readonly Dictionary<string, Player> _players = new Dictionary<string, Player>();
         readonly Dictionary<string, string> _sessions = new Dictionary<string, string>();
         int _nextPlayer = 1000;
+
+        /// <summary>The file that keeps the players, their sessions and attributes across starts; none: in memory only.</summary>
+        public string StateFile { get; set; }
+
+        class State
+        {
+            public Dictionary<string, Player> players;
+            public Dictionary<string, string> sessions;
+            public int nextPlayer;
+        }
+
+        static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true };
+
+        void Load()
+        {
+            if (StateFile == null || !File.Exists(StateFile)) return;
+            State state = JsonSerializer.Deserialize<State>(File.ReadAllText(StateFile), Json);
+            foreach (Player player in state.players.Values)
+            {
+                foreach (string name in new List<string>(player.attributes.Keys)) player.attributes[name] = Plain((JsonElement)player.attributes[name]);
+                _players[player.id] = player;
+            }
+            foreach (KeyValuePair<string, string> session in state.sessions) _sessions[session.Key] = session.Value;
+            _nextPlayer = state.nextPlayer;
+        }
+
+        void Save()
+        {
+            if (StateFile != null) File.WriteAllText(StateFile, JsonSerializer.Serialize(new State { players = _players, sessions = _sessions, nextPlayer = _nextPlayer }, Json));
+        }
+
+        // An attribute's value as it was set (a number or a text), not as the JSON reader holds it.
+        static object Plain(JsonElement value)
+        {
+            int number;
+            if (value.ValueKind == JsonValueKind.Number) return value.TryGetInt32(out number) ? (object)number : value.GetDouble();
+            return value.ValueKind == JsonValueKind.String ? value.GetString() : value.GetRawText();
+        }
 
         Player FindPlayer(string playerId)
         {
@@ -39,6 +81,7 @@ namespace GameServer
             player.nickName = "Soldier" + player.id.Substring(1);
             if (NewPlayerGift > 0) player.attributes["player_hc_gift"] = NewPlayerGift;
             _players[player.id] = player;
+            Console.WriteLine("game server: new player " + player.id);
             return player;
         }
 
@@ -76,6 +119,7 @@ namespace GameServer
             string playerId;
             if (r.sessionId == null || !_sessions.TryGetValue(r.sessionId, out playerId)) return Fail<AuthenticateSessionResponse>(ErrorType.INVALID_SESSION, "Unknown session");
             Player player = FindPlayer(playerId);
+            Console.WriteLine("game server: player " + player.id + " logs in by session");
             return new AuthenticateSessionResponse { loginId = r.loginId, playerInfo = player.Info, session = LogIn(peer, player), expireTime = Expiry };
         }
 

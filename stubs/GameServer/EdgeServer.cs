@@ -1,8 +1,8 @@
 // Part of the stand-in for the game server (the Gluon edge), written from the game's callers: a TCP server on
 // 127.0.0.1 that reads the client's frames (message code + BSON, EdgeConnection's format) and answers each request
 // with its paired response type: the requests that the game sends (logins, time, the gift's attributes, catalog,
-// calendar, receipt validation), its players kept in memory; any other request gets an error. Point the game at it
-// with NORMANDY_GAME_SERVER=127.0.0.1:<Port>.
+// calendar, receipt validation), its players kept in memory and in StateFile if one is given; any other request gets
+// an error. Point the game at it with NORMANDY_GAME_SERVER=127.0.0.1:<Port>.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,6 +48,7 @@ namespace GameServer
 
         public void Start(int port = 0)
         {
+            Load();
             _listener = new TcpListener(IPAddress.Loopback, port);
             _listener.Start();
             Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
@@ -75,6 +76,7 @@ namespace GameServer
                 Player player = FindPlayer(playerId);
                 if (player == null) throw new ArgumentException("No player " + playerId);
                 player.attributes[name] = value;
+                Save();
             }
         }
 
@@ -120,7 +122,11 @@ namespace GameServer
                     }
                     AbstractGluonMessage request = (AbstractGluonMessage)ToType(type, EdgeConnection.Decode(null, document));
                     AbstractGluonResponseMessage response;
-                    lock (_lock) response = Answer(peer, request);
+                    lock (_lock)
+                    {
+                        response = Answer(peer, request);
+                        Save();
+                    }
                     response.passthrough = request.passthrough;
                     Send(peer, response);
                 }

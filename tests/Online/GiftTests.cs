@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Threading;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -37,5 +39,32 @@ public class GiftTests
         {
             Online.Server.NewPlayerGift = 0;
         }
+    }
+
+    // The host's game server keeps its players, sessions and attributes in the run folder: after a restart of both, the
+    // game logs back in by its session as the same player and is paid the gift that was set for it meanwhile.
+    [Fact]
+    public void ARestartLogsBackInToTheSamePlayerAndItsGiftKeptByTheServer()
+    {
+        TestProcess.Install("restart");
+        EdgeServer server = new EdgeServer { StateFile = Path.Combine(Application.runFolder, "gameserver.json") };
+        server.Start();
+        Environment.SetEnvironmentVariable("NORMANDY_GAME_SERVER", server.Address);
+        SystemInfo.deviceUniqueIdentifier = "device-" + Guid.NewGuid().ToString("N");
+        MainSingleton.Get();
+        Assert.True(Until(() => ZenmetorOnHandler.PlayerId != ""));
+        string playerId = ZenmetorOnHandler.PlayerId;
+        int hardBefore = MainSingleton.PlayerData.HardCurrency;
+
+        TestProcess.Restart();
+        server.SetPlayerAttribute(playerId, "player_hc_gift", 30);
+        server.Stop();
+        server = new EdgeServer { StateFile = server.StateFile };
+        server.Start();
+        Environment.SetEnvironmentVariable("NORMANDY_GAME_SERVER", server.Address);
+        MainSingleton.Get();
+        Assert.True(Until(() => MainSingleton.PlayerData.HardCurrency == hardBefore + 30));
+        Assert.Equal(playerId, ZenmetorOnHandler.PlayerId);
+        server.Stop();
     }
 }
