@@ -160,9 +160,13 @@ public class MissionFlowTests
     [Fact]
     public void AWonMissionCarriesItsIdToAnalyticsAndTheSave()
     {
+        UnityEngine.Object.DestroyImmediate(new GameObject("Boot").AddComponent<Boot>().gameObject); // its Awake starts the analytics
+        ServiceLog.Clear();
         StartAndFight("KillN");
         string id = GameAnalytics.KontagentMissionID(MissionGame.Mission("KillN"));
         Assert.NotEqual("", id);
+        // the "gameplay" navigation names the mission being loaded
+        Assert.Contains(ServiceLog.Entries, e => e.Contains("st2=NAVIGATION") && e.Contains("destination=gameplay") && e.Contains("last_pve=" + id + ","));
 
         MissionGame.KillEnemies(2, 600);
         Assert.True(MissionGame.Until(() => Object.FindObjectOfType<MissionFinalPopup>() != null, 600));

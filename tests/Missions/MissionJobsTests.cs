@@ -131,8 +131,8 @@ public class MissionJobsTests
     }
 
     // The region's heroic event (HeroicEvents.xml) puts its icon on the map once the server's time is known; the icon
-    // opens the event's popup, its mission plays as a heroic copy of its mission (its start spending its energy), and a
-    // win moves the event on.
+    // opens the event's popup (its rules on their first page), its mission plays as a heroic copy of its mission (its
+    // start spending its energy), and a win moves the event on.
     [Fact]
     public void AHeroicEventShowsOnTheMapAndItsMissionPlays()
     {
@@ -149,6 +149,11 @@ public class MissionJobsTests
         Assert.True(HeroicPopup.IsOpened());
         Assert.Equal("HEROIC NORMANDY", Label(popup, "Title").text);
         Assert.Single(popup.GetComponentsInChildren<HeroicPopupSlot>());
+        // the rules open on their first (and only) page; NEXT stays there
+        Assert.Equal("HEROIC EVENT", Label(popup, "Rules/Label").text);
+        Assert.Equal("NEXT", Label(popup, "Rules/ButtonNext/Label1").text);
+        MissionGame.Tap(popup, "Rules/ButtonNext");
+        Assert.Equal("Win the heroic mission before the day's reset.", Label(popup, "Rules/Label2").text);
         MissionGame.Tap(popup.transform.Find("CloseButton").gameObject);
         Assert.False(HeroicPopup.IsOpened());
 

@@ -62,6 +62,7 @@ public class HeroicPopup : NUIPopup
 		}
 		_rules.Init(eventData.Rules ?? new string[0], eventData.RulesHeaders ?? new string[0], eventData.RulesImages ?? new string[0],
 			MainSingleton.LevelProgression.GetHeroicEventSuitIds(eventData.HeroicEventID));
+		_rules.SelectPage(0);
 		UpdateTimer();
 	}
 
