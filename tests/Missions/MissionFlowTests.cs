@@ -43,15 +43,26 @@ public class MissionFlowTests
         PastTheTutorial();
         StartAndFight("KillN");
         GameObject pause = HUD_Controller.Instance.transform.Find("PauseButton").gameObject;
+        Assert.True(MissionGame.Until(() => MissionGame.LivingEnemies().Count == 3, 600));
 
         MissionGame.Tap(pause);
         SettingsPopup menu = Object.FindObjectOfType<SettingsPopup>();
         Assert.True(menu.transform.Find("Forward/GameButtonsBlock").gameObject.activeSelf);
         Assert.False(menu.transform.Find("Forward/MapButtonsBlock").gameObject.activeSelf);
+        // the menu holds the fight: the enemies, on their way to their firepoints, neither move nor go to shooting until Resume
+        List<Vector3> places = MissionGame.LivingEnemies().ConvertAll(e => e.transform.position);
+        List<string> states = new List<string>();
+        Application.LogCallback onLog = (condition, stack, type) => { if (condition.StartsWith("AI state:")) states.Add(condition); };
+        Application.logMessageReceived += onLog;
+        MissionGame.Frames(450);
+        Application.logMessageReceived -= onLog;
+        Assert.Empty(states);
+        Assert.Equal(places, MissionGame.LivingEnemies().ConvertAll(e => e.transform.position));
         MissionGame.Tap(menu, "Forward/GameButtonsBlock/ResumeBtn");
         MissionGame.Frames(2);
         Assert.False(SettingsPopup.IsOpened());
         Assert.True(LevelRoot.IsGameplayStarted);
+        Assert.NotEqual(places, MissionGame.LivingEnemies().ConvertAll(e => e.transform.position));
 
         MissionGame.Tap(pause);
         menu = Object.FindObjectOfType<SettingsPopup>();
@@ -62,19 +73,30 @@ public class MissionFlowTests
 
         Assert.True(MissionGame.Until(() => Application.loadedLevelName == "maps", 600));
         Assert.Equal("MQ", GameStatistic.GetValueString("mission_result"));
+
+        // the home screen's settings then show the map's buttons
+        Assert.True(MissionGame.Until(() => MainSingleton.NUI.screen is HomeScreen && MainSingleton.NUI.screen.gameObject.activeInHierarchy, 600));
+        MissionGame.Tap(MainSingleton.NUI.screen, "Bottom/AnimationBottom/Buttons/SettingsButton");
+        menu = Object.FindObjectOfType<SettingsPopup>();
+        Assert.True(menu.transform.Find("Forward/MapButtonsBlock").gameObject.activeSelf);
+        Assert.False(menu.transform.Find("Forward/GameButtonsBlock").gameObject.activeSelf);
     }
 
-    // Before the tutorial's second combat is done, the menu has no Quit.
+    // Before the tutorial's second combat is done, the menu has no Quit; its Resume gives the tutorial's HUD back.
     [Fact]
     public void TheMissionMenuHasNoQuitDuringTheTutorial()
     {
-        StartAndFight("KillN");
+        TutorialRoot.CreateAndStart(LevelBuilderUtility.TUTORIAL_FILE_NAMES[0]);
+        MissionGame.TapUntilFighting(600);
+        MissionGame.Frames(2);
 
         MissionGame.Tap(HUD_Controller.Instance.transform.Find("PauseButton").gameObject);
 
         SettingsPopup menu = Object.FindObjectOfType<SettingsPopup>();
         Assert.False(menu.transform.Find("Forward/GameButtonsBlock/QuitBtn").gameObject.activeSelf);
         Assert.True(menu.transform.Find("Forward/GameButtonsBlock/ResumeBtn").gameObject.activeSelf);
+        MissionGame.Tap(menu, "Forward/GameButtonsBlock/ResumeBtn");
+        Assert.Single(Object.FindObjectsOfType<TutorialHUD>());
     }
 
     // The phone sends the game to the background in a fight: the save is written then.

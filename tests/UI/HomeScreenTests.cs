@@ -27,6 +27,26 @@ public class HomeScreenTests
         Assert.Equal(PlayerHelper.EnergyMax + "/" + PlayerHelper.EnergyMax, overlay.transform.Find("TopMenu/Energy/EnergyLabel").GetComponent<UILabel>().text);
     }
 
+    // The energy bar opens the energy window, whose Restore now fills the energy for gold, also on its second opening.
+    [Fact]
+    public void RestoreNowFillsTheEnergyOnTheEnergyWindowsSecondOpening()
+    {
+        ServerTimeHelper.SetServerTime(TestProcess.ServerTime); // as the game server tells it
+        MainSingleton.PlayerData.SpendEnergy(3);
+        int gold = MainSingleton.PlayerData.HardCurrency;
+        MainSingleton.NUI.OpenHomeScreen();
+        Engine.Frames(3);
+        HomeOverlay overlay = MainSingleton.NUI.windowManager.FindActiveWindowOfType<HomeOverlay>();
+
+        UIGame.Tap(overlay, "TopMenu/Energy/EnergyBar/Button");
+        UIGame.Tap(MainSingleton.NUI.windowManager.FindActiveWindowOfType<EnergyStatesPopup>(), "CloseButton");
+        UIGame.Tap(overlay, "TopMenu/Energy/EnergyBar/Button");
+        UIGame.Tap(MainSingleton.NUI.windowManager.FindActiveWindowOfType<EnergyStatesPopup>(), "Forward/RestoreNowBlock/Button");
+
+        Assert.Equal(PlayerHelper.EnergyMax, MainSingleton.PlayerData.EnergySum);
+        Assert.Equal(gold - PlayerHelper.Config.RestoreNowEnergyCostHC, MainSingleton.PlayerData.HardCurrency);
+    }
+
     [Fact]
     public void SettingsButtonOpensSettings()
     {

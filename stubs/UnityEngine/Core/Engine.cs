@@ -35,14 +35,17 @@ namespace UnityEngine
             ProcessLoads();
         }
 
-        /// <summary>Runs one frame: Start, FixedUpdate, the bodies' motion, Update, Invoke, coroutines, LateUpdate, end of frame, destruction, scene loads.</summary>
+        /// <summary>Runs one frame: Start, FixedUpdate (none while the time scale is 0), the bodies' motion, Update, Invoke, coroutines, LateUpdate, end of frame, destruction, scene loads.</summary>
         public static void Frame()
         {
             FrameCount++;
             Time.Advance(FrameStep);
             RunStarts();
-            ForEachBehaviour("FixedUpdate");
-            Scheduler.Resume(Scheduler.Phase.FixedUpdate);
+            if (Time.deltaTime > 0f)
+            {
+                ForEachBehaviour("FixedUpdate");
+                Scheduler.Resume(Scheduler.Phase.FixedUpdate);
+            }
             Rigidbody.MoveAll(Time.deltaTime);
             ForEachBehaviour("Update");
             RunInvocations();

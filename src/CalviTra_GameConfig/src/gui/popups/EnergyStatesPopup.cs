@@ -25,6 +25,11 @@ public class EnergyStatesPopup : BasePopup
         return NUIWindow.Open<EnergyStatesPopup>();
     }
 
+    public override bool IsCached()
+    {
+        return false;
+    }
+
     public override float GetFadeAlpha()
     {
         return 1.0f;

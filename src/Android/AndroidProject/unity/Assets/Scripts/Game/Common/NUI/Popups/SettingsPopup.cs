@@ -9,6 +9,11 @@ public class SettingsPopup : BasePopup
 		return NUIWindow.Open<SettingsPopup>();
 	}
 	
+	public override bool IsCached()
+	{
+		return false;
+	}
+
 	public override float GetFadeAlpha()
 	{
 		return 1f;
@@ -199,6 +204,7 @@ public class SettingsPopup : BasePopup
 
 	void Start()
 	{
+		InitSettingsBlock();
 		bool isGame = LevelRoot.IsGameplayStarted;
 		if (isGame)
 		{
@@ -294,15 +300,14 @@ public class SettingsPopup : BasePopup
         {
             MainSingleton.TutorialRoot.HUD.SetVisibleOnPause(true);
         }
+		GameplayTimeManager.SetPauseGame(false);
 		_closeButton.onHover -= OnMagicButtonPress;
 		_onSave();
-		_onSave = _onCancel = _onActivate = () => {};
 	}
 
     protected override void OnActivate()
 	{
 		base.OnActivate();
-		InitSettingsBlock();
 		_closeButton.onHover += OnMagicButtonPress;
 	}
 
