@@ -196,6 +196,29 @@ public class DynamicContentTests : IDisposable
         Assert.False(preload.gameObject.activeInHierarchy);
     }
 
+    // A second region's weapon owned and equipped while its pack is not on the device: the missions screen opens
+    // ContentOwnedDownloadPopup, whose download loads the pack; the weapon stays equipped.
+    [Fact]
+    public void TheEquippedWeaponsPackIsDownloadedThroughItsWindowFromTheMissionsScreen()
+    {
+        GameHost.NewPlayer();
+        ContentLayout.host = _server.Url;
+        Update();
+        WeaponShopItem kar98k = (WeaponShopItem)MainSingleton.ShopData.ShopConfig.FindItemById("kar98k");
+        kar98k.Give();
+        kar98k.Equip();
+        Application.LoadLevel("maps");
+        Assert.True(GameHost.Until(() => MainSingleton.NUI.screen is HomeScreen, 300));
+
+        GameHost.Tap(MainSingleton.NUI.screen, "Bottom/AnimationBottom/Buttons/MissionsButton");
+        Assert.True(GameHost.Until(() => NUIWindow.IsOpened<ContentOwnedDownloadPopup>(), 60));
+        RunUntil(() => !NUIWindow.IsOpened<ContentOwnedDownloadPopup>());
+
+        Assert.Contains("GET /live/android/packs/v1/region2_data.unity3d", string.Join("\n", _server.Requests));
+        Assert.Equal("region 2", ResourcesManager.Load<TextAsset>("Assets/Configs/XML/Regions/Region2.txt").text);
+        Assert.Equal("kar98k", MainSingleton.PlayerData.GetWeaponDataForType(WeaponType.RIFLE).Id);
+    }
+
     [Fact]
     public void BackgroundCheckEveryThirtySecondsSeesAnObsoleteVersion()
     {
