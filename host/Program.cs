@@ -4,6 +4,7 @@
 //                                         Name[2] is the second of same-named siblings, as `screen` prints them)
 //   drag PATH DX DY [FRAMES]  press the object at PATH, move the finger by DX, DY screen pixels over FRAMES frames
 //                 (default 10), lift it
+//   back          the phone's back key (down for a frame, then up)
 //   screen        print the open windows and the text of their labels
 //   load SCENE    load a scene            pause|resume the application goes to the background and back
 //   quit
@@ -63,6 +64,7 @@ static class Program
                 case "frames": Engine.Frames(arg == "" ? 1 : int.Parse(arg)); break;
                 case "tap": Tap(arg); break;
                 case "drag": Drag(arg); break;
+                case "back": Back(); break;
                 case "screen": PrintScreen(); break;
                 case "load": Application.LoadLevel(arg); Engine.Frame(); break;
                 case "pause": Engine.ApplicationPause(true); break;
@@ -142,6 +144,14 @@ static class Program
             return;
         }
         UICamera.Tap(go);
+        Engine.Frame();
+    }
+
+    static void Back()
+    {
+        Input.SetKey(KeyCode.Escape, true);
+        Engine.Frame();
+        Input.SetKey(KeyCode.Escape, false);
         Engine.Frame();
     }
 
