@@ -75,4 +75,29 @@ public class HomeScreenTests
 
         Assert.True(BankPopup.IsOpened());
     }
+
+    // The overlay's energy bar opens the energy window, whose buy block shows the in-app energy refill (its energy on
+    // top of the player's); its tap ends unpaid through the store's failure, as a pack of the bank does.
+    [Fact]
+    public void TheEnergyWindowsBuyBlockShowsItsRefillAndEndsUnpaid()
+    {
+        ServerTimeHelper.SetServerTime(TestProcess.ServerTime); // as the game server tells it
+        int energy = MainSingleton.PlayerData.EnergySum;
+        MainSingleton.NUI.OpenHomeScreen();
+        Engine.Frames(3);
+        UIGame.Tap(MainSingleton.NUI.windowManager.FindActiveWindowOfType<HomeOverlay>(), "TopMenu/Energy/EnergyBar/Button");
+        ExtraEnergyBlock block = MainSingleton.NUI.windowManager.FindActiveWindowOfType<EnergyStatesPopup>().GetComponentInChildren<ExtraEnergyBlock>();
+        Assert.Equal("10", UIGame.Label(block, "InfoBlock/EnergyLabel").text);
+        Assert.Equal((energy + 10).ToString(), UIGame.Label(block, "InfoBlock/FullEnergyLabel").text);
+
+        string failed = null;
+        IAPProcessor.Instance.onTransactionFailed += (productId, error) => failed = productId;
+
+        UIGame.Tap(block, "Button");
+
+        Assert.True(UIGame.Until(() => failed != null, 30));
+        Assert.Equal(EconomyGame.Item<IAPShopItem>("energy_refill_iap").productId, failed);
+        Assert.False(NUIWindow.IsOpened<IAPBuyPopup>());
+        Assert.Equal(energy, MainSingleton.PlayerData.EnergySum);
+    }
 }
