@@ -91,6 +91,7 @@ public partial class NUI : MonoBehaviour
 	{
 		if (window == _screen)
 			_screen = null;
+		AnnoyingPopupsHelper.TryShowDeferredDialogs();
 	}
 
 	public void CloseCurrentScreen()

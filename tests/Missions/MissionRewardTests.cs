@@ -68,4 +68,20 @@ public class MissionRewardTests
 
         Assert.True(MissionGame.Until(() => MainSingleton.NUI.screen is ShopScreen, 300));
     }
+
+    // An offer held back while a window that holds offers is open shows when that window closes: with KillN's offer
+    // pending, a weapon too dear for the war cash opens the insufficient funds window, whose PLAY MISSIONS goes to the
+    // map under it; the offer shows once the window has closed.
+    [Fact]
+    public void AnOfferHeldBackByTheInsufficientFundsWindowShowsWhenItCloses()
+    {
+        MainSingleton.PlayerData.TryActivateOffer("KillN", MissionCondition.WIN); // as KillN's end leaves it
+        ((WeaponShopItem)MainSingleton.ShopData.ShopConfig.FindItemById("springfield")).Purchase();
+        MissionGame.Frames(2);
+
+        MissionGame.Tap(Window<InsufficientFundsPopup>(), "Themes/Soft/Button1");
+
+        Assert.True(MissionGame.Until(() => Window<UpsalePopup>() != null, 60));
+        Assert.False(InsufficientFundsPopup.IsOpened());
+    }
 }
