@@ -219,6 +219,26 @@ public class DynamicContentTests : IDisposable
         Assert.Equal("kar98k", MainSingleton.PlayerData.GetWeaponDataForType(WeaponType.RIFLE).Id);
     }
 
+    // The time offer's kar98k (a second region's weapon, its pack not on the device) starts the pack's download and is
+    // closed at once: the VIP event's start then shows its prize's download and loads the pack.
+    [Fact]
+    public void AWeaponImageClosedDuringItsDownloadLeavesTheDownloadToTheNextImage()
+    {
+        GameHost.NewPlayer();
+        ContentLayout.host = _server.Url;
+        Update();
+        Application.LoadLevel("maps");
+        Assert.True(GameHost.Until(() => NUIWindow.IsOpened<TimeOffersPopup>(), 300));
+        while (NUIWindow.IsOpened<TimeOffersPopup>())
+            GameHost.Tap(MainSingleton.NUI.windowManager.FindActiveWindowOfType<TimeOffersPopup>(), "CloseButton");
+        Assert.True(GameHost.Until(() => NUIWindow.IsOpened<VIPEventLaunchPopup>(), 300));
+        Transform loading = MainSingleton.NUI.windowManager.FindActiveWindowOfType<VIPEventLaunchPopup>().transform.Find("All/Weapon/ShopItemImage/Loading");
+        Assert.True(GameHost.Until(() => loading.gameObject.activeSelf, 10));
+        RunUntil(() => !loading.gameObject.activeSelf);
+
+        Assert.True(WeaponManager.Instance.GetWeaponById("kar98k").ArePacksReady());
+    }
+
     [Fact]
     public void BackgroundCheckEveryThirtySecondsSeesAnObsoleteVersion()
     {

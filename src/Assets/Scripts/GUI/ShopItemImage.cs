@@ -761,16 +761,13 @@ public class ShopItemImage : NUIElement
     {
         if (_coroutineOwner == this) yield break;
 
-        // _coroutineOwner may be destroyed elsewhere but its reference here is still not null
-        if (_coroutineOwner != null && (!_coroutineOwner.enabled || !_coroutineOwner.gameObject.activeInHierarchy || !_coroutineOwner.gameObject.activeSelf))
-            _coroutineOwner = null;
-
         if (_coroutineOwner)
         {
             ShowLoadingProgress(0f);
 
             var endOfFrame = new WaitForEndOfFrame();
-            while (_coroutineOwner)
+            // _coroutineOwner may be closed elsewhere, its coroutine stopped, while it still holds the reference
+            while (_coroutineOwner && _coroutineOwner.gameObject.activeInHierarchy)
             {
                 yield return endOfFrame;
             }
