@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using UnityEngine;
 
 // Test helper: the host's part (host/Program.cs) for the tests that run the game: a player on a new install with
@@ -61,13 +62,15 @@ public class GameHost
         Engine.Frames(count);
     }
 
-    // Runs frames until the condition holds (at most the given number).
+    // Runs frames until the condition holds (at most the given number), each frame a millisecond apart at least, so that
+    // what the condition waits for on another thread (a server's answer) has time as on a device, on a slow machine too.
     public static bool Until(Func<bool> condition, int maxFrames)
     {
         for (int i = 0; i < maxFrames; i++)
         {
             if (condition()) return true;
             Engine.Frame();
+            Thread.Sleep(1);
         }
         return condition();
     }

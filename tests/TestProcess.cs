@@ -56,7 +56,7 @@ public static class TestProcess
         GameInput.AllButtonsOff();
         // What the game does once in a process's life (analytics' sessions, the intro movie, the device's quality), and
         // what it keeps for the rest of it (the game's statistics, the last selections and loads, a purchase in the
-        // bank). Not the plugins' wrappers: the plugins' stand-ins keep their handlers.
+        // bank, the shop images' pack downloads). Not the plugins' wrappers: the plugins' stand-ins keep their handlers.
         foreach (Type type in new[]
         {
             typeof(KontagentAnalytics), typeof(ZenmetorAnalytics), typeof(Boot), typeof(GameStatistic), typeof(Loading),
@@ -64,7 +64,7 @@ public static class TestProcess
             typeof(AnnoyingPopupsHelper), typeof(BankPopup), typeof(IAPProcessor), typeof(AndroidUtils), typeof(BackKeyManager),
             typeof(Zenmetor.Platform.Events), typeof(PlayerBehaviourTrigger), typeof(BaseQualitySettings),
             typeof(NormandyQualityRenderSettings), typeof(AndroidQualitySettings),
-            typeof(Boot).Assembly.GetType("Normandy.Player.PlayerBehaviour_Main"),
+            typeof(Boot).Assembly.GetType("Normandy.Player.PlayerBehaviour_Main"), typeof(ShopItemImage),
         })
             Fresh(type);
         StorageManagerCached.Reset();
