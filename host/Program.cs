@@ -7,7 +7,7 @@
 //   back          the phone's back key (down for a frame, then up)
 //   screen        print the open windows and the text of their labels
 //   load SCENE    load a scene            pause|resume the application goes to the background and back
-//   quit
+//   quit          (the game's own Application.Quit, QUIT GAME?'s Yes, ends the run too, after its quit handlers)
 // usage: dotnet run --project host [SCENE] [--frames N]   (commands from standard input; at its end, quit)
 // It also starts the stand-ins of the game's servers on 127.0.0.1, unless a setting names running ones:
 // the content server (python3 -m http.server over Assets/Content; NORMANDY_CONTENT_URL) and the game server
@@ -69,11 +69,16 @@ static class Program
                 case "load": Application.LoadLevel(arg); Engine.Frame(); break;
                 case "pause": Engine.ApplicationPause(true); break;
                 case "resume": Engine.ApplicationPause(false); break;
-                case "quit": Engine.ApplicationQuit(); return 0;
+                case "quit": Engine.Quit(); return 0;
                 default: Console.WriteLine("host: unknown command " + words[0]); break;
             }
+            if (Engine.HasQuit)
+            {
+                Console.WriteLine("host: the application quit");
+                return 0;
+            }
         }
-        Engine.ApplicationQuit();
+        Engine.Quit();
         return 0;
     }
 

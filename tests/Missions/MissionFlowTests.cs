@@ -230,6 +230,37 @@ public class MissionFlowTests
         Assert.Equal(Zenmetor.Localization.Strings.GetString("IDS_GRIND_CLASS_NAME"), MissionGame.Label(screen, "Right/InfoPanel/Unlocked/MissionInfo/MissionTitleLabel").text);
     }
 
+    // A won grind replays the next passed ladder mission of its pool (LadderIdForGrind) under the grind's name and
+    // rewards; the missions screen opens after each won grind, and a restart on that save reaches the home screen.
+    [Fact]
+    public void AGrindWonOnceReplaysAPassedLadderMissionOfItsPool()
+    {
+        PastTheTutorial();
+        foreach (MissionData mission in Singleton<MissionsHelper>.Instance.GetMissionsData(0))
+            if (mission.Class == MissionClass.STORY) MainSingleton.LevelProgression.AddLevelToList(mission.MissionName);
+        MainSingleton.LevelProgression.AddLevelToList("KillN");
+        Application.LoadLevel("maps");
+        foreach (string played in new[] { "NormandyGrind", "KillN" })
+        {
+            MissionGame.Frames(60);
+            MissionsScreen screen = MainSingleton.NUI.OpenMissionsScreen();
+            MissionGame.Frames(5);
+            screen.SelectMission(MissionClass.GRIND, WeaponType.NONE);
+            MissionGame.Tap(screen, "Right/InfoPanel/Unlocked/StartButton");
+            MissionGame.TapUntilFighting(600);
+            MissionData playing = LevelRoot.Instance.LoadedMissionData;
+            Assert.Equal("NormandyGrind " + played, playing.MissionName + " " + playing.BaseMissionName);
+            Assert.Equal(MissionGame.Mission("NormandyGrind").RewardsSC, playing.RewardsSC);
+            MissionGame.KillEnemies(2, 600);
+            Assert.True(MissionGame.Until(() => Object.FindObjectOfType<MissionFinalPopup>() != null, 3000));
+            MissionGame.Tap(Object.FindObjectOfType<MissionFinalPopup>(), "All/Base/ContinueButtonWin");
+            Assert.True(MissionGame.Until(() => Application.loadedLevelName == "maps", 600));
+        }
+        MissionGame.Restart();
+        Application.LoadLevel("maps");
+        Assert.True(MissionGame.Until(() => MainSingleton.NUI.screen is HomeScreen, 600));
+    }
+
     [Fact]
     public void TheTutorialLoadsOverTheGiftsPopup()
     {

@@ -68,7 +68,7 @@ public class HomeScreenTests
     }
 
     [Fact]
-    public void BackKeyOnTheHomeScreenAsksToQuitAndAgainClosesTheQuestion()
+    public void BackKeyOnTheHomeScreenAsksToQuitAgainClosesTheQuestionAndItsYesQuits()
     {
         MainSingleton.NUI.OpenHomeScreen();
         Engine.Frames(3);
@@ -82,6 +82,29 @@ public class HomeScreenTests
         PressBack();
         Assert.False(NUIWindow.IsOpened<InfoPopup>());
         Assert.True(MainSingleton.NUI.screen is HomeScreen);
+
+        // the question's Yes quits: the game's quit handlers (the call-back notifications) run, then the player ends
+        ServiceLog.Clear();
+        PressBack();
+        UIGame.Tap(MainSingleton.NUI.windowManager.FindActiveWindowOfType<InfoPopup>(), "Buttons/MainButton");
+        Assert.True(Engine.HasQuit);
+        Assert.Contains(ServiceLog.Entries, e => e.StartsWith("ANotificationManager: scheduled in "));
+    }
+
+    // On a screen opened from the home screen (the shop), the back key goes back as the overlay's BACK button does.
+    [Fact]
+    public void BackKeyOnTheShopGoesBackToTheHomeScreen()
+    {
+        HomeScreen home = MainSingleton.NUI.OpenHomeScreen();
+        Engine.Frames(3);
+        UIGame.Tap(MainSingleton.NUI.windowManager.FindActiveWindowOfType<VIPEventLaunchPopup>(), "All/CloseButton");
+        UIGame.Tap(home, "Bottom/AnimationBottom/Buttons/Center/WeaponsButton");
+        Assert.True(UIGame.Until(() => MainSingleton.NUI.screen is ShopScreen, 60));
+
+        PressBack();
+
+        Assert.True(UIGame.Until(() => MainSingleton.NUI.screen is HomeScreen, 60));
+        Assert.False(NUIWindow.IsOpened<InfoPopup>());
     }
 
     [Fact]

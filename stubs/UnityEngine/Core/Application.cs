@@ -69,7 +69,7 @@ namespace UnityEngine
 
         public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 
-        public static void Quit() { Engine.ApplicationQuit(); }
+        public static void Quit() { Engine.Quit(); }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {

@@ -28,6 +28,9 @@ namespace UnityEngine
 
         public static int FrameCount { get; private set; }
 
+        /// <summary>The application has quit (Application.Quit): the host ends its run, and no frame runs after it.</summary>
+        public static bool HasQuit { get; private set; }
+
         /// <summary>Loads a scene at once: destroys what is not kept and asks the host for its start components.</summary>
         public static void LoadScene(string name)
         {
@@ -38,6 +41,7 @@ namespace UnityEngine
         /// <summary>Runs one frame: Start, FixedUpdate (none while the time scale is 0), the bodies' motion, Update, Invoke, coroutines, LateUpdate, end of frame, destruction, scene loads.</summary>
         public static void Frame()
         {
+            if (HasQuit) return;
             FrameCount++;
             Time.Advance(FrameStep);
             RunStarts();
@@ -72,6 +76,14 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
+        /// <summary>Application.Quit: the quit handlers run, then the player ends (the host's run stops).</summary>
+        public static void Quit()
+        {
+            if (HasQuit) return;
+            ApplicationQuit();
+            HasQuit = true;
+        }
+
         /// <summary>Forgets every object, as a fresh start of the player (for tests).</summary>
         public static void Reset()
         {
@@ -86,6 +98,7 @@ namespace UnityEngine
             Scheduler.Clear();
             Time.Reset();
             FrameCount = 0;
+            HasQuit = false;
             LoadedLevelName = "";
         }
 

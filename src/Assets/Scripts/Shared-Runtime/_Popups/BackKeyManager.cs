@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// What the phone's back key goes back from: the popup on top (it closes as a tap outside it would), else, on the
-/// home screen, its overlay's back button. In a mission (its UI camera set and active) only popups are closed.
+/// What the phone's back key goes back from: the popup on top (it closes as a tap outside it would), else the home
+/// overlay's back button wherever it shows (a screen opened from the home screen, not the home screen itself). In a
+/// mission, where the overlay is not shown, only popups are closed.
 /// Back() tells whether the key did something; AndroidUtils asks to quit when it did not on the main menu.
 /// </summary>
 public class BackKeyManager
@@ -59,12 +60,7 @@ public class BackKeyManager
 			popup.BackKeyPress();
 			return true;
 		}
-		if (_uiReferenceCamera != null && _uiReferenceCamera.activeInHierarchy)
-		{
-			return false;
-		}
-		bool onHomeScreen = _homeScreen != null && _homeScreen.gameObject.activeInHierarchy;
-		if (onHomeScreen && _mainMenuBackButton != null && _mainMenuBackButton.gameObject.activeInHierarchy && _mainMenuBackButton.onClick != null)
+		if (_mainMenuBackButton != null && _mainMenuBackButton.gameObject.activeInHierarchy && _mainMenuBackButton.onClick != null)
 		{
 			_mainMenuBackButton.onClick();
 			return true;
