@@ -214,6 +214,10 @@ public class MissionJobsTests
         Assert.Equal(WeaponType.RIFLE, PlayerWeaponRoot.Type);
         UILabel hint = Label(Object.FindObjectOfType<TutorialHUD>(), "Hint/text");
         Assert.Equal(Zenmetor.Localization.Strings.GetString("IDS_TUTORIAL_FIRE"), hint.text);
+        // the tutorial's tree keeps the player's health at 20 at least: an enemy's killing shot can't lose it
+        PlayerRoot.DoDamage(KillingShot());
+        Assert.True(PlayerRoot.IsAlive);
+        Assert.Equal(0.2f, PlayerRoot.HealthPercentage, 3);
 
         // the player taps the fire button until the enemies in his sights are dead
         GameObject fire = HUD_Controller.Instance.transform.Find("FireButton").gameObject;
@@ -227,9 +231,21 @@ public class MissionJobsTests
         Assert.True(TutorialRoot.IsFirstCombatCompleted());
         Assert.True(TutorialRoot.IsMainCompleted());
         Assert.Null(MainSingleton.TutorialRoot);
+        // NEXT shows the map with no tutorial HUD over it, and in the next mission the player can be killed
+        MissionGame.Tap(FinalPopup(), "All/Base/ContinueButtonWin");
+        Assert.True(MissionGame.Until(() => MainSingleton.NUI.screen is MissionsScreen && Object.FindObjectOfType<LoadingWindow>() == null, 600));
+        Assert.Null(Object.FindObjectOfType<TutorialHUD>());
+        StartAndFight("KillN");
+        PlayerRoot.DoDamage(KillingShot());
+        Assert.False(PlayerRoot.IsAlive);
 
         MissionGame.Restart();
         Assert.True(TutorialRoot.IsMainCompleted());
+    }
+
+    static HitDescriptor KillingShot()
+    {
+        return new HitDescriptor { damage = 1000f, projectileOwner = WeaponOwner.EnemyHuman, weaponType = WeaponType.AIHUMAN_RIFLE, sourcePosition = PlayerRoot.Position + Vector3.forward * 20f };
     }
 
     [Fact]

@@ -167,26 +167,34 @@ public class PlayerMissionJobsTests
         Assert.Equal(2, target.Hits.Count);
     }
 
+    // The last shot of the clip reloads it without the button, in the weapon's reload time: until then FIRE shoots nothing.
     [Fact]
-    public void TheLastShotOfTheClipReloadsWithoutTheButton()
+    public void TheLastShotOfTheClipReloadsWithoutTheButtonInTheReloadTime()
     {
+        GameMessenger.Subscribe(GameMessenger.Messages.PlayerStartReloadWeapon, this);
         Tap(GameInput.Buttons.Cover);
         Engine.Frames(30);
-        bool emptied = false;
-        for (int shot = 0; shot < PlayerWeaponRoot.GetClipSizeCurWeapon() && !emptied; shot++)
+        HitRecorder target = TargetAhead();
+        for (int shot = 0; shot < PlayerWeaponRoot.GetClipSizeCurWeapon() && !_sent.Contains(GameMessenger.Messages.PlayerStartReloadWeapon); shot++)
         {
             Tap(GameInput.Buttons.Fire);
-            for (int i = 0; i < 30 && !emptied; i++)
-            {
-                Engine.Frame();
-                emptied = PlayerWeaponRoot.IsClipEmptyCurWeapon();
-            }
+            for (int i = 0; i < 30 && !_sent.Contains(GameMessenger.Messages.PlayerStartReloadWeapon); i++) Engine.Frame();
         }
-        Assert.True(emptied);
+        Assert.True(PlayerWeaponRoot.IsClipEmptyCurWeapon());
+        int hits = target.Hits.Count;
 
-        Engine.Frames(150);
-        Assert.True(PlayerWeaponRoot.IsClipFullCurWeapon());
+        int frames = 0;
+        for (; frames < 300 && !PlayerWeaponRoot.IsClipFullCurWeapon(); frames++)
+        {
+            if (frames % 10 == 5) Tap(GameInput.Buttons.Fire);
+            Engine.Frame();
+        }
+        GameMessenger.Unsubscribe(GameMessenger.Messages.PlayerStartReloadWeapon, this);
+        Assert.Equal(hits, target.Hits.Count);
+        Assert.InRange(frames * Engine.FrameStep, PlayerWeaponRoot.CurrentWeaponBehaviour.ReloadTime - Engine.FrameStep, PlayerWeaponRoot.CurrentWeaponBehaviour.ReloadTime + 2 * Engine.FrameStep);
     }
+
+    void OnPlayerStartReloadWeapon() { _sent.Add(GameMessenger.Messages.PlayerStartReloadWeapon); }
 
     [Fact]
     public void AGrenadeIsThrownAndWithoutGrenadesTheStoreSellsThem()
