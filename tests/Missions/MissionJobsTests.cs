@@ -215,7 +215,7 @@ public class MissionJobsTests
         UILabel hint = Label(Object.FindObjectOfType<TutorialHUD>(), "Hint/text");
         Assert.Equal(Zenmetor.Localization.Strings.GetString("IDS_TUTORIAL_FIRE"), hint.text);
         // the tutorial's tree keeps the player's health at 20 at least: an enemy's killing shot can't lose it
-        PlayerRoot.DoDamage(KillingShot());
+        PlayerRoot.DoDamage(PlayerMissionJobsTests.EnemyBullet(1000f));
         Assert.True(PlayerRoot.IsAlive);
         Assert.Equal(0.2f, PlayerRoot.HealthPercentage, 3);
 
@@ -236,16 +236,11 @@ public class MissionJobsTests
         Assert.True(MissionGame.Until(() => MainSingleton.NUI.screen is MissionsScreen && Object.FindObjectOfType<LoadingWindow>() == null, 600));
         Assert.Null(Object.FindObjectOfType<TutorialHUD>());
         StartAndFight("KillN");
-        PlayerRoot.DoDamage(KillingShot());
+        PlayerRoot.DoDamage(PlayerMissionJobsTests.EnemyBullet(1000f));
         Assert.False(PlayerRoot.IsAlive);
 
         MissionGame.Restart();
         Assert.True(TutorialRoot.IsMainCompleted());
-    }
-
-    static HitDescriptor KillingShot()
-    {
-        return new HitDescriptor { damage = 1000f, projectileOwner = WeaponOwner.EnemyHuman, weaponType = WeaponType.AIHUMAN_RIFLE, sourcePosition = PlayerRoot.Position + Vector3.forward * 20f };
     }
 
     [Fact]

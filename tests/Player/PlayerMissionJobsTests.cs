@@ -94,7 +94,7 @@ public class PlayerMissionJobsTests
         return target.AddComponent<HitRecorder>();
     }
 
-    static HitDescriptor EnemyBullet(float damage)
+    internal static HitDescriptor EnemyBullet(float damage)
     {
         return new HitDescriptor
         {

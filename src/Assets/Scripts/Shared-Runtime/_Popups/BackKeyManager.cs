@@ -13,11 +13,7 @@ public class BackKeyManager
 
 	private readonly List<GameObject> _popups = new List<GameObject>();
 
-	private NUIScreen _homeScreen;
-
 	private UISimpleButton _mainMenuBackButton;
-
-	private GameObject _uiReferenceCamera;
 
 	public static BackKeyManager Instance
 	{
@@ -37,19 +33,19 @@ public class BackKeyManager
 		_popups.Add(popup);
 	}
 
-	public void SetHomeScreen(NUIScreen homeScreen)
-	{
-		_homeScreen = homeScreen;
-	}
-
 	public void SetMainMenuBackButton(UISimpleButton backButton)
 	{
 		_mainMenuBackButton = backButton;
 	}
 
+	// The home screen and the UI camera that HomeScreen and LevelRoot hand in tell nothing that the overlay's back
+	// button, shown only on the screens under the home screen, does not tell already.
+	public void SetHomeScreen(NUIScreen homeScreen)
+	{
+	}
+
 	public void SetUIReferenceCamera(GameObject uiCamera)
 	{
-		_uiReferenceCamera = uiCamera;
 	}
 
 	public bool Back()
