@@ -14,12 +14,14 @@ public partial class NUI
 		return ShowInfoPopup(title, text, null);
 	}
 
-	// onClose runs when the popup's OK button is tapped.
+	// onClose runs however the popup closes: its OK button, its close button or the back key (which taps the close button).
 	public InfoPopup ShowInfoPopup(string title, string text, Action onClose)
 	{
 		InfoPopup popup = InfoPopup.Open();
 		popup.Init(title, text);
 		popup.AddButton(Strings.GetString("OK"), UIMainButton.Style.Positive, onClose);
+		if (onClose != null)
+			popup.SetCloseButtonAction(onClose);
 		return popup;
 	}
 

@@ -50,6 +50,34 @@ public class MissionsMapTests
             UIGame.Label(map, "Right/InfoPanel/Locked/RegionLockedInfoLabel").text);
     }
 
+    // With the first region's stories won, the map congratulates on the second: closed by the back key as by its OK,
+    // the popup switches the map to that region, and it is not shown again.
+    [Fact]
+    public void TheNextRegionsCongratulationsClosedByTheBackKeySwitchesTheMapToItOnce()
+    {
+        MainSingleton.LevelProgression.AddLevelToList("Cutscene");
+        MainSingleton.LevelProgression.AddLevelToList("SpecialTarget");
+        UIGame.Tap(MainSingleton.NUI.screen, "Bottom/AnimationBottom/Buttons/MissionsButton");
+        Assert.True(UIGame.Until(() => Window<InfoPopup>() != null, 120));
+        MissionsScreen map = (MissionsScreen)MainSingleton.NUI.screen;
+
+        for (int i = 0; i < 3 && Window<InfoPopup>() != null; i++)
+        {
+            Input.SetKey(KeyCode.Escape, true);
+            UIGame.Frames(1);
+            Input.SetKey(KeyCode.Escape, false);
+            UIGame.Frames(30);
+        }
+
+        Assert.True(MainSingleton.LevelProgression.WasRegionMarkAsUnlocked(1));
+        Assert.True(UIGame.Until(() => UIGame.Label(map, "Up/RegionPanel/NameLabel").text == "Ardennes", 120));
+        UIGame.Tap(Window<HomeOverlay>(), "TopMenu/BackButton");
+        Assert.True(UIGame.Until(() => MainSingleton.NUI.screen is HomeScreen, 60));
+        UIGame.Tap(MainSingleton.NUI.screen, "Bottom/AnimationBottom/Buttons/MissionsButton");
+        UIGame.Frames(60);
+        Assert.Null(Window<InfoPopup>());
+    }
+
     // A mission costs energy: with less than its cost, the battle button shows the energy window instead of the brief's start.
     [Fact]
     public void WithTooLittleEnergyTheBattleButtonShowsTheEnergyWindow()

@@ -72,10 +72,39 @@ public class ShopScreenTests
         Assert.Equal(softBefore - 4000, player.SoftCurrency);
         Assert.False(Weapon("springfield").IsEquipped());
         Assert.Equal("EQUIP", shop.transform.Find("Right/AnimationRight/Right/Button2/Label3").GetComponent<UILabel>().text);
+        // the BUY of the price that these buttons showed is gone: the owned weapon's read only Upgrade and EQUIP
+        Assert.False(shop.transform.Find("Right/AnimationRight/Right/Button1/Label1").gameObject.activeSelf);
+        Assert.False(shop.transform.Find("Right/AnimationRight/Right/Button2/Label1").gameObject.activeSelf);
 
         Tap(shop, "Right/AnimationRight/Right/Button2");
 
         Assert.True(Weapon("springfield").IsEquipped());
+    }
+
+    // The armor button's outfits list every visible suit piece, the equipped uniform first; a piece is bought for war cash.
+    [Fact]
+    public void TheArmorsOutfitsListTheSuitPiecesAndOneIsBoughtForWarCash()
+    {
+        PlayerData player = MainSingleton.PlayerData;
+        player.AddSoftCurrency(1500, PlayerData.SCSource.WinMission);
+        int softBefore = player.SoftCurrency;
+        HomeScreen home = MainSingleton.NUI.OpenHomeScreen();
+        Engine.Frames(3);
+        UICamera.Tap(home.transform.Find("Bottom/AnimationBottom/Buttons/Center/AvatarUpgradesButton").gameObject);
+        for (int i = 0; i < 60 && !(MainSingleton.NUI.screen is ShopScreen); i++) Engine.Frames(1);
+        ShopScreen shop = MainSingleton.NUI.screen as ShopScreen;
+        Category(shop, "outfits");
+
+        SuitShopItemPlate[] plates = shop.GetComponentsInChildren<SuitShopItemPlate>();
+        Assert.Equal(new[] { "GI UNIFORM", "RANGER OUTFIT", "RANGER HELMET", "RANGER", "RANGER JACKET", "RANGER TROUSERS" },
+            System.Array.ConvertAll(plates, p => p.item.name));
+        Assert.Equal("EQUIPPED", plates[0].transform.Find("Panel1/Status").GetComponent<UILabel>().text);
+
+        Select(shop, plates[3].item.id);
+        Tap(shop, "Right/AnimationRight/RightSuitItem/Button1a");
+
+        Assert.Equal(softBefore - 1500, player.SoftCurrency);
+        Assert.True(plates[3].item.IsEquipped());
     }
 
     [Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // A main button that shows a price (label2) with the icon of its currency, and a third label for a word such as
-// "EQUIP" in place of a price.
+// "EQUIP" in place of a price; set up with no currency, it shows neither price line until a text is set.
 public class UIBuyButton : UIMainButton
 {
 	public enum CurrencyIcon { Disabled, Soft, Hard, Gems }
@@ -25,8 +25,12 @@ public class UIBuyButton : UIMainButton
 		if (_softIcon != null) _softIcon.gameObject.SetActive(icon == CurrencyIcon.Soft);
 		if (_hardIcon != null) _hardIcon.gameObject.SetActive(icon == CurrencyIcon.Hard);
 		if (_gemsIcon != null) _gemsIcon.gameObject.SetActive(icon == CurrencyIcon.Gems);
-		if (icon == CurrencyIcon.Disabled && label2 != null)
-			label2.gameObject.SetActive(false);
+		if (icon == CurrencyIcon.Disabled)
+		{
+			label1.gameObject.SetActive(false);
+			if (label2 != null)
+				label2.gameObject.SetActive(false);
+		}
 	}
 
 	// With a price text: on label3 (priceOnLabel3) or as the second line.

@@ -169,6 +169,7 @@ public class UIMainButton : UIBaseButton
 		_anims.StopAndClear();
 		bool no2 = string.IsNullOrEmpty(text2);
 		_label1.text = text1;
+		_label1.gameObject.SetActive(true);
 		if (_label2 != null)
 		{
 			_label2.text = text2;
