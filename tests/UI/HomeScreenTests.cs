@@ -59,7 +59,7 @@ public class HomeScreenTests
         Assert.True(SettingsPopup.IsOpened());
     }
 
-    static void PressBack()
+    internal static void PressBack()
     {
         Input.SetKey(KeyCode.Escape, true);
         Engine.Frame();

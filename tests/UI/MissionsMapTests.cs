@@ -63,9 +63,7 @@ public class MissionsMapTests
 
         for (int i = 0; i < 3 && Window<InfoPopup>() != null; i++)
         {
-            Input.SetKey(KeyCode.Escape, true);
-            UIGame.Frames(1);
-            Input.SetKey(KeyCode.Escape, false);
+            HomeScreenTests.PressBack();
             UIGame.Frames(30);
         }
 

@@ -11,14 +11,20 @@ public class ShopScreenTests
         UIGame.NewPlayer();
     }
 
-    static ShopScreen OpenWeapons()
+    // The shop as the home screen's button (WeaponsButton, AvatarUpgradesButton) opens it.
+    static ShopScreen OpenFromHome(string button)
     {
         HomeScreen home = MainSingleton.NUI.OpenHomeScreen();
         Engine.Frames(3);
-        UICamera.Tap(home.weaponsButton.gameObject);
+        UICamera.Tap(home.transform.Find("Bottom/AnimationBottom/Buttons/Center/" + button).gameObject);
         for (int i = 0; i < 60 && !(MainSingleton.NUI.screen is ShopScreen); i++) Engine.Frames(1);
         Engine.Frames(3);
         return MainSingleton.NUI.screen as ShopScreen;
+    }
+
+    static ShopScreen OpenWeapons()
+    {
+        return OpenFromHome("WeaponsButton");
     }
 
     static void Tap(ShopScreen shop, string path)
@@ -88,11 +94,7 @@ public class ShopScreenTests
         PlayerData player = MainSingleton.PlayerData;
         player.AddSoftCurrency(1500, PlayerData.SCSource.WinMission);
         int softBefore = player.SoftCurrency;
-        HomeScreen home = MainSingleton.NUI.OpenHomeScreen();
-        Engine.Frames(3);
-        UICamera.Tap(home.transform.Find("Bottom/AnimationBottom/Buttons/Center/AvatarUpgradesButton").gameObject);
-        for (int i = 0; i < 60 && !(MainSingleton.NUI.screen is ShopScreen); i++) Engine.Frames(1);
-        ShopScreen shop = MainSingleton.NUI.screen as ShopScreen;
+        ShopScreen shop = OpenFromHome("AvatarUpgradesButton");
         Category(shop, "outfits");
 
         SuitShopItemPlate[] plates = shop.GetComponentsInChildren<SuitShopItemPlate>();
