@@ -42,12 +42,12 @@ public partial class NUI
 		ShopScreen shop = _screen as ShopScreen;
 		if (shop == null)
 			shop = ShopScreen.Open();
-		shop.SetToThisBackButtonAction(backAction);
 		shop.SetBackButtonAction(backAction ?? OpenHomeScreenAction);
 		if (string.IsNullOrEmpty(groupName) && item != null)
 			groupName = FindGroupNameOfItem(item);
 		if (string.IsNullOrEmpty(groupName))
 			groupName = ShopScreen.lastGroupName ?? "weapons";
+		shop.SetToThisBackButtonAction(() => OpenShopScreen(backAction, null, groupName));
 		shop.Populate(groupName, item != null ? item.id : string.Empty);
 		return shop;
 	}

@@ -16,6 +16,7 @@ public class ShopScreenTests
     {
         HomeScreen home = MainSingleton.NUI.OpenHomeScreen();
         Engine.Frames(3);
+        UIGame.Tap(MainSingleton.NUI.windowManager.FindActiveWindowOfType<VIPEventLaunchPopup>(), "All/CloseButton");
         UICamera.Tap(home.transform.Find("Bottom/AnimationBottom/Buttons/Center/" + button).gameObject);
         for (int i = 0; i < 60 && !(MainSingleton.NUI.screen is ShopScreen); i++) Engine.Frames(1);
         Engine.Frames(3);
@@ -70,6 +71,7 @@ public class ShopScreenTests
         int softBefore = player.SoftCurrency;
         ShopScreen shop = OpenWeapons();
         Category(shop, "rifles");
+        Assert.Equal("m1_garand", shop.selectedPlate.item.id); // the equipped rifle, selected with no tap
         Select(shop, "springfield");
 
         Tap(shop, "Right/AnimationRight/Right/Button1");
@@ -85,9 +87,18 @@ public class ShopScreenTests
         Tap(shop, "Right/AnimationRight/Right/Button2");
 
         Assert.True(Weapon("springfield").IsEquipped());
+
+        // back from the rifles shows the weapons' categories, and back again the home screen
+        HomeScreenTests.PressBack();
+        Engine.Frames(30);
+        Assert.Contains("rifles", System.Array.ConvertAll(shop.GetComponentsInChildren<WeaponTypePlate>(), p => p.GetItemId()));
+        HomeScreenTests.PressBack();
+        Engine.Frames(30);
+        Assert.IsType<HomeScreen>(MainSingleton.NUI.screen);
     }
 
-    // The armor button's outfits list every visible suit piece, the equipped uniform first; a piece is bought for war cash.
+    // The armor button's outfits list every visible suit piece, the equipped uniform first and selected, also when opened
+    // again; a piece is bought for war cash.
     [Fact]
     public void TheArmorsOutfitsListTheSuitPiecesAndOneIsBoughtForWarCash()
     {
@@ -96,11 +107,14 @@ public class ShopScreenTests
         int softBefore = player.SoftCurrency;
         ShopScreen shop = OpenFromHome("AvatarUpgradesButton");
         Category(shop, "outfits");
+        HomeScreenTests.PressBack(); // and again: the list stays in view
+        Category(shop, "outfits");
 
         SuitShopItemPlate[] plates = shop.GetComponentsInChildren<SuitShopItemPlate>();
         Assert.Equal(new[] { "GI UNIFORM", "RANGER OUTFIT", "RANGER HELMET", "RANGER", "RANGER JACKET", "RANGER TROUSERS" },
             System.Array.ConvertAll(plates, p => p.item.name));
         Assert.Equal("EQUIPPED", plates[0].transform.Find("Panel1/Status").GetComponent<UILabel>().text);
+        Assert.Same(plates[0], shop.selectedPlate);
 
         Select(shop, plates[3].item.id);
         Tap(shop, "Right/AnimationRight/RightSuitItem/Button1a");

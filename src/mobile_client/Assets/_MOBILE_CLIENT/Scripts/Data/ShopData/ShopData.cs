@@ -301,6 +301,10 @@ public class ShopData
 				}
 				group.rawItemRefs = group.rawItemRefs.OrderBy(r => r.item != null && r.item.order.HasValue ? r.item.order.Value : int.MaxValue).ToList();
 			}
+			if (group.groups != null && group.groups.Count == 0)
+			{
+				group.groups = null; // XmlSerializer leaves an absent <groups> empty; a list of items has no sub-groups
+			}
 			FinishGroups(group.groups);
 		}
 	}
