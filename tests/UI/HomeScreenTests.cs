@@ -95,11 +95,7 @@ public class HomeScreenTests
     [Fact]
     public void BackKeyOnTheShopGoesBackToTheHomeScreen()
     {
-        HomeScreen home = MainSingleton.NUI.OpenHomeScreen();
-        Engine.Frames(3);
-        UIGame.Tap(MainSingleton.NUI.windowManager.FindActiveWindowOfType<VIPEventLaunchPopup>(), "All/CloseButton");
-        UIGame.Tap(home, "Bottom/AnimationBottom/Buttons/Center/WeaponsButton");
-        Assert.True(UIGame.Until(() => MainSingleton.NUI.screen is ShopScreen, 60));
+        Assert.NotNull(ShopScreenTests.OpenFromHome("WeaponsButton"));
 
         PressBack();
 

@@ -12,7 +12,7 @@ public class ShopScreenTests
     }
 
     // The shop as the home screen's button (WeaponsButton, AvatarUpgradesButton) opens it.
-    static ShopScreen OpenFromHome(string button)
+    internal static ShopScreen OpenFromHome(string button)
     {
         HomeScreen home = MainSingleton.NUI.OpenHomeScreen();
         Engine.Frames(3);
