@@ -208,10 +208,16 @@ public class LevelBuilderUtility
     public static void DestroyWaterReflectionGhosts()
     {
         GameObject reflectionGhostsRoot = GameObject.Find( "WaterReflectionGhostsRoot" );
+        GameObject refractionGhostsRoot = GameObject.Find( "WaterRefractionGhostsRoot" );
 
         if( reflectionGhostsRoot != null )
         {
             DestroySafe( reflectionGhostsRoot );
+        }
+
+        if( refractionGhostsRoot != null )
+        {
+            DestroySafe( refractionGhostsRoot );
         }
     }
 
@@ -297,6 +303,7 @@ public class LevelBuilderUtility
         if( reflectionGhostsRoot != null || refractionGhostsRoot != null )
         {
             DestroySafe( reflectionGhostsRoot );
+            DestroySafe( refractionGhostsRoot );
         }
 
         reflectionGhostsRoot = new GameObject( "WaterReflectionGhostsRoot" );
@@ -305,7 +312,7 @@ public class LevelBuilderUtility
         MeshCombine comb1 = reflectionGhostsRoot.AddComponent<MeshCombine>();
         comb1.AllowToDestroyBakedObjects = true;
 
-        refractionGhostsRoot = new GameObject( "WaterReflectionGhostsRoot" );
+        refractionGhostsRoot = new GameObject( "WaterRefractionGhostsRoot" );
         Util.SetLayer( refractionGhostsRoot, LayerMask.NameToLayer( "WaterRefractionGhost" ) );
 
         MeshCombine comb2 = refractionGhostsRoot.AddComponent<MeshCombine>();
