@@ -548,7 +548,7 @@ public class UpgradeManager
 
 				var list = new List<WeaponNodeData>() { explosiveData, precisionlData, scopeData, magazineData, stabilityData, firepowerData, hasteData, propulsionData };
 
-				List<WeaponNodeData> sortedL = new List<WeaponNodeData>(list.OrderBy( w => w.data.guiPowerAdd));
+				List<WeaponNodeData> sortedL = new List<WeaponNodeData>(list.OrderByDescending( w => w.data.guiPowerAdd));
 				return sortedL[0];
 			}
 		}
