@@ -92,7 +92,7 @@ public static class RewardHelper
 					id = "TS";
 					idForAnalytics = "REWARD";
 				}
-				else if( source == PlayerData.SCSource.Pack)
+				else if( reward is PackPartShopItem )
 				{
                     id = (reward as PackPartShopItem).packId;
 					idForAnalytics = "STORE";
@@ -128,7 +128,7 @@ public static class RewardHelper
                     id = (reward as IAPShopItem).productId;
                     idForAnalytics = "IAP";
                 }
-                else if (source == PlayerData.HCSource.Pack)
+                else if (reward is PackPartShopItem)
                 {
                     id = (reward as PackPartShopItem).packId;
 					idForAnalytics = "STORE";
