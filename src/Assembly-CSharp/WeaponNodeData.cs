@@ -73,8 +73,6 @@ public class WeaponNodeData : UpgradeTreeData.NodeData
 		this.data.breathDurationAdd += weaponNodeData.data.breathDurationAdd;
 		this.data.range1Add += weaponNodeData.data.range1Add;
 		this.data.range2Add += weaponNodeData.data.range2Add;
-		this.data.range1Add += weaponNodeData.data.range1Add;
-		this.data.range2Add += weaponNodeData.data.range2Add;
 		this.data.damage1Add += weaponNodeData.data.damage1Add;
 		this.data.damage2Add += weaponNodeData.data.damage2Add;
 		this.data.rateOfFireAdd += weaponNodeData.data.rateOfFireAdd;
