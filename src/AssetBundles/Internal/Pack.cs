@@ -33,7 +33,10 @@ namespace Zenmetor.AssetBundles.Internal {
             if (_isUnloaded) { throw new NotSupportedException("Asset bundle pack is unloaded"); }
 
             var result = new List<T>();
-            foreach (var bundle in _dist.Values) { result.AddRange(bundle.Load<T>()); }
+            var bundleUniqueList = new List<IBundle>();
+            foreach (var bundle in _dist.Values) {
+                if (!bundleUniqueList.Contains(bundle)) { bundleUniqueList.Add(bundle); result.AddRange(bundle.Load<T>()); }
+            }
             return result.ToArray();
         }
 
