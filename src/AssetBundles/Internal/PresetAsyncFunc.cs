@@ -113,6 +113,7 @@ namespace Zenmetor.AssetBundles.Internal {
         private void FinalizeOperation() {
             if (!_isFinished) {
                 try {
+                    _frozenProgress = GetProgress();
                     _isFinished = true;
                     
                     _coroutineStarter = null;

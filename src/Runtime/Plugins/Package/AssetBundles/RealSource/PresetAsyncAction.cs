@@ -245,6 +245,7 @@ namespace Zenmetor.AssetBundles.Internal
             {
                 try
                 {
+                    this._frozenProgress = this.GetProgress();
                     // Mark that operation are Finished
                     this._isFinished = true;
                     
