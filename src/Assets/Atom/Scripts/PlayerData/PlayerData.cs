@@ -328,6 +328,12 @@ public class PlayerData
     
     private void BuildSuitBonusMap()
     {
+        if (_suitPieces == null)
+        {
+            GiveDefaultSuit();
+            return;
+        }
+
         _suitBonusMap = new Dictionary<SuitAttributeType, int>();
         Action<SuitAttributeType, int> BuildSuitBonus = delegate(SuitAttributeType attributeType, int attributeValue)
         {
@@ -877,7 +883,7 @@ public class PlayerData
 				}
 			}
 			
-			return null;
+			return suitPart;
 		}
 		else
 		{
