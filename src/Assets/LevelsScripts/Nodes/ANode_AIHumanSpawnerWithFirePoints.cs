@@ -29,7 +29,7 @@ public class ANode_AIHumanSpawnerWithFirePoints : ANode_AIHumanSpawner
 		{
 			if (spawner.ReachableFirepoints != null)
 				spawner.ReachableFirepoints.RemoveAll(p => p.dummy as AIHumanFirePoint_Base != null && FPs.Contains(p.dummy as AIHumanFirePoint_Base));
-			if (spawner.FPs != null)
+			if (spawner.FPs != null && !ReferenceEquals(spawner.FPs, FPs))
 				spawner.FPs.RemoveAll(fp => FPs.Contains(fp));
 		}
 		foreach (AIHumanSpawner s in spawns)
