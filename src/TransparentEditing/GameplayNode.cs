@@ -80,6 +80,8 @@ public class GameplayNode : GameplayElement, ITreeNode
 	public void Terminate()
 	{
 		_active = false;
+		if (_savedLeftNotifies < _leftNotifies)
+			_savedLeftNotifies = _leftNotifies;
 		_leftNotifies = _savedLeftNotifies;
 	}
 

@@ -95,6 +95,8 @@ public class ScreenplayNode : ScreenplayElement, ITreeNode
 	public void Terminate()
 	{
 		_active = false;
+		if(_savedLeftNotifies < _leftNotifies)
+			_savedLeftNotifies = _leftNotifies;
 		_leftNotifies = _savedLeftNotifies;
 	}
 
