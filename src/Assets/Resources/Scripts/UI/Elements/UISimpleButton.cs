@@ -53,6 +53,8 @@ public class UISimpleButton : UIBaseButton {
 	private string _buttonNameUnpressed                     = "Btn_back_Idle";
 	
 	public virtual void SetSize(float width, float height) {
+		_width                                                  = width;
+		_height                                                 = height;
 		if(null != backgrounds) {
 			foreach(UISprite current in backgrounds.ToArray()) {
 				UIUtil.SetSize(current, width, height);
@@ -72,7 +74,8 @@ public class UISimpleButton : UIBaseButton {
 		if(null == backgrounds) {
 			//If user hasn't specified backgrounds, try to find one called "Background" in the heirarchy.		
 			backgrounds                                         = new List<UISprite>();
-			backgrounds.Add(Util.FindComponent<UISprite>(cachedTransform, "Background", true));
+			UISprite found                                      = Util.FindComponent<UISprite>(cachedTransform, "Background", true);
+			if(found != null) { backgrounds.Add(found); }
 		}
 		
 		if(textLabel == null) {
