@@ -112,6 +112,8 @@ public class Mission3DObjective : MonoBehaviour
         foreach (var beh in _spawnedBehs)
             beh.OnPark();
 
+        _spawnedBehs.Clear();
+
         PlayerRoot.ShowModel();
     }
 }
