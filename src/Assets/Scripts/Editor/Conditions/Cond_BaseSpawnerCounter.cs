@@ -78,6 +78,8 @@ public class Cond_BaseSpawnerCounter : Cond_BaseCounter, IActionCondition, IActi
 			return false;
 			
 		ANode_BaseSpawner spawner = _nodeSpawner as ANode_BaseSpawner;
+		if (spawner == null)
+			return false;
 		foreach(AISpawnObject s in spawner.GetSpawnObjects())
 		    counter += countingFunc(s);
 		
