@@ -78,6 +78,15 @@ public class MissionJobsTests
     }
 
     [Fact]
+    public void TheEscapeMissionsCounterCountsTheEscaped()
+    {
+        StartAndFight("Escape");
+        MissionGame.Frames(30);
+
+        Assert.Equal(Zenmetor.Localization.Strings.GetString("Escaped") + " 0/2", Label(HUD_Controller.Instance, "Counters/counterHigh").text);
+    }
+
+    [Fact]
     public void AWinOpensTheFinalPopupWithTheRewardAndSavesTheProgression()
     {
         StartAndFight("KillN");

@@ -7,8 +7,9 @@ public class Cond_EscapedN : Cond_BaseSpawnerCounter
 	
 	public override void UseExternals()
 	{
+		bool noName = string.IsNullOrEmpty (CounterName);
 		base.UseExternals();
-		if (string.IsNullOrEmpty (CounterName))
+		if (noName || string.IsNullOrEmpty (CounterName))
 			CounterName = Zenmetor.Localization.Strings.GetString ("Escaped");
 	}
 	
