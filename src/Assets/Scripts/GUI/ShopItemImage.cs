@@ -847,11 +847,10 @@ public class ShopItemImage : NUIElement
                 _shopModelCamera.camera.targetTexture = _shopModelTexture;
                 _shopModelCamera.camera.aspect = _shopModelTexture.width / (float)_shopModelTexture.height;
             }
-            if (!isBackgroundVisible)
+            if (!isBackgroundVisible && _shopModelCamera)
             {
                 _shopModelCamera.DestroyBackground();
             }
-            _shopModelCamera.DestroyBackground();
             
             yield return new WaitForEndOfFrame();
 
@@ -859,6 +858,10 @@ public class ShopItemImage : NUIElement
             if (_shadowImage)
             {
                 UIUtil.SetTexture(_shadowImage, (Texture)_shopModelTexture);
+            }
+            if (_shopModelCamera)
+            {
+                _shopModelCamera.DestroyBackground();
             }
             if (isPersistent)
             {
@@ -1264,7 +1267,7 @@ public class ShopItemImage : NUIElement
         if (_coroutineOwner)
         {
             var endOfFrame = new WaitForEndOfFrame();
-            while (_coroutineOwner)
+            while (_coroutineOwner && _coroutineOwner.gameObject.activeInHierarchy)
             {
                 yield return endOfFrame;
             }
@@ -1329,7 +1332,7 @@ public class ShopItemImage : NUIElement
         {
             ShowLoadingProgress(0f);
             var endOfFrame = new WaitForEndOfFrame();
-            while (_coroutineOwner)
+            while (_coroutineOwner && _coroutineOwner.gameObject.activeInHierarchy)
             {
                 yield return endOfFrame;
             }
