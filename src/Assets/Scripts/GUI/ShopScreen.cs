@@ -109,7 +109,7 @@ public sealed partial class ShopScreen : BaseHomeScreen
 
         if (listPlateCandidateEx)
         {
-            Vector3 vec = MainSingleton.NUI.uiCamera.cachedCamera.WorldToViewportPoint(_selectedPlate.transform.position);
+            Vector3 vec = _selectedPlate != null ? MainSingleton.NUI.uiCamera.cachedCamera.WorldToViewportPoint(_selectedPlate.transform.position) : new Vector3(0.5f, 0.0f, 0.0f);
             float deltaX = vec.x - 0.5f;
 
             bool bCurrentPlate = false;
@@ -267,6 +267,7 @@ public sealed partial class ShopScreen : BaseHomeScreen
                         {
                             var item = r.item as BaseShopItem;
                             var newPlate = AddItem(item);
+                            if (newPlate == null) continue;
                             _shopPlates.Add(newPlate);
                             if (selectedEntry == null)
                             {
