@@ -22,7 +22,7 @@ public class AIEnemyDestructibleModel : MonoBehaviour
                 _geometryCenter += rigidBody.transform.position;
             }
 
-            _geometryCenter *= 1f / (_rigidBodies.Length + 1);
+            _geometryCenter *= 1f / Mathf.Max(_rigidBodies.Length, 1);
         }
     }
 
