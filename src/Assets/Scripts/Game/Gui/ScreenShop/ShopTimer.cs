@@ -18,7 +18,7 @@ public class ShopTimer : MonoBehaviour
         if (longTimeLeft > 0)
 		{
             var dateTime = new DateTime(longTimeLeft);
-            _timerLabel.text = dateTime.Day > 1 ? Strings.GetStringFormat("{0} days", dateTime.Day) : dateTime.ToString("HH : mm : ss");
+            _timerLabel.text = new TimeSpan(longTimeLeft).Days > 0 ? Strings.GetStringFormat("{0} days", new TimeSpan(longTimeLeft).Days) : dateTime.ToString("HH : mm : ss");
 		}
 	}
 
@@ -35,7 +35,7 @@ public class ShopTimer : MonoBehaviour
         if (longTimeLeft > 0)
         {
             var dateTime = new DateTime(longTimeLeft);
-            _timerLabel.text = dateTime.Day > 1 ? Strings.GetStringFormat("{0} days", dateTime.Day) : dateTime.ToString("HH : mm : ss");
+            _timerLabel.text = new TimeSpan(longTimeLeft).Days > 0 ? Strings.GetStringFormat("{0} days", new TimeSpan(longTimeLeft).Days) : dateTime.ToString("HH : mm : ss");
         }
 	}
 
