@@ -8,6 +8,7 @@ public class UIAutoCentering : MonoBehaviour
 	public bool RunOnce = false;
 	public List<UIWidget> _widgets = new List<UIWidget>();
 	public Vector3 offset; // задается в инспекторе
+	private Vector3 _appliedOffset;
 
 	void Awake()
 	{
@@ -71,9 +72,10 @@ public class UIAutoCentering : MonoBehaviour
 			{
 				if (widget.gameObject.activeSelf)
 				{
-					widget.transform.localPosition -= shiftX * Vector3.right + offset;
+					widget.transform.localPosition -= shiftX * Vector3.right + offset - _appliedOffset;
 				}
 			}
+			_appliedOffset = new Vector3(0f, offset.y, offset.z);
 		}
 
 		if (RunOnce)
