@@ -185,7 +185,7 @@ public class UICustomStretch : MonoBehaviour
 			case UIWidget.Pivot.Left: 
 			case UIWidget.Pivot.BottomLeft:
 				
-				Util.SetLocalX(mTrans, offsetLeft);
+				Util.SetLocalX(mTrans, -rectWidth / 2 + offsetLeft);
 				break;
 			case UIWidget.Pivot.Top: 
 			case UIWidget.Pivot.Center: 
@@ -197,7 +197,7 @@ public class UICustomStretch : MonoBehaviour
 			case UIWidget.Pivot.Right: 
 			case UIWidget.Pivot.BottomRight:
 				
-				Util.SetLocalX(mTrans, offsetRight);
+				Util.SetLocalX(mTrans, rectWidth / 2 - offsetRight);
 				break;
 		}
 	}
@@ -210,19 +210,19 @@ public class UICustomStretch : MonoBehaviour
 			case UIWidget.Pivot.Top: 
 			case UIWidget.Pivot.TopRight:
 				
-				Util.SetLocalY(mTrans, offsetUp);
+				Util.SetLocalY(mTrans, rectHeight / 2 - offsetUp);
 				break;
 			case UIWidget.Pivot.Left: 
 			case UIWidget.Pivot.Center:
 			case UIWidget.Pivot.Right:
 				
-				Util.SetLocalY(mTrans, (offsetUp - offsetDown) / 2);
+				Util.SetLocalY(mTrans, (offsetDown - offsetUp) / 2);
 				break;
 			case UIWidget.Pivot.BottomLeft:
 			case UIWidget.Pivot.Bottom:
 			case UIWidget.Pivot.BottomRight:
 				
-				Util.SetLocalY(mTrans, offsetDown);
+				Util.SetLocalY(mTrans, -rectHeight / 2 + offsetDown);
 				break;
 		}
 	}
