@@ -230,7 +230,7 @@ public class LevelProgression
     
     public bool CheckClassDifficulty(int region, MissionClass missionClass, WeaponType searchWeaponType, MissionData.DifficultType difficultyType)
     {
-        if (IsClassCompleted(missionClass, searchWeaponType))
+        if (GetClassProgress(region, missionClass, searchWeaponType) >= Singleton<MissionsHelper>.Instance.GetMissionsData(region, missionClass, searchWeaponType).Count)
             return false;
         var list = Singleton<MissionsHelper>.Instance.GetMissionsData(region, missionClass, searchWeaponType);
         var nextLevelNumber = GetClassProgress(region, missionClass, searchWeaponType);
