@@ -126,6 +126,7 @@ public class Rocket : Projectile
 			}
 			BlowUp(array[0].point);
 		}
+		_timeLife -= Time.deltaTime;
 		if (_timeLife < 0f)
 		{
 			Kill();
