@@ -134,6 +134,8 @@ namespace DynamicContent.PackListHandlerImpl
 					break;
 				case SharedPackState.Unknown:
 				case SharedPackState.CheckInProgress:
+				case SharedPackState.AvailableOnline:
+				case SharedPackState.DownloadInProgress:
 					Fail(new Exception(string.Format("Download returned {0} state", download.result.state)));
 					break;
 				case SharedPackState.Absent:
