@@ -14,12 +14,16 @@ public class PostProcessConfiguration : MonoBehaviour
 
 	private bool _settingsChanged = true;
 
+	private int _settingsVersion;
+
+	private int _sharedVersionSeen = -1;
+
 	internal bool SettingsChanged
 	{
 		get
 		{
 			return _settingsChanged ||
-			       (SharedConfiguration != null && SharedConfiguration._settingsChanged);
+			       (SharedConfiguration != null && SharedConfiguration._settingsVersion != _sharedVersionSeen);
 		}
 	}
 
@@ -31,7 +35,7 @@ public class PostProcessConfiguration : MonoBehaviour
 		if (SharedConfiguration != null)
 		{
 			AddSettingsFromComponents(SharedConfiguration.gameObject);
-			SharedConfiguration._settingsChanged = false;
+			_sharedVersionSeen = SharedConfiguration._settingsVersion;
 		}
 		_settingsChanged = false;
 	}
@@ -41,17 +45,22 @@ public class PostProcessConfiguration : MonoBehaviour
 		PostEffectSettings[] postEffectSettings = go.GetComponents<PostEffectSettings>();
 		for (int i = 0; i < postEffectSettings.GetLength(0); i++)
 		{
-			_currentSettings.Add(postEffectSettings[i].GetPostEffectType(), postEffectSettings[i]);
+			if (!_currentSettings.ContainsKey(postEffectSettings[i].GetPostEffectType()))
+			{
+				_currentSettings.Add(postEffectSettings[i].GetPostEffectType(), postEffectSettings[i]);
+			}
 		}
 	}
 	internal void AddSettings(PostEffectSettings sett)
 	{
 		_settingsChanged = true;
+		_settingsVersion++;
 	}
 	
 	internal void RemoveSettings(PostEffectSettings sett)
 	{
 		_settingsChanged = true;
+		_settingsVersion++;
 	}
 	
 	// return null if not configured
