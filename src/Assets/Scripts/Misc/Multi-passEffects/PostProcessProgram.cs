@@ -263,7 +263,7 @@ public class PostProcessProgram
 				for (int i = 0; i < count; i++)
 				{
 					PostEffect effect = _postEffectsList[i];
-					if (effect.IsVisible)
+					if (effect.IsVisible && pass < effect.GetPassCount())
 					{
 						PostEffectSettings effectSettings = config.GetSettings(effect.GetType());
 						effect.DoPass(effectSettings, source, sourceDepth, pass);
