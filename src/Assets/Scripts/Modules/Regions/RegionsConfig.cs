@@ -1,6 +1,7 @@
 using System;
 using FastSerializer;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Runtime.Serialization;
 using System.Xml;
 using System.Xml.Serialization;
@@ -56,19 +57,19 @@ public class RegionFlag : ISerializable
 			string[] parts = Util.Split(spotCenterAndScale, new string[]{","});
 			if(parts.Length > 0)
 			{
-                res.x = Convert.ToSingle(parts[0]);
+                res.x = Convert.ToSingle(parts[0], CultureInfo.InvariantCulture);
 			}
 			if(parts.Length > 1)
 			{
-                res.y = Convert.ToSingle(parts[1]);
+                res.y = Convert.ToSingle(parts[1], CultureInfo.InvariantCulture);
 			}
 			if(parts.Length > 2)
 			{
-                res.z = Convert.ToSingle(parts[2]);
+                res.z = Convert.ToSingle(parts[2], CultureInfo.InvariantCulture);
 			}
 			if(parts.Length > 3)
 			{
-                res.w = Convert.ToSingle(parts[3]);
+                res.w = Convert.ToSingle(parts[3], CultureInfo.InvariantCulture);
 			}
 			return res;
 		}
@@ -83,19 +84,19 @@ public class RegionFlag : ISerializable
 			string[] parts = Util.Split(spotTextureUV, new string[]{","});
 			if(parts.Length > 0)
 			{
-				res.x = Convert.ToSingle(parts[0]);
+				res.x = Convert.ToSingle(parts[0], CultureInfo.InvariantCulture);
 			}
 			if(parts.Length > 1)
 			{
-				res.y = Convert.ToSingle(parts[1]);
+				res.y = Convert.ToSingle(parts[1], CultureInfo.InvariantCulture);
 			}
 			if(parts.Length > 2)
 			{
-				res.width = Convert.ToSingle(parts[2]);
+				res.width = Convert.ToSingle(parts[2], CultureInfo.InvariantCulture);
 			}
 			if(parts.Length > 3)
 			{
-				res.height = Convert.ToSingle(parts[3]);
+				res.height = Convert.ToSingle(parts[3], CultureInfo.InvariantCulture);
 			}
 			return res;
 		}
