@@ -175,6 +175,7 @@ public class CommonShopItemPlate : BaseShopItemPlate
     protected override void OnDeactivate()
     {
         StopAllCoroutines();
+        RegionFlagLoader.UnHandleLoader(ref _flagLoader);
 
         if (item != null)
         {
@@ -269,6 +270,7 @@ public class CommonShopItemPlate : BaseShopItemPlate
             regionBackground.gameObject.SetActive(true);
             flagFrame.gameObject.SetActive(false);
 
+            RegionFlagLoader.UnHandleLoader(ref _flagLoader);
             if (regionFlag != null)
             {
                 _flagLoader = new RegionFlagLoader(SetRegionFlag, regionFlag);

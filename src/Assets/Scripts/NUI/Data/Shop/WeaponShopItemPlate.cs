@@ -54,6 +54,7 @@ public class WeaponShopItemPlate : CommonShopItemPlate
 
             flagFrame.gameObject.SetActive(item.goldenBorder);
 
+            RegionFlagLoader.UnHandleLoader(ref _flagLoader);
             _flagLoader = new RegionFlagLoader(SetRegionFlag, d.Flag);
 
             if (item.IsEquipped())
