@@ -38,7 +38,7 @@ public class CustomEarnMoneyParticleSystem : MonoBehaviour
             return;
         }
 
-        _particleSystem.GetParticles(_particles);
+        int aliveCount = _particleSystem.GetParticles(_particles);
 
         if (_particles == null)
         {
@@ -55,7 +55,7 @@ public class CustomEarnMoneyParticleSystem : MonoBehaviour
             _targetContext.AnimationCountText.Play();
         }
 
-        for (int i = 0; i < _particles.Length; i++)
+        for (int i = 0; i < aliveCount; i++)
         {
             float _timeTemp = _particles[i].startLifetime - _particles[i].lifetime;
 
@@ -86,7 +86,7 @@ public class CustomEarnMoneyParticleSystem : MonoBehaviour
                 }
             }
 		}
-        _particleSystem.SetParticles(_particles, _particles.Length);
+        _particleSystem.SetParticles(_particles, aliveCount);
     }
     
     void Init ()
