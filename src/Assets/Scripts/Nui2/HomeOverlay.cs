@@ -247,6 +247,10 @@ public class HomeOverlay : NUIWindow, IEnergyHolder
 
 	public void TurnOffEnergy()
 	{
+		if (_energyKipper != null)
+		{
+			_energyKipper.OnDestroy();
+		}
 		_energyKipper = new EnergyKipperNotActive();
 		_energyKipper.Init(this);
 	}
