@@ -107,8 +107,23 @@ public class TreeUtils
                                        Action<IActionCondition> conditionFunc,
                                        bool onlyActive)
     {
-        TraverseIteration(gnode, n => n.SetTraversed(false), null, null, null, false, false);
+        ResetTraversed(gnode, new HashSet<ITreeNode>());
         TraverseIteration(gnode, gnodeFunc, anodeFunc, edgeFunc, conditionFunc, onlyActive, true);
+    }
+
+    private static void ResetTraversed(ITreeNode gnode, HashSet<ITreeNode> visited)
+    {
+        if (gnode == null || !visited.Add(gnode))
+            return;
+
+        gnode.SetTraversed(false);
+
+        for (int i = 0; i < gnode.GetChildEdges().Count; ++i)
+        {
+            ITreeEdge edge = gnode.GetChildEdges()[i];
+            if (edge != null)
+                ResetTraversed(edge.GetTargetNode(), visited);
+        }
     }
 
     static void TraverseIteration(ITreeNode gnode,
