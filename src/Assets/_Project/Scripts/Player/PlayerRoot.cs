@@ -680,7 +680,7 @@ public class PlayerRoot : SingletonMonoBehaviour<PlayerRoot>
     void UpdateHealthRegeneration()
     {
         var hrScalar = MainSingleton.PlayerData.GetSuitBonus(SuitAttributeType.HEALTH_REGEN_RATE);
-        if (hrScalar > 0 )
+        if (hrScalar > 0 && IsAlive)
         {
             if (Util.DoRarely(this, "H_REG", 1f))
             {
