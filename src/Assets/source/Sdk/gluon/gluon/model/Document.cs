@@ -36,7 +36,7 @@ namespace zenmetor.Gluon
 	            }
 	        }
 
-	        string output = @"    Total bytes: " + data.Length
+	        string output = @"    Total bytes: " + (data != null ? data.Length : 0)
 	                        + @"
     ownerType: " + ownerType
 	                        + @"
