@@ -20,9 +20,9 @@ namespace zenmetor.Gluon
 
         public override bool Equals(object o){
 			if(o is PlayerInfo){
-				return playerId.Equals(((PlayerInfo)o).playerId);
+				return string.Equals(playerId, ((PlayerInfo)o).playerId);
 			}
-			return playerId.Equals(o.ToString());
+			return o != null && string.Equals(playerId, o.ToString());
         }
 
         public override int GetHashCode() {
