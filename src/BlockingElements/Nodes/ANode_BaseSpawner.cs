@@ -93,6 +93,8 @@ public class ANode_BaseSpawner : ANode_BaseSpawnsOwner
     {
         List<EnemySetting> result = new List<EnemySetting>();
         var eSettings = GetEnemySettings();
+        if (eSettings == null)
+            return result;
         for (int i = 0; i < eSettings.Count; i++)
         {
             for (int j = 0; j < eSettings[i].Count; j++)
