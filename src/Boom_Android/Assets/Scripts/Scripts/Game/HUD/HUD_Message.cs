@@ -122,6 +122,7 @@ public class HUD_Message : HUD_SimpleView
 	public void HideAllMessages()
 	{
 		HideMessage( MessagePriority.LOW );
+		HideMessage( MessagePriority.MEDIUM );
 		HideMessage( MessagePriority.HIGH );
 		HideMessage( MessagePriority.VERY_HIGH );
 		HideMessage( MessagePriority.CRIT );
