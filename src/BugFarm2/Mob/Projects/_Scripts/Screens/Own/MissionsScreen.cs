@@ -320,9 +320,13 @@ public sealed class MissionsScreen : BaseHomeScreen, IEnergyHolder
     {
         _invalidSelection = true;
         bool isStoryEasy = MainSingleton.LevelProgression.IsClassDifficultyEasy(MainSingleton.PlayerData.CurrentRegion, MissionClass.STORY, WeaponType.NONE);
-        SelectMission(MainSingleton.LevelProgression.IsGrindLocked() || isStoryEasy
+        MissionClass defaultClass = MainSingleton.LevelProgression.IsGrindLocked() || isStoryEasy
             ? MissionClass.STORY
-            : MissionClass.GRIND, WeaponType.NONE);
+            : MissionClass.GRIND;
+        if (Singleton<MissionsHelper>.Instance.GetNextMission(MainSingleton.PlayerData.CurrentRegion, defaultClass, WeaponType.NONE) != null)
+            SelectMission(defaultClass, WeaponType.NONE);
+        else
+            SelectMission((MissionData)null);
     }
 
     bool defaultMissionSelected = false;
