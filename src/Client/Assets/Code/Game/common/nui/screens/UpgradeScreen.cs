@@ -207,7 +207,7 @@ public sealed class UpgradeScreen : BaseHomeScreen {
 
     public void OnUpgradeComplete(UpgradeManager.Upgrade upgrade) 
     {
-        string treeId = _weaponItem.GetUpgradeTreeId();
+        string treeId = _weaponItem != null ? _weaponItem.GetUpgradeTreeId() : null;
         if (string.IsNullOrEmpty(treeId) || !upgrade.entityId.Equals(_weaponItem.id) || !upgrade.treeId.Equals(treeId))
             return;
         
@@ -299,7 +299,7 @@ public sealed class UpgradeScreen : BaseHomeScreen {
 		_dragPanel.ResetPosition();
 		SelectDefaultUpgrade();
         _statsGrid.PlayAppearAnimation();
-        _flagFrame.gameObject.SetActive(_weaponItem.goldenBorder);
+        _flagFrame.gameObject.SetActive(_weaponItem != null && _weaponItem.goldenBorder);
     }
 
     private UpgradeTreeNodePlate AddNodeTraverse(UpgradeTreeData.NodeData node) {
@@ -371,7 +371,7 @@ public sealed class UpgradeScreen : BaseHomeScreen {
 	private void Refresh() {
 
 		SelectPlate(_selectedPlate);
-        InitFinalUpgradeAnimation(_weaponItem);
+        if (_weaponItem != null) InitFinalUpgradeAnimation(_weaponItem);
 	}
 
 	private RegionFlagLoader _flagLoader;
@@ -485,8 +485,7 @@ public sealed class UpgradeScreen : BaseHomeScreen {
         {
             var statsUpgrade = MainSingleton.UpgradeManager.GetSummaryStatsUpgrade();
             _titleLabel.text = Zenmetor.Localization.Strings.GetStringFormat("SUIT UPGRADES {0}/{1}", UIUtil.SuitSymbol + statsUpgrade.summedNodes, statsUpgrade.summedNodesMax);
-            _regionLabel.text = "R" + (_weaponItem.GetWeaponData().FirstRegionFromZero + 1).ToString()
-                + "-" + (_weaponItem.GetWeaponData().LastRegionFromZero + 1).ToString();
+            _regionLabel.text = string.Empty;
         }
 
         if (plate == null) {
