@@ -522,7 +522,11 @@ public class MissionsHelper : Singleton<MissionsHelper>
         MissionData missionData = MissionDatas.Find(x => x.MissionName == levelName || x.SceneName == levelName);
         if (!string.IsNullOrEmpty(heroicEventId))
         {
-            missionData = MissionsHelper.Instance.GetHeroicMission(heroicEventId, heroicEventId);
+            var heroicMissionData = HeroicMissionsConfig.items.Find(hm => missionData != null && hm.MissionNameRef == missionData.MissionName);
+            if (heroicMissionData != null)
+            {
+                missionData = MissionsHelper.Instance.GetHeroicMission(heroicMissionData.HeroicMissionID, heroicEventId);
+            }
         } 
             
         if (missionData == null)
