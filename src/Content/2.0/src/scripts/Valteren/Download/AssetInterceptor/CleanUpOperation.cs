@@ -95,8 +95,9 @@ namespace DynamicContent
 							}
 						}
 					}
-					catch(Exception)
+					catch(Exception e)
 					{
+						exception = e;
 					}
 					finally
 					{
@@ -109,10 +110,13 @@ namespace DynamicContent
 
 			try
 			{
-				var bundlesToDelete = localRepository.CleanUp(bundlesToKeep);
+				if(exception == null)
+				{
+					var bundlesToDelete = localRepository.CleanUp(bundlesToKeep);
 
-				///Clear cache
-				unityCache.CleanUp(bundlesToDelete);
+					///Clear cache
+					unityCache.CleanUp(bundlesToDelete);
+				}
 			}
 			catch(Exception)
 			{
