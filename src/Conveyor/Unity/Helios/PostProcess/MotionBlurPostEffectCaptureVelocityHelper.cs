@@ -187,7 +187,12 @@ public class MotionBlurPostEffectCaptureVelocityHelper : MonoBehaviour
         else
         {
             _oldMaterials = _renderer.sharedMaterials;
-            _renderer.sharedMaterial = _velocityCaptureMaterial;
+            Material[] velocityMaterials = new Material[ _oldMaterials.Length ];
+            for ( int i = 0; i < velocityMaterials.Length; i++ )
+            {
+                velocityMaterials[ i ] = _velocityCaptureMaterial;
+            }
+            _renderer.sharedMaterials = velocityMaterials;
         }
 
         _firstTime = false;
