@@ -17,6 +17,7 @@ public class FreezeSkinned : MonoBehaviour
 		}
 
 		_frozen = GenerateFrozenSkin(skinnedRenderer, false);
+		skinnedRenderer.enabled = false;
 	}
 
 	void OnDisable()
