@@ -168,6 +168,7 @@ namespace DynamicContent
             stream.Seek(0, SeekOrigin.Begin);
             var data = new Byte[stream.Length];
             stream.Read(data, 0, (int)data.Length);
+            stream.Seek(0, SeekOrigin.Begin);
             var cachedFile = new CachedFile();
             cachedFile.data = data;
             cachedFile.eTag = eTag;
