@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections.Generic;
 using FastSerializer;
@@ -111,7 +112,7 @@ public class PlayerWeaponData : ShopWeaponData
             if (!string.IsNullOrEmpty(_weaponData.guiPos))
             {
                 string[] results = Util.Split(_weaponData.guiPos, new string[] { "," });
-                return new Vector3(float.Parse(results[0]), float.Parse(results[1]), float.Parse(results[2]));
+                return new Vector3(float.Parse(results[0], CultureInfo.InvariantCulture), float.Parse(results[1], CultureInfo.InvariantCulture), float.Parse(results[2], CultureInfo.InvariantCulture));
             }
 
             return Vector3.zero;
@@ -125,7 +126,7 @@ public class PlayerWeaponData : ShopWeaponData
             if (!string.IsNullOrEmpty(_weaponData.guiRot))
             {
                 string[] results = Util.Split(_weaponData.guiRot, new string[] { "," });
-                return Quaternion.Euler(float.Parse(results[0]), float.Parse(results[1]), float.Parse(results[2]));
+                return Quaternion.Euler(float.Parse(results[0], CultureInfo.InvariantCulture), float.Parse(results[1], CultureInfo.InvariantCulture), float.Parse(results[2], CultureInfo.InvariantCulture));
             }
 
             return Quaternion.identity;
