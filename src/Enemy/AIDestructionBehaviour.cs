@@ -343,6 +343,7 @@ public class AIDestructionBehaviour : AIBehaviour
                 else
                 if (levelDestruction.DoReplaceModel)
                 {
+                    levelDestruction.IsDestroyed = true;
                     Utils.DestroyChildren(transform);
                     if (gameObject.renderer)
                     {
