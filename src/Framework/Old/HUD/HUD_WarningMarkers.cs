@@ -36,6 +36,7 @@ public class HUD_WarningMarkers
 				flag = true;
 			}
 		}
+		list = this._warningMarkersDict.Keys.ToList<WarningMarker>();
 		for (int j = 0; j < warningMarkers.Length; j++)
 		{
 			if (warningMarkers[j] != null)
