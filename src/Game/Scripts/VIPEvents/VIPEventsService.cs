@@ -110,6 +110,8 @@ public class VIPEventsService
         if (_currentVIPEvent != availableEvent && availableEvent != null)
         {
             availableEvent.Start();
+            availableEvent.Completed -= HandleCompleted;
+            availableEvent.TierAcquired -= HandleTierAcquired;
             availableEvent.Completed += HandleCompleted;
             availableEvent.TierAcquired += HandleTierAcquired;
             VIPEventStarted(availableEvent);
