@@ -143,6 +143,7 @@ namespace Normandy.AIHuman
 		private void Unhide(float unhideSpeedMultiplier)
 		{
 			this.Beh.SetVisible(true);
+			this.Beh.SetActiveDefaultCollider(true);
 			Beh.Model.DoSniperStandUp(delegate
 			{
 			}, unhideSpeedMultiplier);
