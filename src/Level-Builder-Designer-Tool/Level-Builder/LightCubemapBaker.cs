@@ -137,6 +137,7 @@ public class LightCubemapBaker : MonoBehaviour {
 		
 		Vector3 offsetedVertexPos = vertexPos - transform.position;
 		float length = offsetedVertexPos.magnitude;
+		if(length <= 0.0f) return 0.0f;
 		offsetedVertexPos /= length;
 		
 		float ndotl = Mathf.Clamp01(Vector3.Dot(-offsetedVertexPos, normal));
@@ -154,7 +155,7 @@ public class LightCubemapBaker : MonoBehaviour {
 		float mappedMaxAxis = 0.0f;
 		float[] toSampleFaceDistance;
 		
-		if(absX > absY && absX > absZ)
+		if(absX >= absY && absX >= absZ)
 		{
 			if(offsetedVertexPos.x>0.0f)
 			{
@@ -171,7 +172,7 @@ public class LightCubemapBaker : MonoBehaviour {
 				toSampleFaceDistance = _distance_neg_x;
 			}
 		}
-		else if(absY > absX && absY > absZ)
+		else if(absY >= absX && absY >= absZ)
 		{
 			if(offsetedVertexPos.y>0.0f)
 			{
