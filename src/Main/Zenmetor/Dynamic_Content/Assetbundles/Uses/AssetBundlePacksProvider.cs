@@ -46,7 +46,7 @@ public static class AssetBundlePacksProvider {
 		long sum = 0L;
 
 		foreach(string pack in packs) {
-			var packInfo = DynamicContent.DependencyRegistration.sharedPackHandlerFactory(pack);
+			var packInfo = DynamicContent.DependencyRegistration.sharedPackHandlerFactory(GetPackUrlForPack(pack));
 
 			switch(packInfo.currentState){
 			case DynamicContent.SharedPackState.Unknown:
