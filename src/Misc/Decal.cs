@@ -79,6 +79,10 @@ public class Decal : MonoBehaviour {
 				Material[] materials = curRenderer.sharedMaterials;
 				for (int m=0;m<materials.Length;m++)
 				{
+					SimpleMeshCombineUtility.MeshInstance source = instance;
+					instance = new SimpleMeshCombineUtility.MeshInstance();
+					instance.mesh = source.mesh;
+					instance.transform = source.transform;
 					instance.subMeshIndex = System.Math.Min(m, instance.mesh.subMeshCount - 1);
 					
 					ArrayList objects = (ArrayList)materialToMesh[materials[ m ]];
