@@ -62,7 +62,7 @@ public class AIAirPlaneFighter : AIAirPlaneBase
     {
         _updateMove = UpdateIdelFly;
         _updateState = UpdateIdelState;
-        _yawAngle = Mathf.Deg2Rad * Vector3.Angle(transform.forward, Vector3.forward);
+        _yawAngle = Mathf.Atan2(transform.forward.x, transform.forward.z);
 
         _inBattle = false;
 
@@ -437,7 +437,7 @@ public class AIAirPlaneWeapon : MonoBehaviour
             //поправка на прицел
             Vector3 delWeapon = airPlane.transform.position - _aimTarget;
             Vector3 targetWeapon = _aimTarget + delWeapon;
-            float delAimTarget = targetWeapon.magnitude;  
+            float delAimTarget = delWeapon.magnitude;  
 
             Vector3 delPosition = airPlane.GetShooterPosition(i) - airPlane.transform.position;
 
