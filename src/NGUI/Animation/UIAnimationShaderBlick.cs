@@ -71,7 +71,7 @@ public class UIAnimationShaderBlick : MonoBehaviour
 
 		}
 
-		AtlasInfo newAtlas = _newAtlas.Find(a=>a.atlas.name.Contains(_oldAtlas.name));
+		AtlasInfo newAtlas = _newAtlas.Find(a=>a.atlas == _oldAtlas || a.atlas.name == _oldAtlas.name + "(Clone)");
 
 		if( newAtlas == null )
 		{
