@@ -43,7 +43,7 @@ public class UIAnimationShaderBlickEx : MonoBehaviour
 	{
 		_newAtlas.RemoveAll(a => (a.atlas == null));
 
-		AtlasInfo newAtlas = _newAtlas.Find(a=>a.atlas.name.Contains(_sprite.atlas.name));
+		AtlasInfo newAtlas = _newAtlas.Find(a=>a.atlas == _sprite.atlas || a.atlas.name == _sprite.atlas.name + "(Clone)");
 
 		if( newAtlas == null )
 		{
