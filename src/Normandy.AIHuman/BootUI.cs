@@ -59,6 +59,7 @@ public class BootUI : SingletonMonoBehaviour<BootUI> {
 
             yield return null;
         }
+        BackgroundTransparency = toAlpha;
     }
 
     public void Update() {
