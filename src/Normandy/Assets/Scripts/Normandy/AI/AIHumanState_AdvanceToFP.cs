@@ -261,6 +261,7 @@ namespace Normandy.AIHuman
 
                     this.Beh.Model.StartShootingLooped(AIHuman_ShootPoseType.PoseStanding);
                     this.Beh.Model.StartIdle(AIHuman_ShootPoseType.PoseWalk, 0.0f);
+                    ++this._shootingLoopId;
                     this.Beh.StateMachine.StartCoroutine(this.ShootingLoop());
                     break;
             }
@@ -429,6 +430,7 @@ namespace Normandy.AIHuman
         /// <returns>System.Collections.IEnumerator</returns>
         private System.Collections.IEnumerator ShootingLoop()
         {
+            var loopId = this._shootingLoopId;
             do
             {
                 var side = _direction == EDirections.Right ? 1 : -1;
@@ -441,7 +443,7 @@ namespace Normandy.AIHuman
 
                 yield return PauseWrapper(new UnityEngine.WaitForSeconds(1.0f / this.Beh.Weapon.WeaponData.FireRate));
             }
-            while (_mode == ERunningMode.ShootStrafe);
+            while (_mode == ERunningMode.ShootStrafe && loopId == this._shootingLoopId);
         }
 
         /// <summary>
@@ -516,5 +518,10 @@ namespace Normandy.AIHuman
         /// _phase
         /// </summary>
         EPhase _phase = EPhase.None;
+
+        /// <summary>
+        /// _shootingLoopId
+        /// </summary>
+        int _shootingLoopId;
     }
 }
