@@ -56,7 +56,7 @@ public class SerializableProjectileLaunchParameters : ProjectileLaunchParameters
 
     public override bool GetOverpowered()
     {
-        return GetDamageMultiplier() > 0.0f;
+        return Overpowered;
     }
 
     public override float GetFireRate()
