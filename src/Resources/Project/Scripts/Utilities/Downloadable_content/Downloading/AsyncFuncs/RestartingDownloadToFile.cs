@@ -50,6 +50,7 @@ namespace DownloadableContent
 
 		public void Cancel()
 		{
+			_restartCount = _maxRestart;
 			if (_runningOperation != null) {_runningOperation.Cancel();}
 		}
 
