@@ -10,13 +10,18 @@ public abstract class WeaponSimpleVisualEffect : WeaponVisualEffect {
     }
 
     public override void Play() {
-        foreach (ParticleSystem particleSystem in _particleSystems)
+        foreach (ParticleSystem particleSystem in _particleSystems) {
+            particleSystem.enableEmission = true;
             if (!particleSystem.isPlaying || particleSystem.isStopped || !particleSystem.IsAlive())
                 particleSystem.Play();
+        }
     }
 
     public override void ForcePlay() {
-        foreach (ParticleSystem particleSystem in _particleSystems) particleSystem.Play();
+        foreach (ParticleSystem particleSystem in _particleSystems) {
+            particleSystem.enableEmission = true;
+            particleSystem.Play();
+        }
     }
 
     public override void Stop() {

@@ -5,6 +5,7 @@ public class WeaponSpecialShootingEffect : WeaponSimpleVisualEffect {
 
     public override void Play() {
         foreach (ParticleSystem particleSystem in _particleSystems) {
+            particleSystem.enableEmission = true;
             if (!particleSystem.isPlaying) {
                 particleSystem.Simulate(FastForwardTime);
                 particleSystem.Play();
