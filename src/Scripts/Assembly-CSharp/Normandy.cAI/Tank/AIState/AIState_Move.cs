@@ -166,6 +166,8 @@ namespace Normandy.AITank
 			if (!beh.IsInShotingZone) {
 				beh.Model.DoTowerIdle (delegate() {
 				});
+				_hasTargetFire = false;
+				_readyToFire = false;
 				EndShot ();
 				return;
 			}
