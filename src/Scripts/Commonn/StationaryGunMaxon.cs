@@ -104,7 +104,10 @@ public class StationaryGunMaxon : StationaryGun
 		base.PerformSingleShot(shotRay, damageMultiplier, tag, layerMask);
 		
 		// Play the new shoot animation
-		_theAnimation.Play(_shots[_lastShootBarrelIdx].name, PlayMode.StopAll);
+		if (_shots[_lastShootBarrelIdx] != null)
+		{
+			_theAnimation.Play(_shots[_lastShootBarrelIdx].name, PlayMode.StopAll);
+		}
 	}
 
 	public override void ProjectileFire(Ray shotRay, float damageMultiplier, string tag, int layerMask, VantagePoint CurrentPlayerVP)
