@@ -16,7 +16,7 @@ namespace DynamicContent
 		                           Action<IForcedUpdateHandler> onFinish)
 		{
 			_onFinish = onFinish;
-			exception = null;
+			this.exception = null;
 			forcedUpdateHandlerCallback(url, status, exception, CallbackHandler);
 		}
 
