@@ -295,6 +295,8 @@ public class IAPShopItem : BaseShopItem, IReward {
 
 	public double GetDiscount()
 	{
+		if (defaultPrice == 0)
+			return 0;
 		decimal percentage = decimal.Divide(GetPrice(), defaultPrice);
 		return decimal.ToDouble(1 - percentage);
 	}
