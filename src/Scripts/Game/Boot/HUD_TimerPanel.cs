@@ -79,6 +79,7 @@ public class HUD_TimerPanel : HUD_SimpleView
 	{
 	    this._spriteText.enabled = false;
 	    this._triangle.enabled = false;
+	    this._triangleBack.enabled = false;
 	}
 
 	public void SetTime(float currentTime, float totalTime, bool useSprite)
