@@ -1275,7 +1275,7 @@ public class PlayerAnimatedModel : PlayerModel
                 _theAnimation.Stop(animationName);
                 if (animTime <= 0 || _theAnimation[animationName].length < animTime)
                 {
-                    _theAnimation[animationName].speed = _theAnimation[animationName].length;
+                    _theAnimation[animationName].speed = 1f;
                 }
                 else
                 {
