@@ -103,7 +103,7 @@ public class HUD_Counters : HUD_Element
 
 	private void OnBlockingFinished()
 	{
-		StartCoroutine(WaitAndHideCounters());
+		StartCoroutine("WaitAndHideCounters");
 	}
 
 	public IEnumerator WaitAndHideCounters()
@@ -114,7 +114,7 @@ public class HUD_Counters : HUD_Element
 
 	private void OnCurrentBlockingSwitched()
 	{
-		StopCoroutine("WaitAndResetCounters");
+		StopCoroutine("WaitAndHideCounters");
 		fade = false;
 	}
 
