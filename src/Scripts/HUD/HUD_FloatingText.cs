@@ -39,6 +39,7 @@ public class HUD_FloatingText : MonoBehaviour
 
         _label = GetComponent<UILabel>();
         _worldPosition = worldPosition;
+        _worldVelocity = Vector3.zero;
         _label.text = text;
         _label.color = new Color(1, 0.25f, 0.25f, 1);
         _duration = duration;
