@@ -66,6 +66,11 @@ public class HUD_WarningMarker : HUD_TextureSimpleView
 
     private void Update()
     {
+        if (_warningMarker == null)
+        {
+            return;
+        }
+
         bool up = false;
         if (_warningMarker._currentTime < 0 || _warningMarker._currentTime > _warningMarker._time)
         {
