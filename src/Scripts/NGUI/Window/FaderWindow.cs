@@ -93,6 +93,8 @@ public class FaderWindow : NUIWindow
 		_animationAlpha.duration 	= duration;
 		_animationAlpha.from 		= fadeIn ? 0 : 1;
 		_animationAlpha.to 			= fadeIn ? 1 : 0;
+		UITexture texture			= GetComponentInChildren<UITexture>();
+		texture.color				= new Color(color.r, color.g, color.b, texture.color.a);
 		_animationAlpha.Play();
 
 		collider.enabled			= fadeIn;
