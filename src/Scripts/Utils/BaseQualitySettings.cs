@@ -38,8 +38,8 @@ public class BaseQualitySettings
 
 	public BaseQualitySettings()
 	{
-		AndroidConfig = string.Empty;
-		AppleConfig = string.Empty;
+		AndroidConfig = AndroidConfig ?? string.Empty;
+		AppleConfig = AppleConfig ?? string.Empty;
 	}
 	
 	#region Public Properties
