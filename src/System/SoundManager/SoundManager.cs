@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 using Random = UnityEngine.Random;
@@ -260,10 +261,10 @@ public class SoundManager : SingletonSpawningMonoBehaviour<SoundManager>
 	{
 		XmlNode settingsNode = _soundsConfig.SelectSingleNode("sounds");
 		
-		_lowPassCutoffValue = float.Parse(settingsNode.Attributes["contusion_cutoff_value"].Value);
-		_lowPassFadeinSpeed = float.Parse(settingsNode.Attributes["contusion_fade_in"].Value);
-		_lowPassFadeoutSpeed = float.Parse(settingsNode.Attributes["contusion_fade_out"].Value);	
-		_lowPassMaxLifeTime = float.Parse(settingsNode.Attributes["contusion_life_time"].Value);
+		_lowPassCutoffValue = float.Parse(settingsNode.Attributes["contusion_cutoff_value"].Value, CultureInfo.InvariantCulture);
+		_lowPassFadeinSpeed = float.Parse(settingsNode.Attributes["contusion_fade_in"].Value, CultureInfo.InvariantCulture);
+		_lowPassFadeoutSpeed = float.Parse(settingsNode.Attributes["contusion_fade_out"].Value, CultureInfo.InvariantCulture);	
+		_lowPassMaxLifeTime = float.Parse(settingsNode.Attributes["contusion_life_time"].Value, CultureInfo.InvariantCulture);
 		
 		
 
