@@ -97,6 +97,8 @@ namespace CoreLib.Serialization
 
                         Gluon.Instance.LogMessage("[BsonDeserializer] Checked for @customType in " + nchecked + " assemblies", LogLevel.LOG_LEVEL_DEBUG);
                     }
+                    if (type != null && !typeof(IJsonSerializable).IsAssignableFrom(type))
+                        type = null;
                 }
 
             }
@@ -191,6 +193,8 @@ namespace CoreLib.Serialization
             {
                 genericType = type.GetGenericArguments()[0];
             }
+            else if (type.IsArray)
+                genericType = type.GetElementType();
 
             for (int i = 0; i < list.Count; i++)
             {
@@ -230,6 +234,8 @@ namespace CoreLib.Serialization
             {
                 genericType = type.GetGenericArguments()[0];
             }
+            else if (type.IsArray)
+                genericType = type.GetElementType();
 
             byte ttype = 0;
             while ((ttype = reader.ReadByte()) != TERMINATOR)
@@ -284,7 +290,12 @@ namespace CoreLib.Serialization
 						return longobj;
 					}
 				case TYPE_INT32:
-					return DeserializeInt32(reader);
+					{
+						var intobj = DeserializeInt32(reader);
+						if (requiredType == typeof(Int16) || requiredType == typeof(byte))
+							return Convert.ChangeType(intobj, requiredType);
+						return intobj;
+					}
 				case TYPE_DOUBLE:
 					if (requiredType == null || requiredType == typeof(float))
 						return DeserializeFloat(reader);
