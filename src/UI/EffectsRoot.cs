@@ -539,7 +539,7 @@ public class EffectsRoot : SingletonMonoBehaviour<EffectsRoot>
 
     public static void ReleaseSFXEffect(string effectName, GameObject _burningEffectObject)
     {
-        if (!SingletonMonoBehaviour<EffectsRoot>.Instance._sfxEffects.ContainsKey(effectName))
+        if (SingletonMonoBehaviour<EffectsRoot>.Instance._sfxEffects == null || !SingletonMonoBehaviour<EffectsRoot>.Instance._sfxEffects.ContainsKey(effectName))
         {
             return;
         }
@@ -555,7 +555,7 @@ public class EffectsRoot : SingletonMonoBehaviour<EffectsRoot>
     }
     public static GameObject CaptureSFXEffect(string effectName)
     {
-        if (!SingletonMonoBehaviour<EffectsRoot>.Instance._sfxEffects.ContainsKey(effectName))
+        if (SingletonMonoBehaviour<EffectsRoot>.Instance._sfxEffects == null || !SingletonMonoBehaviour<EffectsRoot>.Instance._sfxEffects.ContainsKey(effectName))
         {
             return null;
         }

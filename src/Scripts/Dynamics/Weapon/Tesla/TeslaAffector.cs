@@ -45,6 +45,10 @@ public class TeslaAffector : BaseEffectAffector
             _effectObject = null;
         }
         InstantiateEffect("tesla_human_shock");
+        if (_effectObject == null)
+        {
+            return;
+        }
 
         AudioSourceWrapper audioSource = _effectObject.AddComponent<AudioSourceWrapper>();
         audioSource.Init(null);
