@@ -5,15 +5,15 @@ namespace zenmetor.Gluon
 		
 		private System.Exception _ex;
 		
-		public GluonException(string info) {
+		public GluonException(string info) : base(info) {
 			_ex = new System.Exception(info);
 		}
 		
-		public GluonException(System.Exception ex) {
+		public GluonException(System.Exception ex) : base(ex == null ? null : ex.Message, ex) {
 			_ex = ex;
 		}
 		
-		public GluonException(string msg, System.Exception ex) {
+		public GluonException(string msg, System.Exception ex) : base(msg, ex) {
 			_ex = new System.Exception(msg, ex);
 		}
 		
