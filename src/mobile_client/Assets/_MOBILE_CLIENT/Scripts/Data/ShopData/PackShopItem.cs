@@ -178,7 +178,11 @@ public class PackShopItem : CommonShopItem
             {
                 if(Parts[i].RewardType == RewardType.WEAPON)
                 {
-                    PlayerWeaponData playerWeaponData = (Parts[i].CommonShopItem as WeaponShopItem).GetWeaponData();
+                    WeaponShopItem weaponItem = Parts[i].CommonShopItem as WeaponShopItem;
+                    if(weaponItem == null)
+                        continue;
+
+                    PlayerWeaponData playerWeaponData = weaponItem.GetWeaponData();
 
                     bool arePacksReady = playerWeaponData.ArePacksReady(); 
 
