@@ -23,7 +23,7 @@ public class OneTimePrizeInfo : BaseTimingInfo
         this.eventId = XmlHelper.GetStringAttribute(node, "eventId");
         this.anniversary = XmlHelper.GetIntAttribute(node, "anniversary", 0);
         this.occaisionId = XmlHelper.GetStringAttribute(node, "occaisionId");
-        this.countReward = XmlHelper.GetIntAttribute(node, "countReward", 0);
+        this.countReward = XmlHelper.GetIntAttribute(node, "countReward", 1);
         this.currency = XmlHelper.GetStringAttribute(node, "currency");
         this.iconId = XmlHelper.GetStringAttribute(node, "iconId");
         this.prefab = XmlHelper.GetStringAttribute(node, "prefab");
