@@ -25,7 +25,7 @@ public class AIHumanSpeechTiming
 		if (!_beh.Ally)
 		{
 			_nextSpeechDelay -= Time.deltaTime;
-			if (_nextSpeechDelay <= 0f && LevelRoot.IsGameplayStarted)
+			if (_nextSpeechDelay <= 0f && LevelRoot.IsGameplayStarted && _beh.Hivemind != null)
 			{
 				MainSingleton.SoundManager.PlaySound(SoundManager.SOUND_ENEMY_RANDOM_SPEECH, _beh.transform.position);
 				ResetSpeechTiming();
