@@ -32,6 +32,7 @@ namespace Normandy.Player
                 return;
             }
 
+            _pushedScope = false;
             Beh.EnableScope(true);
         }
 
