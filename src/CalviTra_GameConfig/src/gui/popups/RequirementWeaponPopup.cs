@@ -58,11 +58,11 @@ public class RequirementWeaponPopup : BasePopup
         LayoutAbsolute(_requirementDescription, UIAnchorCustom.Side.Center, 0.0f, -100.0f, _background);
     }
 
-    public void Init(string title, string text, bool lockProceedButton)
+    public void Init(string title, string text, bool showProceedButton)
     {
         SetText(text);
         SetTitle(title.ToUpper());
-        _buttonStart.gameObject.SetActive(lockProceedButton);
+        _buttonStart.gameObject.SetActive(showProceedButton);
     }
 
     public void InitCancelButton(string text, UIMainButton.Style style, System.Action click)
