@@ -213,19 +213,19 @@ public class MissionData : ISerializable
                     continue;
                 }
 
-                var text2 = text.Split('=')[0];
-                if (text2.Contains("."))
+                var key = text.Split('=')[0];
+                if (key.Contains("."))
                 {
-                    text2 = text2.Split('.')[1];
+                    key = key.Split('.')[1];
                 }
 
-                var text3 = text.Split('=')[1];
-                if (RefsGameplayTreeCreator.ExternalsConfig.idsToLocalize.Contains(text2))
+                var value = text.Split('=')[1];
+                if (RefsGameplayTreeCreator.ExternalsConfig.idsToLocalize.Contains(key))
                 {
                     list.Add(new[]
                     {
-                        text2,
-                        text3
+                        key,
+                        value
                     });
                 }
             }
@@ -265,30 +265,30 @@ public class MissionData : ISerializable
             }
 
             var text = item.Split('=')[0];
-            var text2 = item.Split('=')[1];
-            List<Element_Base> list2 = null;
+            var value = item.Split('=')[1];
+            List<Element_Base> elements = null;
             if (text.Contains("."))
             {
                 Blocking blocking = null;
                 if (text[0] == 'b')
                 {
-                    var result = 0;
-                    if (int.TryParse(text.Substring(1, 1), out result))
+                    var blockingIndex = 0;
+                    if (int.TryParse(text.Substring(1, 1), out blockingIndex))
                     {
-                        result--;
+                        blockingIndex--;
                     }
                     else
                     {
                         logWarningDelegate("incorrect blocking name in external " + text);
                     }
 
-                    if (result >= BlockingsList.Length)
+                    if (blockingIndex >= BlockingsList.Length)
                     {
-                        logWarningDelegate("No blocking with index " + (result + 1) + " in mission " + MissionName + ". \"" + item + "\" will be ignored.");
+                        logWarningDelegate("No blocking with index " + (blockingIndex + 1) + " in mission " + MissionName + ". \"" + item + "\" will be ignored.");
                         continue;
                     }
 
-                    string blockingName = BlockingsList[result];
+                    string blockingName = BlockingsList[blockingIndex];
                     blocking = Array.Find(list.Blockings, b => b.name == blockingName);
                     if (!blocking)
                     {
@@ -297,9 +297,9 @@ public class MissionData : ISerializable
                     }
 
                     text = text.Split('.')[1];
-                    list2 = TreeUtils.GetChildComponents<Element_Base>(blocking.gameObject);
-                    list2.RemoveAll(e => !e.HasExternalWithKey(text));
-                    if (list2.Count == 0)
+                    elements = TreeUtils.GetChildComponents<Element_Base>(blocking.gameObject);
+                    elements.RemoveAll(e => !e.HasExternalWithKey(text));
+                    if (elements.Count == 0)
                     {
                         logWarningDelegate("No external var with key " + text + " in blocking " + blockingName + ". \"" + item + "\" will be ignored.");
                     }
@@ -315,9 +315,9 @@ public class MissionData : ISerializable
                     }
 
                     text = text.Split('.')[1];
-                    list2 = TreeUtils.GetChildComponents<Element_Base>(blocking.gameObject);
-                    list2.RemoveAll(e => !e.HasExternalWithKey(text));
-                    if (list2.Count == 0)
+                    elements = TreeUtils.GetChildComponents<Element_Base>(blocking.gameObject);
+                    elements.RemoveAll(e => !e.HasExternalWithKey(text));
+                    if (elements.Count == 0)
                     {
                         logWarningDelegate("No external var with key " + text + " in blocking " + blockingName + ". \"" + item + "\" will be ignored.");
                     }
@@ -325,46 +325,44 @@ public class MissionData : ISerializable
             }
             else
             {
-                list2 = new List<Element_Base>();
-                foreach (var blocking2 in list.Blockings)
+                elements = new List<Element_Base>();
+                foreach (var sceneBlocking in list.Blockings)
                 {
-                    var childComponents = TreeUtils.GetChildComponents<Element_Base>(blocking2.gameObject);
+                    var childComponents = TreeUtils.GetChildComponents<Element_Base>(sceneBlocking.gameObject);
                     childComponents.RemoveAll(e => !e.HasExternalWithKey(text));
-                    list2.AddRange(childComponents);
+                    elements.AddRange(childComponents);
                 }
 
-                if (list2.Count == 0)
+                if (elements.Count == 0)
                 {
                     logWarningDelegate("No external var with key " + text + " in blockings of scene " + SceneName + ". \"" + item + "\" will be ignored.");
                 }
             }
 
-            foreach (var element_Base in list2)
+            foreach (var element in elements)
             {
-                element_Base.CheckExternalValue(element_Base.GetExternalWithKey(text), text2);
+                element.CheckExternalValue(element.GetExternalWithKey(text), value);
             }
         }
 
-        var list3 = new List<GameplayRef>();
-        foreach (var blocking3 in list.Blockings)
+        var gameplayRefs = new List<GameplayRef>();
+        foreach (var sceneBlocking in list.Blockings)
         {
-            if (BlockingsList.Contains(blocking3.name))
+            if (BlockingsList.Contains(sceneBlocking.name))
             {
-                list3.AddRange(TreeUtils.GetChildComponents<GameplayRef>(blocking3.gameObject));
+                gameplayRefs.AddRange(TreeUtils.GetChildComponents<GameplayRef>(sceneBlocking.gameObject));
             }
         }
 
-        list3.RemoveAll(r => !r.externalVariable || string.IsNullOrEmpty(r.externalVariable.id));
-        var reference2 = default(GameplayRef);
-        foreach (var reference in list3)
+        gameplayRefs.RemoveAll(r => !r.externalVariable || string.IsNullOrEmpty(r.externalVariable.id));
+        foreach (var reference in gameplayRefs)
         {
-            reference2 = reference;
-            if (list3.Find(r => r != reference2 && r.externalVariable.id == reference2.externalVariable.id && (r.transform.parent == reference2.transform.parent || Array.Find(ExternalVariables, e => e.Split(new[]
+            if (gameplayRefs.Find(r => r != reference && r.externalVariable.id == reference.externalVariable.id && (r.transform.parent == reference.transform.parent || Array.Find(ExternalVariables, e => e.Split(new[]
             {
                             '='
             })[0] == r.externalVariable.id) != null)))
             {
-                logWarningDelegate("external " + reference2.externalVariable.id + " is duplicated in " + reference2.transform.parent.name);
+                logWarningDelegate("external " + reference.externalVariable.id + " is duplicated in " + reference.transform.parent.name);
             }
         }
     }
@@ -378,36 +376,36 @@ public class MissionData : ISerializable
             {
                 if (text.Contains("="))
                 {
-                    var text2 = text.Split('=')[0];
-                    var text3 = text.Split('=')[1];
-                    if (text2.Contains("."))
+                    var key = text.Split('=')[0];
+                    var value = text.Split('=')[1];
+                    if (key.Contains("."))
                     {
-                        var text4 = text2.Split('.')[0];
-                        if (text4 == "b" + (blockingId + 1) || text4 == blockingName)
+                        var prefix = key.Split('.')[0];
+                        if (prefix == "b" + (blockingId + 1) || prefix == blockingName)
                         {
-                            text2 = text2.Split('.')[1];
+                            key = key.Split('.')[1];
                         }
                         else
                         {
-                            text2 = null;
+                            key = null;
                         }
                     }
 
-                    if (text2 != null)
+                    if (key != null)
                     {
-                        text3 = text3.Trim();
-                        if (text3.Length > 0 && (text3.ToCharArray()[text3.ToCharArray().Length - 1] == ';' || text3.ToCharArray()[text3.ToCharArray().Length - 1] == ','))
+                        value = value.Trim();
+                        if (value.Length > 0 && (value.ToCharArray()[value.ToCharArray().Length - 1] == ';' || value.ToCharArray()[value.ToCharArray().Length - 1] == ','))
                         {
-                            text3 = text3.Substring(0, text3.Length - 1);
+                            value = value.Substring(0, value.Length - 1);
                         }
 
-                        if (!dictionary.ContainsKey(text2))
+                        if (!dictionary.ContainsKey(key))
                         {
-                            dictionary.Add(text2, text3);
+                            dictionary.Add(key, value);
                         }
                         else
                         {
-                            dictionary[text2] = text3;
+                            dictionary[key] = value;
                         }
                     }
                 }
@@ -442,13 +440,13 @@ public class MissionData : ISerializable
 
     public int GetWorseBlockingId()
     {
-        float num = 0f;
+        float maxGap = 0f;
         int result = 0;
         for (int i = 0; i < BlockingsList.Length; i++)
         {
-            if (GetWeaponsGapForBlocking(i) > num)
+            if (GetWeaponsGapForBlocking(i) > maxGap)
             {
-                num = GetWeaponsGapForBlocking(i);
+                maxGap = GetWeaponsGapForBlocking(i);
                 result = i;
             }
         }
@@ -465,8 +463,8 @@ public class MissionData : ISerializable
         }
 
         var weaponGuiPower = weaponDataForType.guiPower;
-        var num = DifficultyPointsByIdx(blockingId);
-        return num - weaponGuiPower;
+        var difficultyPoints = DifficultyPointsByIdx(blockingId);
+        return difficultyPoints - weaponGuiPower;
     }
 
     public bool IsLockedByPower(int idx)
@@ -481,39 +479,39 @@ public class MissionData : ISerializable
             return DifficultType.EASY;
         }
 
-        var num = RegionsHelper.RegionId2Index(RegionID);
+        var regionIndex = RegionsHelper.RegionId2Index(RegionID);
         var weaponDataForType = MainSingleton.PlayerData.GetWeaponDataForType(GetWeaponTypeByBlockingId(blockingId));
         if (weaponDataForType == null)
         {
             return DifficultType.IMPOSSIBLE_UP;
         }
 
-        if (Class == MissionClass.STORY && num < weaponDataForType.FirstRegionFromZero)
+        if (Class == MissionClass.STORY && regionIndex < weaponDataForType.FirstRegionFromZero)
         {
             return DifficultType.IMPOSSIBLE_DOWN;
         }
 
-        if (Class == MissionClass.STORY && weaponDataForType.LastRegionFromZero < num)
+        if (Class == MissionClass.STORY && weaponDataForType.LastRegionFromZero < regionIndex)
         {
             return DifficultType.IMPOSSIBLE_UP;
         }
 
-        var num2 = (float)weaponDataForType.guiPower;
-        var num3 = DifficultyPointsByIdx(blockingId);
-        var num4 = num3 / num2;
-        if (num4 <= MissionsHelper.Instance.MissionConfig.powerDeltas[0] / 100f)
+        var weaponPower = (float)weaponDataForType.guiPower;
+        var difficultyPoints = DifficultyPointsByIdx(blockingId);
+        var powerRatio = difficultyPoints / weaponPower;
+        if (powerRatio <= MissionsHelper.Instance.MissionConfig.powerDeltas[0] / 100f)
         {
             return DifficultType.EASY;
         }
 
         if (Class != MissionClass.STORY)
         {
-            if (num4 <= MissionsHelper.Instance.MissionConfig.powerDeltas[1] / 100f)
+            if (powerRatio <= MissionsHelper.Instance.MissionConfig.powerDeltas[1] / 100f)
             {
                 return DifficultType.MEDIUM;
             }
 
-            if (num4 <= MissionsHelper.Instance.MissionConfig.powerDeltas[2] / 100f)
+            if (powerRatio <= MissionsHelper.Instance.MissionConfig.powerDeltas[2] / 100f)
             {
                 return DifficultType.HARD;
             }
@@ -554,12 +552,12 @@ public class MissionData : ISerializable
     public void GenerateTextWithBlockings(Blocking[] totalBlockings)
     {
         GenerateText(totalBlockings);
-        var num = 0;
+        var blockingIndex = 0;
         foreach (var blocking in totalBlockings)
         {
-            blocking.GenerateText(this, num);
+            blocking.GenerateText(this, blockingIndex);
             _generatedText = _generatedText + "|" + blocking.GetGeneratedText();
-            num++;
+            blockingIndex++;
         }
     }
 
