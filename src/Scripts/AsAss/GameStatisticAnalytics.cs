@@ -42,8 +42,8 @@ public static class GameAnalytics
   private static string _vgpGUID = string.Empty;
   private static string _videoAdsGUID = string.Empty;
   private static CVAOffer _currentCVAOffer = (CVAOffer) null;
-  public static event Action<CommonShopItem> ItemReceived = (CommonShopItem A_0) => {};
-  public static event Action<IAPShopItem> IAPPurchased = (IAPShopItem A_0) => {};
+  public static event Action<CommonShopItem> ItemReceived = (CommonShopItem item) => {};
+  public static event Action<IAPShopItem> IAPPurchased = (IAPShopItem item) => {};
 
   private static Dictionary<string, object> ConvertDictionary(Dictionary<string, string> data)
   {
@@ -64,7 +64,7 @@ public static class GameAnalytics
     if (cvaOffer != null)
     {
       if (cvaOffer.CVAOfferPlacement == CVAOfferPlacement.MISSION)
-        str = string.Format("{0}_{1}", (object) cvaOffer.MissionID, (object) cvaOffer.MissionResult);
+        str = string.Format("{0}_{1}", cvaOffer.MissionID, cvaOffer.MissionResult);
       else if (cvaOffer.CVAOfferPlacement == CVAOfferPlacement.GET_FREE)
         str = cvaOffer.CVAOfferPlacement.ToString();
     }
@@ -96,81 +96,80 @@ public static class GameAnalytics
   public static string KontagentMissionType(MissionData missionData)
   {
     WeaponType weaponType = missionData.WeaponTypes[0];
-    string str1 = string.Empty;
+    string weaponCode = string.Empty;
     if (weaponType == WeaponType.MACHINE_GUN)
-      str1 = "mg";
+      weaponCode = "mg";
     else if (weaponType == WeaponType.ROCKET_LAUNCHER)
-      str1 = "ba";
+      weaponCode = "ba";
     else if (weaponType == WeaponType.RIFLE)
-      str1 = "ri";
+      weaponCode = "ri";
     else if (weaponType == WeaponType.FLAMETHROWER)
-      str1 = "fl";
+      weaponCode = "fl";
     else if (weaponType == WeaponType.TANK)
-      str1 = "tn";
+      weaponCode = "tn";
     else if (weaponType == WeaponType.STATIONARY_MAXON)
-      str1 = "aa";
+      weaponCode = "aa";
     else if (weaponType == WeaponType.STATIONARY_BROWING)
-      str1 = "sg";
+      weaponCode = "sg";
     else if (weaponType == WeaponType.TESLA)
-      str1 = "te";
-    string str2 = "none";
+      weaponCode = "te";
+    string missionType = "none";
     switch (missionData.Class)
     {
       case MissionClass.STORY:
-        str2 = "story";
+        missionType = "story";
         break;
       case MissionClass.GRIND:
-        str2 = string.Format("grind_{0}", (object) str1);
+        missionType = string.Format("grind_{0}", weaponCode);
         break;
       case MissionClass.LADDER:
-        str2 = string.Format("ladder_{0}", (object) str1);
+        missionType = string.Format("ladder_{0}", weaponCode);
         break;
       case MissionClass.CUSTOM:
-        str2 = "custom";
+        missionType = "custom";
         break;
       case MissionClass.HEROIC_DAILY:
       case MissionClass.HEROIC_ELITE:
-        str2 = "heroic";
+        missionType = "heroic";
         break;
     }
-    return str2;
+    return missionType;
   }
 
   private static string KontagentNumberRepresentation(int number)
   {
-    string str = string.Empty;
-    return number < 0 || number >= 10 ? (number < 0 || number >= 100 ? number.ToString() : string.Format("0{0}", (object) number.ToString())) : string.Format("00{0}", (object) number.ToString());
+    return number < 0 || number >= 10 ? (number < 0 || number >= 100 ? number.ToString() : string.Format("0{0}", number.ToString())) : string.Format("00{0}", number.ToString());
   }
 
   public static string KontagentMissionTier(MissionData missionData)
   {
-    int index = RegionsHelper.RegionId2Index(missionData.RegionID);
-    int num = index + 1;
-    return GameAnalytics.KontagentNumberRepresentation(num);
+    int regionIndex = RegionsHelper.RegionId2Index(missionData.RegionID);
+    int tierNumber = regionIndex + 1;
+    return GameAnalytics.KontagentNumberRepresentation(tierNumber);
   }
 
   private static string KontagentLastCompletedStoryMission(MissionData missionData)
   {
-    string empty = string.Empty;
+    string lastStoryMissionId = string.Empty;
     if (SingletonSpawningMonoBehaviour<MainSingleton>.Exists)
     {
-      int index = RegionsHelper.RegionId2Index(missionData.RegionID);
-      if (index >= 0)
+      int regionIndex = RegionsHelper.RegionId2Index(missionData.RegionID);
+      if (regionIndex >= 0)
       {
-        for (int index1 = index; index1 >= 0; --index1)
+        for (int region = regionIndex; region >= 0; --region)
         {
-          string regionIdByIndex = (string) Singleton<RegionsHelper>.Instance.GetRegionIdByIndex(index1);
+          string regionIdByIndex = Singleton<RegionsHelper>.Instance.GetRegionIdByIndex(region);
           int missionIndex;
-          MissionData missionData1 = Singleton<MissionsHelper>.Instance.LastPassedStoryMissionForRegion(regionIdByIndex, out missionIndex);
-          if (missionData1 != null)
+          MissionData lastPassedMission = Singleton<MissionsHelper>.Instance.LastPassedStoryMissionForRegion(regionIdByIndex, out missionIndex);
+          if (lastPassedMission != null)
           {
-            empty = string.Format("{0}_story_{1}", (object) GameAnalytics.KontagentMissionTier(missionData1), (object) GameAnalytics.KontagentNumberRepresentation(missionIndex + 1));
+            lastStoryMissionId = string.Format("{0}_story_{1}", GameAnalytics.KontagentMissionTier(lastPassedMission), GameAnalytics.KontagentNumberRepresentation(missionIndex + 1));
             break;
           }
         }
       }
     }
-    return empty;
+    return lastStoryMissionId;
   }
 
   public static int KontagentMissionIndex(MissionData missionData)
@@ -180,21 +179,21 @@ public static class GameAnalytics
     {
       if (SingletonSpawningMonoBehaviour<MainSingleton>.Exists && MainSingleton.LevelProgression != null)
       {
-        HeroicEventProgressionInformation eventProgressInfo = MainSingleton.LevelProgression.GetHeroicEventProgressInfo((string) missionData.HeroicEventId);
+        HeroicEventProgressionInformation eventProgressInfo = MainSingleton.LevelProgression.GetHeroicEventProgressInfo(missionData.HeroicEventId);
         int start = eventProgressInfo != null ? eventProgressInfo.progress : 0;
-        HeroicEventData heroicEvent = MainSingleton.LevelProgression.GetHeroicEvent((string) missionData.HeroicEventId);
+        HeroicEventData heroicEvent = MainSingleton.LevelProgression.GetHeroicEvent(missionData.HeroicEventId);
         if (heroicEvent != null)
         {
           List<HeroicMissionData> list = Enumerable.Where<HeroicMissionData>((IEnumerable<HeroicMissionData>) Singleton<MissionsHelper>.Instance.HeroicMissionsConfig.items, (Func<HeroicMissionData, bool>) (item => Array.IndexOf<string>(heroicEvent.MissionsList, item.HeroicMissionID) >= 0)).ToList<HeroicMissionData>();
           if (list != null && list.Count > 0)
           {
             int count = list.Count;
-            int num = Math.Max(0, Math.Min(start, count - 1));
-            for (int index1 = num; index1 >= 0 && index1 < count; --index1)
+            int startIndex = Math.Max(0, Math.Min(start, count - 1));
+            for (int heroicIndex = startIndex; heroicIndex >= 0 && heroicIndex < count; --heroicIndex)
             {
-              if (list[index1].MissionNameRef == (string) missionData.MissionName)
+              if (list[heroicIndex].MissionNameRef == missionData.MissionName)
               {
-                index = index1;
+                index = heroicIndex;
                 break;
               }
             }
@@ -204,13 +203,13 @@ public static class GameAnalytics
     }
     else if (missionData.Class == MissionClass.GRIND)
     {
-      index = GameStatisticAnalytics.GetMissionCompletedCount((string) missionData.MissionName);
+      index = GameStatisticAnalytics.GetMissionCompletedCount(missionData.MissionName);
     }
     else
     {
-      WeaponType type = missionData.Class == MissionClass.STORY ? WeaponType.NONE : (WeaponType) missionData.WeaponTypes[0];
-      List<MissionData> missionsData = Singleton<MissionsHelper>.Instance.GetMissionsData((string) missionData.RegionID, missionData.Class, type);
-      index = missionsData.FindIndex((Predicate<MissionData>) (m => m.MissionName == (string) missionData.MissionName));
+      WeaponType type = missionData.Class == MissionClass.STORY ? WeaponType.NONE : missionData.WeaponTypes[0];
+      List<MissionData> missionsData = Singleton<MissionsHelper>.Instance.GetMissionsData(missionData.RegionID, missionData.Class, type);
+      index = missionsData.FindIndex(m => m.MissionName == missionData.MissionName);
     }
     return index;
   }
@@ -222,21 +221,21 @@ public static class GameAnalytics
 
   public static string KontagentMissionID(MissionData missionData)
   {
-    string empty = string.Empty;
+    string heroicMissionId = string.Empty;
     if (missionData.Class == MissionClass.HEROIC_DAILY || missionData.Class == MissionClass.HEROIC_ELITE)
     {
       if (SingletonSpawningMonoBehaviour<MainSingleton>.Exists && MainSingleton.LevelProgression != null)
       {
-        HeroicEventProgressionInformation heroicProgress = MainSingleton.LevelProgression.GetHeroicEventProgressInfo((string) missionData.HeroicEventId);
+        HeroicEventProgressionInformation heroicProgress = MainSingleton.LevelProgression.GetHeroicEventProgressInfo(missionData.HeroicEventId);
         if (heroicProgress != null)
         {
-          HeroicEventData heroicEventData = Singleton<MissionsHelper>.Instance.HeroicEventsConfig.items.Find((Predicate<HeroicEventData>) (eventData => eventData.HeroicEventID == heroicProgress.HeroicEventName));
+          HeroicEventData heroicEventData = Singleton<MissionsHelper>.Instance.HeroicEventsConfig.items.Find(eventData => eventData.HeroicEventID == heroicProgress.HeroicEventName);
           if (heroicEventData != null && heroicEventData.MissionsList != null && (heroicEventData.MissionsList.Length > heroicProgress.progress && heroicProgress.progress >= 0))
-            empty = heroicEventData.MissionsList[heroicProgress.progress];
+            heroicMissionId = heroicEventData.MissionsList[heroicProgress.progress];
         }
       }
     }
-    return GameAnalytics.KontagentMissionID(GameAnalytics.KontagentMissionTier(missionData), GameAnalytics.KontagentMissionType(missionData), GameAnalytics.KontagentMissionCounter(missionData), empty);
+    return GameAnalytics.KontagentMissionID(GameAnalytics.KontagentMissionTier(missionData), GameAnalytics.KontagentMissionType(missionData), GameAnalytics.KontagentMissionCounter(missionData), heroicMissionId);
   }
 
   public static string KontagentMissionID(string missionTier, string missionType, string missionCounter)
@@ -246,15 +245,15 @@ public static class GameAnalytics
 
   public static string KontagentMissionID(string missionTier, string missionType, string missionCounter, string heroicMissionID)
   {
-    string str = string.Empty;
+    string missionId = string.Empty;
     if (!string.IsNullOrEmpty(missionTier) && !string.IsNullOrEmpty(missionType) && !string.IsNullOrEmpty(missionCounter))
     {
       if (!string.IsNullOrEmpty(heroicMissionID))
-        str = string.Format("{0}_{1}_{2}_{3}", (object) missionTier, (object) missionCounter, (object) missionType, (object) heroicMissionID);
+        missionId = string.Format("{0}_{1}_{2}_{3}", missionTier, missionCounter, missionType, heroicMissionID);
       else
-        str = string.Format("{0}_{1}_{2}", (object) missionTier, (object) missionCounter, (object) missionType);
+        missionId = string.Format("{0}_{1}_{2}", missionTier, missionCounter, missionType);
     }
-    return str;
+    return missionId;
   }
 
   public static string KontagentMissionIDWithTier(MissionData missionData)
@@ -269,15 +268,15 @@ public static class GameAnalytics
 
   public static string KontagentMissionIDWithTier(string missionTier, string missionType, string missionCounter, string heroicMissionID)
   {
-    string empty = string.Empty;
+    string missionId = string.Empty;
     if (!string.IsNullOrEmpty(missionTier) && !string.IsNullOrEmpty(missionType) && !string.IsNullOrEmpty(missionCounter))
     {
       if (!string.IsNullOrEmpty(heroicMissionID))
-        empty = string.Format("{0}_{1}_{2}_{3}", (object) missionTier, (object) missionType, (object) missionCounter, (object) heroicMissionID);
+        missionId = string.Format("{0}_{1}_{2}_{3}", missionTier, missionType, missionCounter, heroicMissionID);
       else
-        empty = string.Format("{0}_{1}_{2}", (object) missionTier, (object) missionType, (object) missionCounter);
+        missionId = string.Format("{0}_{1}_{2}", missionTier, missionType, missionCounter);
     }
-    return empty;
+    return missionId;
   }
 
   private static string MissionName()
@@ -287,10 +286,10 @@ public static class GameAnalytics
 
   public static string ABTestingVariant()
   {
-    string empty = "DefaultOffline";
+    string variant = "DefaultOffline";
     if (DynamicContent.DynamicContentManager.abTestingResult != null)
-      empty = DynamicContent.DynamicContentManager.abTestingResult[Zenmetor.DecisionTable.Solver.TRANSITION_HISTORY_KEY];
-    return empty;
+      variant = DynamicContent.DynamicContentManager.abTestingResult[Zenmetor.DecisionTable.Solver.TRANSITION_HISTORY_KEY];
+    return variant;
   }
 
   public static string GetNameStateInGame()
@@ -306,11 +305,11 @@ public static class GameAnalytics
   private static string GetSimplifiedMissionResult()
   {
     string valueString = GameStatistic.GetValueString("mission_result");
-    bool flag = valueString == "MC" || valueString == "MF" || valueString == "MQ";
-    string empty = string.Empty;
-    if (flag)
-      empty = valueString == "MC" ? "COMPLETED" : "MISSION_FAILURE";
-    return empty;
+    bool isMissionFinished = valueString == "MC" || valueString == "MF" || valueString == "MQ";
+    string simplifiedResult = string.Empty;
+    if (isMissionFinished)
+      simplifiedResult = valueString == "MC" ? "COMPLETED" : "MISSION_FAILURE";
+    return simplifiedResult;
   }
 
   public static void VIPEventStarted(VIPEvent vipEvent)
@@ -367,12 +366,12 @@ public static class GameAnalytics
   public static void ReceiveItem(string itemId, string itemGroupId, string itemName, string currencyType, int currencyAmount, int itemAmount, string itemRegion, string source, string sourceType)
   {
     Dictionary<string, string> dictionary = GameAnalytics.CreateCommonAnalyticsData();
-    string itemName1 = UpsalePopup.IsOpened() ? itemName : string.Empty;
+    string offerName = UpsalePopup.IsOpened() ? itemName : string.Empty;
     string cvaOfferGuid = Utils.GetCVAOfferGUID(itemId);
-    bool flag = !string.IsNullOrEmpty(cvaOfferGuid);
-    string adType = flag ? Utils.GetStringPlayerPrefValue("AdvertisingType") : string.Empty;
-    string adCampaignId = flag ? Utils.GetStringPlayerPrefValue("AdvertisingPartner") : string.Empty;
-    GameAnalytics.AddEconomyInformationToData(source, sourceType, itemId, itemName, itemGroupId, currencyType, currencyAmount, itemName1, itemRegion, dictionary);
+    bool hasCvaOffer = !string.IsNullOrEmpty(cvaOfferGuid);
+    string adType = hasCvaOffer ? Utils.GetStringPlayerPrefValue("AdvertisingType") : string.Empty;
+    string adCampaignId = hasCvaOffer ? Utils.GetStringPlayerPrefValue("AdvertisingPartner") : string.Empty;
+    GameAnalytics.AddEconomyInformationToData(source, sourceType, itemId, itemName, itemGroupId, currencyType, currencyAmount, offerName, itemRegion, dictionary);
     GameAnalytics.AddCustomPlayerStateToData(dictionary);
     GameAnalytics.AddPlayerItemsInformationToData(dictionary);
     GameAnalytics.AddMissionInformationToData(dictionary);
@@ -409,26 +408,26 @@ public static class GameAnalytics
     GameAnalytics.AddPlayerItemsInformationToData(dictionary);
     GameAnalytics.AddMissionInformationToData(dictionary);
     string cvaOfferGuid = Utils.GetCVAOfferGUID(Utils.HardCurrencyName());
-    bool flag = !string.IsNullOrEmpty(cvaOfferGuid);
-    string adType = flag ? Utils.GetStringPlayerPrefValue("AdvertisingType") : string.Empty;
-    string adCampaignId = flag ? Utils.GetStringPlayerPrefValue("AdvertisingPartner") : string.Empty;
+    bool hasCvaOffer = !string.IsNullOrEmpty(cvaOfferGuid);
+    string adType = hasCvaOffer ? Utils.GetStringPlayerPrefValue("AdvertisingType") : string.Empty;
+    string adCampaignId = hasCvaOffer ? Utils.GetStringPlayerPrefValue("AdvertisingPartner") : string.Empty;
     Utils.ResetCVAOfferGUID(hardCurrencyName);
     Utils.ResetSinkGUID(hardCurrencyName);
-    if (flag)
+    if (hasCvaOffer)
       GameAnalytics.AddAdvertisingInformationToData(adType, adCampaignId, cvaOfferGuid, dictionary);
     GameAnalytics.LogKontagentEvent(sourceType, "ECO", "HC_SOURCE", (string) null, new int?(GameAnalytics.KontagentLevel()), new int?(amount), dictionary);
-    int num1 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
-    int num2 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
-    int num3 = 0;
+    int hcBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
+    int scBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
+    int secondsInGame = 0;
     MissionData lastPlayedMission = GameStatisticAnalytics.LastPlayedMission;
     string lastPlayedMissionType = GameStatisticAnalytics.LastPlayedMissionType;
     string lastPlayedMissionTier = GameStatisticAnalytics.LastPlayedMissionTier;
     string lastPlayedMissionCounter = GameStatisticAnalytics.LastPlayedMissionCounter;
     string lastPlayedHeroicMission = GameStatisticAnalytics.LastPlayedHeroicMission;
-    string str = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
+    string missionId = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
-    ZenmetorAnalytics.LogCurrencySource(amount, Zenmetor.ZenmetorAnalytic.CurrencySourceType.HC_SOURCE, (string) null, source, sourceType.ToString(), str, lastPlayedMissionType, lastPlayedMissionTier, num1, num2, num3, GameAnalytics.ConvertDictionary(dictionary));
+    ZenmetorAnalytics.LogCurrencySource(amount, Zenmetor.ZenmetorAnalytic.CurrencySourceType.HC_SOURCE, (string) null, source, sourceType.ToString(), missionId, lastPlayedMissionType, lastPlayedMissionTier, hcBalance, scBalance, secondsInGame, GameAnalytics.ConvertDictionary(dictionary));
   }
 
   public static void ReceiveSC(int amount, string source, string sourceType)
@@ -440,26 +439,26 @@ public static class GameAnalytics
     GameAnalytics.AddPlayerItemsInformationToData(dictionary);
     GameAnalytics.AddMissionInformationToData(dictionary);
     string cvaOfferGuid = Utils.GetCVAOfferGUID(Utils.SoftCurrencyName());
-    bool flag = !string.IsNullOrEmpty(cvaOfferGuid);
-    string adType = flag ? Utils.GetStringPlayerPrefValue("AdvertisingType") : string.Empty;
-    string adCampaignId = flag ? Utils.GetStringPlayerPrefValue("AdvertisingPartner") : string.Empty;
+    bool hasCvaOffer = !string.IsNullOrEmpty(cvaOfferGuid);
+    string adType = hasCvaOffer ? Utils.GetStringPlayerPrefValue("AdvertisingType") : string.Empty;
+    string adCampaignId = hasCvaOffer ? Utils.GetStringPlayerPrefValue("AdvertisingPartner") : string.Empty;
     Utils.ResetCVAOfferGUID(softCurrencyName);
     Utils.ResetSinkGUID(softCurrencyName);
-    if (flag)
+    if (hasCvaOffer)
       GameAnalytics.AddAdvertisingInformationToData(adType, adCampaignId, cvaOfferGuid, dictionary);
     GameAnalytics.LogKontagentEvent("SC_SOURCE", "ECO", "SC_SOURCE", (string) null, new int?(GameAnalytics.KontagentLevel()), new int?(amount), dictionary);
-    int num1 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
-    int num2 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
-    int num3 = 0;
+    int hcBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
+    int scBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
+    int secondsInGame = 0;
     MissionData lastPlayedMission = GameStatisticAnalytics.LastPlayedMission;
     string lastPlayedMissionType = GameStatisticAnalytics.LastPlayedMissionType;
     string lastPlayedMissionTier = GameStatisticAnalytics.LastPlayedMissionTier;
     string lastPlayedMissionCounter = GameStatisticAnalytics.LastPlayedMissionCounter;
     string lastPlayedHeroicMission = GameStatisticAnalytics.LastPlayedHeroicMission;
-    string str = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
+    string missionId = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
-    ZenmetorAnalytics.LogCurrencySource(amount, Zenmetor.ZenmetorAnalytic.CurrencySourceType.SC_SOURCE, (string) null, source, sourceType.ToString(), str, lastPlayedMissionType, lastPlayedMissionTier, num1, num2, num3, GameAnalytics.ConvertDictionary(dictionary));
+    ZenmetorAnalytics.LogCurrencySource(amount, Zenmetor.ZenmetorAnalytic.CurrencySourceType.SC_SOURCE, (string) null, source, sourceType.ToString(), missionId, lastPlayedMissionType, lastPlayedMissionTier, hcBalance, scBalance, secondsInGame, GameAnalytics.ConvertDictionary(dictionary));
   }
 
   public static void ReceiveGC(int amount, string source, string sourceType)
@@ -471,26 +470,26 @@ public static class GameAnalytics
     GameAnalytics.AddPlayerItemsInformationToData(dictionary);
     GameAnalytics.AddMissionInformationToData(dictionary);
     string cvaOfferGuid = Utils.GetCVAOfferGUID(Utils.GemsCurrencyName());
-    bool flag = !string.IsNullOrEmpty(cvaOfferGuid);
-    string adType = flag ? Utils.GetStringPlayerPrefValue("AdvertisingType") : string.Empty;
-    string adCampaignId = flag ? Utils.GetStringPlayerPrefValue("AdvertisingPartner") : string.Empty;
+    bool hasCvaOffer = !string.IsNullOrEmpty(cvaOfferGuid);
+    string adType = hasCvaOffer ? Utils.GetStringPlayerPrefValue("AdvertisingType") : string.Empty;
+    string adCampaignId = hasCvaOffer ? Utils.GetStringPlayerPrefValue("AdvertisingPartner") : string.Empty;
     Utils.ResetCVAOfferGUID(gemsCurrencyName);
     Utils.ResetSinkGUID(gemsCurrencyName);
-    if (flag)
+    if (hasCvaOffer)
       GameAnalytics.AddAdvertisingInformationToData(adType, adCampaignId, cvaOfferGuid, dictionary);
     GameAnalytics.LogKontagentEvent("TC_SOURCE", "ECO", "TC_SOURCE", (string) null, new int?(GameAnalytics.KontagentLevel()), new int?(amount), dictionary);
-    int num1 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
-    int num2 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
-    int num3 = 0;
+    int hcBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
+    int scBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
+    int secondsInGame = 0;
     MissionData lastPlayedMission = GameStatisticAnalytics.LastPlayedMission;
     string lastPlayedMissionType = GameStatisticAnalytics.LastPlayedMissionType;
     string lastPlayedMissionTier = GameStatisticAnalytics.LastPlayedMissionTier;
     string lastPlayedMissionCounter = GameStatisticAnalytics.LastPlayedMissionCounter;
     string lastPlayedHeroicMission = GameStatisticAnalytics.LastPlayedHeroicMission;
-    string str = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
+    string missionId = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
-    ZenmetorAnalytics.LogCurrencySource(amount, Zenmetor.ZenmetorAnalytic.CurrencySourceType.TC_SOURCE, Utils.GemsCurrencyName().ToUpper(), source, sourceType, str, lastPlayedMissionType, lastPlayedMissionTier, num1, num2, num3, GameAnalytics.ConvertDictionary(dictionary));
+    ZenmetorAnalytics.LogCurrencySource(amount, Zenmetor.ZenmetorAnalytic.CurrencySourceType.TC_SOURCE, Utils.GemsCurrencyName().ToUpper(), source, sourceType, missionId, lastPlayedMissionType, lastPlayedMissionTier, hcBalance, scBalance, secondsInGame, GameAnalytics.ConvertDictionary(dictionary));
   }
 
   public static void SinkSC(int amount, string itemId, string itemName, string itemGroupId, string itemRegion)
@@ -509,18 +508,18 @@ public static class GameAnalytics
     GameAnalytics.AddMissionInformationToData(dictionary);
     GameAnalytics.AddDataToDictionary("wpnid", upgradeNodeId, dictionary);
     GameAnalytics.LogKontagentEvent(itemName, "ECO", "SC_SINK", (string) null, new int?(GameAnalytics.KontagentLevel()), new int?(amount), dictionary);
-    int num1 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
-    int num2 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
-    int num3 = 0;
+    int hcBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
+    int scBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
+    int secondsInGame = 0;
     MissionData lastPlayedMission = GameStatisticAnalytics.LastPlayedMission;
     string lastPlayedMissionType = GameStatisticAnalytics.LastPlayedMissionType;
     string lastPlayedMissionTier = GameStatisticAnalytics.LastPlayedMissionTier;
     string lastPlayedMissionCounter = GameStatisticAnalytics.LastPlayedMissionCounter;
     string lastPlayedHeroicMission = GameStatisticAnalytics.LastPlayedHeroicMission;
-    string str = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
+    string missionId = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
-    ZenmetorAnalytics.LogCurrencySink(amount, Zenmetor.ZenmetorAnalytic.CurrencySinkType.SC_SINK, (string) null, itemName, itemGroupId, str, lastPlayedMissionType, lastPlayedMissionTier, num1, num2, num3, GameAnalytics.ConvertDictionary(dictionary));
+    ZenmetorAnalytics.LogCurrencySink(amount, Zenmetor.ZenmetorAnalytic.CurrencySinkType.SC_SINK, (string) null, itemName, itemGroupId, missionId, lastPlayedMissionType, lastPlayedMissionTier, hcBalance, scBalance, secondsInGame, GameAnalytics.ConvertDictionary(dictionary));
   }
 
   public static void SinkHC(int amount, string itemId, string itemName, string itemGroupId, string itemRegion)
@@ -539,18 +538,18 @@ public static class GameAnalytics
     GameAnalytics.AddMissionInformationToData(dictionary);
     GameAnalytics.AddDataToDictionary("wpnid", upgradeNodeId, dictionary);
     GameAnalytics.LogKontagentEvent(itemName, "ECO", "HC_SINK", (string) null, new int?(GameAnalytics.KontagentLevel()), new int?(amount), dictionary);
-    int num1 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
-    int num2 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
-    int num3 = 0;
+    int hcBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
+    int scBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
+    int secondsInGame = 0;
     MissionData lastPlayedMission = GameStatisticAnalytics.LastPlayedMission;
     string lastPlayedMissionType = GameStatisticAnalytics.LastPlayedMissionType;
     string lastPlayedMissionTier = GameStatisticAnalytics.LastPlayedMissionTier;
     string lastPlayedMissionCounter = GameStatisticAnalytics.LastPlayedMissionCounter;
     string lastPlayedHeroicMission = GameStatisticAnalytics.LastPlayedHeroicMission;
-    string str = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
+    string missionId = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
-    ZenmetorAnalytics.LogCurrencySink(amount, Zenmetor.ZenmetorAnalytic.CurrencySinkType.HC_SINK, (string) null, itemName, itemGroupId, str, lastPlayedMissionType, lastPlayedMissionTier, num1, num2, num3, GameAnalytics.ConvertDictionary(dictionary));
+    ZenmetorAnalytics.LogCurrencySink(amount, Zenmetor.ZenmetorAnalytic.CurrencySinkType.HC_SINK, (string) null, itemName, itemGroupId, missionId, lastPlayedMissionType, lastPlayedMissionTier, hcBalance, scBalance, secondsInGame, GameAnalytics.ConvertDictionary(dictionary));
   }
 
   public static void SinkGC(int amount, string itemId, string itemName, string itemGroupId, string itemRegion)
@@ -569,18 +568,18 @@ public static class GameAnalytics
     GameAnalytics.AddMissionInformationToData(dictionary);
     GameAnalytics.AddDataToDictionary("wpnid", upgradeNodeId, dictionary);
     GameAnalytics.LogKontagentEvent(itemName, "ECO", "TC_SINK", (string) null, new int?(GameAnalytics.KontagentLevel()), new int?(amount), dictionary);
-    int num1 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
-    int num2 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
-    int num3 = 0;
+    int hcBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
+    int scBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
+    int secondsInGame = 0;
     MissionData lastPlayedMission = GameStatisticAnalytics.LastPlayedMission;
     string lastPlayedMissionType = GameStatisticAnalytics.LastPlayedMissionType;
     string lastPlayedMissionTier = GameStatisticAnalytics.LastPlayedMissionTier;
     string lastPlayedMissionCounter = GameStatisticAnalytics.LastPlayedMissionCounter;
     string lastPlayedHeroicMission = GameStatisticAnalytics.LastPlayedHeroicMission;
-    string str = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
+    string missionId = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
-    ZenmetorAnalytics.LogCurrencySink(amount, Zenmetor.ZenmetorAnalytic.CurrencySinkType.TC_SINK, Utils.GemsCurrencyName().ToUpper(), itemName, itemGroupId, str, lastPlayedMissionType, lastPlayedMissionTier, num1, num2, num3, GameAnalytics.ConvertDictionary(dictionary));
+    ZenmetorAnalytics.LogCurrencySink(amount, Zenmetor.ZenmetorAnalytic.CurrencySinkType.TC_SINK, Utils.GemsCurrencyName().ToUpper(), itemName, itemGroupId, missionId, lastPlayedMissionType, lastPlayedMissionTier, hcBalance, scBalance, secondsInGame, GameAnalytics.ConvertDictionary(dictionary));
   }
 
   public static void SaleWindowShowed(CommonShopItem item)
@@ -712,18 +711,18 @@ public static class GameAnalytics
     GameAnalytics.AddPlayerItemsInformationToData(data);
     GameAnalytics.AddMissionInformationToData(data);
     GameAnalytics.LogKontagentEvent(GameAnalytics.ZipIAPName(item.productId), "IAP", "IAP_SUCCESS", (string) null, new int?(GameAnalytics.KontagentLevel()), new int?(itemPriceUsd), data);
-    int num1 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
-    int num2 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
-    int num3 = 0;
+    int hcBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
+    int scBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
+    int secondsInGame = 0;
     MissionData lastPlayedMission = GameStatisticAnalytics.LastPlayedMission;
     string lastPlayedMissionType = GameStatisticAnalytics.LastPlayedMissionType;
     string lastPlayedMissionTier = GameStatisticAnalytics.LastPlayedMissionTier;
     string lastPlayedMissionCounter = GameStatisticAnalytics.LastPlayedMissionCounter;
     string lastPlayedHeroicMission = GameStatisticAnalytics.LastPlayedHeroicMission;
-    string str = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
+    string missionId = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
     GameAnalytics.AddABTestingInformationToData(data);
     GameAnalytics.AddVersionInformationToData(data);
-    ZenmetorAnalytics.LogIAP(itemPriceUsd, GameAnalytics.ZipIAPName(item.productId), str, lastPlayedMissionType, lastPlayedMissionTier, num1, num2, num3, GameAnalytics.ConvertDictionary(data));
+    ZenmetorAnalytics.LogIAP(itemPriceUsd, GameAnalytics.ZipIAPName(item.productId), missionId, lastPlayedMissionType, lastPlayedMissionTier, hcBalance, scBalance, secondsInGame, GameAnalytics.ConvertDictionary(data));
     GameAnalytics.IAPPurchased(item);
   }
 
@@ -749,15 +748,15 @@ public static class GameAnalytics
     GameAnalytics.AddPlayerItemsInformationToData(dictionary);
     GameAnalytics.AddMissionInformationToData(dictionary);
     GameAnalytics.LogKontagentEvent("MISSION_STARTED", "PROG", "MISSION_STARTED", (string) null, new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
-    int valueOrDefault = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
-    int num = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
-    int cloud = 0;
+    int hcBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
+    int scBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
+    int secondsInGame = 0;
     string missionId = missionData != null ? GameAnalytics.KontagentMissionID(missionData) : string.Empty;
     string mission = missionData != null ? GameAnalytics.KontagentMissionType(missionData) : string.Empty;
     string missionTier = missionData != null ? GameAnalytics.KontagentMissionTier(missionData) : string.Empty;
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
-    ZenmetorAnalytics.LogMissionResolution(Zenmetor.ZenmetorAnalytic.MissionResolution.MISSION_STARTED, (string) null, missionId, mission, missionTier, valueOrDefault, num, cloud, GameAnalytics.ConvertDictionary(dictionary));
+    ZenmetorAnalytics.LogMissionResolution(Zenmetor.ZenmetorAnalytic.MissionResolution.MISSION_STARTED, (string) null, missionId, mission, missionTier, hcBalance, scBalance, secondsInGame, GameAnalytics.ConvertDictionary(dictionary));
   }
 
   public static void MissionForfeit(string reason)
@@ -767,9 +766,9 @@ public static class GameAnalytics
     GameAnalytics.AddPlayerItemsInformationToData(dictionary);
     GameAnalytics.AddMissionInformationToData(dictionary);
     GameAnalytics.LogKontagentEvent(reason, "PROG", "MISSION_QUIT", (string) null, new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
-    int valueOrDefault = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
-    int num1 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
-    int num2 = 0;
+    int hcBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
+    int scBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
+    int secondsInGame = 0;
     MissionData lastPlayedMission = GameStatisticAnalytics.LastPlayedMission;
     string lastPlayedMissionType = GameStatisticAnalytics.LastPlayedMissionType;
     string lastPlayedMissionTier = GameStatisticAnalytics.LastPlayedMissionTier;
@@ -778,7 +777,7 @@ public static class GameAnalytics
     string missionId = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
-    ZenmetorAnalytics.LogMissionResolution(Zenmetor.ZenmetorAnalytic.MissionResolution.MISSION_FAILED, reason, missionId, lastPlayedMissionType, lastPlayedMissionTier, valueOrDefault, num1, num2, GameAnalytics.ConvertDictionary(dictionary));
+    ZenmetorAnalytics.LogMissionResolution(Zenmetor.ZenmetorAnalytic.MissionResolution.MISSION_FAILED, reason, missionId, lastPlayedMissionType, lastPlayedMissionTier, hcBalance, scBalance, secondsInGame, GameAnalytics.ConvertDictionary(dictionary));
   }
 
   public static void MissionFailed(int rewardSC, int rewardHC, string reason)
@@ -787,11 +786,11 @@ public static class GameAnalytics
     GameAnalytics.AddCustomPlayerStateToData(dictionary);
     GameAnalytics.AddPlayerItemsInformationToData(dictionary);
     GameAnalytics.AddMissionInformationToData(dictionary);
-    string key = string.Format("MISSION_FAILED_{0}", (object) reason);
+    string key = string.Format("MISSION_FAILED_{0}", reason);
     GameAnalytics.LogKontagentEvent(key, "PROG", "MISSION_FAILED", (string) null, new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
-    int valueOrDefault = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
-    int num1 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
-    int num2 = 0;
+    int hcBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
+    int scBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
+    int secondsInGame = 0;
     MissionData lastPlayedMission = GameStatisticAnalytics.LastPlayedMission;
     string lastPlayedMissionType = GameStatisticAnalytics.LastPlayedMissionType;
     string lastPlayedMissionTier = GameStatisticAnalytics.LastPlayedMissionTier;
@@ -800,7 +799,7 @@ public static class GameAnalytics
     string missionId = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
-    ZenmetorAnalytics.LogMissionResolution(Zenmetor.ZenmetorAnalytic.MissionResolution.MISSION_FAILED, reason, missionId, lastPlayedMissionType, lastPlayedMissionTier, valueOrDefault, num1, num2, GameAnalytics.ConvertDictionary(dictionary));
+    ZenmetorAnalytics.LogMissionResolution(Zenmetor.ZenmetorAnalytic.MissionResolution.MISSION_FAILED, reason, missionId, lastPlayedMissionType, lastPlayedMissionTier, hcBalance, scBalance, secondsInGame, GameAnalytics.ConvertDictionary(dictionary));
   }
 
   public static void MissionCompleted(int rewardSC, int rewardHC)
@@ -810,9 +809,9 @@ public static class GameAnalytics
     GameAnalytics.AddPlayerItemsInformationToData(dictionary);
     GameAnalytics.AddMissionInformationToData(dictionary);
     GameAnalytics.LogKontagentEvent("MISSION_COMPLETED", "PROG", "MISSION_COMPLETED", (string) null, new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
-    int valueOrDefault = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
-    int num = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
-    int cloud = 0;
+    int hcBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? (int) MainSingleton.PlayerData.HardCurrency : 0;
+    int scBalance = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.SoftCurrency : 0;
+    int secondsInGame = 0;
     MissionData lastPlayedMission = GameStatisticAnalytics.LastPlayedMission;
     string lastPlayedMissionType = GameStatisticAnalytics.LastPlayedMissionType;
     string lastPlayedMissionTier = GameStatisticAnalytics.LastPlayedMissionTier;
@@ -821,7 +820,7 @@ public static class GameAnalytics
     string missionId = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
-    ZenmetorAnalytics.LogMissionResolution(Zenmetor.ZenmetorAnalytic.MissionResolution.MISSION_COMPLETED, (string) null, missionId, lastPlayedMissionType, lastPlayedMissionTier, valueOrDefault, num, cloud, GameAnalytics.ConvertDictionary(dictionary));
+    ZenmetorAnalytics.LogMissionResolution(Zenmetor.ZenmetorAnalytic.MissionResolution.MISSION_COMPLETED, (string) null, missionId, lastPlayedMissionType, lastPlayedMissionTier, hcBalance, scBalance, secondsInGame, GameAnalytics.ConvertDictionary(dictionary));
   }
 
   public static void BlockingComplete()
@@ -833,8 +832,8 @@ public static class GameAnalytics
     GameStatisticAnalytics.TutorialStepName = "TUTORIAL_STARTED";
     int counterForStep = TutorialSteps.GetCounterForStep(GameStatisticAnalytics.TutorialStepName);
     Dictionary<string, string> dictionary = GameAnalytics.CreateCommonAnalyticsData();
-    GameAnalytics.AddDataToDictionary("mid", string.Format("{0}_{1}", (object) GameAnalytics.KontagentNumberRepresentation(counterForStep), (object) GameStatisticAnalytics.TutorialStepName), dictionary);
-    GameAnalytics.AddDataToDictionary("tid", string.Format("{0}_{1}", (object) GameAnalytics.KontagentNumberRepresentation(counterForStep), (object) GameStatisticAnalytics.TutorialStepName), dictionary);
+    GameAnalytics.AddDataToDictionary("mid", string.Format("{0}_{1}", GameAnalytics.KontagentNumberRepresentation(counterForStep), GameStatisticAnalytics.TutorialStepName), dictionary);
+    GameAnalytics.AddDataToDictionary("tid", string.Format("{0}_{1}", GameAnalytics.KontagentNumberRepresentation(counterForStep), GameStatisticAnalytics.TutorialStepName), dictionary);
     GameAnalytics.LogKontagentEvent("TUTORIAL_STARTED", "PROG", "TUTORIAL_STARTED", (string) null, new int?(counterForStep), new int?(0), dictionary);
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
@@ -848,8 +847,8 @@ public static class GameAnalytics
     NanigansAnalytics.TrackTutorialComplete();
     AdxAnalytics.LogEvent("tutorial_complete");
     Dictionary<string, string> dictionary = GameAnalytics.CreateCommonAnalyticsData();
-    GameAnalytics.AddDataToDictionary("mid", string.Format("{0}_{1}", (object) GameAnalytics.KontagentNumberRepresentation(counterForStep), (object) GameStatisticAnalytics.TutorialStepName), dictionary);
-    GameAnalytics.AddDataToDictionary("tid", string.Format("{0}_{1}", (object) GameAnalytics.KontagentNumberRepresentation(counterForStep), (object) GameStatisticAnalytics.TutorialStepName), dictionary);
+    GameAnalytics.AddDataToDictionary("mid", string.Format("{0}_{1}", GameAnalytics.KontagentNumberRepresentation(counterForStep), GameStatisticAnalytics.TutorialStepName), dictionary);
+    GameAnalytics.AddDataToDictionary("tid", string.Format("{0}_{1}", GameAnalytics.KontagentNumberRepresentation(counterForStep), GameStatisticAnalytics.TutorialStepName), dictionary);
     GameAnalytics.LogKontagentEvent("TUTORIAL_COMPLETED", "PROG", "TUTORIAL_COMPLETED", (string) null, new int?(1), new int?(0), dictionary);
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
@@ -861,8 +860,8 @@ public static class GameAnalytics
     GameStatisticAnalytics.TutorialStepName = stepName;
     int counterForStep = TutorialSteps.GetCounterForStep(stepName);
     Dictionary<string, string> dictionary = GameAnalytics.CreateCommonAnalyticsData();
-    GameAnalytics.AddDataToDictionary("mid", string.Format("{0}_{1}", (object) GameAnalytics.KontagentNumberRepresentation(counterForStep), (object) GameStatisticAnalytics.TutorialStepName), dictionary);
-    GameAnalytics.AddDataToDictionary("tid", string.Format("{0}_{1}", (object) GameAnalytics.KontagentNumberRepresentation(counterForStep), (object) GameStatisticAnalytics.TutorialStepName), dictionary);
+    GameAnalytics.AddDataToDictionary("mid", string.Format("{0}_{1}", GameAnalytics.KontagentNumberRepresentation(counterForStep), GameStatisticAnalytics.TutorialStepName), dictionary);
+    GameAnalytics.AddDataToDictionary("tid", string.Format("{0}_{1}", GameAnalytics.KontagentNumberRepresentation(counterForStep), GameStatisticAnalytics.TutorialStepName), dictionary);
     GameAnalytics.LogKontagentEvent(GameStatisticAnalytics.TutorialStepName, "PROG", "TUTORIAL_STEP_COMPLETED", (string) null, new int?(counterForStep), new int?(), dictionary);
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
@@ -873,32 +872,32 @@ public static class GameAnalytics
   {
     GameAnalytics._currentCVAOffer = (CVAOffer) null;
     GameAnalytics._videoAdsGUID = Utils.GetRandomGUID();
-    string str1 = advertisingPartner == AdvertisingPartners.InvalidAdvertisement ? string.Empty : advertisingPartner.ToString();
-    string str2 = str1;
+    string partnerName = advertisingPartner == AdvertisingPartners.InvalidAdvertisement ? string.Empty : advertisingPartner.ToString();
+    string eventName = partnerName;
     string videoAdsGuid = GameAnalytics._videoAdsGUID;
-    string cloud = str1;
+    string advertisingType = partnerName;
     Dictionary<string, string> dictionary = GameAnalytics.CreateCommonAnalyticsData();
-    GameAnalytics.AddAdvertisingInformationToData(cloud, str1, videoAdsGuid, dictionary);
-    GameAnalytics.LogKontagentEvent(str2, "AD", "AD_WINDOW", "VIDEO", new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
+    GameAnalytics.AddAdvertisingInformationToData(advertisingType, partnerName, videoAdsGuid, dictionary);
+    GameAnalytics.LogKontagentEvent(eventName, "AD", "AD_WINDOW", "VIDEO", new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
-    ZenmetorAnalytics.LogEvent(str2, "AD", "AD_WINDOW", "VIDEO", GameAnalytics.KontagentLevel(), 0, GameAnalytics.ConvertDictionary(dictionary));
+    ZenmetorAnalytics.LogEvent(eventName, "AD", "AD_WINDOW", "VIDEO", GameAnalytics.KontagentLevel(), 0, GameAnalytics.ConvertDictionary(dictionary));
   }
 
   public static void ADWindow(CVAOffer cvaOffer)
   {
     GameAnalytics._currentCVAOffer = cvaOffer;
     GameAnalytics._videoAdsGUID = Utils.GetRandomGUID();
-    string str1 = GameAnalytics.CVAOfferType(GameAnalytics._currentCVAOffer);
-    string str2 = cvaOffer.AdvertisingPartners == AdvertisingPartners.InvalidAdvertisement ? string.Empty : cvaOffer.AdvertisingPartners.ToString();
+    string offerType = GameAnalytics.CVAOfferType(GameAnalytics._currentCVAOffer);
+    string partnerName = cvaOffer.AdvertisingPartners == AdvertisingPartners.InvalidAdvertisement ? string.Empty : cvaOffer.AdvertisingPartners.ToString();
     string videoAdsGuid = GameAnalytics._videoAdsGUID;
     string advertisingType = cvaOffer.CVAOfferPlacement == CVAOfferPlacement.GET_FREE ? cvaOffer.CVAOfferPlacement.ToString() : GameAnalytics.CVAAdvertisingType();
     Dictionary<string, string> dictionary = GameAnalytics.CreateCommonAnalyticsData();
-    GameAnalytics.AddAdvertisingInformationToData(advertisingType, str2, videoAdsGuid, dictionary);
-    GameAnalytics.LogKontagentEvent(str1, "AD", "AD_WINDOW", "VIDEO", new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
+    GameAnalytics.AddAdvertisingInformationToData(advertisingType, partnerName, videoAdsGuid, dictionary);
+    GameAnalytics.LogKontagentEvent(offerType, "AD", "AD_WINDOW", "VIDEO", new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
-    ZenmetorAnalytics.LogEvent(str1, "AD", "AD_WINDOW", "VIDEO", GameAnalytics.KontagentLevel(), 0, GameAnalytics.ConvertDictionary(dictionary));
+    ZenmetorAnalytics.LogEvent(offerType, "AD", "AD_WINDOW", "VIDEO", GameAnalytics.KontagentLevel(), 0, GameAnalytics.ConvertDictionary(dictionary));
   }
 
   public static void ADDisplayVGP(string productId)
@@ -937,46 +936,46 @@ public static class GameAnalytics
 
   public static void ADDisplay(AdvertisingPartners advertisingPartner)
   {
-    string str1 = advertisingPartner == AdvertisingPartners.InvalidAdvertisement ? string.Empty : advertisingPartner.ToString();
-    string advertisingPartner1 = str1;
-    string videoAdsGuid1 = GameAnalytics._videoAdsGUID;
-    string videoAdsGuid2 = str1;
+    string partnerName = advertisingPartner == AdvertisingPartners.InvalidAdvertisement ? string.Empty : advertisingPartner.ToString();
+    string advertisingType = partnerName;
+    string videoAdsGuid = GameAnalytics._videoAdsGUID;
+    string offerType = partnerName;
     if (GameAnalytics._currentCVAOffer != null)
     {
-      videoAdsGuid2 = GameAnalytics.CVAOfferType(GameAnalytics._currentCVAOffer);
-      Utils.SetCVAOfferGUID(videoAdsGuid2, GameAnalytics._videoAdsGUID);
-      advertisingPartner1 = GameAnalytics._currentCVAOffer.CVAOfferPlacement == CVAOfferPlacement.GET_FREE ? GameAnalytics._currentCVAOffer.CVAOfferPlacement.ToString() : GameAnalytics.CVAAdvertisingType();
+      offerType = GameAnalytics.CVAOfferType(GameAnalytics._currentCVAOffer);
+      Utils.SetCVAOfferGUID(offerType, GameAnalytics._videoAdsGUID);
+      advertisingType = GameAnalytics._currentCVAOffer.CVAOfferPlacement == CVAOfferPlacement.GET_FREE ? GameAnalytics._currentCVAOffer.CVAOfferPlacement.ToString() : GameAnalytics.CVAAdvertisingType();
     }
     else
     {
-      Utils.SetStringPlayerPrefValue(str1, GameAnalytics._videoAdsGUID);
-      advertisingPartner1 = str1;
+      Utils.SetStringPlayerPrefValue(partnerName, GameAnalytics._videoAdsGUID);
+      advertisingType = partnerName;
     }
-    Utils.SetStringPlayerPrefValue("AdvertisingType", advertisingPartner1);
-    Utils.SetStringPlayerPrefValue("AdvertisingPartner", str1);
+    Utils.SetStringPlayerPrefValue("AdvertisingType", advertisingType);
+    Utils.SetStringPlayerPrefValue("AdvertisingPartner", partnerName);
     Dictionary<string, string> dictionary = GameAnalytics.CreateCommonAnalyticsData();
     GameAnalytics.AddCustomPlayerStateToData(dictionary);
     GameAnalytics.AddPlayerItemsInformationToData(dictionary);
     GameAnalytics.AddMissionInformationToData(dictionary);
-    GameAnalytics.AddAdvertisingInformationToData(advertisingPartner1, str1, videoAdsGuid1, dictionary);
-    GameAnalytics.LogKontagentEvent(videoAdsGuid2, "AD", "AD_DISPLAY", "VIDEO", new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
+    GameAnalytics.AddAdvertisingInformationToData(advertisingType, partnerName, videoAdsGuid, dictionary);
+    GameAnalytics.LogKontagentEvent(offerType, "AD", "AD_DISPLAY", "VIDEO", new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
-    ZenmetorAnalytics.LogEvent(videoAdsGuid2, "AD", "AD_DISPLAY", "VIDEO", GameAnalytics.KontagentLevel(), 0, GameAnalytics.ConvertDictionary(dictionary));
+    ZenmetorAnalytics.LogEvent(offerType, "AD", "AD_DISPLAY", "VIDEO", GameAnalytics.KontagentLevel(), 0, GameAnalytics.ConvertDictionary(dictionary));
   }
 
   public static void ADClicked(AdvertisingPartners advertisingPartner)
   {
     GameAnalytics._currentCVAOffer = (CVAOffer) null;
     GameAnalytics._videoAdsGUID = Utils.GetRandomGUID();
-    string str = advertisingPartner == AdvertisingPartners.InvalidAdvertisement ? string.Empty : advertisingPartner.ToString();
-    string advertisingType = str;
+    string partnerName = advertisingPartner == AdvertisingPartners.InvalidAdvertisement ? string.Empty : advertisingPartner.ToString();
+    string advertisingType = partnerName;
     string videoAdsGuid = GameAnalytics._videoAdsGUID;
     Dictionary<string, string> dictionary = GameAnalytics.CreateCommonAnalyticsData();
     GameAnalytics.AddCustomPlayerStateToData(dictionary);
     GameAnalytics.AddPlayerItemsInformationToData(dictionary);
     GameAnalytics.AddMissionInformationToData(dictionary);
-    GameAnalytics.AddAdvertisingInformationToData(advertisingType, str, videoAdsGuid, dictionary);
+    GameAnalytics.AddAdvertisingInformationToData(advertisingType, partnerName, videoAdsGuid, dictionary);
     GameAnalytics.LogKontagentEvent("AD", "AD", "AD_CLICKED", "VIDEO", new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
@@ -985,14 +984,14 @@ public static class GameAnalytics
 
   public static void ADClicked()
   {
-    string str1 = GameAnalytics._currentCVAOffer.AdvertisingPartners == AdvertisingPartners.InvalidAdvertisement ? string.Empty : GameAnalytics._currentCVAOffer.AdvertisingPartners.ToString();
+    string partnerName = GameAnalytics._currentCVAOffer.AdvertisingPartners == AdvertisingPartners.InvalidAdvertisement ? string.Empty : GameAnalytics._currentCVAOffer.AdvertisingPartners.ToString();
     string advertisingType = GameAnalytics._currentCVAOffer.CVAOfferPlacement == CVAOfferPlacement.GET_FREE ? GameAnalytics._currentCVAOffer.CVAOfferPlacement.ToString() : GameAnalytics.CVAAdvertisingType();
     string videoAdsGuid = GameAnalytics._videoAdsGUID;
     Dictionary<string, string> dictionary = GameAnalytics.CreateCommonAnalyticsData();
     GameAnalytics.AddCustomPlayerStateToData(dictionary);
     GameAnalytics.AddPlayerItemsInformationToData(dictionary);
     GameAnalytics.AddMissionInformationToData(dictionary);
-    GameAnalytics.AddAdvertisingInformationToData(advertisingType, str1, videoAdsGuid, dictionary);
+    GameAnalytics.AddAdvertisingInformationToData(advertisingType, partnerName, videoAdsGuid, dictionary);
     GameAnalytics.LogKontagentEvent("AD", "AD", "AD_CLICKED", "VIDEO", new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
@@ -1001,34 +1000,34 @@ public static class GameAnalytics
 
   public static void ADConversation(AdvertisingPartners advertisingPartner, VideoAdsHelper.RewardType rewardType)
   {
-    string str1 = advertisingPartner == AdvertisingPartners.InvalidAdvertisement ? string.Empty : advertisingPartner.ToString();
-    string advertisingType = str1;
-    string str2 = Utils.GetStringPlayerPrefValue(str1);
-    string str3 = str1;
+    string partnerName = advertisingPartner == AdvertisingPartners.InvalidAdvertisement ? string.Empty : advertisingPartner.ToString();
+    string advertisingType = partnerName;
+    string videoAdsGuid = Utils.GetStringPlayerPrefValue(partnerName);
+    string eventName = partnerName;
     if (rewardType == VideoAdsHelper.RewardType.HC)
-      Utils.SetCVAOfferGUID(Utils.HardCurrencyName(), str2);
+      Utils.SetCVAOfferGUID(Utils.HardCurrencyName(), videoAdsGuid);
     Dictionary<string, string> dictionary = GameAnalytics.CreateCommonAnalyticsData();
     GameAnalytics.AddCustomPlayerStateToData(dictionary);
     GameAnalytics.AddPlayerItemsInformationToData(dictionary);
     GameAnalytics.AddMissionInformationToData(dictionary);
-    GameAnalytics.AddAdvertisingInformationToData(advertisingType, str1, str2, dictionary);
-    GameAnalytics.LogKontagentEvent(str3, "AD", "AD_CONVERSION", "VIDEO", new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
+    GameAnalytics.AddAdvertisingInformationToData(advertisingType, partnerName, videoAdsGuid, dictionary);
+    GameAnalytics.LogKontagentEvent(eventName, "AD", "AD_CONVERSION", "VIDEO", new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
-    ZenmetorAnalytics.LogEvent(str3, "AD", "AD_CONVERSION", "VIDEO", GameAnalytics.KontagentLevel(), 0, GameAnalytics.ConvertDictionary(dictionary));
+    ZenmetorAnalytics.LogEvent(eventName, "AD", "AD_CONVERSION", "VIDEO", GameAnalytics.KontagentLevel(), 0, GameAnalytics.ConvertDictionary(dictionary));
   }
 
   public static void ADConversation(CVAOffer cvaOffer)
   {
     string stringPlayerPrefValue = Utils.GetStringPlayerPrefValue("AdvertisingPartner");
     string advertisingType = stringPlayerPrefValue;
-    string str = string.Empty;
+    string offerType = string.Empty;
     string cvaOfferGuid = string.Empty;
     if (cvaOffer != null)
     {
       advertisingType = cvaOffer.CVAOfferPlacement == CVAOfferPlacement.GET_FREE ? cvaOffer.CVAOfferPlacement.ToString() : GameAnalytics.CVAAdvertisingType();
-      str = GameAnalytics.CVAOfferType(cvaOffer);
-      cvaOfferGuid = Utils.GetCVAOfferGUID(str);
+      offerType = GameAnalytics.CVAOfferType(cvaOffer);
+      cvaOfferGuid = Utils.GetCVAOfferGUID(offerType);
       if (cvaOffer.RewardAmounHC > 0)
         Utils.SetCVAOfferGUID(Utils.HardCurrencyName(), cvaOfferGuid);
       if (cvaOffer.RewardAmounSC > 0)
@@ -1042,10 +1041,10 @@ public static class GameAnalytics
     GameAnalytics.AddPlayerItemsInformationToData(dictionary);
     GameAnalytics.AddMissionInformationToData(dictionary);
     GameAnalytics.AddAdvertisingInformationToData(advertisingType, stringPlayerPrefValue, cvaOfferGuid, dictionary);
-    GameAnalytics.LogKontagentEvent(str, "AD", "AD_CONVERSION", "VIDEO", new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
+    GameAnalytics.LogKontagentEvent(offerType, "AD", "AD_CONVERSION", "VIDEO", new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
-    ZenmetorAnalytics.LogEvent(str, "AD", "AD_CONVERSION", "VIDEO", GameAnalytics.KontagentLevel(), 0, GameAnalytics.ConvertDictionary(dictionary));
+    ZenmetorAnalytics.LogEvent(offerType, "AD", "AD_CONVERSION", "VIDEO", GameAnalytics.KontagentLevel(), 0, GameAnalytics.ConvertDictionary(dictionary));
   }
 
   public static void RemoteNotificationTransmission(string text)
@@ -1175,10 +1174,10 @@ public static class GameAnalytics
 
   public static string ZipIAPName(string iapID)
   {
-    string str = string.Empty;
+    string zippedName = string.Empty;
     if (!string.IsNullOrEmpty(iapID))
-      str = iapID.Replace("com.zenmetor.dd2.", string.Empty);
-    return str;
+      zippedName = iapID.Replace("com.zenmetor.dd2.", string.Empty);
+    return zippedName;
   }
 
   private static Dictionary<string, string> AddIAPInformationToData(string transactionID, string iapOrigin, string failCode, string iapID, string iapType, Dictionary<string, string> data)
@@ -1207,92 +1206,92 @@ public static class GameAnalytics
     PlayerData playerData = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData : (PlayerData) null;
     int totalIapAmountBought = GameStatisticAnalytics.TotalIAPAmountBought;
     int totalMoneySpendInUsCent = GameStatisticAnalytics.TotalMoneySpendInUSCent;
-    int num1 = playerData != null ? (int) playerData.HardCurrency : 0;
-    int num2 = playerData != null ? playerData.SoftCurrency : 0;
-    int num3 = playerData != null ? (int) playerData.GemsCurrency : 0;
-    string str1 = playerData != null && playerData.EquippedHead != null ? playerData.EquippedHead.nameId : string.Empty;
-    string str2 = playerData != null && playerData.EquippedHelmet != null ? playerData.EquippedHelmet.nameId : string.Empty;
-    string str3 = playerData != null && playerData.EquippedChest != null ? playerData.EquippedChest.nameId : string.Empty;
-    string str4 = playerData != null && playerData.EquippedLegs != null ? playerData.EquippedLegs.nameId : string.Empty;
-    string str5 = string.Format("[{0},{1},{2},{3}]", (object) str1, (object) str2, (object) str3, (object) str4);
-    string str6 = playerData != null && playerData.EquippedOutfit != null ? "1" : "0";
+    int hardCurrency = playerData != null ? (int) playerData.HardCurrency : 0;
+    int softCurrency = playerData != null ? playerData.SoftCurrency : 0;
+    int gemsCurrency = playerData != null ? (int) playerData.GemsCurrency : 0;
+    string headId = playerData != null && playerData.EquippedHead != null ? playerData.EquippedHead.nameId : string.Empty;
+    string helmetId = playerData != null && playerData.EquippedHelmet != null ? playerData.EquippedHelmet.nameId : string.Empty;
+    string chestId = playerData != null && playerData.EquippedChest != null ? playerData.EquippedChest.nameId : string.Empty;
+    string legsId = playerData != null && playerData.EquippedLegs != null ? playerData.EquippedLegs.nameId : string.Empty;
+    string armorSet = string.Format("[{0},{1},{2},{3}]", headId, helmetId, chestId, legsId);
+    string hasOutfit = playerData != null && playerData.EquippedOutfit != null ? "1" : "0";
     MissionData lastPlayedMission = GameStatisticAnalytics.LastPlayedMission;
     string lastPlayedMissionType = GameStatisticAnalytics.LastPlayedMissionType;
     string lastPlayedMissionTier = GameStatisticAnalytics.LastPlayedMissionTier;
     string lastPlayedMissionCounter = GameStatisticAnalytics.LastPlayedMissionCounter;
     string lastPlayedHeroicMission = GameStatisticAnalytics.LastPlayedHeroicMission;
-    string str7 = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
-    string str8 = lastPlayedMission != null ? GameAnalytics.KontagentLastCompletedStoryMission(lastPlayedMission) : string.Empty;
-    string str9 = lastPlayedMission != null ? GameAnalytics.KontagentMissionIDWithTier(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
-    int num4 = playerData != null ? (int) playerData.MaxHealth : 0;
-    int num5 = (int) (PlayerRoot.HealthPercentage * (float) num4);
-    int num6 = (int) GameStatisticAnalytics.TotalTimeInGame;
-    string str10 = string.Format("[{0},{1}]", (object) GameStatistic.GetValueFloat("total_time_in_mission"), (object) GameStatistic.GetValueString("mission_result"));
-    string str11 = string.Empty;
-    string str12 = string.Empty;
-    string str13 = string.Empty;
-    string str14 = string.Empty;
-    string str15 = string.Empty;
-    string str16 = string.Empty;
-    string str17 = string.Empty;
-    string str18 = string.Empty;
-    string str19 = string.Empty;
+    string missionId = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
+    string lastStoryMissionId = lastPlayedMission != null ? GameAnalytics.KontagentLastCompletedStoryMission(lastPlayedMission) : string.Empty;
+    string missionIdWithTier = lastPlayedMission != null ? GameAnalytics.KontagentMissionIDWithTier(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter, lastPlayedHeroicMission) : string.Empty;
+    int maxHealth = playerData != null ? (int) playerData.MaxHealth : 0;
+    int health = (int) (PlayerRoot.HealthPercentage * (float) maxHealth);
+    int timeInGame = (int) GameStatisticAnalytics.TotalTimeInGame;
+    string timeInMission = string.Format("[{0},{1}]", GameStatistic.GetValueFloat("total_time_in_mission"), GameStatistic.GetValueString("mission_result"));
+    string rocketLauncherLadderId = string.Empty;
+    string machineGunLadderId = string.Empty;
+    string rifleLadderId = string.Empty;
+    string flamethrowerLadderId = string.Empty;
+    string tankLadderId = string.Empty;
+    string stationaryMaxonLadderId = string.Empty;
+    string stationaryBrowingLadderId = string.Empty;
+    string teslaLadderId = string.Empty;
+    string heroicMissionId = string.Empty;
     if (SingletonSpawningMonoBehaviour<MainSingleton>.Exists && lastPlayedMission != null)
     {
       int lastRegionNumberInProgressForLadder = GameStatisticAnalytics.LastRegionNumberInProgressForLadder;
-      MissionData lastCompletedLevel1 = MainSingleton.LevelProgression.GetLastCompletedLevel(lastRegionNumberInProgressForLadder, MissionClass.LADDER, WeaponType.RIFLE);
-      MissionData lastCompletedLevel2 = MainSingleton.LevelProgression.GetLastCompletedLevel(lastRegionNumberInProgressForLadder, MissionClass.LADDER, WeaponType.MACHINE_GUN);
-      MissionData lastCompletedLevel3 = MainSingleton.LevelProgression.GetLastCompletedLevel(lastRegionNumberInProgressForLadder, MissionClass.LADDER, WeaponType.ROCKET_LAUNCHER);
-      MissionData lastCompletedLevel4 = MainSingleton.LevelProgression.GetLastCompletedLevel(lastRegionNumberInProgressForLadder, MissionClass.LADDER, WeaponType.FLAMETHROWER);
-      MissionData lastCompletedLevel5 = MainSingleton.LevelProgression.GetLastCompletedLevel(lastRegionNumberInProgressForLadder, MissionClass.LADDER, WeaponType.TANK);
-      MissionData lastCompletedLevel6 = MainSingleton.LevelProgression.GetLastCompletedLevel(lastRegionNumberInProgressForLadder, MissionClass.LADDER, WeaponType.STATIONARY_MAXON);
-      MissionData lastCompletedLevel7 = MainSingleton.LevelProgression.GetLastCompletedLevel(lastRegionNumberInProgressForLadder, MissionClass.LADDER, WeaponType.STATIONARY_BROWING);
-      MissionData lastCompletedLevel8 = MainSingleton.LevelProgression.GetLastCompletedLevel(lastRegionNumberInProgressForLadder, MissionClass.LADDER, WeaponType.TESLA);
-      MissionData missionData = (MissionData) null;
+      MissionData lastRifleLadder = MainSingleton.LevelProgression.GetLastCompletedLevel(lastRegionNumberInProgressForLadder, MissionClass.LADDER, WeaponType.RIFLE);
+      MissionData lastMachineGunLadder = MainSingleton.LevelProgression.GetLastCompletedLevel(lastRegionNumberInProgressForLadder, MissionClass.LADDER, WeaponType.MACHINE_GUN);
+      MissionData lastRocketLauncherLadder = MainSingleton.LevelProgression.GetLastCompletedLevel(lastRegionNumberInProgressForLadder, MissionClass.LADDER, WeaponType.ROCKET_LAUNCHER);
+      MissionData lastFlamethrowerLadder = MainSingleton.LevelProgression.GetLastCompletedLevel(lastRegionNumberInProgressForLadder, MissionClass.LADDER, WeaponType.FLAMETHROWER);
+      MissionData lastTankLadder = MainSingleton.LevelProgression.GetLastCompletedLevel(lastRegionNumberInProgressForLadder, MissionClass.LADDER, WeaponType.TANK);
+      MissionData lastStationaryMaxonLadder = MainSingleton.LevelProgression.GetLastCompletedLevel(lastRegionNumberInProgressForLadder, MissionClass.LADDER, WeaponType.STATIONARY_MAXON);
+      MissionData lastStationaryBrowingLadder = MainSingleton.LevelProgression.GetLastCompletedLevel(lastRegionNumberInProgressForLadder, MissionClass.LADDER, WeaponType.STATIONARY_BROWING);
+      MissionData lastTeslaLadder = MainSingleton.LevelProgression.GetLastCompletedLevel(lastRegionNumberInProgressForLadder, MissionClass.LADDER, WeaponType.TESLA);
+      MissionData heroicMission = (MissionData) null;
       HeroicEventData heroicEvent = MainSingleton.LevelProgression.GetHeroicEvent(lastRegionNumberInProgressForLadder);
       if (heroicEvent != null)
       {
         HeroicEventProgressionInformation eventProgressInfo = MainSingleton.LevelProgression.GetHeroicEventProgressInfo(heroicEvent.HeroicEventID);
         if (eventProgressInfo != null && eventProgressInfo.progress > 0 && eventProgressInfo.progress < heroicEvent.MissionsList.Length)
-          missionData = MainSingleton.LevelProgression.GetHeroicMission(heroicEvent.MissionsList[eventProgressInfo.progress], heroicEvent.HeroicEventID);
+          heroicMission = MainSingleton.LevelProgression.GetHeroicMission(heroicEvent.MissionsList[eventProgressInfo.progress], heroicEvent.HeroicEventID);
       }
-      str11 = lastCompletedLevel3 != null ? GameAnalytics.KontagentMissionID(lastCompletedLevel3) : string.Empty;
-      str12 = lastCompletedLevel2 != null ? GameAnalytics.KontagentMissionID(lastCompletedLevel2) : string.Empty;
-      str13 = lastCompletedLevel1 != null ? GameAnalytics.KontagentMissionID(lastCompletedLevel1) : string.Empty;
-      str14 = lastCompletedLevel4 != null ? GameAnalytics.KontagentMissionID(lastCompletedLevel4) : string.Empty;
-      str15 = lastCompletedLevel5 != null ? GameAnalytics.KontagentMissionID(lastCompletedLevel5) : string.Empty;
-      str16 = lastCompletedLevel6 != null ? GameAnalytics.KontagentMissionID(lastCompletedLevel6) : string.Empty;
-      str17 = lastCompletedLevel7 != null ? GameAnalytics.KontagentMissionID(lastCompletedLevel7) : string.Empty;
-      str18 = lastCompletedLevel8 != null ? GameAnalytics.KontagentMissionID(lastCompletedLevel8) : string.Empty;
-      str19 = missionData != null ? GameAnalytics.KontagentMissionID(missionData) : string.Empty;
+      rocketLauncherLadderId = lastRocketLauncherLadder != null ? GameAnalytics.KontagentMissionID(lastRocketLauncherLadder) : string.Empty;
+      machineGunLadderId = lastMachineGunLadder != null ? GameAnalytics.KontagentMissionID(lastMachineGunLadder) : string.Empty;
+      rifleLadderId = lastRifleLadder != null ? GameAnalytics.KontagentMissionID(lastRifleLadder) : string.Empty;
+      flamethrowerLadderId = lastFlamethrowerLadder != null ? GameAnalytics.KontagentMissionID(lastFlamethrowerLadder) : string.Empty;
+      tankLadderId = lastTankLadder != null ? GameAnalytics.KontagentMissionID(lastTankLadder) : string.Empty;
+      stationaryMaxonLadderId = lastStationaryMaxonLadder != null ? GameAnalytics.KontagentMissionID(lastStationaryMaxonLadder) : string.Empty;
+      stationaryBrowingLadderId = lastStationaryBrowingLadder != null ? GameAnalytics.KontagentMissionID(lastStationaryBrowingLadder) : string.Empty;
+      teslaLadderId = lastTeslaLadder != null ? GameAnalytics.KontagentMissionID(lastTeslaLadder) : string.Empty;
+      heroicMissionId = heroicMission != null ? GameAnalytics.KontagentMissionID(heroicMission) : string.Empty;
     }
-    string str20 = string.Format("[{0},{1},{2},{3},{4},{5},{6},{7},{8}]", (object) str11, (object) str12, (object) str13, (object) str14, (object) str15, (object) str16, (object) str17, (object) str18, (object) str19);
-    int num7 = 0;
-    int num8 = 0;
+    string maxLadders = string.Format("[{0},{1},{2},{3},{4},{5},{6},{7},{8}]", rocketLauncherLadderId, machineGunLadderId, rifleLadderId, flamethrowerLadderId, tankLadderId, stationaryMaxonLadderId, stationaryBrowingLadderId, teslaLadderId, heroicMissionId);
+    int missionStartedCount = 0;
+    int missionCompletedCount = 0;
     if (lastPlayedMission != null)
     {
-      num7 = GameStatisticAnalytics.GetMissionStartedCount(str7);
-      num8 = GameStatisticAnalytics.GetMissionCompletedCount(str7);
+      missionStartedCount = GameStatisticAnalytics.GetMissionStartedCount(missionId);
+      missionCompletedCount = GameStatisticAnalytics.GetMissionCompletedCount(missionId);
     }
-    GameAnalytics.AddDataToDictionary("armor_set", str5, data);
-    GameAnalytics.AddDataToDictionary("set", str6, data);
+    GameAnalytics.AddDataToDictionary("armor_set", armorSet, data);
+    GameAnalytics.AddDataToDictionary("set", hasOutfit, data);
     GameAnalytics.AddDataToDictionary("hm", totalIapAmountBought.ToString(), data);
     GameAnalytics.AddDataToDictionary("totrev", totalMoneySpendInUsCent.ToString(), data);
-    GameAnalytics.AddDataToDictionary("hc", num1.ToString(), data);
-    GameAnalytics.AddDataToDictionary("sc", num2.ToString(), data);
-    GameAnalytics.AddDataToDictionary("tc", num3.ToString(), data);
+    GameAnalytics.AddDataToDictionary("hc", hardCurrency.ToString(), data);
+    GameAnalytics.AddDataToDictionary("sc", softCurrency.ToString(), data);
+    GameAnalytics.AddDataToDictionary("tc", gemsCurrency.ToString(), data);
     GameAnalytics.AddDataToDictionary("tier", lastPlayedMissionTier, data);
     GameAnalytics.AddDataToDictionary("mt", lastPlayedMissionType, data);
-    GameAnalytics.AddDataToDictionary("mid", str7, data);
-    GameAnalytics.AddDataToDictionary("n_story", str8, data);
-    GameAnalytics.AddDataToDictionary("mall", str9, data);
-    GameAnalytics.AddDataToDictionary("max_la", str20, data);
-    GameAnalytics.AddDataToDictionary("m_st", num7.ToString(), data);
-    GameAnalytics.AddDataToDictionary("m_cmpl", num8.ToString(), data);
-    GameAnalytics.AddDataToDictionary("hlth", string.Format("[{0},{1}]", (object) num4, (object) num5), data);
-    GameAnalytics.AddDataToDictionary("tig", num6.ToString(), data);
-    GameAnalytics.AddDataToDictionary("ttig", num6.ToString(), data);
-    GameAnalytics.AddDataToDictionary("tim", str10, data);
+    GameAnalytics.AddDataToDictionary("mid", missionId, data);
+    GameAnalytics.AddDataToDictionary("n_story", lastStoryMissionId, data);
+    GameAnalytics.AddDataToDictionary("mall", missionIdWithTier, data);
+    GameAnalytics.AddDataToDictionary("max_la", maxLadders, data);
+    GameAnalytics.AddDataToDictionary("m_st", missionStartedCount.ToString(), data);
+    GameAnalytics.AddDataToDictionary("m_cmpl", missionCompletedCount.ToString(), data);
+    GameAnalytics.AddDataToDictionary("hlth", string.Format("[{0},{1}]", maxHealth, health), data);
+    GameAnalytics.AddDataToDictionary("tig", timeInGame.ToString(), data);
+    GameAnalytics.AddDataToDictionary("ttig", timeInGame.ToString(), data);
+    GameAnalytics.AddDataToDictionary("tim", timeInMission, data);
     return data;
   }
 
@@ -1302,31 +1301,31 @@ public static class GameAnalytics
     string lastPlayedMissionType = GameStatisticAnalytics.LastPlayedMissionType;
     string lastPlayedMissionTier = GameStatisticAnalytics.LastPlayedMissionTier;
     string lastPlayedMissionCounter = GameStatisticAnalytics.LastPlayedMissionCounter;
-    string str1 = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter) : string.Empty;
+    string lastPveMissionId = lastPlayedMission != null ? GameAnalytics.KontagentMissionID(lastPlayedMissionTier, lastPlayedMissionType, lastPlayedMissionCounter) : string.Empty;
     int sessionNumber = GameStatisticAnalytics.SessionNumber;
-    float num1 = GameStatisticAnalytics.GameLoadingTime.HasValue ? GameStatisticAnalytics.GameLoadingTime.Value : 0.0f;
+    float gameLoadingTime = GameStatisticAnalytics.GameLoadingTime.HasValue ? GameStatisticAnalytics.GameLoadingTime.Value : 0.0f;
     string valueString = GameStatistic.GetValueString("player_dead");
-    string str2 = GameStatistic.GetValueString("dead_location");
-    string str3 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.VIPEventsService.currentEventID : string.Empty;
-    bool flag = !string.IsNullOrEmpty(str3);
-    string str4 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.VIPEventsService.currentEventType : string.Empty;
-    int num2 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.VIPEventsService.currentEventLevel : -1;
-    int num3 = Convert.ToInt32(GameStatisticAnalytics.IsOnboardingEventCompleted);
-    int num4 = flag ? GameStatisticAnalytics.CurrentPlayerAward : -1;
+    string deadLocation = GameStatistic.GetValueString("dead_location");
+    string vipEventId = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.VIPEventsService.currentEventID : string.Empty;
+    bool isVipEventActive = !string.IsNullOrEmpty(vipEventId);
+    string vipEventType = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.VIPEventsService.currentEventType : string.Empty;
+    int vipEventLevel = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.VIPEventsService.currentEventLevel : -1;
+    int onboardingCompleted = Convert.ToInt32(GameStatisticAnalytics.IsOnboardingEventCompleted);
+    int currentAward = isVipEventActive ? GameStatisticAnalytics.CurrentPlayerAward : -1;
     int maxPlayerLevelInPreviousVipEvent = GameStatisticAnalytics.MaxPlayerLevelInPreviousVIPEvent;
     int awardInPreviousVipEvent = GameStatisticAnalytics.MaxPlayerAwardInPreviousVIPEvent;
     int vipEventsStartedCount = GameStatisticAnalytics.TotalNumberStartedVIPEvents;
-    int startedCount = GameStatisticAnalytics.GetVIPEventStartedCount(str4);
+    int startedCount = GameStatisticAnalytics.GetVIPEventStartedCount(vipEventType);
     int completedVipEventsCount = GameStatisticAnalytics.TotalNumberCompletedVIPEvents;
-    int completedCount = GameStatisticAnalytics.GetVIPEventCompletedCount(str4);
+    int completedCount = GameStatisticAnalytics.GetVIPEventCompletedCount(vipEventType);
     int consequentVipEventsStarted = GameStatisticAnalytics.TotalNumberStartedConsequentVIPEvents;
     int consequentVipEventsCompleted = GameStatisticAnalytics.TotalNumberCompletedConsequentVIPEvents;
-    int num5 = flag ? GameStatisticAnalytics.PreviousPlayerAward : -1;
-    int num6 = flag ? GameStatisticAnalytics.MaxPlayerAward : -1;
-    string str5 = string.Empty;
+    int previousAward = isVipEventActive ? GameStatisticAnalytics.PreviousPlayerAward : -1;
+    int maxAward = isVipEventActive ? GameStatisticAnalytics.MaxPlayerAward : -1;
+    string heroicEvents = string.Empty;
     if (!string.IsNullOrEmpty(GameStatisticAnalytics.LastPlayedHeroicEvent))
     {
-      str5 = string.Format("[{0}]", (object) GameStatisticAnalytics.LastPlayedHeroicEvent);
+      heroicEvents = string.Format("[{0}]", GameStatisticAnalytics.LastPlayedHeroicEvent);
     }
     else
     {
@@ -1335,83 +1334,83 @@ public static class GameAnalytics
       if (SingletonSpawningMonoBehaviour<MainSingleton>.Exists && MainSingleton.LevelProgression != null)
       {
         int lastUnlockedRegion = MainSingleton.LevelProgression.GetLastUnlockedRegion();
-        int num7 = 0;
+        int heroicEventCount = 0;
         for (int region = 0; region <= lastUnlockedRegion; ++region)
         {
           HeroicEventData heroicEvent = MainSingleton.LevelProgression.GetHeroicEvent(region);
           if (heroicEvent != null)
           {
-            if (num7 > 0)
+            if (heroicEventCount > 0)
               stringBuilder.Append(",");
             stringBuilder.Append(heroicEvent.HeroicEventID);
-            ++num7;
+            ++heroicEventCount;
           }
         }
       }
       stringBuilder.Append("]");
-      str5 = stringBuilder.ToString();
+      heroicEvents = stringBuilder.ToString();
     }
     GameAnalytics.AddDataToDictionary("sess_cnt", sessionNumber.ToString(), data);
-    GameAnalytics.AddDataToDictionary("glt", num1.ToString(), data);
-    GameAnalytics.AddDataToDictionary("pl_ts", num2.ToString(), data);
-    GameAnalytics.AddDataToDictionary("ts_event", str3, data);
-    GameAnalytics.AddDataToDictionary("ts_type", str4, data);
-    GameAnalytics.AddDataToDictionary("ts_onbrd", num3.ToString(), data);
+    GameAnalytics.AddDataToDictionary("glt", gameLoadingTime.ToString(), data);
+    GameAnalytics.AddDataToDictionary("pl_ts", vipEventLevel.ToString(), data);
+    GameAnalytics.AddDataToDictionary("ts_event", vipEventId, data);
+    GameAnalytics.AddDataToDictionary("ts_type", vipEventType, data);
+    GameAnalytics.AddDataToDictionary("ts_onbrd", onboardingCompleted.ToString(), data);
     GameAnalytics.AddDataToDictionary("ts_prev_pl", maxPlayerLevelInPreviousVipEvent.ToString(), data);
     GameAnalytics.AddDataToDictionary("ts_prev_aw", awardInPreviousVipEvent.ToString(), data);
-    GameAnalytics.AddDataToDictionary("ts_aw", num4.ToString(), data);
+    GameAnalytics.AddDataToDictionary("ts_aw", currentAward.ToString(), data);
     GameAnalytics.AddDataToDictionary("ts_ttl", vipEventsStartedCount.ToString(), data);
     GameAnalytics.AddDataToDictionary("ts_cmpl_ttl", completedVipEventsCount.ToString(), data);
     GameAnalytics.AddDataToDictionary("ts_type_ttl", startedCount.ToString(), data);
     GameAnalytics.AddDataToDictionary("ts_ct_cmpl_ttl", completedCount.ToString(), data);
     GameAnalytics.AddDataToDictionary("ts_cons", consequentVipEventsStarted.ToString(), data);
     GameAnalytics.AddDataToDictionary("ts_cons_cmpl", consequentVipEventsCompleted.ToString(), data);
-    GameAnalytics.AddDataToDictionary("ts_awf", num5.ToString(), data);
-    GameAnalytics.AddDataToDictionary("ts_awt", num6.ToString(), data);
-    GameAnalytics.AddDataToDictionary("hr_event", str5, data);
+    GameAnalytics.AddDataToDictionary("ts_awf", previousAward.ToString(), data);
+    GameAnalytics.AddDataToDictionary("ts_awt", maxAward.ToString(), data);
+    GameAnalytics.AddDataToDictionary("hr_event", heroicEvents, data);
     GameAnalytics.AddDataToDictionary("pfail", valueString, data);
-    GameAnalytics.AddDataToDictionary("plocfail", str2, data);
+    GameAnalytics.AddDataToDictionary("plocfail", deadLocation, data);
     GameAnalytics.AddDataToDictionary("lmout", GameAnalytics.GetSimplifiedMissionResult(), data);
-    GameAnalytics.AddDataToDictionary("last_pve", str1, data);
+    GameAnalytics.AddDataToDictionary("last_pve", lastPveMissionId, data);
     return data;
   }
 
   private static int GetOrderByWeaponType(WeaponType weaponType)
   {
-    int num = -1;
+    int order = -1;
     if (weaponType == WeaponType.ROCKET_LAUNCHER)
-      num = 0;
+      order = 0;
     else if (weaponType == WeaponType.MACHINE_GUN)
-      num = 1;
+      order = 1;
     else if (weaponType == WeaponType.RIFLE)
-      num = 2;
+      order = 2;
     else if (weaponType == WeaponType.FLAMETHROWER)
-      num = 3;
+      order = 3;
     else if (weaponType == WeaponType.TANK)
-      num = 4;
+      order = 4;
     else if (weaponType == WeaponType.STATIONARY_MAXON)
-      num = 5;
+      order = 5;
     else if (weaponType == WeaponType.STATIONARY_BROWING)
-      num = 6;
+      order = 6;
     else if (weaponType == WeaponType.TESLA)
-      num = 7;
-    return num;
+      order = 7;
+    return order;
   }
 
   private static Dictionary<string, string> AddPlayerItemsInformationToData(Dictionary<string, string> data)
   {
-    string[] strArr1 = new string[8];
-    string[] strArr2 = new string[8];
-    string[] strArr3 = new string[8];
-    string[] strArr4 = new string[8];
-    string[] strArr5 = new string[8];
+    string[] requiredPowers = new string[8];
+    string[] completedNodeCounts = new string[8];
+    string[] lastNodeIds = new string[8];
+    string[] weaponPowers = new string[8];
+    string[] weaponInfos = new string[8];
     for (int index = 0; index < 8; ++index)
     {
-      strArr1[index] = string.Empty;
-      strArr2[index] = string.Empty;
-      strArr3[index] = string.Empty;
-      strArr4[index] = string.Empty;
-      strArr5[index] = string.Empty;
+      requiredPowers[index] = string.Empty;
+      completedNodeCounts[index] = string.Empty;
+      lastNodeIds[index] = string.Empty;
+      weaponPowers[index] = string.Empty;
+      weaponInfos[index] = string.Empty;
     }
     for (int slot = 0; slot < 8; ++slot)
     {
@@ -1421,19 +1420,19 @@ public static class GameAnalytics
         int orderByWeaponType = GameAnalytics.GetOrderByWeaponType(playerWeaponData.Type);
         if (orderByWeaponType >= 0 && orderByWeaponType < 8)
         {
-          strArr5[orderByWeaponType] = string.Format("{0},{1},{2}", (object) playerWeaponData.Id, (object) playerWeaponData.FirstRegionFromZero.ToString(), (object) playerWeaponData.LastRegionFromZero.ToString());
-          strArr4[orderByWeaponType] = playerWeaponData.guiPower.ToString();
+          weaponInfos[orderByWeaponType] = string.Format("{0},{1},{2}", playerWeaponData.Id, playerWeaponData.FirstRegionFromZero.ToString(), playerWeaponData.LastRegionFromZero.ToString());
+          weaponPowers[orderByWeaponType] = playerWeaponData.guiPower.ToString();
           UpgradeTreeData upgradeTreeData = (UpgradeTreeData) null;
           if (SingletonSpawningMonoBehaviour<MainSingleton>.Exists && MainSingleton.UpgradeManager.upgradeTrees.TryGetValue(playerWeaponData.UpgradeTreeId, out upgradeTreeData))
           {
-            List<UpgradeTreeData.NodeData> list = new List<UpgradeTreeData.NodeData>(upgradeTreeData.GetAllCompletedNodes((string) playerWeaponData.Id));
+            List<UpgradeTreeData.NodeData> list = new List<UpgradeTreeData.NodeData>(upgradeTreeData.GetAllCompletedNodes(playerWeaponData.Id));
             if (list.Count > 0)
             {
               UpgradeTreeData.NodeData nodeData = list[list.Count - 1];
               if (nodeData != null)
-                strArr3[orderByWeaponType] = (string) nodeData.id;
+                lastNodeIds[orderByWeaponType] = nodeData.id;
             }
-            strArr2[orderByWeaponType] = list.Count.ToString();
+            completedNodeCounts[orderByWeaponType] = list.Count.ToString();
           }
         }
       }
@@ -1445,31 +1444,31 @@ public static class GameAnalytics
       for (int index = 0; index < length; ++index)
       {
         WeaponType weaponTypeByBlockingId = lastPlayedMission.GetWeaponTypeByBlockingId(index);
-        float num = lastPlayedMission.DifficultyPointsByIdx(index);
+        float difficultyPoints = lastPlayedMission.DifficultyPointsByIdx(index);
         int orderByWeaponType = GameAnalytics.GetOrderByWeaponType(weaponTypeByBlockingId);
         if (orderByWeaponType >= 0 && orderByWeaponType < 8)
-          strArr1[orderByWeaponType] = ((int) num).ToString();
+          requiredPowers[orderByWeaponType] = ((int) difficultyPoints).ToString();
       }
     }
-    GameAnalytics.AddDataToDictionary("wpn", string.Format("[{0}]", (object) string.Join(",", strArr5)), data);
-    GameAnalytics.AddDataToDictionary("wpp", string.Format("[{0}]", (object) string.Join(",", strArr4)), data);
-    GameAnalytics.AddDataToDictionary("rwp", string.Format("[{0}]", (object) string.Join(",", strArr1)), data);
-    GameAnalytics.AddDataToDictionary("wpnds", string.Format("[{0}]", (object) string.Join(",", strArr2)), data);
-    GameAnalytics.AddDataToDictionary("wpndm", string.Format("[{0}]", (object) string.Join(",", strArr3)), data);
-    string empty = string.Empty;
+    GameAnalytics.AddDataToDictionary("wpn", string.Format("[{0}]", string.Join(",", weaponInfos)), data);
+    GameAnalytics.AddDataToDictionary("wpp", string.Format("[{0}]", string.Join(",", weaponPowers)), data);
+    GameAnalytics.AddDataToDictionary("rwp", string.Format("[{0}]", string.Join(",", requiredPowers)), data);
+    GameAnalytics.AddDataToDictionary("wpnds", string.Format("[{0}]", string.Join(",", completedNodeCounts)), data);
+    GameAnalytics.AddDataToDictionary("wpndm", string.Format("[{0}]", string.Join(",", lastNodeIds)), data);
+    string armorId = string.Empty;
     if (SingletonSpawningMonoBehaviour<MainSingleton>.Exists && MainSingleton.PlayerData.CurrentArmor != null)
-      empty = (string) MainSingleton.PlayerData.CurrentArmor.Id;
-    GameAnalytics.AddDataToDictionary("armor", string.Format("[{0}]", (object) empty), data);
-    int valueInt1 = GameStatistic.GetValueInt("airstrike_used_amount");
+      armorId = MainSingleton.PlayerData.CurrentArmor.Id;
+    GameAnalytics.AddDataToDictionary("armor", string.Format("[{0}]", armorId), data);
+    int airstrikesUsed = GameStatistic.GetValueInt("airstrike_used_amount");
     int lastSpendEnery = GameStatisticAnalytics.LastSpendEnery;
-    int valueInt2 = GameStatistic.GetValueInt("grenade_used_amount");
-    int valueInt3 = GameStatistic.GetValueInt("medkit_used_amount");
-    int num1 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.AirStrikeAmount : 0;
-    int num2 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.EnergySum : 0;
-    int num3 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.GrenadesAmount : 0;
-    int num4 = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.MedkitsAmount : 0;
-    GameAnalytics.AddDataToDictionary("wcinv_total", string.Format("[{0},{1},{2},{3}]", (object) num1, (object) num2, (object) num3, (object) num4), data);
-    GameAnalytics.AddDataToDictionary("wcinv_used", string.Format("[{0},{1},{2},{3}]", (object) valueInt1, (object) lastSpendEnery, (object) valueInt2, (object) valueInt3), data);
+    int grenadesUsed = GameStatistic.GetValueInt("grenade_used_amount");
+    int medkitsUsed = GameStatistic.GetValueInt("medkit_used_amount");
+    int airstrikeAmount = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.AirStrikeAmount : 0;
+    int energySum = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.EnergySum : 0;
+    int grenadesAmount = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.GrenadesAmount : 0;
+    int medkitsAmount = SingletonSpawningMonoBehaviour<MainSingleton>.Exists ? MainSingleton.PlayerData.MedkitsAmount : 0;
+    GameAnalytics.AddDataToDictionary("wcinv_total", string.Format("[{0},{1},{2},{3}]", airstrikeAmount, energySum, grenadesAmount, medkitsAmount), data);
+    GameAnalytics.AddDataToDictionary("wcinv_used", string.Format("[{0},{1},{2},{3}]", airstrikesUsed, lastSpendEnery, grenadesUsed, medkitsUsed), data);
     return data;
   }
 
@@ -1503,8 +1502,8 @@ public static class GameAnalytics
     }
     stringBuilder.Append("]");
     GameAnalytics.AddDataToDictionary("blklst", stringBuilder.ToString(), data);
-    string empty1 = string.Empty;
-    string empty2 = string.Empty;
+    string currentStoryMission = string.Empty;
+    string grindWeaponType = string.Empty;
     stringBuilder.Remove(0, stringBuilder.Length);
     stringBuilder.Append("[");
     MissionData lastPlayedMission = GameStatisticAnalytics.LastPlayedMission;
@@ -1517,23 +1516,23 @@ public static class GameAnalytics
         {
           if (weaponTypeSet.Count > 0)
             stringBuilder.Append(",");
-          stringBuilder.Append(((object) lastPlayedMission.WeaponTypes[index]).ToString());
+          stringBuilder.Append(lastPlayedMission.WeaponTypes[index].ToString());
         }
         weaponTypeSet.Add(lastPlayedMission.WeaponTypes[index]);
       }
       if (lastPlayedMission.Class == MissionClass.GRIND)
-        empty2 = ((WeaponType) lastPlayedMission.WeaponTypes[0]).ToString();
-      List<MissionData> missionsData = Singleton<MissionsHelper>.Instance.GetMissionsData((string) lastPlayedMission.RegionID, MissionClass.STORY, WeaponType.NONE);
-      int index1 = 0;
-      while (index1 < missionsData.Count && MainSingleton.LevelProgression.IsMissionPassed((string) missionsData[index1].MissionName))
-        index1 = index1 + 1;
-      if (index1 < missionsData.Count)
-        empty1 = (string) missionsData[index1].MissionName;
+        grindWeaponType = lastPlayedMission.WeaponTypes[0].ToString();
+      List<MissionData> missionsData = Singleton<MissionsHelper>.Instance.GetMissionsData(lastPlayedMission.RegionID, MissionClass.STORY, WeaponType.NONE);
+      int storyIndex = 0;
+      while (storyIndex < missionsData.Count && MainSingleton.LevelProgression.IsMissionPassed(missionsData[storyIndex].MissionName))
+        storyIndex = storyIndex + 1;
+      if (storyIndex < missionsData.Count)
+        currentStoryMission = missionsData[storyIndex].MissionName;
     }
     stringBuilder.Append("]");
     GameAnalytics.AddDataToDictionary("wpntyp", stringBuilder.ToString(), data);
-    GameAnalytics.AddDataToDictionary("csbm", empty1, data);
-    GameAnalytics.AddDataToDictionary("tgm", empty2, data);
+    GameAnalytics.AddDataToDictionary("csbm", currentStoryMission, data);
+    GameAnalytics.AddDataToDictionary("tgm", grindWeaponType, data);
     return data;
   }
 
@@ -1695,10 +1694,10 @@ public static class GameAnalytics
   {
     Dictionary<string, string> dictionary = GameAnalytics.CreateCommonAnalyticsData();
     dictionary.Add("error_code", error);
-    string str = Utils.IsInMission() ? "GAME" : "MENU";
-    GameAnalytics.LogKontagentEvent(str, "GAME_ERROR", "NETWORK_ERROR", string.Empty, new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
+    string location = Utils.IsInMission() ? "GAME" : "MENU";
+    GameAnalytics.LogKontagentEvent(location, "GAME_ERROR", "NETWORK_ERROR", string.Empty, new int?(GameAnalytics.KontagentLevel()), new int?(), dictionary);
     GameAnalytics.AddABTestingInformationToData(dictionary);
     GameAnalytics.AddVersionInformationToData(dictionary);
-    ZenmetorAnalytics.LogEvent(str, "GAME_ERROR", "NETWORK_ERROR", string.Empty, GameAnalytics.KontagentLevel(), 0, GameAnalytics.ConvertDictionary(dictionary));
+    ZenmetorAnalytics.LogEvent(location, "GAME_ERROR", "NETWORK_ERROR", string.Empty, GameAnalytics.KontagentLevel(), 0, GameAnalytics.ConvertDictionary(dictionary));
   }
 }
