@@ -70,31 +70,31 @@ public class ListWeaponsOnCamera : NUIElement
 			UIUtil.SetSize(uITexture, maskTextureWidth, maskTextureHeight);
 			GameObject gameObject = Util.CreateGameObject(shopWeaponData.modelPath);
 			MeshRenderer[] componentsInChildren = gameObject.GetComponentsInChildren<MeshRenderer>(includeInactive: true);
-			foreach (MeshRenderer obj in componentsInChildren)
+			foreach (MeshRenderer meshRenderer in componentsInChildren)
 			{
-				obj.useLightProbes = false;
+				meshRenderer.useLightProbes = false;
 			}
-			GameObject gameObject2 = Util.FindChildInHierarchy(gameObject, "weapon1");
-			GameObject gameObject3 = Util.FindChildInHierarchy(gameObject, "weapon2");
-			Vector3 vector = ((!(shopWeaponData.shopScreenOnListPos1 != string.Empty)) ? Vector3.zero : Util.StringToVector(shopWeaponData.shopScreenOnListPos1));
-			Vector3 vector2 = ((!(shopWeaponData.shopScreenAngle1 != string.Empty)) ? Vector3.zero : Util.StringToVector(shopWeaponData.shopScreenAngle1));
-			Vector3 vector3 = ((!(shopWeaponData.shopScreenOnListPos2 != string.Empty)) ? Vector3.zero : Util.StringToVector(shopWeaponData.shopScreenOnListPos2));
-			Vector3 vector4 = ((!(shopWeaponData.shopScreenAngle2 != string.Empty)) ? Vector3.zero : Util.StringToVector(shopWeaponData.shopScreenAngle2));
-			if (gameObject2 != null)
+			GameObject weapon1 = Util.FindChildInHierarchy(gameObject, "weapon1");
+			GameObject weapon2 = Util.FindChildInHierarchy(gameObject, "weapon2");
+			Vector3 weapon1Pos = ((!(shopWeaponData.shopScreenOnListPos1 != string.Empty)) ? Vector3.zero : Util.StringToVector(shopWeaponData.shopScreenOnListPos1));
+			Vector3 weapon1Angle = ((!(shopWeaponData.shopScreenAngle1 != string.Empty)) ? Vector3.zero : Util.StringToVector(shopWeaponData.shopScreenAngle1));
+			Vector3 weapon2Pos = ((!(shopWeaponData.shopScreenOnListPos2 != string.Empty)) ? Vector3.zero : Util.StringToVector(shopWeaponData.shopScreenOnListPos2));
+			Vector3 weapon2Angle = ((!(shopWeaponData.shopScreenAngle2 != string.Empty)) ? Vector3.zero : Util.StringToVector(shopWeaponData.shopScreenAngle2));
+			if (weapon1 != null)
 			{
-				Util.SetParentAndReset(gameObject2.transform, nUIElement.transform);
-				Util.SetAngle(gameObject2.transform, vector2.x, vector2.y, vector2.z);
-				Util.SetLocalX(gameObject2.transform, vector.x);
-				Util.SetLocalY(gameObject2.transform, vector.y);
-				Util.SetLocalZ(gameObject2.transform, vector.z);
+				Util.SetParentAndReset(weapon1.transform, nUIElement.transform);
+				Util.SetAngle(weapon1.transform, weapon1Angle.x, weapon1Angle.y, weapon1Angle.z);
+				Util.SetLocalX(weapon1.transform, weapon1Pos.x);
+				Util.SetLocalY(weapon1.transform, weapon1Pos.y);
+				Util.SetLocalZ(weapon1.transform, weapon1Pos.z);
 			}
-			if (gameObject3 != null)
+			if (weapon2 != null)
 			{
-				Util.SetParentAndReset(gameObject3.transform, nUIElement.transform);
-				Util.SetAngle(gameObject3.transform, vector4.x, vector4.y, vector4.z);
-				Util.SetLocalX(gameObject3.transform, vector3.x);
-				Util.SetLocalY(gameObject3.transform, vector3.y);
-				Util.SetLocalZ(gameObject3.transform, vector3.z);
+				Util.SetParentAndReset(weapon2.transform, nUIElement.transform);
+				Util.SetAngle(weapon2.transform, weapon2Angle.x, weapon2Angle.y, weapon2Angle.z);
+				Util.SetLocalX(weapon2.transform, weapon2Pos.x);
+				Util.SetLocalY(weapon2.transform, weapon2Pos.y);
+				Util.SetLocalZ(weapon2.transform, weapon2Pos.z);
 			}
 			UnityEngine.Object.Destroy(gameObject);
 			Util.SetLayer(nUIElement.gameObject, recursive: true, Const.GUILayer);
@@ -145,26 +145,26 @@ public class ListWeaponsOnCamera : NUIElement
 			}
 			else
 			{
-				float num = (_endPlate.localPosition.x * realMaskTextureWidth - _itemsClipPanel.clipRange.x) / _width;
-				float num2 = _endPlate.localPosition.x * realMaskTextureWidth;
-				float num3 = Interpolators.cubicOut(Mathf.Clamp01(Mathf.Abs(num) * 1.3f), 40f, scrollSpeed - 40f);
-				_dragPanel.MoveRelative(new Vector3(Mathf.Clamp((0f - Mathf.Sign(num)) * Mathf.Min(Time.deltaTime, 0.1f) * num3, 0f - num2, num2), 0f, 0f));
-				Vector3 vector = _dragPanel.GetComponent<UIPanel>().CalculateConstrainOffset(_dragPanel.bounds.min, _dragPanel.bounds.max);
-				if (vector.x != 0f)
+				float endPlateOffset = (_endPlate.localPosition.x * realMaskTextureWidth - _itemsClipPanel.clipRange.x) / _width;
+				float maxMove = _endPlate.localPosition.x * realMaskTextureWidth;
+				float currentSpeed = Interpolators.cubicOut(Mathf.Clamp01(Mathf.Abs(endPlateOffset) * 1.3f), 40f, scrollSpeed - 40f);
+				_dragPanel.MoveRelative(new Vector3(Mathf.Clamp((0f - Mathf.Sign(endPlateOffset)) * Mathf.Min(Time.deltaTime, 0.1f) * currentSpeed, 0f - maxMove, maxMove), 0f, 0f));
+				Vector3 constrainOffset = _dragPanel.GetComponent<UIPanel>().CalculateConstrainOffset(_dragPanel.bounds.min, _dragPanel.bounds.max);
+				if (constrainOffset.x != 0f)
 				{
-					_dragPanel.MoveRelative(vector);
+					_dragPanel.MoveRelative(constrainOffset);
 					_scrollToEndPlate = false;
 				}
-				if (Mathf.Abs(num) < 0.01f)
+				if (Mathf.Abs(endPlateOffset) < 0.01f)
 				{
 					_scrollToEndPlate = false;
 				}
 			}
 		}
-		int num4 = 0;
-		if (weaponNameLabel != null && num4 != _lastCentredWeaponId && _lastCentredWeaponId >= 0 && _lastCentredWeaponId < _listWeaponsNames.Count)
+		int centredWeaponId = 0;
+		if (weaponNameLabel != null && centredWeaponId != _lastCentredWeaponId && _lastCentredWeaponId >= 0 && _lastCentredWeaponId < _listWeaponsNames.Count)
 		{
-			_lastCentredWeaponId = num4;
+			_lastCentredWeaponId = centredWeaponId;
 			weaponNameLabel.text = _listWeaponsNames[_lastCentredWeaponId];
 		}
 		_glowTime += Time.deltaTime;
