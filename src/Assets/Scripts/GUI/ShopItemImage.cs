@@ -265,14 +265,14 @@ public class ShopItemImage : NUIElement
         {
             if (sizeCoef != null)
             {
-                float num4 = sizeCoef.HasValue ? 400f * sizeCoef.Value : 1f;
-                float num5 = sizeCoef.HasValue ? 350f * sizeCoef.Value : 1f;
-                SetImageSize(num4, num5, false);
+                float width = sizeCoef.HasValue ? 400f * sizeCoef.Value : 1f;
+                float height = sizeCoef.HasValue ? 350f * sizeCoef.Value : 1f;
+                SetImageSize(width, height, false);
             }
-            GameObject obj2 = Resources.Load("ShopItems/Models/" + modelName, typeof(GameObject)) as GameObject;
-            if (obj2)
+            GameObject modelPrefab = Resources.Load("ShopItems/Models/" + modelName, typeof(GameObject)) as GameObject;
+            if (modelPrefab)
             {
-                ShopModelCameraDDay prefab = obj2.GetComponent<ShopModelCameraDDay>();
+                ShopModelCameraDDay prefab = modelPrefab.GetComponent<ShopModelCameraDDay>();
                 Init(prefab, persitent);
             }
         }
@@ -841,9 +841,9 @@ public class ShopItemImage : NUIElement
                 {
                     _shopModelTexture = CreateRenderTexture();
                 }
-                GameObject obj2 = ResourcesManager.LoadAndInstantiateAsset<GameObject>(weaponData.ShopModelCameraPath);
-                obj2.transform.position = GetImmediatePosition();
-                _shopModelCamera = obj2.GetComponent<ShopModelCameraDDay>();
+                GameObject cameraObject = ResourcesManager.LoadAndInstantiateAsset<GameObject>(weaponData.ShopModelCameraPath);
+                cameraObject.transform.position = GetImmediatePosition();
+                _shopModelCamera = cameraObject.GetComponent<ShopModelCameraDDay>();
                 _shopModelCamera.camera.targetTexture = _shopModelTexture;
                 _shopModelCamera.camera.aspect = _shopModelTexture.width / (float)_shopModelTexture.height;
             }
@@ -942,11 +942,11 @@ public class ShopItemImage : NUIElement
             {
                 _shopModelTexture = CreateRenderTexture();
             }
-            GameObject obj2 = ResourcesManager.LoadAndInstantiateAsset<GameObject>(weaponData.ShopModelCameraPath);
-            obj2.transform.position = GetImmediatePosition();
-            int curCullingMask = obj2.GetComponent<ShopModelCameraDDay>().camera.cullingMask;
-            obj2.GetComponent<ShopModelCameraDDay>().OverrideLayers(Const.DefaultLayer, Const.PlayerLayer);
-            _shopModelCamera = obj2.GetComponent<ShopModelCameraDDay>();
+            GameObject cameraObject = ResourcesManager.LoadAndInstantiateAsset<GameObject>(weaponData.ShopModelCameraPath);
+            cameraObject.transform.position = GetImmediatePosition();
+            int curCullingMask = cameraObject.GetComponent<ShopModelCameraDDay>().camera.cullingMask;
+            cameraObject.GetComponent<ShopModelCameraDDay>().OverrideLayers(Const.DefaultLayer, Const.PlayerLayer);
+            _shopModelCamera = cameraObject.GetComponent<ShopModelCameraDDay>();
             _shopModelCamera.camera.targetTexture = _shopModelTexture;
             _shopModelCamera.camera.aspect = _shopModelTexture.width / (float)_shopModelTexture.height;
             _shopModelCamera.camera.cullingMask = _shopModelCamera.camera.cullingMask & (~(1 << Const.DefaultLayer)); // Exclude one
@@ -957,7 +957,7 @@ public class ShopItemImage : NUIElement
                 _shopModelCamera.DestroyBackground();
             }
             _shopModelCamera.Render();
-            obj2.GetComponent<ShopModelCameraDDay>().RestoreLayers();
+            cameraObject.GetComponent<ShopModelCameraDDay>().RestoreLayers();
             _shopModelCamera.camera.cullingMask = curCullingMask;
             _shopModelCamera.DestroyBackground();
             UIUtil.SetTexture(_image, (Texture)_shopModelTexture);
@@ -1027,8 +1027,8 @@ public class ShopItemImage : NUIElement
             _shopModelTexture = CreateRenderTexture();
         }
 
-        var obj = Instantiate(itemPrefab.gameObject) as GameObject;
-        _shopModelCamera = obj.GetComponent<ShopModelCameraDDay>();
+        var cameraObject = Instantiate(itemPrefab.gameObject) as GameObject;
+        _shopModelCamera = cameraObject.GetComponent<ShopModelCameraDDay>();
         _shopModelCamera.camera.backgroundColor = Util.ColorFromBytes(0, 0, 0, 0);
         _shopModelCamera.camera.targetTexture = _shopModelTexture;
         _shopModelCamera.camera.aspect = _shopModelTexture.width / (float)_shopModelTexture.height;
@@ -1064,16 +1064,16 @@ public class ShopItemImage : NUIElement
         {
             _shopModelTexture = CreateRenderTexture();
         }
-        var obj = Instantiate(itemPrefab.gameObject) as GameObject;
-        int curCullingMask = obj.GetComponent<ShopModelCameraDDay>().camera.cullingMask;
-        obj.GetComponent<ShopModelCameraDDay>().OverrideLayers(Const.DefaultLayer, Const.PlayerLayer);
-        _shopModelCamera = obj.GetComponent<ShopModelCameraDDay>();
+        var cameraObject = Instantiate(itemPrefab.gameObject) as GameObject;
+        int curCullingMask = cameraObject.GetComponent<ShopModelCameraDDay>().camera.cullingMask;
+        cameraObject.GetComponent<ShopModelCameraDDay>().OverrideLayers(Const.DefaultLayer, Const.PlayerLayer);
+        _shopModelCamera = cameraObject.GetComponent<ShopModelCameraDDay>();
         _shopModelCamera.camera.backgroundColor = Util.ColorFromBytes(0, 0, 0, 0);
         _shopModelCamera.camera.targetTexture = _shopModelTexture;
         _shopModelCamera.camera.aspect = _shopModelTexture.width / (float)_shopModelTexture.height;
         _shopModelCamera.camera.cullingMask = (1 << Const.PlayerLayer);
         _shopModelCamera.Render();
-        obj.GetComponent<ShopModelCameraDDay>().RestoreLayers();
+        cameraObject.GetComponent<ShopModelCameraDDay>().RestoreLayers();
         _shopModelCamera.camera.cullingMask = curCullingMask;
         UIUtil.SetTexture(_image, (Texture)_shopModelTexture);
         if (_shadowImage)
