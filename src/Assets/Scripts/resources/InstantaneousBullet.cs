@@ -12,27 +12,27 @@ public class InstantaneousBullet : BulletBase
     {
         _timeLife = TimeLife;
         TraceFromCamera = (launchParameters.StartPosition != launchParameters.FirePosition);
-        bool flag = false; 
+        bool useBulletCamera = false; 
         float length = DEFAULT_FLY_LENGTH;
         bool isFly = false;
-        Vector3 vector = Vector3.zero;
+        Vector3 hitPoint = Vector3.zero;
         Ray ray = new Ray(launchParameters.StartPosition, launchParameters.EndPosition - launchParameters.StartPosition);
-        int num2 = launchParameters.LayerMask;
+        int layerMask = launchParameters.LayerMask;
         if (launchParameters.Owner == WeaponOwner.Player || launchParameters.Owner == WeaponOwner.Ally)
         {
-            num2 ^= (1 << (Const.PlayerLayer & 0x1F));
-            num2 ^= (1 << (Const.AllyLayer & 0x1F));
+            layerMask ^= (1 << (Const.PlayerLayer & 0x1F));
+            layerMask ^= (1 << (Const.AllyLayer & 0x1F));
            
         }
         else
         {
-            num2 ^= (1 << (Const.EnemyLayer & 0x1F));
+            layerMask ^= (1 << (Const.EnemyLayer & 0x1F));
         }
        
-        RaycastHit[] array = Physics.RaycastAll(ray, float.PositiveInfinity, num2);
+        RaycastHit[] hits = Physics.RaycastAll(ray, float.PositiveInfinity, layerMask);
         HitDescriptor hitDescriptor = new HitDescriptor();
         RaycastHit hit;
-        if (array.Length > 0 && Utils.ClosestRayCastHit(ray.origin, array, false, out hit))
+        if (hits.Length > 0 && Utils.ClosestRayCastHit(ray.origin, hits, false, out hit))
         {
             length = (hit.point - ray.origin).magnitude;
             hitDescriptor.colliders = new Collider[]
@@ -51,7 +51,7 @@ public class InstantaneousBullet : BulletBase
             hitDescriptor.killedMessageId = launchParameters.KillMessageId;
             hitDescriptor.needShowKilledMessage = true;
             hitDescriptor.modifier = launchParameters.GetDamageModifier();
-            bool flag2 = false;
+            bool bulletCameraAllowed = false;
             bool isLastBlocking = SingletonMonoBehaviour<LevelRoot>.Instance.IsLastBlocking;
             IBlocking currentBlocking = LevelRoot.CurrentBlocking;
             AIBehaviour aIBehaviour = hit.collider.gameObject.GetComponentInParent<AIBehaviour>();
@@ -59,19 +59,19 @@ public class InstantaneousBullet : BulletBase
             hitDescriptor.damage = ((aIBehaviour is AITankBehaviour_Wrapper || playerModel is PlayerTankModel) ? launchParameters.GetDamage2() : launchParameters.GetDamage1()) * launchParameters.GetDamageMultiplier();
             if (aIBehaviour != null && aIBehaviour is AIHumanBehaviour_Wrapper && (isLastBlocking || SingletonMonoBehaviour<LevelRoot>.Instance.LoadedMissionData.Class == MissionClass.STORY || (!TutorialRoot.IsMainCompleted() && GameStatistic.GetValueInt("tutorial_mission_1_complete") == 0)))
             {
-                bool flag3 = aIBehaviour.WillDead(hitDescriptor);
-                if (flag3)
+                bool willDie = aIBehaviour.WillDead(hitDescriptor);
+                if (willDie)
                 {
-                    flag2 = currentBlocking.WillWinBlocking(aIBehaviour);
+                    bulletCameraAllowed = currentBlocking.WillWinBlocking(aIBehaviour);
                 }
             }
             if (DebugRoot.AlwaysEnableBulletCamera)
             {
-                flag2 = true;
+                bulletCameraAllowed = true;
             }
-            flag = (flag2 && launchParameters.Owner == WeaponOwner.Player && (launchParameters.WeaponType == WeaponType.RIFLE || launchParameters.WeaponType == WeaponType.MACHINE_GUN));
-            hitDescriptor.bulletCamera = flag;
-            if (flag)
+            useBulletCamera = (bulletCameraAllowed && launchParameters.Owner == WeaponOwner.Player && (launchParameters.WeaponType == WeaponType.RIFLE || launchParameters.WeaponType == WeaponType.MACHINE_GUN));
+            hitDescriptor.bulletCamera = useBulletCamera;
+            if (useBulletCamera)
             {
                 BulletCamera.Create(hitDescriptor, aIBehaviour, delegate
                 {
@@ -84,7 +84,7 @@ public class InstantaneousBullet : BulletBase
                 BulletHitManager.SendHitDescriptor(launchParameters.GetDamageMultiplier(), launchParameters.GetFireRate(), hitDescriptor);
             }
             isFly = true;
-            vector = hit.point;
+            hitPoint = hit.point;
             if (launchParameters.Owner == WeaponOwner.EnemyTank || launchParameters.Owner == WeaponOwner.EnemyHuman)
             {
                 PlayMissingPlayerSound(false, ray, hit);
@@ -94,7 +94,7 @@ public class InstantaneousBullet : BulletBase
         {
             hitDescriptor.position = ray.origin + ray.direction * length;
         }
-        if (!flag)
+        if (!useBulletCamera)
         {
             GameMessenger.Send(GameMessenger.Messages.BulletCameraDidntStart);
             if (!TraceFromCamera)
@@ -103,7 +103,7 @@ public class InstantaneousBullet : BulletBase
             }
             else if (isFly)
             {
-                CreateBulletTrail(launchParameters.FirePosition, vector, length, launchParameters, ref _timeLife);
+                CreateBulletTrail(launchParameters.FirePosition, hitPoint, length, launchParameters, ref _timeLife);
             }
             else
             {
