@@ -25,15 +25,15 @@ public class HUD_WarningMarkers
 
 	public bool UpdateWarningMarkers(WarningMarker[] warningMarkers)
 	{
-		bool flag = false;
+		bool changed = false;
 		List<WarningMarker> list = this._warningMarkersDict.Keys.ToList<WarningMarker>();
 		for (int i = 0; i < list.Count; i++)
 		{
-			int num = Array.IndexOf<WarningMarker>(warningMarkers, list[i]);
-			if (num < 0)
+			int markerIndex = Array.IndexOf<WarningMarker>(warningMarkers, list[i]);
+			if (markerIndex < 0)
 			{
 				this.RemoveWarningMarker(list[i]);
-				flag = true;
+				changed = true;
 			}
 		}
 		list = this._warningMarkersDict.Keys.ToList<WarningMarker>();
@@ -41,15 +41,15 @@ public class HUD_WarningMarkers
 		{
 			if (warningMarkers[j] != null)
 			{
-				int num2 = list.FindIndex((WarningMarker w) => w._type == warningMarkers[j]._type);
-				if (num2 < 0)
+				int typeIndex = list.FindIndex((WarningMarker w) => w._type == warningMarkers[j]._type);
+				if (typeIndex < 0)
 				{
 					this.AddWarningMarker(warningMarkers[j]);
-					flag = true;
+					changed = true;
 				}
 			}
 		}
-		if (flag)
+		if (changed)
 		{
 			this.CalcWarningMarkersPositions();
 			return true;
@@ -119,50 +119,50 @@ public class HUD_WarningMarkers
 
 	private void CalcWarningMarkersPositions()
 	{
-		float num = 10f;
-		float num2 = 300f;
-		HUD_WarningMarker[] array = this._warningMarkersDict.Values.ToArray<HUD_WarningMarker>();
-		if (array != null && array.Length > 0)
+		float spacing = 10f;
+		float topOffset = 300f;
+		HUD_WarningMarker[] markers = this._warningMarkersDict.Values.ToArray<HUD_WarningMarker>();
+		if (markers != null && markers.Length > 0)
 		{
-			Vector3 a = Vector3.up * num2;
-			if (array.Length % 2 == 0)
+			Vector3 startPosition = Vector3.up * topOffset;
+			if (markers.Length % 2 == 0)
 			{
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < markers.Length; i++)
 				{
-					array[i].transform.localPosition = a;
-					Vector3 zero = Vector3.zero;
-					Vector3 a2 = Vector2.zero;
+					markers[i].transform.localPosition = startPosition;
+					Vector3 prevPosition = Vector3.zero;
+					Vector3 prevSize = Vector2.zero;
 					if (i > 1)
 					{
-						zero = array[i - 2].transform.localPosition;
-						a2 = array[i - 2].GetSize();
+						prevPosition = markers[i - 2].transform.localPosition;
+						prevSize = markers[i - 2].GetSize();
 					}
-					Vector3 localPosition = array[i].transform.localPosition;
-					Vector2 size = array[i].GetSize();
-					float num3 = (float)((i % 2 == 0) ? 1 : -1);
-					localPosition.x = (size.x / 2f + a2.x / 2f + num) * num3 + zero.x;
-					array[i].transform.localPosition = localPosition;
+					Vector3 localPosition = markers[i].transform.localPosition;
+					Vector2 size = markers[i].GetSize();
+					float side = (float)((i % 2 == 0) ? 1 : -1);
+					localPosition.x = (size.x / 2f + prevSize.x / 2f + spacing) * side + prevPosition.x;
+					markers[i].transform.localPosition = localPosition;
 				}
 			}
 			else
 			{
-				for (int j = 0; j < array.Length; j++)
+				for (int j = 0; j < markers.Length; j++)
 				{
-					array[j].transform.localPosition = a;
+					markers[j].transform.localPosition = startPosition;
 					if (j > 0)
 					{
-						Vector3 localPosition2 = array[0].transform.localPosition;
-						Vector3 a3 = array[0].GetSize();
+						Vector3 prevPosition = markers[0].transform.localPosition;
+						Vector3 prevSize = markers[0].GetSize();
 						if (j > 2)
 						{
-							localPosition2 = array[j - 2].transform.localPosition;
-							a3 = array[j - 2].GetSize();
+							prevPosition = markers[j - 2].transform.localPosition;
+							prevSize = markers[j - 2].GetSize();
 						}
-						Vector3 localPosition3 = array[j].transform.localPosition;
-						Vector2 size2 = array[j].GetSize();
-						float num4 = (float)((j % 2 == 0) ? 1 : -1);
-						localPosition3.x = (size2.x / 2f + a3.x / 2f + num) * num4 + localPosition2.x;
-						array[j].transform.localPosition = localPosition3;
+						Vector3 localPosition = markers[j].transform.localPosition;
+						Vector2 size = markers[j].GetSize();
+						float side = (float)((j % 2 == 0) ? 1 : -1);
+						localPosition.x = (size.x / 2f + prevSize.x / 2f + spacing) * side + prevPosition.x;
+						markers[j].transform.localPosition = localPosition;
 					}
 				}
 			}
