@@ -7,12 +7,12 @@ public class ProceduralSkybox : MonoBehaviour {
     private Material _skyboxHelperMaterial;
 
     private void Start() {
-        MeshRenderer component = GetComponent<MeshRenderer>();
-        if (component == null) {
+        MeshRenderer meshRenderer = GetComponent<MeshRenderer>();
+        if (meshRenderer == null) {
             LevelBuilderUtility.DestroySafe(gameObject);
         }
         else {
-            _skyboxMaterial = component.sharedMaterial;
+            _skyboxMaterial = meshRenderer.sharedMaterial;
             if (Shader.globalMaximumLOD >= 200) {
                 _renderTexture = new RenderTexture(512, 512, 0, RenderTextureFormat.ARGB32);
                 _renderTexture.Create();
@@ -34,26 +34,26 @@ public class ProceduralSkybox : MonoBehaviour {
 
     private void UpdateParams() {
         if (_skyboxMaterial != null) {
-            float    num  = _skyboxMaterial.GetFloat("_DistortionSpeed");
-            float    num2 = _skyboxMaterial.GetFloat("_MaskSpeed");
-            float    num3 = _skyboxMaterial.GetFloat("_CloudsSpeed");
-            float    num4 = Time.time / 20f;
+            float    distortionSpeed = _skyboxMaterial.GetFloat("_DistortionSpeed");
+            float    maskSpeed       = _skyboxMaterial.GetFloat("_MaskSpeed");
+            float    cloudsSpeed     = _skyboxMaterial.GetFloat("_CloudsSpeed");
+            float    scaledTime      = Time.time / 20f;
             Vector4 speed = new Vector4(
-                num * num4 - Mathf.Floor(num * num4),
-                Mathf.Sin((0f - num4) * num2),
-                Mathf.Cos((0f - num4) * num2),
-                num4 * num3 + 0.5f - Mathf.Floor(num4 * num3 + 0.5f));
+                distortionSpeed * scaledTime - Mathf.Floor(distortionSpeed * scaledTime),
+                Mathf.Sin((0f - scaledTime) * maskSpeed),
+                Mathf.Cos((0f - scaledTime) * maskSpeed),
+                scaledTime * cloudsSpeed + 0.5f - Mathf.Floor(scaledTime * cloudsSpeed + 0.5f));
             Shader.SetGlobalVector("_CloudsSpeedNormalized", speed);
-            Vector4 vector = new Vector4(_skyboxMaterial.GetFloat("_PrimaryLightIntensity"),
-                                         _skyboxMaterial.GetFloat("_SecondaryLightIntensity"),
-                                         _skyboxMaterial.GetFloat("_SecondCloudLightIntensity"),
-                                         _skyboxMaterial.GetFloat("_SunIntensity"));
-            _skyboxMaterial.SetVector("_LightIntensityCombiner", vector);
-            vector = new Vector4(_skyboxMaterial.GetFloat("_DistortionSpeed"),
-                                 _skyboxMaterial.GetFloat("_DistortionStrength"),
-                                 _skyboxMaterial.GetFloat("_DistortionMaskStrength"),
-                                 _skyboxMaterial.GetFloat("_DistortionMask2ndLayerStrength"));
-            _skyboxMaterial.SetVector("_DistortionCombiner", vector);
+            Vector4 combiner = new Vector4(_skyboxMaterial.GetFloat("_PrimaryLightIntensity"),
+                                           _skyboxMaterial.GetFloat("_SecondaryLightIntensity"),
+                                           _skyboxMaterial.GetFloat("_SecondCloudLightIntensity"),
+                                           _skyboxMaterial.GetFloat("_SunIntensity"));
+            _skyboxMaterial.SetVector("_LightIntensityCombiner", combiner);
+            combiner = new Vector4(_skyboxMaterial.GetFloat("_DistortionSpeed"),
+                                   _skyboxMaterial.GetFloat("_DistortionStrength"),
+                                   _skyboxMaterial.GetFloat("_DistortionMaskStrength"),
+                                   _skyboxMaterial.GetFloat("_DistortionMask2ndLayerStrength"));
+            _skyboxMaterial.SetVector("_DistortionCombiner", combiner);
         }
     }
 
