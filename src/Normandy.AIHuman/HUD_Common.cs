@@ -25,15 +25,15 @@ public class HUD_Common : MonoBehaviour {
                 _painInfo[i].animation = go.GetComponentInChildren<UIAnimationAlpha>();
             }
             else {
-                var go2 = Instantiate(go) as GameObject;
-                if (go2.GetComponentInChildren<UISprite>() == null || go2.GetComponentInChildren<UIAnimationAlpha>() == null) {
+                var painIndicatorCopy = Instantiate(go) as GameObject;
+                if (painIndicatorCopy.GetComponentInChildren<UISprite>() == null || painIndicatorCopy.GetComponentInChildren<UIAnimationAlpha>() == null) {
                     continue;
                 }
-                _painInfo[i].obj = go2;
+                _painInfo[i].obj = painIndicatorCopy;
                 _painInfo[i].obj.transform.parent = go.transform.parent;
                 _painInfo[i].obj.transform.localPosition = Vector3.zero;
-                _painInfo[i].sprite = go2.GetComponentInChildren<UISprite>();
-                _painInfo[i].animation = go2.GetComponentInChildren<UIAnimationAlpha>();
+                _painInfo[i].sprite = painIndicatorCopy.GetComponentInChildren<UISprite>();
+                _painInfo[i].animation = painIndicatorCopy.GetComponentInChildren<UIAnimationAlpha>();
             }
         }
     }
