@@ -51,13 +51,13 @@ public class UpgradeTreeNodePlateBreakthrough : UpgradeTreeNodePlate
 
 	protected override void UpdateVisual()
 	{
-		bool flag = base.state == UpgradeTreeNodePlate.State.Upgraded;
-		bool flag2 = base.state == UpgradeTreeNodePlate.State.Available;
-		_back.color = (flag ? _settings.btUpgradedColor : _settings.btLockedColor);
-		_outline.color = (flag ? _settings.btUpgradedOutlineColor : _settings.btAvailableOutlineColor);
-		_outline.alpha = ((flag || flag2) ? 1 : 0);
-		_lock.material = (flag ? lockFull : lockEmpty);
-		_lockFx.alpha = (flag ? 1 : 0);
+		bool isUpgraded = base.state == UpgradeTreeNodePlate.State.Upgraded;
+		bool isAvailable = base.state == UpgradeTreeNodePlate.State.Available;
+		_back.color = (isUpgraded ? _settings.btUpgradedColor : _settings.btLockedColor);
+		_outline.color = (isUpgraded ? _settings.btUpgradedOutlineColor : _settings.btAvailableOutlineColor);
+		_outline.alpha = ((isUpgraded || isAvailable) ? 1 : 0);
+		_lock.material = (isUpgraded ? lockFull : lockEmpty);
+		_lockFx.alpha = (isUpgraded ? 1 : 0);
 		base.UpdateVisual();
 	}
 
@@ -74,27 +74,27 @@ public class UpgradeTreeNodePlateBreakthrough : UpgradeTreeNodePlate
 	public override void PlayUpgradeFail()
 	{
 		_anims.StopAndClear();
-		float[] array = new float[5] { 0.565f, 0.845f, 1.125f, 1.405f, 1.685f };
-		int num = UnityEngine.Random.Range(0, array.Length);
-		float num2 = array[num] * 0.75f + 0.5f;
+		float[] blinkTimes = new float[5] { 0.565f, 0.845f, 1.125f, 1.405f, 1.685f };
+		int delayIndex = UnityEngine.Random.Range(0, blinkTimes.Length);
+		float failDelay = blinkTimes[delayIndex] * 0.75f + 0.5f;
 		UIAnimationUtil.GetAllUIAnimationsById(_lock, "blink", delegate(UIAnimation a)
 		{
 			_anims.Add(a);
 		});
 		_outline.gameObject.AddComponent<UIAnimationColor>().Setup(_settings.btAvailableOutlineColor, _settings.btUpgradedOutlineColor, 0f, 0.5f).Play();
 		_back.gameObject.AddComponent<UIAnimationColor>().Setup(_settings.btLockedColor, _settings.btUpgradedColor, 0f, 0.5f).Play();
-		UIAnimationColor uIAnimationColor = _outline.gameObject.AddComponent<UIAnimationColor>().Setup(_settings.btUpgradedOutlineColor, _settings.btFailedColor, 0f, 0.1f);
-		uIAnimationColor.delayBeforeStart = num2;
-		uIAnimationColor.onFinish = delegate
+		UIAnimationColor outlineFailAnimation = _outline.gameObject.AddComponent<UIAnimationColor>().Setup(_settings.btUpgradedOutlineColor, _settings.btFailedColor, 0f, 0.1f);
+		outlineFailAnimation.delayBeforeStart = failDelay;
+		outlineFailAnimation.onFinish = delegate
 		{
 			justFailed = true;
 			_blob.color = _settings.btFailedColor;
 			UIAnimationUtil.PlayAllUIAnimations(_blob);
 		};
-		UIAnimationColor uIAnimationColor2 = _back.gameObject.AddComponent<UIAnimationColor>().Setup(_settings.btUpgradedColor, _settings.btFailedColor, 0f, 0.1f);
-		uIAnimationColor2.delayBeforeStart = num2;
-		_anims.Add(uIAnimationColor);
-		_anims.Add(uIAnimationColor2);
+		UIAnimationColor backFailAnimation = _back.gameObject.AddComponent<UIAnimationColor>().Setup(_settings.btUpgradedColor, _settings.btFailedColor, 0f, 0.1f);
+		backFailAnimation.delayBeforeStart = failDelay;
+		_anims.Add(outlineFailAnimation);
+		_anims.Add(backFailAnimation);
 		_anims.GetLongest().onFinish = delegate
 		{
 			_anims.StopAndClear();
