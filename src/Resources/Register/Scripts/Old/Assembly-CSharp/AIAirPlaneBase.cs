@@ -125,10 +125,10 @@ public class AIAirPlaneBase : AIBehaviour {
                 if (_heavySmoke != null) {
                     _heavySmoke.transform.parent = transform;
                     _heavySmoke.AddComponent<DestroyerParticleSystem>();
-                    ParticleSystem component = _heavySmoke.GetComponent<ParticleSystem>();
-                    if (component != null) {
-                        float num = Random.Range(0.05f, 0.5f);
-                        component.startColor = new Color(num, num, num);
+                    ParticleSystem smokeParticles = _heavySmoke.GetComponent<ParticleSystem>();
+                    if (smokeParticles != null) {
+                        float grey = Random.Range(0.05f, 0.5f);
+                        smokeParticles.startColor = new Color(grey, grey, grey);
                     }
                 }
             }
@@ -172,8 +172,8 @@ public class AIAirPlaneBase : AIBehaviour {
     }
 
     protected virtual void UpdateFall() {
-        float num  = 0f;
-        float num2 = 0f;
+        float yawStep  = 0f;
+        float rollStep = 0f;
         if (_destroySpeedRoll < _destroySpeedRollMax) {
             _destroySpeedRoll = _destroyAccRoll * Time.deltaTime;
             if (_destroySpeedRoll > _destroySpeedRollMax) {
@@ -181,18 +181,18 @@ public class AIAirPlaneBase : AIBehaviour {
             }
         }
         if (_dirRoll) {
-            num2 =  _destroySpeedRoll * Time.deltaTime;
-            num  = -_destroySpeedYaw  * Time.deltaTime;
+            rollStep =  _destroySpeedRoll * Time.deltaTime;
+            yawStep  = -_destroySpeedYaw  * Time.deltaTime;
         }
         else {
-            num2 = -_destroySpeedRoll * Time.deltaTime;
-            num  = _destroySpeedYaw   * Time.deltaTime;
+            rollStep = -_destroySpeedRoll * Time.deltaTime;
+            yawStep  = _destroySpeedYaw   * Time.deltaTime;
         }
         _speed += DestroyAccelaration * Time.deltaTime;
         base.transform.RotateAround(Vector3.up,
-                                    num);
+                                    yawStep);
         base.transform.RotateAround(base.transform.forward,
-                                    num2);
+                                    rollStep);
         base.transform.position += base.transform.forward * _speed * Time.deltaTime;
     }
 
@@ -202,9 +202,9 @@ public class AIAirPlaneBase : AIBehaviour {
         _needDestroy = true;
         if (_heavySmoke != null) {
             _heavySmoke.transform.parent = base.transform.parent;
-            ParticleSystem component = _heavySmoke.GetComponent<ParticleSystem>();
-            if (component != null) {
-                component.Stop();
+            ParticleSystem smokeParticles = _heavySmoke.GetComponent<ParticleSystem>();
+            if (smokeParticles != null) {
+                smokeParticles.Stop();
             }
         }
         GameObject gameObject = ((Instantiate(DestroyExplosion,
@@ -236,9 +236,9 @@ public class AIAirPlaneBase : AIBehaviour {
                 gameObject.transform.parent = base.transform;
                 gameObject.AddComponent<DestroyerParticleSystem>();
             }
-            float num = Mathf.Repeat(base.transform.eulerAngles.z + 180f,
-                                     360f) - 180f;
-            _dirRoll = (num > 0f);
+            float roll = Mathf.Repeat(base.transform.eulerAngles.z + 180f,
+                                      360f) - 180f;
+            _dirRoll = (roll > 0f);
         }
         UpdateFall();
     }
