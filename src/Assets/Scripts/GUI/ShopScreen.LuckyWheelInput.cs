@@ -396,19 +396,19 @@ public sealed partial class ShopScreen : BaseHomeScreen
 		this.GetComponent<UIMainButton>(ref this._lwClaimFreeSpinsButton, "LuckyWheel/Bottom/Right/ClaimFreeSpinsButton");
 		this._lwClaimFreeSpinsButton.onClick = () =>
 		{
-			int mysteryBoxSpinCount = MainSingleton.PlayerData.GetMysteryBoxSpinCount(this._lwBoxId + "_free");
-			int mysteryBoxSpinCount2 = MainSingleton.PlayerData.GetMysteryBoxSpinCount(this._lwBoxId + "_reward");
-			if (mysteryBoxSpinCount > 0)
+			int freeSpinCount = MainSingleton.PlayerData.GetMysteryBoxSpinCount(this._lwBoxId + "_free");
+			int rewardSpinCount = MainSingleton.PlayerData.GetMysteryBoxSpinCount(this._lwBoxId + "_reward");
+			if (freeSpinCount > 0)
 			{
-				MainSingleton.PlayerData.AddMysteryBoxSpinCount(this._lwBoxId + "_free", -mysteryBoxSpinCount);
-				MainSingleton.PlayerData.AddMysteryBoxSpinCount(this._lwBoxId, mysteryBoxSpinCount);
-				GameAnalytics.ReceiveItem(this._mysteryBox.IdForAnalytics, this._mysteryBox.ItemCategoryForAnalytics, this._mysteryBox.NameForAnalytics, Utils.GetCurrencyAnalyticsName(this._currency), 0, mysteryBoxSpinCount, this._mysteryBox.RegionNumberForAnalytics.ToString(), this._lwBoxId, "MB");
+				MainSingleton.PlayerData.AddMysteryBoxSpinCount(this._lwBoxId + "_free", -freeSpinCount);
+				MainSingleton.PlayerData.AddMysteryBoxSpinCount(this._lwBoxId, freeSpinCount);
+				GameAnalytics.ReceiveItem(this._mysteryBox.IdForAnalytics, this._mysteryBox.ItemCategoryForAnalytics, this._mysteryBox.NameForAnalytics, Utils.GetCurrencyAnalyticsName(this._currency), 0, freeSpinCount, this._mysteryBox.RegionNumberForAnalytics.ToString(), this._lwBoxId, "MB");
 			}
-			if (mysteryBoxSpinCount2 > 0)
+			if (rewardSpinCount > 0)
 			{
-				MainSingleton.PlayerData.AddMysteryBoxSpinCount(this._lwBoxId + "_reward", -mysteryBoxSpinCount2);
-				MainSingleton.PlayerData.AddMysteryBoxSpinCount(this._lwBoxId, mysteryBoxSpinCount2);
-				GameAnalytics.ReceiveItem(this._mysteryBox.IdForAnalytics, this._mysteryBox.ItemCategoryForAnalytics, this._mysteryBox.NameForAnalytics, Utils.GetCurrencyAnalyticsName(this._currency), 0, mysteryBoxSpinCount2, this._mysteryBox.RegionNumberForAnalytics.ToString(), this._lwBoxId, "MB");
+				MainSingleton.PlayerData.AddMysteryBoxSpinCount(this._lwBoxId + "_reward", -rewardSpinCount);
+				MainSingleton.PlayerData.AddMysteryBoxSpinCount(this._lwBoxId, rewardSpinCount);
+				GameAnalytics.ReceiveItem(this._mysteryBox.IdForAnalytics, this._mysteryBox.ItemCategoryForAnalytics, this._mysteryBox.NameForAnalytics, Utils.GetCurrencyAnalyticsName(this._currency), 0, rewardSpinCount, this._mysteryBox.RegionNumberForAnalytics.ToString(), this._lwBoxId, "MB");
 			}
 		};
 		this.GetComponent<UIMainButton>(ref this._lwSpinOnceButton, "LuckyWheel/Bottom/Left/SpinOnceButton");
@@ -485,7 +485,7 @@ public sealed partial class ShopScreen : BaseHomeScreen
 		};
 		action(this._lwSpinOnceButton.label2);
 		action(this._lwSpinTenTimesButton.label2);
-		Action<UISprite, UILabel> action2 = delegate(UISprite sprite, UILabel label)
+		Action<UISprite, UILabel> alignIconToLabel = delegate(UISprite sprite, UILabel label)
 		{
 			Vector3 localPosition = sprite.transform.localPosition;
 			localPosition.x = label.transform.localPosition.x - UIUtil.GetTextSize(label).x;
@@ -497,28 +497,28 @@ public sealed partial class ShopScreen : BaseHomeScreen
 		this._lwSpinTenTimesButtonSoftIcon.gameObject.SetActive(Utils.IsSoftCurrency(this._mysteryBox.currency));
 		this._lwSpinTenTimesButtonHardIcon.gameObject.SetActive(Utils.IsHardCurrency(this._mysteryBox.currency));
 		this._lwSpinTenTimesButtonGemsIcon.gameObject.SetActive(Utils.IsGemsCurrency(this._mysteryBox.currency));
-		action2(this._lwSpinOnceButtonHardIcon, this._lwSpinOnceButton.label2);
-		action2(this._lwSpinOnceButtonSoftIcon, this._lwSpinOnceButton.label2);
-		action2(this._lwSpinTenTimesButtonHardIcon, this._lwSpinTenTimesButton.label2);
-		action2(this._lwSpinTenTimesButtonSoftIcon, this._lwSpinTenTimesButton.label2);
-		Action<UILabel> action3 = delegate(UILabel label)
+		alignIconToLabel(this._lwSpinOnceButtonHardIcon, this._lwSpinOnceButton.label2);
+		alignIconToLabel(this._lwSpinOnceButtonSoftIcon, this._lwSpinOnceButton.label2);
+		alignIconToLabel(this._lwSpinTenTimesButtonHardIcon, this._lwSpinTenTimesButton.label2);
+		alignIconToLabel(this._lwSpinTenTimesButtonSoftIcon, this._lwSpinTenTimesButton.label2);
+		Action<UILabel> squareEffectDistance = delegate(UILabel label)
 		{
 			if (label.effectStyle != UILabel.Effect.None)
 			{
 				label.effectDistance = new Vector2(label.effectDistance.x, label.effectDistance.x);
 			}
 		};
-		action3(this._lwBadgeLabel);
-		action3(this._lwTitle);
-		action3(this._lwLabel);
-		action3(this._lwEarnFreeSpinsButton.label1);
-		action3(this._lwClaimFreeSpinsButton.label2);
-		action3(this._lwSpinOnceButton.label1);
-		action3(this._lwSpinOnceButton.label2);
-		action3(this._lwSpinTenTimesButton.label1);
-		action3(this._lwSpinTenTimesButton.label2);
-		action3(this._lwStopButton.label1);
-		action3(this._lwStopButton.label2);
+		squareEffectDistance(this._lwBadgeLabel);
+		squareEffectDistance(this._lwTitle);
+		squareEffectDistance(this._lwLabel);
+		squareEffectDistance(this._lwEarnFreeSpinsButton.label1);
+		squareEffectDistance(this._lwClaimFreeSpinsButton.label2);
+		squareEffectDistance(this._lwSpinOnceButton.label1);
+		squareEffectDistance(this._lwSpinOnceButton.label2);
+		squareEffectDistance(this._lwSpinTenTimesButton.label1);
+		squareEffectDistance(this._lwSpinTenTimesButton.label2);
+		squareEffectDistance(this._lwStopButton.label1);
+		squareEffectDistance(this._lwStopButton.label2);
 	}
 
 	private void DropItem()
@@ -526,13 +526,13 @@ public sealed partial class ShopScreen : BaseHomeScreen
 		this.droppedItem = null;
 		if (!string.IsNullOrEmpty(MainSingleton.PlayerData.GetDroppedMysteryBoxItem(this._lwBoxId)))
 		{
-			int num = this._mysteryBox.Parts.FindIndex((MysteryBoxPartShopItem item) =>
+			int droppedPartIndex = this._mysteryBox.Parts.FindIndex((MysteryBoxPartShopItem item) =>
 			{
 				return item.id == MainSingleton.PlayerData.GetDroppedMysteryBoxItem(this._lwBoxId);
 			});
-			if (num != -1)
+			if (droppedPartIndex != -1)
 			{
-				this.droppedItem = this._mysteryBox.Parts[num];
+				this.droppedItem = this._mysteryBox.Parts[droppedPartIndex];
 			}
 		}
 		if (this.droppedItem == null)
@@ -559,9 +559,9 @@ public sealed partial class ShopScreen : BaseHomeScreen
 
 	private int GetDroppedItemIndex()
 	{
-		return this._lwMysteryBoxItems.FindIndex((MysteryBoxItem obj) =>
+		return this._lwMysteryBoxItems.FindIndex((MysteryBoxItem boxItem) =>
 		{
-			return obj.itemData.Equals(this.droppedItem);
+			return boxItem.itemData.Equals(this.droppedItem);
 		});
 	}
 
@@ -592,24 +592,24 @@ public sealed partial class ShopScreen : BaseHomeScreen
 		mysteryBoxItem = NUIElement.Create<MysteryBoxItem>("MysteryBoxItem");
 		mysteryBoxItem.transform.SetParent(this._lwTreeContainer);
 		Util.Reset(mysteryBoxItem.transform);
-		Func<int, int> func = (int count) =>
+		Func<int, int> columnOf = (int count) =>
 		{
 			count = (count % 2 != 0) ? (count - 1) : count;
 			count /= 2;
 			return (count % 2 != 0) ? (-(count + 1) / 2) : (count / 2);
 		};
-		Func<int, int> func2 = (int count) => (count % 2 != 0) ? -1 : 1;
+		Func<int, int> rowSignOf = (int count) => (count % 2 != 0) ? -1 : 1;
 		float x = this._lwDragPanel.transform.localPosition.x;
-		UIAnimationScaleAbsolute uIAnimationScaleAbsolute = mysteryBoxItem.gameObject.AddComponent<UIAnimationScaleAbsolute>();
-		uIAnimationScaleAbsolute.Setup(Vector3.zero, Vector3.one * 0.7f, 0f, 0.5f, Interpolators.EasingType.BounceOut);
-		uIAnimationScaleAbsolute.delayBeforeStart = (float)this._lwMysteryBoxItems.Count * 0.125f;
-		uIAnimationScaleAbsolute.looped = false;
-		uIAnimationScaleAbsolute.playOnStart = true;
-		uIAnimationScaleAbsolute.destroyOnFinish = true;
-		uIAnimationScaleAbsolute.enabled = true;
+		UIAnimationScaleAbsolute scaleInAnimation = mysteryBoxItem.gameObject.AddComponent<UIAnimationScaleAbsolute>();
+		scaleInAnimation.Setup(Vector3.zero, Vector3.one * 0.7f, 0f, 0.5f, Interpolators.EasingType.BounceOut);
+		scaleInAnimation.delayBeforeStart = (float)this._lwMysteryBoxItems.Count * 0.125f;
+		scaleInAnimation.looped = false;
+		scaleInAnimation.playOnStart = true;
+		scaleInAnimation.destroyOnFinish = true;
+		scaleInAnimation.enabled = true;
 		mysteryBoxItem.transform.localScale = Vector3.zero;
-		mysteryBoxItem.transform.localPosition += Vector3.right * (227.49998f * (float)func(this._lwMysteryBoxItems.Count) - x);
-		mysteryBoxItem.transform.localPosition += Vector3.up * (105f + 175f * (float)func2(this._lwMysteryBoxItems.Count));
+		mysteryBoxItem.transform.localPosition += Vector3.right * (227.49998f * (float)columnOf(this._lwMysteryBoxItems.Count) - x);
+		mysteryBoxItem.transform.localPosition += Vector3.up * (105f + 175f * (float)rowSignOf(this._lwMysteryBoxItems.Count));
 		mysteryBoxItem.Init(mysteryBoxPartShopItem, true, false);
 		this._lwMysteryBoxItems.Add(mysteryBoxItem);
 		this.CorrectDragInput();
@@ -624,13 +624,13 @@ public sealed partial class ShopScreen : BaseHomeScreen
 		mysteryBoxItem = NUIElement.Create<MysteryBoxItem>("MysteryBoxItem");
 		mysteryBoxItem.transform.SetParent(this._lwTreeContainer);
 		Util.Reset(mysteryBoxItem.transform);
-		bool flag = false;
+		bool insertAtFront = false;
 		float x = (!initialFill) ? 0f : this._dragPanel.transform.position.x;
 		if (initialFill)
 		{
-			int num = (this._lwMysteryBoxItems.Count % 2 != 0) ? (-(this._lwMysteryBoxItems.Count + 1) / 2) : (this._lwMysteryBoxItems.Count / 2);
-			mysteryBoxItem.transform.position += Vector3.right * (350f * (float)num - x);
-			flag = (Mathf.Sign((float)num) < 0f);
+			int column = (this._lwMysteryBoxItems.Count % 2 != 0) ? (-(this._lwMysteryBoxItems.Count + 1) / 2) : (this._lwMysteryBoxItems.Count / 2);
+			mysteryBoxItem.transform.position += Vector3.right * (350f * (float)column - x);
+			insertAtFront = (Mathf.Sign((float)column) < 0f);
 			if (this._lwMysteryBoxItems.Count == 0)
 			{
 				mysteryBoxItem.transform.localPosition = Vector3.zero;
@@ -638,21 +638,21 @@ public sealed partial class ShopScreen : BaseHomeScreen
 			else if (this._lwMysteryBoxItems.Count % 2 == 0)
 			{
 				mysteryBoxItem.transform.localPosition = this._lwMysteryBoxItems.Last<MysteryBoxItem>().transform.localPosition + Vector3.right * 350f;
-				flag = false;
+				insertAtFront = false;
 			}
 			else
 			{
 				mysteryBoxItem.transform.localPosition = this._lwMysteryBoxItems.First<MysteryBoxItem>().transform.localPosition - Vector3.right * 350f;
-				flag = true;
+				insertAtFront = true;
 			}
 		}
 		else
 		{
-			Vector3 vector = this._lwMysteryBoxItems[1].transform.localPosition - this._lwMysteryBoxItems[0].transform.localPosition;
-			mysteryBoxItem.transform.localPosition = this._lwMysteryBoxItems.Last<MysteryBoxItem>().transform.localPosition + vector;
+			Vector3 itemSpacing = this._lwMysteryBoxItems[1].transform.localPosition - this._lwMysteryBoxItems[0].transform.localPosition;
+			mysteryBoxItem.transform.localPosition = this._lwMysteryBoxItems.Last<MysteryBoxItem>().transform.localPosition + itemSpacing;
 		}
 		mysteryBoxItem.Init(mysteryBoxPartShopItem, showAsSkins, predicted);
-		if (flag)
+		if (insertAtFront)
 		{
 			this._lwMysteryBoxItems.Insert(0, mysteryBoxItem);
 		}
