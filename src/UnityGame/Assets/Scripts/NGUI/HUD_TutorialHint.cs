@@ -77,8 +77,8 @@ public class HUD_TutorialHint : HUD_Text
 	{
 		if (this._baseTransform)
 		{
-			float num = this._offset + this.additionalOffset;
-			Vector3 newPosition = ((!this._baseBoxCollider) ? this._baseTransform.position : this._baseBoxCollider.transform.TransformPoint(this._baseBoxCollider.center)) + Quaternion.Euler(0f, 0f, this._angle) * (Vector3.up * num);
+			float distance = this._offset + this.additionalOffset;
+			Vector3 newPosition = ((!this._baseBoxCollider) ? this._baseTransform.position : this._baseBoxCollider.transform.TransformPoint(this._baseBoxCollider.center)) + Quaternion.Euler(0f, 0f, this._angle) * (Vector3.up * distance);
 			this.AddAngle(ref newPosition);
 			newPosition.z = base.transform.position.z;
 			base.transform.position = newPosition;
@@ -87,13 +87,13 @@ public class HUD_TutorialHint : HUD_Text
 		{
 			return;
 		}
-		float num2 = 0f;
+		float elapsed = 0f;
 		if (this._lastTime != -1f)
 		{
-			num2 = Time.realtimeSinceStartup - this._lastTime;
+			elapsed = Time.realtimeSinceStartup - this._lastTime;
 		}
 		this._lastTime = Time.realtimeSinceStartup;
-		this._time -= num2;
+		this._time -= elapsed;
 		if (this._time < 0f)
 		{
 			this.HideMessage();
@@ -146,9 +146,9 @@ public class HUD_TutorialHint : HUD_Text
 
 	private void SetBackgroundSize()
 	{
-		Vector3 a = Vector3.Scale(this._text.relativeSize, this._text.transform.localScale);
-		Vector2 b = Vector2.Scale(this._text.font.CalculatePrintedSize(Utils.RemoveColors(this._text.text), false, UIFont.SymbolStyle.Uncolored), (Vector2)this._text.transform.localScale);
-		UIUtil.SetSize(this._frame, (!this._text.processedText.Contains("\n")) ? (b.x + this.widthBorderForText) : this._text.lineWidth, a.y + this.heightBorderForText);
+		Vector3 textSize = Vector3.Scale(this._text.relativeSize, this._text.transform.localScale);
+		Vector2 printedSize = Vector2.Scale(this._text.font.CalculatePrintedSize(Utils.RemoveColors(this._text.text), false, UIFont.SymbolStyle.Uncolored), (Vector2)this._text.transform.localScale);
+		UIUtil.SetSize(this._frame, (!this._text.processedText.Contains("\n")) ? (printedSize.x + this.widthBorderForText) : this._text.lineWidth, textSize.y + this.heightBorderForText);
 		this._frame.gameObject.SetActive(!string.IsNullOrEmpty(this._text.text));
 		this._size = this._frame.cachedTransform.localToWorldMatrix.MultiplyVector(this._frame.relativeSize) / 2f;
 		Vector3 position = this._title.transform.position;
