@@ -98,10 +98,10 @@ public class NormandyQualityRenderSettings : BaseQualitySettings
 	public static void DefaultInitialization()
 	{
 		string[] names = Enum.GetNames(typeof(EQualityCategory));
-		foreach (string text in names)
+		foreach (string categoryName in names)
 		{
-			SetupQualityCategory((EQualityCategory)Enum.Parse(typeof(EQualityCategory), text));
-			BaseQualitySettings.SaveToDictionary(text);
+			SetupQualityCategory((EQualityCategory)Enum.Parse(typeof(EQualityCategory), categoryName));
+			BaseQualitySettings.SaveToDictionary(categoryName);
 		}
 	}
 
@@ -392,11 +392,11 @@ public class NormandyQualityRenderSettings : BaseQualitySettings
 		get
 		{
 			EQualityCategory result = EQualityCategory.UltraHigh;
-			Type typeFromHandle = typeof(EQualityCategory);
-			string text = BaseQualitySettings.KeyForDevice();
-			if (Enum.IsDefined(typeFromHandle, text))
+			Type categoryType = typeof(EQualityCategory);
+			string deviceKey = BaseQualitySettings.KeyForDevice();
+			if (Enum.IsDefined(categoryType, deviceKey))
 			{
-				result = (EQualityCategory)Enum.Parse(typeFromHandle, text);
+				result = (EQualityCategory)Enum.Parse(categoryType, deviceKey);
 			}
 			return result;
 		}
@@ -412,17 +412,17 @@ public class NormandyQualityRenderSettings : BaseQualitySettings
 		string fileName = "DQ{0}.txt";
 		try
 		{
-			string @string = System.Text.Encoding.UTF8.GetString(StorageManager.ReadFromLocation(DLCConfigsHelper.LocalFilePath(fileName)));
-			BaseQualitySettings.ImportConfig(@string);
+			string configText = System.Text.Encoding.UTF8.GetString(StorageManager.ReadFromLocation(DLCConfigsHelper.LocalFilePath(fileName)));
+			BaseQualitySettings.ImportConfig(configText);
 		}
 		catch (Exception)
 		{
 			TextAsset asset = ResourcesManager.Load<TextAsset>("DQ");
 			BaseQualitySettings.ImportConfig(asset.text);
 		}
-		string text = DLCConfigsHelper.ServerFilePath(fileName);
-		string text2 = DLCConfigsHelper.LocalFilePath(fileName);
-		_config = DynamicContent.ETaggedFileFactory.Produce(text, text2);
+		string serverPath = DLCConfigsHelper.ServerFilePath(fileName);
+		string localPath = DLCConfigsHelper.LocalFilePath(fileName);
+		_config = DynamicContent.ETaggedFileFactory.Produce(serverPath, localPath);
 		_config.Check(Handle_CheckFinished);
 	}
 
@@ -441,10 +441,10 @@ public class NormandyQualityRenderSettings : BaseQualitySettings
 	public static void SetupQualityCategoryForCurrentDevice()
 	{
 		LoadConfig();
-		string text = BaseQualitySettings.KeyForDevice();
-		if (text != null)
+		string deviceKey = BaseQualitySettings.KeyForDevice();
+		if (deviceKey != null)
 		{
-			if (!BaseQualitySettings.LoadFromDictionary(text))
+			if (!BaseQualitySettings.LoadFromDictionary(deviceKey))
 			{
 				BaseQualitySettings.LoadFromDictionary("UltraHigh");
 			}
