@@ -4,10 +4,10 @@ public class EquipmentFactory
 {
 	public static ArmorBehaviour InstallArmor(ArmorData armorData)
 	{
-		GameObject gameObject = null;
+		GameObject armorObject = null;
 		if (armorData.ArmorModel != string.Empty)
 		{
-			gameObject = ResourcesManager.LoadAndInstantiateAsset<GameObject>(armorData.ArmorModel);
+			armorObject = ResourcesManager.LoadAndInstantiateAsset<GameObject>(armorData.ArmorModel);
 		}
 		else
 		{
@@ -15,11 +15,11 @@ public class EquipmentFactory
 		}
 		if (armorData.SFXModel != string.Empty)
 		{
-			GameObject gameObject2 = ResourcesManager.LoadAndInstantiateAsset<GameObject>(armorData.SFXModel);
-			Transform transform = Utils.FindTransform(gameObject.transform, "dummy_effect");
-			gameObject2.transform.parent = transform;
+			GameObject sfxObject = ResourcesManager.LoadAndInstantiateAsset<GameObject>(armorData.SFXModel);
+			Transform effectDummy = Utils.FindTransform(armorObject.transform, "dummy_effect");
+			sfxObject.transform.parent = effectDummy;
 		}
-		ArmorBehaviour armorBehaviour = gameObject.AddComponent<ArmorBehaviour>();
+		ArmorBehaviour armorBehaviour = armorObject.AddComponent<ArmorBehaviour>();
 		armorBehaviour.Init(armorData);
 		return armorBehaviour;
 	}
