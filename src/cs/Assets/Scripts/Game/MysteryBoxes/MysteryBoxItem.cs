@@ -95,8 +95,8 @@ public class MysteryBoxItem : NUIElement
 
 	public void Init(MissionData missionData, int idx, bool useMysteryBoxName)
 	{
-		bool flag = !string.IsNullOrEmpty(missionData.RewardItemId);
-		if (flag)
+		bool hasRewardItem = !string.IsNullOrEmpty(missionData.RewardItemId);
+		if (hasRewardItem)
 		{
 			CommonShopItem commonShopItem = MainSingleton.ShopData.ShopConfig.FindItemById(missionData.RewardItemId) as CommonShopItem;
 			if (commonShopItem is MysteryBoxShopItem && (commonShopItem as MysteryBoxShopItem).Parts.Count > 0)
@@ -114,21 +114,21 @@ public class MysteryBoxItem : NUIElement
 				{
 					list.Sort(delegate(MysteryBoxPartShopItem x, MysteryBoxPartShopItem y)
 					{
-						int num = x.heroicOrder ?? 0;
-						int? heroicOrder = y.heroicOrder;
-						if (!heroicOrder.HasValue)
+						int xOrder = x.heroicOrder ?? 0;
+						int? yOrder = y.heroicOrder;
+						if (!yOrder.HasValue)
 						{
-							heroicOrder = 0;
+							yOrder = 0;
 						}
-						return (num >= heroicOrder) ? 1 : (-1);
+						return (xOrder >= yOrder) ? 1 : (-1);
 					});
 				}
 				else
 				{
 					list.Sort(delegate(MysteryBoxPartShopItem x, MysteryBoxPartShopItem y)
 					{
-						bool flag2 = x.rewardWeight + ((x.featured == true) ? (-100500) : 0) < y.rewardWeight + ((y.featured == true) ? (-100500) : 0);
-						return (!flag2) ? 1 : (-1);
+						bool xFirst = x.rewardWeight + ((x.featured == true) ? (-100500) : 0) < y.rewardWeight + ((y.featured == true) ? (-100500) : 0);
+						return (!xFirst) ? 1 : (-1);
 					});
 				}
 				MysteryBoxPartShopItem item = list[idx % list.Count];
@@ -336,12 +336,12 @@ public class MysteryBoxItem : NUIElement
 				break;
 			case RewardType.CONSUMABLE:
 			{
-				ShopConfigItem shopConfigItem2 = MainSingleton.ShopData.ShopConfig.FindItemById(rewardId);
-				if (shopConfigItem2 != null)
+				ShopConfigItem shopConfigItem = MainSingleton.ShopData.ShopConfig.FindItemById(rewardId);
+				if (shopConfigItem != null)
 				{
-					shopItemImage.Init(shopConfigItem2);
+					shopItemImage.Init(shopConfigItem);
 				}
-				ConsumableShopItem consumableShopItem = shopConfigItem2 as ConsumableShopItem;
+				ConsumableShopItem consumableShopItem = shopConfigItem as ConsumableShopItem;
 				if (consumableShopItem != null)
 				{
 					itemPower.gameObject.SetActive(true);
@@ -351,10 +351,10 @@ public class MysteryBoxItem : NUIElement
 			}
 			case RewardType.WEAPON:
 			{
-				ShopConfigItem shopConfigItem3 = MainSingleton.ShopData.ShopConfig.FindItemById(rewardId);
-				if (shopConfigItem3 != null)
+				ShopConfigItem shopConfigItem = MainSingleton.ShopData.ShopConfig.FindItemById(rewardId);
+				if (shopConfigItem != null)
 				{
-					WeaponShopItem weaponShopItem = shopConfigItem3 as WeaponShopItem;
+					WeaponShopItem weaponShopItem = shopConfigItem as WeaponShopItem;
 					if (weaponShopItem != null)
 					{
 						shopItemImage.Init(weaponShopItem, false, false, false);
