@@ -9,39 +9,39 @@ public class HUD_LiteTutorial
 
 	public void UpdateTutorial(WarningMarker[] warningMarkers, HUD_Controller.ECoverState _cover)
 	{
-		bool flag = SingletonSpawningMonoBehaviour<MainSingleton>.Exists && (MainSingleton.PlayerData.TutorialArrowShowNumber < PlayerHelper.Config.MaxTutorialArrowShowsNumber || MainSingleton.PlayerData.TutorialArrowGrenadeShowNumber < PlayerHelper.Config.MaxTutorialArrowShowsNumber);
-		if (flag)
+		bool canShowArrows = SingletonSpawningMonoBehaviour<MainSingleton>.Exists && (MainSingleton.PlayerData.TutorialArrowShowNumber < PlayerHelper.Config.MaxTutorialArrowShowsNumber || MainSingleton.PlayerData.TutorialArrowGrenadeShowNumber < PlayerHelper.Config.MaxTutorialArrowShowsNumber);
+		if (canShowArrows)
 		{
-			bool flag2 = Array.FindIndex<WarningMarker>(warningMarkers, (WarningMarker w) => w._type == WarningMarkerType.GRENADE) >= 0;
-			HUD_Element hudelement = HUD_Controller.Instance.GetHUDElement<HUD_Element>(EHUDElementType.COVER_BUTTON);
+			bool grenadeIncoming = Array.FindIndex<WarningMarker>(warningMarkers, (WarningMarker w) => w._type == WarningMarkerType.GRENADE) >= 0;
+			HUD_Element coverButton = HUD_Controller.Instance.GetHUDElement<HUD_Element>(EHUDElementType.COVER_BUTTON);
 			if (this._hudArrow == null)
 			{
 				this._hudArrow = this.CreateArrow(HUD_Controller.Instance.HUDTutorialArrowPrefab);
 			}
-			if (flag2)
+			if (grenadeIncoming)
 			{
-				HUD_Element hudelement2 = HUD_Controller.Instance.GetHUDElement<HUD_Element>(EHUDElementType.MOVE_LEFT_BUTTON);
-				HUD_Element hudelement3 = HUD_Controller.Instance.GetHUDElement<HUD_Element>(EHUDElementType.MOVE_RIGHT_BUTTON);
+				HUD_Element moveLeftButton = HUD_Controller.Instance.GetHUDElement<HUD_Element>(EHUDElementType.MOVE_LEFT_BUTTON);
+				HUD_Element moveRightButton = HUD_Controller.Instance.GetHUDElement<HUD_Element>(EHUDElementType.MOVE_RIGHT_BUTTON);
 				if (this._hudArrowGrenade == null)
 				{
 					this._hudArrowGrenade = this.CreateArrow(HUD_Controller.Instance.HUDTutorialArrowGrenadePrefab);
 				}
-				if (hudelement2 != null && hudelement2.Visibility == EHUDElementState.Active)
+				if (moveLeftButton != null && moveLeftButton.Visibility == EHUDElementState.Active)
 				{
-					this.ShowGrenadeArrow(this._hudArrowGrenade, hudelement2, -90f, 0.3f);
+					this.ShowGrenadeArrow(this._hudArrowGrenade, moveLeftButton, -90f, 0.3f);
 				}
-				else if (hudelement3 != null && hudelement3.Visibility == EHUDElementState.Active)
+				else if (moveRightButton != null && moveRightButton.Visibility == EHUDElementState.Active)
 				{
-					this.ShowGrenadeArrow(this._hudArrowGrenade, hudelement3, 90f, 0.3f);
+					this.ShowGrenadeArrow(this._hudArrowGrenade, moveRightButton, 90f, 0.3f);
 				}
-				else if (hudelement != null && hudelement.Visibility == EHUDElementState.Active && _cover == HUD_Controller.ECoverState.NOT_COVER)
+				else if (coverButton != null && coverButton.Visibility == EHUDElementState.Active && _cover == HUD_Controller.ECoverState.NOT_COVER)
 				{
-					this.ShowDefaultArrow(this._hudArrow, hudelement, 0f, 0.4f);
+					this.ShowDefaultArrow(this._hudArrow, coverButton, 0f, 0.4f);
 				}
 			}
-			else if (hudelement != null && hudelement.Visibility == EHUDElementState.Active && _cover == HUD_Controller.ECoverState.NOT_COVER)
+			else if (coverButton != null && coverButton.Visibility == EHUDElementState.Active && _cover == HUD_Controller.ECoverState.NOT_COVER)
 			{
-				this.ShowDefaultArrow(this._hudArrow, hudelement, 0f, 0.4f);
+				this.ShowDefaultArrow(this._hudArrow, coverButton, 0f, 0.4f);
 			}
 		}
 	}
