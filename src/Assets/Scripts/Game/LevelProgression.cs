@@ -230,10 +230,10 @@ public class LevelProgression
     
     public bool CheckClassDifficulty(int region, MissionClass missionClass, WeaponType searchWeaponType, MissionData.DifficultType difficultyType)
     {
-        if (GetClassProgress(region, missionClass, searchWeaponType) >= Singleton<MissionsHelper>.Instance.GetMissionsData(region, missionClass, searchWeaponType).Count)
-            return false;
         var list = Singleton<MissionsHelper>.Instance.GetMissionsData(region, missionClass, searchWeaponType);
         var nextLevelNumber = GetClassProgress(region, missionClass, searchWeaponType);
+        if (nextLevelNumber >= list.Count)
+            return false;
         return list[nextLevelNumber].GetDifficultTypeForBlocking(list[nextLevelNumber].GetWorseBlockingId()) == difficultyType;
     }
     
