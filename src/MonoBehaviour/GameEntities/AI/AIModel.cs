@@ -47,7 +47,7 @@ public class AIModel : MonoBehaviour
         {
             _model.transform.localPosition = Vector3.zero;
             _model.transform.Rotate(RotationModel);
-            _model.transform.parent = _transform;
+            _model.transform.SetParent(_transform, false);
         }
         ConstructCollider();
         UseProbesApply(_transform);
