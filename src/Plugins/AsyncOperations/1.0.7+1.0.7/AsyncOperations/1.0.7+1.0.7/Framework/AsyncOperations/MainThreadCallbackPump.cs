@@ -28,10 +28,13 @@ namespace Zenmetor.AsyncOperations
 				_callbacks.Enqueue(callback);
 			}
 			// A pump whose coroutine host was destroyed starts again on the next call from the main thread.
-			int frame = UnityEngine.Time.frameCount;
-			if (Thread.CurrentThread.ManagedThreadId == _mainThreadId && (frame - _lastPumpedFrame > 1 || frame < _lastPumpedFrame))
+			if (Thread.CurrentThread.ManagedThreadId == _mainThreadId)
 			{
-				StartPumping();
+				int frame = UnityEngine.Time.frameCount;
+				if (frame - _lastPumpedFrame > 1 || frame < _lastPumpedFrame)
+				{
+					StartPumping();
+				}
 			}
 		}
 
