@@ -47,7 +47,8 @@ namespace Zenmetor.RuntimeDataProtection.Serialization
 			BinaryReader reader = new BinaryReader(stream);
 			if (!reader.ReadBoolean())
 				return null;
-			Type read = type.IsEnum ? Enum.GetUnderlyingType(type) : type;
+			Type declared = Nullable.GetUnderlyingType(type) ?? type;
+			Type read = declared.IsEnum ? Enum.GetUnderlyingType(declared) : declared;
 			object value;
 			switch (Type.GetTypeCode(read))
 			{
@@ -66,9 +67,9 @@ namespace Zenmetor.RuntimeDataProtection.Serialization
 				case TypeCode.Decimal: value = reader.ReadDecimal(); break;
 				case TypeCode.String: value = reader.ReadString(); break;
 				case TypeCode.DateTime: value = DateTime.FromBinary(reader.ReadInt64()); break;
-				default: return new XmlSerializer(type).Deserialize(stream);
+				default: return new XmlSerializer(declared).Deserialize(stream);
 			}
-			return type.IsEnum ? Enum.ToObject(type, value) : value;
+			return declared.IsEnum ? Enum.ToObject(declared, value) : value;
 		}
 	}
 }
