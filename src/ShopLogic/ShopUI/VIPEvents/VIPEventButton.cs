@@ -30,12 +30,12 @@ public class VIPEventButton :
     public void Activate(DateTime endDate)
     {
         _endDate = endDate;
-        gameObject.SetActive(true);
         if (!Active)
         {
             Active = true;
             ActiveChanged(this);
         }
+        gameObject.SetActive(true);
     }
 
     public void Deactivate()
