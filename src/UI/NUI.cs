@@ -39,7 +39,9 @@ public partial class NUI : MonoBehaviour
 		get
 		{
 			if (_colors == null)
-				_colors = GetComponent<UIColors>() ?? gameObject.AddComponent<UIColors>();
+				_colors = GetComponent<UIColors>();
+			if (_colors == null)
+				_colors = gameObject.AddComponent<UIColors>();
 			return _colors;
 		}
 	}
@@ -49,7 +51,9 @@ public partial class NUI : MonoBehaviour
 		get
 		{
 			if (_effectsManager == null)
-				_effectsManager = GetComponent<NUIEffectsManager>() ?? gameObject.AddComponent<NUIEffectsManager>();
+				_effectsManager = GetComponent<NUIEffectsManager>();
+			if (_effectsManager == null)
+				_effectsManager = gameObject.AddComponent<NUIEffectsManager>();
 			return _effectsManager;
 		}
 	}
