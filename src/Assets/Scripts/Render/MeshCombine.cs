@@ -105,6 +105,10 @@ public partial class MeshCombine : MonoBehaviour
         _bakedRenderers.Clear();
         if (_combined != null)
         {
+            foreach (MeshFilter baked in _combined.GetComponentsInChildren<MeshFilter>())
+            {
+                Destroy(baked.sharedMesh);
+            }
             _combined.transform.parent = null;
             Destroy(_combined);
             _combined = null;
