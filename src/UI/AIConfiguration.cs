@@ -211,11 +211,7 @@ public partial class AIConfiguration : Singleton<AIConfiguration>
             return;
         }
         holder.name = enemyID + "(Clone)";
-        AIDestructionBehaviour destruction = holder.GetComponent<AIDestructionBehaviour>();
-        if (destruction == null)
-        {
-            destruction = holder.AddComponent<AIDestructionBehaviour>();
-        }
+        AIDestructionBehaviour destruction = holder.GetOrAddComponent<AIDestructionBehaviour>();
         destruction.Destructions = DestructionLevels(holder.transform, parameters.MaxHealth);
         destruction.SetHealth(parameters.MaxHealth);
         destruction.ExplosionRadius = parameters.ExplosionRadius;

@@ -39,9 +39,7 @@ public partial class NUI : MonoBehaviour
 		get
 		{
 			if (_colors == null)
-				_colors = GetComponent<UIColors>();
-			if (_colors == null)
-				_colors = gameObject.AddComponent<UIColors>();
+				_colors = gameObject.GetOrAddComponent<UIColors>();
 			return _colors;
 		}
 	}
@@ -51,9 +49,7 @@ public partial class NUI : MonoBehaviour
 		get
 		{
 			if (_effectsManager == null)
-				_effectsManager = GetComponent<NUIEffectsManager>();
-			if (_effectsManager == null)
-				_effectsManager = gameObject.AddComponent<NUIEffectsManager>();
+				_effectsManager = gameObject.GetOrAddComponent<NUIEffectsManager>();
 			return _effectsManager;
 		}
 	}
